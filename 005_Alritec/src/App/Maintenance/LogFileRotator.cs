@@ -1,0 +1,51 @@
+using Alritec.FTaxBase;
+using System;
+using System.IO;
+
+namespace App.Maintenance
+{
+    /// <summary>
+    /// 日志管理类
+    /// </summary>
+    class LogFileRotator
+    {
+        /// <summary>
+        /// 清理日志
+        /// </summary>
+        public void RotateLogIfLarge()
+        {
+            try
+            {
+                Alritec.FTaxBase.TaxCard TaxCard = Alritec.FTaxBase.TaxCard.CreateInstance(Alritec.FTaxBase.CTaxCardType.TaxDisk);
+                if (TaxCard != default && "1.0" == TaxCard.SoftVersion)
+                {
+                    return;
+                }
+
+                // This path is PbLog.txt in the parent of the base directory, built independently
+                // of FileLogger.LogFilePath.
+                string path = System.IO.Directory.CreateDirectory(System.AppDomain.CurrentDomain.BaseDirectory).Parent.FullName + "\\PbLog.txt";
+                if (File.Exists(path))
+                {
+                    FileInfo info = new FileInfo(path);
+                    // Rotation threshold: 20 * 1024 * 1024 = 20,971,520 bytes.
+                    if (info.Length > 20 * 1024 * 1024)// 20MB
+                    {
+                        // Renamed with a timestamp suffix, e.g. PbLog.txt_20240131093000; a second
+                        // rotation in the same second makes MoveTo throw and is swallowed.
+                        info.MoveTo(path+"_"+DateTime.Now.ToString("yyyyMMddHHmmss"));
+                        if (File.Exists(path))
+                        {
+                            File.Delete(path);
+                        }
+                        // File.Create returns an open stream that is not closed here.
+                        File.Create(path);
+                    }
+                }
+            }
+            catch (System.Exception exp)
+            {
+            }
+        }
+    }
+}
