@@ -8,10 +8,7 @@ using System.Security.Cryptography.X509Certificates;
 using log4net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using INetPrinterInterfaces.Classcs;
 using System.Data;
-using INetPrinterCloudConnect;
-using NNPrinterFpkj.Model;
 using System.Windows.Forms;
 namespace PrintBusiness
 {

@@ -78,8 +78,8 @@ namespace LogEncryptAndDecrypt
                 }
 
                 newKey = oldKey.Substring(0, 8);
+                DESKey = newKey;
             }
-            DESKey = newKey;
 
             DESCryptoServiceProvider DES = new DESCryptoServiceProvider();
             byte[] inputByteArray = Convert.FromBase64String(pToDecrypt);

@@ -8,7 +8,6 @@ using System.Threading;
 using Alritec.Framework.Plugin.Core.Util;
 using log4net;
 using Alritec.Framework.Plugin.Core;
-using Alritec.Framework.Plugin.Core.PluginsFile;
 
 namespace NPrint
 {

@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
-using PrintBusiness.LogHelper;
+using static NPrint.LogHelper;
+using Print;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -69,7 +70,7 @@ namespace NPrint
                 System.Windows.Forms.MethodInvoker invoker = new System.Windows.Forms.MethodInvoker(
                     () =>
                     {
-                        versionResult = RestfulManage.Post(updateUrl, param);   
+                        versionResult = RestfulManage.Post(Config.GetAppSettingValue("UpdateServer") + updateUrl, param);   
                     });
                 invoker.BeginInvoke(new AsyncCallback(
                     (ar) =>
@@ -150,7 +151,7 @@ namespace NPrint
             System.Threading.Thread.Sleep(1000);
             MsgForm msg = new MsgForm();
 
-            msg.ShowMsgDialog("有最新版本了,立即更新吗?", "0");            
+            msg.ShowMsgDialog("0", "有最新版本了,立即更新吗?");            
             if (msg.DialogResult == DialogResult.OK)
             {
                 try

@@ -3,7 +3,6 @@ using Alritec.Framework.Plugin.Core.Util;
 using log4net;
 using System.Windows.Forms;
 using Alritec.Framework.Plugin.Core;
-using Alritec.Framework.Plugin.Core.PluginsFile;
 using System.IO;
 
 namespace NPrint

@@ -1,4 +1,4 @@
-using PrintBusiness.LogHelper;
+using static NPrint.LogHelper;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

@@ -78,5 +78,17 @@ namespace Print
             }
         }
 
+        /// <summary>
+        /// 从HttpServer.exe.config取值,没有配置时取默认值
+        /// </summary>
+        public static string GetAppSettingValue(string key, string defaultValue)
+        {
+            string path = Application.StartupPath + @"\HttpServer.exe.config";
+            ExeConfigurationFileMap configFile = new ExeConfigurationFileMap();
+            configFile.ExeConfigFilename = path;
+            Configuration configuration = ConfigurationManager.OpenMappedExeConfiguration(configFile, ConfigurationUserLevel.None);
+            KeyValueConfigurationElement setting = configuration.AppSettings.Settings[key];
+            return setting != null ? setting.Value : defaultValue;
+        }
     }
 }

@@ -22,7 +22,7 @@ namespace Print
         #endregion
 
         #region 定义
-        private string m_checkUrl = "http://yunlu.alritec.com/api/ServicePack/GetService";
+        private string m_checkUrl = Config.GetAppSettingValue("UpdateUrl", "http://yunlu.alritec.com/api/ServicePack/GetService");
         private string m_fileURL = "";//要下载的服务器端的文件的完整URL
         private string m_fileSavePath = "";//客户端文件存放的路径
         private bool m_bComleted = false;

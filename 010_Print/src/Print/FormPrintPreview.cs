@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using LogHelper;
 using Newtonsoft.Json;
 
 namespace Print

@@ -1,4 +1,3 @@
-using LogHelper;
 using System;
 using System.Text;
 using System.Net;

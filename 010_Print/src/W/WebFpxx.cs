@@ -1,4 +1,5 @@
 using Print;
+using data = PrintBusiness.InvoiceData;
 
 namespace W
 {
