@@ -16,6 +16,18 @@ namespace FunctionOrdering
         private List<Function> functions;
         private List<Function> sorted;
 
+        internal FunctionSorter(List<Function> functions)
+        {
+            this.functions = functions;
+            this.sorted = new List<Function>(functions.Count);
+            this.visited = new bool[functions.Count];
+            this.indexes = new Dictionary<string, int>(functions.Count);
+            for (int i = 0; i < functions.Count; ++i)
+            {
+                this.indexes[functions[i].Id] = i;
+            }
+        }
+
         /// <summary>
         /// Orders the functions so that those a function lists in its container come first; those
         /// marked as trust-manager successes go to the front in their original order.

@@ -18,6 +18,15 @@ namespace SplitButtons
 
 		private object owner;
 
+		internal DynamicSplitButton(Function function, object owner, ArrayList items)
+		{
+			this.function = function;
+			this.owner = owner;
+			this.items = items ?? new ArrayList();
+			this.Name = function.Id;
+			this.Text = function.Text;
+		}
+
 		/// <summary>
 		/// Keeps the button's enabled state in step with the function's status.
 		/// </summary>

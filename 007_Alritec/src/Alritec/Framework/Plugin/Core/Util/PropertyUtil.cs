@@ -114,5 +114,21 @@ namespace Alritec.Framework.Plugin.Core.Util
         {
             SetValue(key, string.Format("{0},{1},{2},{3}", value.X, value.Y, value.Width, value.Height));
         }
+
+        /// <summary>The attributes of the reader's current element, by name; the reader is left on the element.</summary>
+        public static Dictionary<string, string> ParseProperty(XmlReader reader)
+        {
+            Dictionary<string, string> properties = new Dictionary<string, string>();
+            if (reader.MoveToFirstAttribute())
+            {
+                do
+                {
+                    properties[reader.Name] = reader.Value;
+                }
+                while (reader.MoveToNextAttribute());
+                reader.MoveToElement();
+            }
+            return properties;
+        }
     }
 }
