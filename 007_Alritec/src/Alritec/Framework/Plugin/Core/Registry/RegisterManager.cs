@@ -12,7 +12,7 @@ namespace Alritec.Framework.Plugin.Core.Registry
     /// </summary>
     public static class RegisterManager
     {
-        private static readonly ILog logger = LogUtil.GetLogger<RegFileInfo>();
+        private static readonly ILog logger = LogManager.GetLogger(typeof(RegisterManager));
 
         /// <summary>The error of the last failed check.</summary>
         public static string errCode = string.Empty;
@@ -60,16 +60,13 @@ namespace Alritec.Framework.Plugin.Core.Registry
         }
 
         /// <summary>
-        /// The session key opened with the registration file of a kind; null (errCode set) when
-        /// there is no verified file.
+        /// The session key opened with the key of the verified registration file of a kind; null
+        /// (errCode set) when there is no verified file, which is always so here (see Verify).
         /// </summary>
         public static byte[] CheckRegFile(string kind, byte[] sessionKey, byte[] reserved)
         {
-            if (GetRegFileInfo(kind) == null)
-            {
-                errCode = "RegFileInvalid";
-                return null;
-            }
+            GetRegFileInfo(kind);
+            errCode = "RegFileInvalid";
             return null;
         }
 

@@ -15,7 +15,7 @@ namespace Alritec.Framework.Plugin.Core.Util
     /// </summary>
     public static class ToolUtil
     {
-        private static readonly ILog _logger = LogUtil.GetLogger<PlugIn>();
+        private static readonly ILog _logger = LogManager.GetLogger(typeof(ToolUtil));
         private static readonly Encoding encoding = Encoding.GetEncoding(936);
         private const string DateTimeFormat = "yyyy-MM-dd HH:mm:ss";
 
