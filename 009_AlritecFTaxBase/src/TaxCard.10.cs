@@ -329,7 +329,7 @@ namespace Alritec.FTaxBase
                             {
                                 if (this.TryInitializeCard())
                                 {
-                                    YExGIhedo2 = GetCardType();
+                                    eCardType = GetCardType();
                                     AppLogger.Logger.Warn("读取 - 卡类型 - YExGIhedo2=");
                                     result = IsAlwaysValid();
                                 }

@@ -1,11 +1,3 @@
-using Alritec.EasyQuery.Interface.FormulaDll;
-using Alritec.FMX.Interface.VAT.Light;
-using Alritec.FormulaEngin;
-using Alritec.FormulaEngin.UnitFormulas;
-using Alritec.Framework.Plugin.Core;
-using Alritec.Framework.Service;
-using alritec.fwkp.taxsp;
-using NNPrinterTaxBusiness.UnitFormulas;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

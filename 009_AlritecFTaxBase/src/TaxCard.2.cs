@@ -30,7 +30,7 @@ namespace Alritec.FTaxBase
         {
             // Special invoices are refused when the small-scale flag and this authorisation value
             // are both set. The call then ends with error 1999 before anything is logged or sent.
-            bool isRestrictedSpecial = this.SqDetailList.ISXGM && this.QuotaInfo.AuthFlag == AppResources.ResourceStrings.GetString(5030) && invoiceType == InvoiceType.special;
+            bool isRestrictedSpecial = this.SqDetailList.ISXGM && this.QuotaInfo.QuotaFlag == AppResources.ResourceStrings.GetString(5030) && invoiceType == InvoiceType.special;
             //小规模纳税人开具专用发票受限
             if (isRestrictedSpecial)
             {
@@ -466,16 +466,16 @@ namespace Alritec.FTaxBase
                 object[] array3 = new object[6];
                 array3[0] = invoiceResult.InvDate.ToLongTimeString();
                 array3[1] = this.stateInfo.IsInvEmpty;
-                bool isRepReached;
+                int isRepReached;
                 //货运发票和机动车发票取对应票种的上报状态
                 if (invoiceType == InvoiceType.transportation || invoiceType == InvoiceType.vehiclesales)
-                    isRepReached = this.stateInfo.GetInvTypeState(invoiceType).IsRepTime;
+                    isRepReached = this.stateInfo.GetInvTypeInfo(invoiceType).IsRepTime;
                 else
                     isRepReached = this.stateInfo.IsRepReached;
                 array3[2] = isRepReached;
-                bool isLockReached;
+                int isLockReached;
                 if (invoiceType == InvoiceType.transportation || invoiceType == InvoiceType.vehiclesales)
-                    isLockReached = this.stateInfo.GetInvTypeState(invoiceType).IsLockTime;
+                    isLockReached = this.stateInfo.GetInvTypeInfo(invoiceType).IsLockTime;
                 else
                     isLockReached = this.stateInfo.IsLockReached;
                 array3[3] = isLockReached;

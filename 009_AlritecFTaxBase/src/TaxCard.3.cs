@@ -1,15 +1,4 @@
-using Alritec.BTaxAPI;
-using Alritec.Fwkpzgl.BLL;
-using Alritec.Fwkpzgl.Business;
-using Alritec.Fwkpzgl.ConfigHelper;
-using Alritec.Fwkpzgl.DataBase;
-using Alritec.Fwkpzgl.Model;
-using Alritec.Fwkpzgl.Properties;
-using Alritec.Fwkpzgl.SysConfig;
-using Alritec.Fwkpzgl.Utilities;
-using Alritec.Fwkpzgl.WinFormApp;
 using Newtonsoft.Json;
-using NNErrorQuery;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -276,7 +265,7 @@ namespace Alritec.FTaxBase
 			byte[] bytes2 = BitConverter.GetBytes((ushort)sub);
 			bytes2.CopyTo(array, 1002);
 			LastErrorCode = ExecuteCardCommand(array, responseBuffer);
-			return ParseInvBuf(true);
+			return ParseInvDetail(true);
 		}
 
 		public bool GetFirstOffLineInv(out InvSimpleDetail invSimpleDetail)
@@ -519,7 +508,7 @@ namespace Alritec.FTaxBase
 		public InvDetail GetInvDetail(long index)
 		{
 			AppLogger.Logger.Info(string.Format(AppResources.ResourceStrings.GetString(8418), index));
-			if ((int)customCardType > 0)
+			if ((int)ECardType > 0)
 			{
 				// The index is offset by the base from the last successful GetInvCount. It is
 				// 0-based relative to that month.

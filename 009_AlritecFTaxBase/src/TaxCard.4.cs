@@ -13,7 +13,7 @@ namespace Alritec.FTaxBase
             // Quota entries are keyed by the enum's numeric value as a decimal string, not by its
             // name.
             string key = ((int) invoiceType).ToString();
-            PZSQType type = taxDevPZSQMoneyInfo.GetPZSQ(key);
+            PZSQType type = taxDevPZSQMoneyInfo.GetPZSQType(key);
             // A quota entry wins even when text limits are also set for the same type.
             if (type != null)
             {

@@ -264,8 +264,8 @@ namespace Alritec.FTaxBase
             TaxStatisData taxStatisData = new TaxStatisData();
             for (int num = tstartPeriod; num <= tendPeriod; num++)
             {
-                List<TaxRepCommInfo> repInfos = this.GetPeriodRepInfo(num, tyear);
-                TaxStatisData taxStatisData2 = this.AcqTaxHistStaticsInfo(num, tyear);
+                List<TaxRepCommInfo> repInfos = this.QueryTaxRepCommInfo(tyear, num);
+                TaxStatisData taxStatisData2 = this.AcqTaxHistStaticsInfo(tyear, num);
                 for (int i = 0; i < taxStatisData2.Count; i++)
                 {
                     AppLogger.TraceLog.Info(AppResources.ResourceStrings.GetString(12270) + taxStatisData2[i].InvTypeStr);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using AppLogger;
 using AppResources;
-using rSc6lORHZgTGVWBxLh;
 
 namespace Alritec.FTaxBase
 {
@@ -91,7 +90,7 @@ namespace Alritec.FTaxBase
             }
             catch (Exception ex)
             {
-                Logger.V8lKVjcU2b(ex.ToString());
+                Logger.Error(ex.ToString());
                 // The exception is logged and rethrown; the wait message is still closed in
                 // finally.
                 throw;
@@ -122,7 +121,7 @@ namespace Alritec.FTaxBase
                 List<string> list = new List<string>();
                 // The return command is sent only when the driver is not already in the
                 // dsInvReturn state.
-                if (this.m5RVLolV38() != DrvState.dsInvReturn)
+                if (this.GetDriverState() != DrvState.dsInvReturn)
                 {
                     string s = string.Empty;
                     if (invKind == Strings.tPlKJsqhDr(5036))
@@ -155,7 +154,7 @@ namespace Alritec.FTaxBase
                 }
                 // In the dsInvReturn state the parameter list is rebuilt, but no further command
                 // is sent with it here.
-                if (this.m5RVLolV38() == DrvState.dsInvReturn)
+                if (this.GetDriverState() == DrvState.dsInvReturn)
                 {
                     list.Clear();
                     list.Add(Strings.tPlKJsqhDr(12308));
@@ -171,7 +170,7 @@ namespace Alritec.FTaxBase
             }
             catch (Exception ex)
             {
-                Logger.V8lKVjcU2b(ex.ToString());
+                Logger.Error(ex.ToString());
                 // Any failure, including a bad index, is logged and reported as false instead of
                 // being thrown.
                 result = false;
@@ -265,11 +264,11 @@ namespace Alritec.FTaxBase
             try
             {
                 PasswordMaintainer passwordMaintainer = new PasswordMaintainer();
-                result = passwordMaintainer.YOwbmJQghO(password, newPassword, reset);
+                result = passwordMaintainer.Maintain(password, newPassword, reset);
             }
             catch (Exception ex)
             {
-                Logger.V8lKVjcU2b(ex.ToString());
+                Logger.Error(ex.ToString());
                 throw;
             }
             return result;
@@ -310,8 +309,8 @@ namespace Alritec.FTaxBase
             // Only command code 1 passes the successful reply to further processing.
             if (this.RetCode == 0 && commandCode == 1)
             {
-                Logger.tSXKqiJJLP(Strings.tPlKJsqhDr(12864));
-                this.JLpVienLAB(this.responseBuffer);
+                Logger.Info(Strings.tPlKJsqhDr(12864));
+                this.ParseCardInfo(this.responseBuffer);
             }
             return this.RetCode;
         }

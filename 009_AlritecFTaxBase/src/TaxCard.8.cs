@@ -15,7 +15,7 @@ namespace Alritec.FTaxBase
                 return;
             }
             this.pendingItems = null;
-            this.IsRalvoniaKey();
+            this.IsAisionKey();
             this.RegisteredTaxCode = "";
             int limitExponent = result[0] - 46;
             AppLogger.Logger.Info(AppResources.ResourceStrings.Get(12888) + limitExponent.ToString());
@@ -68,7 +68,7 @@ namespace Alritec.FTaxBase
             {
                 this.rawInvoiceInfo = this.rawInvoiceInfo.PadRight(10, ' ') + AppResources.ResourceStrings.Get(13230);
             }
-            if (this.ralvoniaKeyVerified)
+            if (this.aisionKeyVerified)
             {
                 AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(13236) + this.stateInfo.CompanyAuth);
                 string str = this.rawInvoiceInfo.Substring(0, 10);
@@ -615,7 +615,7 @@ namespace Alritec.FTaxBase
                                         simpleRateType.Rate = simpleRate;
                                         pzsqType.TaxRate.Add(simpleRateType);
                                     }
-                                    if (!this.ralvoniaKeyVerified)
+                                    if (!this.aisionKeyVerified)
                                     {
                                         this.QuotaInfo.PZSQType.Add(pzsqType);
                                     }
@@ -657,7 +657,7 @@ namespace Alritec.FTaxBase
             }
             AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(15092) + this.QuotaInfo.IndustryFlag);
             this.QuotaInfo.IndustryFlag2 = Encoding.ASCII.GetString(result, 4341, 1);
-            if (this.ralvoniaKeyVerified)
+            if (this.aisionKeyVerified)
             {
                 this.QuotaInfo.IndustryFlag3 = AppResources.ResourceStrings.Get(5030);
                 this.QuotaInfo.CPYBZ = AppResources.ResourceStrings.Get(5030);
@@ -760,7 +760,7 @@ namespace Alritec.FTaxBase
                     if (isNew)
                     {
                         AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(15418));
-                        if (this.ralvoniaKeyVerified)
+                        if (this.aisionKeyVerified)
                         {
                             AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(15440));
                             if (quota.invType == InvoiceType.common || quota.invType == InvoiceType.volticket || quota.invType == InvoiceType.Electronic)
@@ -901,7 +901,7 @@ namespace Alritec.FTaxBase
                     }
                 }
             }
-            if (this.ralvoniaKeyVerified && this.taxRateAuth.TaxRateTax.Contains(simpleRate))
+            if (this.aisionKeyVerified && this.taxRateAuth.TaxRateTax.Contains(simpleRate))
             {
                 this.taxRateAuth.TaxRateTax.Remove(simpleRate);
             }

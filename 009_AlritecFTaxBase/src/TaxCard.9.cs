@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Alritec.FTaxBase.Interface;
-using Alritec.TaxCardClient;
-using KPFramework.DataType;
-using KPFramework.Log;
+using AppLogger;
 
 namespace Alritec.FTaxBase
 {
@@ -238,7 +235,7 @@ namespace Alritec.FTaxBase
 			}
 			catch (Exception ex)
             {
-				TraceLog.LogError(ex.ToString());
+				TraceLog.Error(ex.ToString());
 				return false;
 			}
 			finally
@@ -270,9 +267,9 @@ namespace Alritec.FTaxBase
 			if (GetDriverState() == DrvState.dsOpen)
 			{
 				rb = BuildCommandPacket(16, 0, null);
-                TraceLog.LogDebug("开始分包解析");
+                TraceLog.Debug("开始分包解析");
 				LastErrorCode = ExecuteCardCommand(rb, responseBuffer);
-                TraceLog.LogDebug("完成解析");
+                TraceLog.Debug("完成解析");
 				if (RetCode == 0)
 				{
 					stateInfo.IsInvEmpty = responseBuffer[0];
@@ -283,12 +280,12 @@ namespace Alritec.FTaxBase
 					stateInfo.IsWithChild = responseBuffer[5];
 					stateInfo.MajorVersion = responseBuffer[6];
 					stateInfo.MinorVersion = responseBuffer[7];
-                    TraceLog.LogDebug(string.Format("c.解析税控盘.1.\t {0},{1},{2}",
+                    TraceLog.Debug(string.Format("c.解析税控盘.1.\t {0},{1},{2}",
 					                                   stateInfo.IsRepReached, stateInfo.IsMainMachine, stateInfo.MachineNumber));
 					stateInfo.LockedDays = responseBuffer[8];
 					stateInfo.ICCardNo = responseBuffer[9];
-                    TraceLog.LogDebug("c.解析税控盘.2. 税控IC卡编号\t" + stateInfo.ICCardNo);
-				    TraceLog.LogDebug("c.解析税控盘.3. 机器编号\t" + Machine);
+                    TraceLog.Debug("c.解析税控盘.2. 税控IC卡编号\t" + stateInfo.ICCardNo);
+				    TraceLog.Debug("c.解析税控盘.3. 机器编号\t" + Machine);
 					stateInfo.ICBuyInv = responseBuffer[10];
 					stateInfo.ICRepInfo = responseBuffer[11];
 					stateInfo.ICRetInv = responseBuffer[12];
@@ -326,7 +323,7 @@ namespace Alritec.FTaxBase
 					{
 						buf[i] = responseBuffer[i + 39];
 					}
-                    TraceLog.LogDebug("c.解析税控盘.6. 24个发票种类信息in buf: \t" + BitConverter.ToString(buf));
+                    TraceLog.Debug("c.解析税控盘.6. 24个发票种类信息in buf: \t" + BitConverter.ToString(buf));
 
 					int count = 0;
 					// The list is rebuilt on every successful read. Only records whose type code
@@ -341,12 +338,12 @@ namespace Alritec.FTaxBase
 		                    (ito.InvType == 51 || ito.InvType == 41) ||
 		                    ito.InvType == 42)
 						{
-		                    TraceLog.LogDebug("\t.c.解析.7. 发票种类循环" + ito.InvType);
+		                    TraceLog.Debug("\t.c.解析.7. 发票种类循环" + ito.InvType);
 							ito.IsRepTime = buf[num2 + 1];
 							ito.IsLockTime = buf[num2 + 2];
 							ito.ICRepInfo = buf[num2 + 3];
 							ito.ICRepDone = buf[num2 + 4];
-		                    TraceLog.LogDebug(string.Format("\t.c.解析.8. IsRepTime: {0},IsLockTime:{1}, InvType{2}",
+		                    TraceLog.Debug(string.Format("\t.c.解析.8. IsRepTime: {0},IsLockTime:{1}, InvType{2}",
 						                     ito.IsRepTime, ito.IsLockTime , ito.InvType));
 							ito.ICBuyInv = buf[num2 + 5];
 							ito.ICRetInv = buf[num2 + 6];
@@ -393,8 +390,8 @@ namespace Alritec.FTaxBase
 		            // 208-byte type block, and is added to the low byte from offset 4. For
 		            // example, a high byte of 1 and a low byte of 5 give 256 + 5 = 261.
 		            ushort pan = Convert.ToUInt16(responseBuffer[1000] * 256);
-		            TraceLog.LogDebug("c.解析税控盘.9. 中间获取\t" + BitConverter.ToString(responseBuffer, 1000, 1));
-		            TraceLog.LogDebug("c.解析税控盘.9. 最后获取\t" + pan);
+		            TraceLog.Debug("c.解析税控盘.9. 中间获取\t" + BitConverter.ToString(responseBuffer, 1000, 1));
+		            TraceLog.Debug("c.解析税控盘.9. 最后获取\t" + pan);
 					stateInfo.MachineNumber = Convert.ToUInt16(stateInfo.MachineNumber + pan);
 					// Only a machine flagged as non-main uses its machine number as the slot. A
 					// main machine always uses slot 0.
@@ -406,19 +403,19 @@ namespace Alritec.FTaxBase
 					{
 						SlotIndex = 0;
 					}
-				    TraceLog.LogDebug(string.Format("c.解析税控盘.10. {0}-{1}-{2}.", stateInfo.IsMainMachine, SlotIndex, stateInfo.MachineNumber));
+				    TraceLog.Debug(string.Format("c.解析税控盘.10. {0}-{1}-{2}.", stateInfo.IsMainMachine, SlotIndex, stateInfo.MachineNumber));
 				}
 			}
 
 			// These lookups and logs run even when the card is not open or the read failed, so
 			// they report whatever state was cached before.
 			var us = stateInfo.GetInvTypeInfo(InvoiceType.transportation);
-            TraceLog.LogDebug(string.Format("服务单位交通运输申报起期{0},服务单位交通运输申报止期{1},锁定日期{2}",
+            TraceLog.Debug(string.Format("服务单位交通运输申报起期{0},服务单位交通运输申报止期{1},锁定日期{2}",
                                                         us.LastRepDate,
                                                         us.NextRepDate, us.LockedDate));
 
             var us2 = stateInfo.GetInvTypeInfo(InvoiceType.vehiclesales);
-            TraceLog.LogDebug(string.Format("服务单位机动车发票申报起期{0},服务单位机动车发票申报止期{1},锁定日期{2}",
+            TraceLog.Debug(string.Format("服务单位机动车发票申报起期{0},服务单位机动车发票申报止期{1},锁定日期{2}",
                                                         us2.LastRepDate,
                                                         us2.NextRepDate, us2.LockedDate));
 			return stateInfo;
@@ -514,7 +511,7 @@ namespace Alritec.FTaxBase
 		{
 			// A positive cardKind means the caller passes a relative number, which is shifted by
 			// invCountBase before it is sent to the card.
-			if (cardKind > 0)
+			if ((int)ECardType > 0)
 			{
 				i64InvNo += invCountBase;
 			}
@@ -544,12 +541,12 @@ namespace Alritec.FTaxBase
 				list.Add(text);
 				byte[] buff = BuildCommandPacket(funcId, subFuncId, list);
 				LastErrorCode = ExecuteCardCommand(buff, responseBuffer);
-				InvDetail invDetail = ParseInvoiceDetail(true);
+				InvDetail invDetail = ParseInvDetail(true);
 				result = invDetail;
 			}
 			catch (Exception ex)
 			{
-				TraceLog.LogError(ex.ToString());
+				TraceLog.Error(ex.ToString());
 				throw;
 			}
 			return result;
@@ -562,15 +559,15 @@ namespace Alritec.FTaxBase
 			{
 				List<string> list = new List<string>();
                 list.Add(i64InvNo.ToString());
-                TraceLog.LogDebug("a.获取invdetial对象");
+                TraceLog.Debug("a.获取invdetial对象");
 				byte[] buff = BuildCommandPacket(4, 2, list);
-                TraceLog.LogDebug("b.获取invdetial对象结束");
-                TraceLog.LogDebug("c.获取invdetial对象");
+                TraceLog.Debug("b.获取invdetial对象结束");
+                TraceLog.Debug("c.获取invdetial对象");
 				LastErrorCode = ExecuteCardCommand(buff, responseBuffer);
-				TraceLog.LogDebug("d.解析其他信息");
-				TraceLog.LogDebug("d.开始解析发票明细");
-				InvDetail invDetail = ParseInvoiceDetail(blFlush);
-				TraceLog.LogDebug("e.获取invdetial对象结束");
+				TraceLog.Debug("d.解析其他信息");
+				TraceLog.Debug("d.开始解析发票明细");
+				InvDetail invDetail = ParseInvDetail(blFlush);
+				TraceLog.Debug("e.获取invdetial对象结束");
 				// Extra key and query data is read only during a flush while busy. Which read is
 				// used depends on the card readiness flag: one reads by invoice number, the other
 				// by invoice date.
@@ -590,7 +587,7 @@ namespace Alritec.FTaxBase
 			}
 			catch (Exception ex)
 			{
-				TraceLog.LogError(ex.ToString());
+				TraceLog.Error(ex.ToString());
 				throw;
 			}
 			return result;

@@ -1,8 +1,6 @@
-using Alritec.FPrint4Box;
 using AppLogger;
 using AppResources;
 using CardDriverApi;
-using nHuscYsTYHf32Y7lT9;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

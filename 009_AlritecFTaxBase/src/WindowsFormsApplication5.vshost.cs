@@ -16,7 +16,7 @@ namespace Alritec.FTaxBase {
 		/// when an earlier error is still set, and empty when the card reports an error.
 		/// </summary>
 		public string CreateInvCipher(string buyerTaxCode, double amount, double taxRate, double taxAmount, string buyerInfo, string sellerTaxCode, byte[] extraData, InvoiceType invoiceType, object[] options, object[] reserved) {
-			if (this.SqDetailList.ISXGM && this.QuotaInfo.InvKind == AppResources.ResourceStrings.GetString(5030) && invoiceType == InvoiceType.special) {
+			if (this.SqDetailList.ISXGM && this.QuotaInfo.QuotaFlag == AppResources.ResourceStrings.GetString(5030) && invoiceType == InvoiceType.special) {
 				this.LastErrorCode = 1999;
 				return "";
 			}

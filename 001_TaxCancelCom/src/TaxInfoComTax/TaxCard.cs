@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 
-namespace TaxInfoComTax
+namespace Alritec.FTaxBase
 {
     /// <summary>
     /// Values follow declaration order from 0 to 7. Inserting or reordering members changes the
-    /// numbers that stored or exchanged values map to.
+    /// numbers that stored or exchanged values map to. The kinds after Other are the later
+    /// devices TaxCard compares with >= (tctPlain/tctGeneral, tctiTaxSK, ctCIIC, Backup); the
+    /// names at the end are the ones CreateInstance's callers use.
     /// </summary>
     public enum CTaxCardType
     {
@@ -18,7 +20,21 @@ namespace TaxInfoComTax
         tctBizCommerce,
         tctCommonInv,
         tctMultiInv,
-        const_7
+        Other,
+        tctPlain,
+        tctiTaxSK,
+        ctCIIC,
+        Backup,
+
+        tctGeneral = tctPlain,
+        CT_Invoice = tctAddedTax,
+        TAXCARD = tctAddedTax,
+        EnumTaxCardVATOut = tctAddedTax,
+        STExport = tctAddedTax,
+        CTAXCARDTYPE_CORP = tctAddedTax,
+        tctAddedInvoice = tctAddedTax,
+        InvoiceM = tctAddedTax,
+        TaxDisk = tctiTaxSK
     }
 
 
@@ -27,7 +43,7 @@ namespace TaxInfoComTax
     /// DateTime.MinValue) unless set from inside this class. retCode, retSubCode and internalFlag
     /// are internal and can also be set from this assembly.
     /// </summary>
-    public class TaxCard
+    public partial class TaxCard
     {
         internal bool internalFlag;
         private bool reservedFlagA;
@@ -40,7 +56,6 @@ namespace TaxInfoComTax
         private bool booleanValue;
         private bool reservedFlagD;
         private byte[] rawData;
-        private CTaxCardType cardType;
         private DateTime reservedDateA;
         private DateTime reservedDateB;
         private DateTime cardBeginDate;
@@ -55,7 +70,6 @@ namespace TaxInfoComTax
         private int reservedIntB;
         private int machine;
         private int reservedIntC;
-        internal int retCode;
         internal int retSubCode;
         private int caErrorCode;
         private long reservedLongA;
@@ -96,7 +110,6 @@ namespace TaxInfoComTax
         private string certPassword;
         private string reservedTextB;
         private string taxCode;
-        private string companyName;
         private string bankAccount;
         private string address;
         private static TaxCard instance = null;
@@ -213,15 +226,15 @@ namespace TaxInfoComTax
         {
             get
             {
-                if (this.retCode == -1111)
-                    return "CA_" + Math.Abs(this.retCode).ToString();
-                if (this.retCode == -1112)
+                if (this.LastErrorCode == -1111)
+                    return "CA_" + Math.Abs(this.LastErrorCode).ToString();
+                if (this.LastErrorCode == -1112)
                     return "CA_" + this.caErrorCode.ToString();
-                if (this.retCode.ToString().StartsWith("777777"))
+                if (this.LastErrorCode.ToString().StartsWith("777777"))
                     return "CA_" + this.caErrorCode.ToString();
                 if (this.retSubCode != -1)
-                    return "TCD_" + this.retCode.ToString() + "_" + this.retSubCode.ToString();
-                return "TCD_" + this.retCode.ToString() + "_" + " ";
+                    return "TCD_" + this.LastErrorCode.ToString() + "_" + this.retSubCode.ToString();
+                return "TCD_" + this.LastErrorCode.ToString() + "_" + " ";
             }
         }
         public string FXSJDZ
@@ -367,11 +380,11 @@ namespace TaxInfoComTax
         {
             get
             {
-                return this.retCode;
+                return this.LastErrorCode;
             }
             set
             {
-                this.retCode = value;
+                this.LastErrorCode = value;
             }
         }
         public string SoftVersion
