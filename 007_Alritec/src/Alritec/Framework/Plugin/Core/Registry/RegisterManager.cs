@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using log4net;
+using Alritec.FTaxBase;
 using Alritec.Framework.Plugin.Core.Util;
 
 namespace Alritec.Framework.Plugin.Core.Registry
@@ -22,11 +23,8 @@ namespace Alritec.Framework.Plugin.Core.Registry
             get { return PropertyUtil.GetValue("RegFilePath", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RegFile")); }
         }
 
-        /// <summary>
-        /// The verified registration files of the tax card's holder, sorted by their stop date
-        /// (the caller checks the dates again against the card's clock).
-        /// </summary>
-        public static RegFileSetupResult SetupRegFile(object taxCard)
+        /// <summary>The verified registration files, sorted by their stop date against the card's clock.</summary>
+        public static RegFileSetupResult SetupRegFile(TaxCard taxCard)
         {
             RegFileSetupResult result = new RegFileSetupResult();
             if (!Directory.Exists(RegFilePath))
@@ -40,7 +38,7 @@ namespace Alritec.Framework.Plugin.Core.Registry
                 {
                     continue;
                 }
-                if (new string(info.FileContent.StopDate).CompareTo(DateTime.Today.ToString("yyyyMMdd")) < 0)
+                if (new string(info.FileContent.StopDate).CompareTo(taxCard.GetCardClock().ToString("yyyyMMdd")) < 0)
                 {
                     result.OutOfDateRegFiles.Add(info);
                 }
