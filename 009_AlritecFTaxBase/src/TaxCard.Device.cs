@@ -43,7 +43,6 @@ namespace Alritec.FTaxBase
             InvStock = new List<InvVolumeApp>();
             extendedParams = new Dictionary<string, string>();
             DeviceCode = ConfigurationManager.AppSettings["TaxDeviceCode"] ?? "";
-            ServerAddress = ConfigurationManager.AppSettings["SignServerAddress"] ?? "";
             SignServerType = CommonTool.GetInvSignServer();
             cardNumber = "";
             RegisteredTaxCode = "";
@@ -244,8 +243,9 @@ namespace Alritec.FTaxBase
         /// <summary>
         /// Reads the invoice the last command left in the reply: [0] type, [1..20] invoice code,
         /// [21..24] number, [25..31] date (AcqTaxDateTime, 7 bytes), [32..39] amount, [40..47] tax,
-        /// [48..55] tax rate, [56] cancel flag, [57] reporting period, [58..59] length of the
-        /// stored invoice bytes that follow from 60.
+        /// [48..55] tax rate, [56] cancel flag, [57] reporting period, [58..61] index,
+        /// [62..65] sequence number, [66..72] void time, then the signature and the stored
+        /// invoice bytes, each with a 16-bit length in front.
         /// </summary>
         private InvDetail ParseInvDetail(bool flush)
         {
@@ -263,8 +263,17 @@ namespace Alritec.FTaxBase
             detail.TaxClass = BitConverter.ToDouble(responseBuffer, 48);
             detail.CancelFlag = responseBuffer[56] != 0;
             detail.InvRepPeriod = responseBuffer[57];
-            int length = BitConverter.ToUInt16(responseBuffer, 58);
-            detail.OldTypeCode = CommonTool.GetSubArray(responseBuffer, 60, length);
+            detail.Index = BitConverter.ToUInt32(responseBuffer, 58).ToString();
+            detail.InvSqeNo = BitConverter.ToUInt32(responseBuffer, 62).ToString();
+            if (detail.CancelFlag)
+            {
+                detail.WasteTime = CommonTool.AcqTaxDateTime(responseBuffer, 66, 7, 2);
+            }
+            int signLength = BitConverter.ToUInt16(responseBuffer, 73);
+            detail.SignBuffer = CommonTool.GetSubArray(responseBuffer, 75, signLength);
+            int length = BitConverter.ToUInt16(responseBuffer, 75 + signLength);
+            detail.OldTypeCode = CommonTool.GetSubArray(responseBuffer, 77 + signLength, length);
+            detail.OldInvNo = Convert.ToBase64String(detail.OldTypeCode);
             return detail;
         }
 
@@ -340,8 +349,8 @@ namespace Alritec.FTaxBase
         }
 
         /// <summary>
-        /// The reporting (copy-tax) dates of an invoice type (0 = the card's own): each as
-        /// "yyyyMMdd", from a 16-bit count and 8-byte ASCII dates.
+        /// The reporting dates of an invoice type (0 = the card's own): last copy-tax date, then
+        /// the lock date, each "yyyy-MM-dd", from a 16-bit count and 10-byte ASCII dates.
         /// </summary>
         public List<string> GetCSDate(int invType)
         {
@@ -353,7 +362,7 @@ namespace Alritec.FTaxBase
                 int count = BitConverter.ToUInt16(responseBuffer, 0);
                 for (int i = 0; i < count; i++)
                 {
-                    list.Add(Encoding.ASCII.GetString(responseBuffer, 2 + i * 8, 8));
+                    list.Add(Encoding.ASCII.GetString(responseBuffer, 2 + i * 10, 10));
                 }
             }
             return list;
@@ -367,9 +376,11 @@ namespace Alritec.FTaxBase
             return ParseInvDetail(true);
         }
 
-        public InvDetail QueryInvInfo(string invCode, int invNo, string invIndex, string invSeqNo)
+        /// <summary>The same read for the issuing terminal machine; the result is ErrCode.</summary>
+        public string QueryInvInfo(string invCode, int invNo, string invIndex, string invSeqNo, DateTime invDate, out InvDetail invDetail, int machine)
         {
-            return QueryInvInfo(invCode, invNo, invIndex, invSeqNo, DateTime.MinValue);
+            invDetail = QueryInvInfo(invCode, invNo, invIndex, invSeqNo, invDate);
+            return ErrCode;
         }
 
         /// <summary>The company information block the card keeps (cmd 21 "CompanyInfo"): length-prefixed bytes.</summary>

@@ -101,6 +101,11 @@ namespace Alritec.FTaxBase
         public double Tax;
         public double TaxClass;
         public bool CancelFlag;
+        public string Index;
+        public string InvSqeNo;
+        public DateTime WasteTime;
+        public byte[] SignBuffer;
+        public string OldInvNo;
         public int InvRepPeriod;
         public ulong KeyFlagNo;
         public long InvQryNo;
@@ -330,9 +335,9 @@ namespace Alritec.FTaxBase
     /// <summary>The card's state (ReadTaxState, cmd 16, and ParseCardInfo).</summary>
     public class TaxStateInfo
     {
-        public string TaxCode;
-        public string DriverVersion;
-        public string CompanyAuth;
+        public string TaxCode = "";
+        public string DriverVersion = "";
+        public string CompanyAuth = "";
         public long InvLimit;
         public ushort IsInvEmpty;
         public ushort IsRepReached;

@@ -61,14 +61,12 @@ namespace Alritec.FTaxBase
         private DateTime cardBeginDate;
         private DateTime reservedDateC;
         private DateTime lastRepDate;
-        private DateTime taxClock;
         private DateTime repDate;
         private DateTime reservedDateD;
         private Dictionary<string, string> settings;
         private IntPtr handle;
         private int reservedIntA;
         private int reservedIntB;
-        private int machine;
         private int reservedIntC;
         internal int retSubCode;
         private int caErrorCode;
@@ -109,7 +107,6 @@ namespace Alritec.FTaxBase
         private string reservedTextN;
         private string certPassword;
         private string reservedTextB;
-        private string taxCode;
         private string bankAccount;
         private string address;
         private static TaxCard instance = null;
@@ -294,7 +291,7 @@ namespace Alritec.FTaxBase
                 // taxCode must be non-null. Both conditions are needed: characters 6 to 11 must be
                 // "999999", as in "110101999999000", and the company name must match the fixed
                 // text exactly.
-                if (this.taxCode.Length >= 12 && this.taxCode.Substring(6, 6) == "999999")
+                if (this.stateInfo.TaxCode.Length >= 12 && this.stateInfo.TaxCode.Substring(6, 6) == "999999")
                     return this.companyName == "航信培训企业";
                 return false;
             }
@@ -334,7 +331,7 @@ namespace Alritec.FTaxBase
         {
             get
             {
-                return this.machine;
+                return this.stateInfo.MachineNumber;
             }
         }
         public string OldTaxCode
@@ -419,28 +416,28 @@ namespace Alritec.FTaxBase
             get
             {
                 // Read from taxClock, not from the local system clock.
-                return this.taxClock.Month;
+                return this.cardClockTime.Month;
             }
         }
         public int SysYear
         {
             get
             {
-                return this.taxClock.Year;
+                return this.cardClockTime.Year;
             }
         }
         public DateTime TaxClock
         {
             get
             {
-                return this.taxClock;
+                return this.cardClockTime;
             }
         }
         public string TaxCode
         {
             get
             {
-                return this.taxCode;
+                return this.stateInfo.TaxCode;
             }
         }
         public int TaxDay
