@@ -455,8 +455,8 @@ namespace Alritec.FTaxBase
 		public string GetInvControlNum()
 		{
 			LastErrorCode = 0;
-			AppLogger.Logger.Info(AppResources.ResourceStrings.GetString(8140) + cardSerial);
-			return cardSerial;
+			AppLogger.Logger.Info(AppResources.ResourceStrings.GetString(8140) + cardNumber);
+			return cardNumber;
 		}
 
 		public string GetInvControlNum(out string psCheckCode, int SubID = 0)

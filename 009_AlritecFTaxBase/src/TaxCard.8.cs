@@ -48,10 +48,9 @@ namespace Alritec.FTaxBase
             int deviceCodeLength = (int)result[46];
             if (deviceCodeLength > 0)
             {
-                this.logPath = Encoding.GetEncoding(AppResources.ResourceStrings.Get(1336)).GetString(result, 47, deviceCodeLength).Trim();
+                this.DeviceCode = Encoding.GetEncoding(AppResources.ResourceStrings.Get(1336)).GetString(result, 47, deviceCodeLength).Trim();
             }
-            AppLogger.Logger.Info(string.Format(AppResources.ResourceStrings.Get(13158), deviceCodeLength.ToString(), this.logPath));
-            long value = Convert.ToInt64(this.cardClockTime.ToString(AppResources.ResourceStrings.Get(13210)));
+            AppLogger.Logger.Info(string.Format(AppResources.ResourceStrings.Get(13158), deviceCodeLength.ToString(), this.DeviceCode));
             this.LastCheckDate = CommonTool.AcqTaxDateTime(result[155], result[156], result[157], result[158], result[159], result[160], 0);
             this.stateInfo.TutorialFlag = result[162];
             this.stateInfo.BigAmountInvCount = (int)result[163];

@@ -395,10 +395,10 @@ namespace Alritec.FTaxBase
             return CommonTool.GetSubArray(responseBuffer, 2, BitConverter.ToUInt16(responseBuffer, 0));
         }
 
-        /// <summary>The 4-byte file hash record the card keeps (cmd 35 "[2018]").</summary>
+        /// <summary>The 4-byte file hash record the card keeps (cmd 21 "FileHash").</summary>
         public byte[] ReadFileHash()
         {
-            byte[] packet = BuildCommandPacket(35, 0, new List<string> { "[2018];", "4" });
+            byte[] packet = BuildCommandPacket(21, 0, new List<string> { "FileHash" });
             LastErrorCode = ExecuteCardCommand(packet, responseBuffer);
             byte[] hash = CommonTool.GetSubArray(responseBuffer, 0, 4);
             recordCheck = BitConverter.ToString(hash).Replace("-", "");
@@ -407,8 +407,8 @@ namespace Alritec.FTaxBase
 
         public void WriteFileHash(byte[] hash)
         {
-            List<string> list = new List<string> { "[2018];", hash.Length.ToString() };
-            byte[] packet = BuildCommandPacket(35, 1, list);
+            List<string> list = new List<string> { "FileHash", hash.Length.ToString() };
+            byte[] packet = BuildCommandPacket(21, 1, list);
             hash.CopyTo(packet, PayloadOffset);
             LastErrorCode = ExecuteCardCommand(packet, responseBuffer);
             if (RetCode == 0)

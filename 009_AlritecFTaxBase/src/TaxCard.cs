@@ -187,8 +187,6 @@ namespace Alritec.FTaxBase
 
 		private string CurrentInvCode;
 
-		private string cardSerial;
-
 		private string volumeNo;
 
 		private string startNo;
@@ -200,8 +198,6 @@ namespace Alritec.FTaxBase
 		private string pubKeyHex;
 
 		private string DeviceCode;
-
-		private string logPath;
 
 		private string xmlPath;
 

@@ -130,7 +130,8 @@ namespace Alritec.FTaxBase
     }
 
     /// <summary>
-    /// The oil stock kept on the card: "SLLSH;code=value;code=value..." in ASCII/GBK bytes.
+    /// The oil stock kept on the card: the text "SLLSH;code=value;code=value..." (UTF-8), ended
+    /// by the end of the data, a zero or an erased (0xFF) byte.
     /// </summary>
     public class OilInventory
     {
@@ -139,7 +140,16 @@ namespace Alritec.FTaxBase
 
         public OilInventory(byte[] data)
         {
-            string[] parts = Encoding.UTF8.GetString(data).TrimEnd('\0').Split(';');
+            if (data == null)
+            {
+                return;
+            }
+            int end = 0;
+            while (end < data.Length && data[end] != 0 && data[end] != 0xFF)
+            {
+                end++;
+            }
+            string[] parts = Encoding.UTF8.GetString(data, 0, end).Split(';');
             SLLSH = parts[0];
             for (int i = 1; i < parts.Length; i++)
             {
