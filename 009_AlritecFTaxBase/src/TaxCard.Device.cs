@@ -42,6 +42,7 @@ namespace Alritec.FTaxBase
             taxRateAuthBackup = new TaxRateAuthorize();
             InvStock = new List<InvVolumeApp>();
             extendedParams = new Dictionary<string, string>();
+            logBuilder = new StringBuilder();
             DeviceCode = ConfigurationManager.AppSettings["TaxDeviceCode"] ?? "";
             SignServerType = CommonTool.GetInvSignServer();
             cardNumber = "";

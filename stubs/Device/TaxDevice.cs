@@ -61,6 +61,7 @@ namespace Stubs.Device
         public string LastReport;
         public string LockDate;
         public string Oil;
+        public string BspOil;
         public List<StockVolume> Stock = new List<StockVolume>();
         public List<StockVolume> Purchases = new List<StockVolume>();
     }
@@ -124,7 +125,8 @@ namespace Stubs.Device
             device.Clock = DateTime.Parse(device.Data.Clock);
             device.LastReport = DateTime.Parse(device.Data.LastReport);
             device.LockDate = DateTime.Parse(device.Data.LockDate);
-            device.files["[1801]"] = Encoding.UTF8.GetBytes(device.Data.Oil ?? "");
+            device.files["[2018]"] = Encoding.UTF8.GetBytes(device.Data.Oil ?? "");
+            device.files["[1801]"] = Encoding.UTF8.GetBytes(device.Data.BspOil ?? "");
             current = device;
             return device;
         }
@@ -646,21 +648,25 @@ namespace Stubs.Device
             return Ok;
         }
 
-        /// <summary>The device's storage files (cmd 35): oil stock read by "[2018]"/"[1801]", written by "[1797]"/"[1E04]".</summary>
+        /// <summary>
+        /// The device's storage files (cmd 35): its own oil stock, read by "[2018]" and written by
+        /// "[1797]"/"[1E04]", and the report disk's (BSP) oil stock, read by "[1801]" and written by "[200C]".
+        /// </summary>
         private int Storage(byte[] packet, List<string> p, byte[] r)
         {
             string tag = p[0].Substring(0, 6);
             switch (tag)
             {
                 case "[2018]":
+                    return Block(files["[2018]"], r);
                 case "[1801]":
                     return Block(files["[1801]"], r);
                 case "[1797]":
                 case "[1E04]":
-                    files["[1801]"] = Sub(packet, 1000, int.Parse(p[1]));
+                    files["[2018]"] = Sub(packet, 1000, int.Parse(p[1]));
                     return Ok;
                 case "[200C]":
-                    files[tag] = Sub(packet, 1000, int.Parse(p[1]));
+                    files["[1801]"] = Sub(packet, 1000, int.Parse(p[1]));
                     return Ok;
                 default:
                     return UnknownCommand;

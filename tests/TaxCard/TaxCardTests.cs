@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Text;
 using Alritec.Framework.Plugin.Core;
 using Alritec.FTaxBase;
 using Stubs.Device;
@@ -27,10 +29,98 @@ namespace Tests.TaxCard
         public void OpenReadsTheCardAndCloseEndsTheSession()
         {
             Assert.Equal(DrvState.dsOpen, card.GetDriverState());
-            Assert.Equal(device.Data.TaxCode, card.TaxCode);
-            Assert.Equal("Test Trading Co.", card.Corporation);
+            Assert.Equal(0, card.RetCode);
             Assert.True(card.TaxCardClose());
             Assert.Equal(DrvState.dsClose, card.GetDriverState());
+        }
+
+        [Fact]
+        public void ReadsStateClockTaxpayerAndQuota()
+        {
+            TaxStateInfo state = card.GetStateInfo(false);
+            Assert.Equal(5, state.InvTypeInfo.Count);
+            Assert.Equal(1, state.IsRepReached);
+            Assert.Equal(device.Clock, card.GetCardClock());
+            Assert.Equal("110101200012345678", card.TaxCode);
+            Assert.Equal("Test Trading Co.", card.Corporation);
+            Assert.Equal(0, card.Machine);
+            Assert.Equal(100000, card.StateInfo.InvLimit);
+            Assert.Equal("1", card.SQInfo.NSRXZ);
+            Assert.Equal(72u, card.SQInfo.LXKPTIME);
+        }
+
+        [Fact]
+        public void ReadsTheCurrentInvoiceCodeAndNumber()
+        {
+            card.GetCurrentInvCode(InvoiceType.special, 0, out InvCodeNum code);
+            Assert.Equal("1100241130", code.InvTypeCode);
+            Assert.Equal("00001001", code.InvNum);
+            Assert.Equal("1050", code.EndNum);
+        }
+
+        [Fact]
+        public void ReadsReturnsAndAllotsInvoiceStock()
+        {
+            Assert.Equal(2, card.GetInvStock().Count);
+            Assert.True(card.InvReturn(1, AppResources.Strings.tPlKJsqhDr(5036)));
+            Assert.Single(card.GetInvStock());
+            Assert.True(card.InvAllot(0, "1100241131", 5001, ""));
+            List<InvVolumeApp> stock = card.GetInvStock();
+            Assert.Equal("1100241131", stock[1].TypeCode);
+            Assert.Equal(25u, stock[1].Number);
+        }
+
+        [Fact]
+        public void IssuesAnInvoiceAndReadsItBack()
+        {
+            card.GetCurrentInvCode(InvoiceType.special, 0, out InvCodeNum code);
+            string cipher = card.CreateInvCipher("110108000000001", 100.0, 0.13, 13.0, "Buyer Ltd.", code.InvTypeCode, null, InvoiceType.special, null, null);
+            InvoiceResult result = card.CreateInvoice(code.InvNum, 100.0, 0.13, 13.0, "110108000000001", code.InvTypeCode, null,
+                InvoiceType.special, Encoding.UTF8.GetBytes("1|pen|10|10.00"), "pen", "", null, null);
+            Assert.Equal(0, card.RetCode);
+            Assert.Equal(cipher, result.InvCipher);
+            Assert.Equal("1", result.InvIndex);
+
+            InvDetail detail = card.QueryInvInfo(code.InvTypeCode, 1001, result.InvIndex, result.InvSeqNo, result.InvDate);
+            Assert.Equal(100.0, detail.Amount);
+            Assert.Equal(13.0, detail.Tax);
+            Assert.Equal(result.InvVerify, Encoding.ASCII.GetString(detail.SignBuffer));
+            Assert.Equal(1001u, card.GetInvDetail(0).InvNo);
+        }
+
+        [Fact]
+        public void ReportsAndTotalsTheTaxPeriod()
+        {
+            Assert.Equal(RepResult.rrSuccess, card.TaxReport(0, 0, 0, "", out TaxReportResult report));
+            Assert.Equal("20240315", report.ReportDate);
+            Assert.Equal("2024-04-15", card.GetCSDate(0)[1]);
+            Assert.Equal(RepResult.rrSuccess, card.TaxTotal());
+        }
+
+        [Fact]
+        public void SetsTheClockAndThePassword()
+        {
+            DateTime clock = new DateTime(2024, 3, 16, 10, 0, 0);
+            card.SetCardClock(clock);
+            Assert.Equal(clock, card.GetCardClock());
+            Assert.Equal(SetPWResult.success, card.SetCardPassword("", "1234"));
+            Assert.Equal("1234", device.Data.Password);
+        }
+
+        [Fact]
+        public void RefusesAWrongOldPassword()
+        {
+            Assert.Equal(SetPWResult.oldPwError, card.SetCardPassword("9999", "1234"));
+            Assert.Equal("", device.Data.Password);
+        }
+
+        [Fact]
+        public void MovesOilStockToTheReportDisk()
+        {
+            card.ReturnOilInventoryToBSP(new List<OilInventoryItem> { new OilInventoryItem("1001", "20.5") });
+            Assert.Equal(0, card.RetCode);
+            Assert.Equal(100m, card.SearchOilInventory()["1001"].Value);
+            Assert.Equal(20.5m, card.SearchOilFromBSP()["1001"].Value);
         }
     }
 }
