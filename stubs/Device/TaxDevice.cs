@@ -392,7 +392,8 @@ namespace Stubs.Device
             {
                 return NumberMismatch;
             }
-            bool negative = (int.Parse(p[0]) & 16) != 0;
+            // The offset is 80, +32/-64 for three decimals, +16 for a negative invoice, + a few for the rate.
+            bool negative = ((int.Parse(p[0]) - 80) % 32 + 32) % 32 >= 16;
             double tax = double.Parse(p[4]) * (negative ? -1 : 1);
             double amount = double.Parse(p[5]) * (negative ? -1 : 1);
             int buyerLength = (int)BitConverter.ToUInt32(packet, 1000);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Windows.Forms;
 using Alritec.Framework.Plugin.Core;
 using Alritec.FTaxBase;
 using Stubs.Device;
@@ -72,6 +73,17 @@ namespace Tests.TaxCard
 
         [Fact]
         public void IssuesAnInvoiceAndReadsItBack()
+        {
+            // CreateInvoice issues only while the program's invoice window is open.
+            using (Form window = new Form { Text = AppResources.ResourceStrings.GetString(6710) })
+            {
+                window.Show();
+                Application.DoEvents();
+                IssueAndReadBack();
+            }
+        }
+
+        private void IssueAndReadBack()
         {
             card.GetCurrentInvCode(InvoiceType.special, 0, out InvCodeNum code);
             string cipher = card.CreateInvCipher("110108000000001", 100.0, 0.13, 13.0, "Buyer Ltd.", code.InvTypeCode, null, InvoiceType.special, null, null);
