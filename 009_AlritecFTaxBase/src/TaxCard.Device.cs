@@ -50,12 +50,6 @@ namespace Alritec.FTaxBase
             cardDriver = TaxCardManager.GetInstance(this);
         }
 
-        public event EventHandler CardRestarted
-        {
-            add { cardRestarted += value; }
-            remove { cardRestarted -= value; }
-        }
-
         public CTaxCardMode TaxMode
         {
             get { return cardMode; }
@@ -128,10 +122,6 @@ namespace Alritec.FTaxBase
 
         public bool ConfirmMessage(string message)
         {
-            if (customMsgBoxHandler != null)
-            {
-                return customMsgBoxHandler(message);
-            }
             if (CustomMessageBox != null)
             {
                 return CustomMessageBox(message);
