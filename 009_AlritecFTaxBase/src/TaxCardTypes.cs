@@ -537,3 +537,19 @@ namespace Alritec.FTaxBase
     {
     }
 }
+
+namespace Alritec.FTaxBase
+{
+    /// <summary>Result codes of card commands, as TaxCard.RetCode holds them.</summary>
+    public enum tagCardRetCode
+    {
+        CRC_SUCCESS = 0
+    }
+
+    /// <summary>Formats of the card's dates.</summary>
+    public static class BT_Str
+    {
+        /// <summary>Year and month, e.g. "202403".</summary>
+        public const string YearMonth = "yyyyMM";
+    }
+}
