@@ -67,25 +67,31 @@ namespace NativeInterop
             return 0;
         }
 
-        /// <summary>Reads the record at position pos (0-based) into buffer as the record bytes the device keeps.</summary>
+        /// <summary>
+        /// Reads the record at position pos (1-based): the invoice as the key keeps it, lines of
+        /// type and code, date, number, period, amount and tax (UTF-8, the text encoding of the stand-in).
+        /// </summary>
         public static int CSW_ReadRecord(string key, ref int keyLength, int flag, byte[] buffer, ref int dataLength, ref ulong keyFlagNo, ref long pos)
         {
             var issued = Stubs.Device.TaxDevice.Current.Issued;
-            if (pos < 0 || pos >= issued.Count)
+            if (pos < 1 || pos > issued.Count)
             {
                 dataLength = 0;
                 return NoRecord;
             }
-            byte[] record = issued[(int)pos].Record;
+            Stubs.Device.IssuedInvoice invoice = issued[(int)pos - 1];
+            string text = invoice.InvType.ToString("00") + invoice.InvCode + "\n" + invoice.Date.ToString("yyyyMMddHHmmss") + "\n"
+                + invoice.InvNo.ToString("00000000") + "\n" + invoice.Period + "\n" + invoice.Amount.ToString("0.00") + "\n" + invoice.Tax.ToString("0.00");
+            byte[] record = Encoding.UTF8.GetBytes(text);
             Array.Copy(record, buffer, Math.Min(record.Length, buffer.Length));
             dataLength = record.Length;
-            keyFlagNo = (ulong)(pos + 1);
+            keyFlagNo = (ulong)pos;
             return 0;
         }
 
         public static int CSW_ReadInvoice(byte[] head, ref int headLength, int flag, byte[] data, ref int dataLength, ref ulong keyFlagNo, ref int index)
         {
-            long pos = index;
+            long pos = index + 1;
             int result = CSW_ReadRecord(null, ref headLength, flag, data, ref dataLength, ref keyFlagNo, ref pos);
             if (result == 0)
             {
@@ -106,11 +112,11 @@ namespace NativeInterop
         public static int CSW_ConfirmRecord(string key, long position)
         {
             var issued = Stubs.Device.TaxDevice.Current.Issued;
-            if (position < 0 || position >= issued.Count)
+            if (position < 1 || position > issued.Count)
             {
                 return NoRecord;
             }
-            issued[(int)position].Confirmed = true;
+            issued[(int)position - 1].Confirmed = true;
             return 0;
         }
 

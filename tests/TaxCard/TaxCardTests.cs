@@ -98,6 +98,7 @@ namespace Tests.TaxCard
             Assert.Equal(13.0, detail.Tax);
             Assert.Equal(result.InvVerify, Encoding.ASCII.GetString(detail.SignBuffer));
             Assert.Equal(1001u, card.GetInvDetail(0).InvNo);
+            Assert.True(TaxCardManager.GetInstance(card).VerifyDeviceRecord(code.InvTypeCode, code.InvNum, 0, 1));
         }
 
         [Fact]
