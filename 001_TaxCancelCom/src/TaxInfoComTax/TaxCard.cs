@@ -40,7 +40,7 @@ namespace Alritec.FTaxBase
 
     /// <summary>
     /// Many properties have no setter, so their fields keep default values (null, false, 0,
-    /// DateTime.MinValue) unless set from inside this class. retCode, retSubCode and internalFlag
+    /// DateTime.MinValue) unless set from inside this class. RetCode (LastErrorCode), retSubCode and internalFlag
     /// are internal and can also be set from this assembly.
     /// </summary>
     public partial class TaxCard
