@@ -6,8 +6,8 @@ using System.Text;
 namespace Alritec.FTaxBase
 {
     /// <summary>
-    /// The slice of TaxCard no file held: construction, the properties and events its callers
-    /// read, and the command transport to the device. A command packet is laid out as
+    /// The slice of TaxCard no file held: construction, the properties its callers read, and
+    /// the command transport to the device. A command packet is laid out as
     /// [0..1] command, [2..3] sub-command, [4] parameter count, then each parameter as a 16-bit
     /// length and its UTF-8 bytes (all before byte 997); bytes 997.. carry the raw payload the
     /// callers place there (red flag at 997, data from 1000).
@@ -25,10 +25,9 @@ namespace Alritec.FTaxBase
 
         private DrvState drvState = DrvState.dsClose;
 
-        private string corporation = "";
-
         private string recordCheck = "";
 
+        /// <summary>A reporting period to restrict the month statistics to (0: none; nothing sets it).</summary>
         private int filterRepPeriod;
 
         private TaxCard(CTaxCardType taxCardType)
@@ -78,7 +77,7 @@ namespace Alritec.FTaxBase
         /// <summary>The taxpayer name the card holds (GetCompressTaxCode).</summary>
         public string Corporation
         {
-            get { return string.IsNullOrEmpty(corporation) ? companyName : corporation; }
+            get { return companyName; }
         }
 
         /// <summary>The file-hash record the card keeps, as hex (ReadFileHash).</summary>
