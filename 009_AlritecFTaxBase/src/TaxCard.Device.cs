@@ -6,8 +6,8 @@ using System.Text;
 namespace Alritec.FTaxBase
 {
     /// <summary>
-    /// The slice of TaxCard no file held: construction, the properties and events its callers
-    /// read, and the command transport to the device. A command packet is laid out as
+    /// The slice of TaxCard no file held: construction, the properties its callers read, and
+    /// the command transport to the device. A command packet is laid out as
     /// [0..1] command, [2..3] sub-command, [4] parameter count, then each parameter as a 16-bit
     /// length and its UTF-8 bytes (all before byte 997); bytes 997.. carry the raw payload the
     /// callers place there (red flag at 997, data from 1000).
@@ -25,10 +25,9 @@ namespace Alritec.FTaxBase
 
         private DrvState drvState = DrvState.dsClose;
 
-        private string corporation = "";
-
         private string recordCheck = "";
 
+        /// <summary>A reporting period to restrict the month statistics to (0: none; nothing sets it).</summary>
         private int filterRepPeriod;
 
         private TaxCard(CTaxCardType taxCardType)
@@ -42,18 +41,12 @@ namespace Alritec.FTaxBase
             taxRateAuthBackup = new TaxRateAuthorize();
             InvStock = new List<InvVolumeApp>();
             extendedParams = new Dictionary<string, string>();
+            logBuilder = new StringBuilder();
             DeviceCode = ConfigurationManager.AppSettings["TaxDeviceCode"] ?? "";
-            ServerAddress = ConfigurationManager.AppSettings["SignServerAddress"] ?? "";
             SignServerType = CommonTool.GetInvSignServer();
             cardNumber = "";
             RegisteredTaxCode = "";
             cardDriver = TaxCardManager.GetInstance(this);
-        }
-
-        public event EventHandler CardRestarted
-        {
-            add { cardRestarted += value; }
-            remove { cardRestarted -= value; }
         }
 
         public CTaxCardMode TaxMode
@@ -84,7 +77,7 @@ namespace Alritec.FTaxBase
         /// <summary>The taxpayer name the card holds (GetCompressTaxCode).</summary>
         public string Corporation
         {
-            get { return string.IsNullOrEmpty(corporation) ? companyName : corporation; }
+            get { return companyName; }
         }
 
         /// <summary>The file-hash record the card keeps, as hex (ReadFileHash).</summary>
@@ -128,10 +121,6 @@ namespace Alritec.FTaxBase
 
         public bool ConfirmMessage(string message)
         {
-            if (customMsgBoxHandler != null)
-            {
-                return customMsgBoxHandler(message);
-            }
             if (CustomMessageBox != null)
             {
                 return CustomMessageBox(message);
@@ -244,8 +233,9 @@ namespace Alritec.FTaxBase
         /// <summary>
         /// Reads the invoice the last command left in the reply: [0] type, [1..20] invoice code,
         /// [21..24] number, [25..31] date (AcqTaxDateTime, 7 bytes), [32..39] amount, [40..47] tax,
-        /// [48..55] tax rate, [56] cancel flag, [57] reporting period, [58..59] length of the
-        /// stored invoice bytes that follow from 60.
+        /// [48..55] tax rate, [56] cancel flag, [57] reporting period, [58..61] index,
+        /// [62..65] sequence number, [66..72] void time, then the signature and the stored
+        /// invoice bytes, each with a 16-bit length in front.
         /// </summary>
         private InvDetail ParseInvDetail(bool flush)
         {
@@ -263,8 +253,17 @@ namespace Alritec.FTaxBase
             detail.TaxClass = BitConverter.ToDouble(responseBuffer, 48);
             detail.CancelFlag = responseBuffer[56] != 0;
             detail.InvRepPeriod = responseBuffer[57];
-            int length = BitConverter.ToUInt16(responseBuffer, 58);
-            detail.OldTypeCode = CommonTool.GetSubArray(responseBuffer, 60, length);
+            detail.Index = BitConverter.ToUInt32(responseBuffer, 58).ToString();
+            detail.InvSqeNo = BitConverter.ToUInt32(responseBuffer, 62).ToString();
+            if (detail.CancelFlag)
+            {
+                detail.WasteTime = CommonTool.AcqTaxDateTime(responseBuffer, 66, 7, 2);
+            }
+            int signLength = BitConverter.ToUInt16(responseBuffer, 73);
+            detail.SignBuffer = CommonTool.GetSubArray(responseBuffer, 75, signLength);
+            int length = BitConverter.ToUInt16(responseBuffer, 75 + signLength);
+            detail.OldTypeCode = CommonTool.GetSubArray(responseBuffer, 77 + signLength, length);
+            detail.OldInvNo = Convert.ToBase64String(detail.OldTypeCode);
             return detail;
         }
 
@@ -340,8 +339,8 @@ namespace Alritec.FTaxBase
         }
 
         /// <summary>
-        /// The reporting (copy-tax) dates of an invoice type (0 = the card's own): each as
-        /// "yyyyMMdd", from a 16-bit count and 8-byte ASCII dates.
+        /// The reporting dates of an invoice type (0 = the card's own): last copy-tax date, then
+        /// the lock date, each "yyyy-MM-dd", from a 16-bit count and 10-byte ASCII dates.
         /// </summary>
         public List<string> GetCSDate(int invType)
         {
@@ -353,7 +352,7 @@ namespace Alritec.FTaxBase
                 int count = BitConverter.ToUInt16(responseBuffer, 0);
                 for (int i = 0; i < count; i++)
                 {
-                    list.Add(Encoding.ASCII.GetString(responseBuffer, 2 + i * 8, 8));
+                    list.Add(Encoding.ASCII.GetString(responseBuffer, 2 + i * 10, 10));
                 }
             }
             return list;
@@ -367,9 +366,11 @@ namespace Alritec.FTaxBase
             return ParseInvDetail(true);
         }
 
-        public InvDetail QueryInvInfo(string invCode, int invNo, string invIndex, string invSeqNo)
+        /// <summary>The same read for the issuing terminal machine; the result is ErrCode.</summary>
+        public string QueryInvInfo(string invCode, int invNo, string invIndex, string invSeqNo, DateTime invDate, out InvDetail invDetail, int machine)
         {
-            return QueryInvInfo(invCode, invNo, invIndex, invSeqNo, DateTime.MinValue);
+            invDetail = QueryInvInfo(invCode, invNo, invIndex, invSeqNo, invDate);
+            return ErrCode;
         }
 
         /// <summary>The company information block the card keeps (cmd 21 "CompanyInfo"): length-prefixed bytes.</summary>
@@ -384,10 +385,10 @@ namespace Alritec.FTaxBase
             return CommonTool.GetSubArray(responseBuffer, 2, BitConverter.ToUInt16(responseBuffer, 0));
         }
 
-        /// <summary>The 4-byte file hash record the card keeps (cmd 35 "[2018]").</summary>
+        /// <summary>The 4-byte file hash record the card keeps (cmd 21 "FileHash").</summary>
         public byte[] ReadFileHash()
         {
-            byte[] packet = BuildCommandPacket(35, 0, new List<string> { "[2018];", "4" });
+            byte[] packet = BuildCommandPacket(21, 0, new List<string> { "FileHash" });
             LastErrorCode = ExecuteCardCommand(packet, responseBuffer);
             byte[] hash = CommonTool.GetSubArray(responseBuffer, 0, 4);
             recordCheck = BitConverter.ToString(hash).Replace("-", "");
@@ -396,8 +397,8 @@ namespace Alritec.FTaxBase
 
         public void WriteFileHash(byte[] hash)
         {
-            List<string> list = new List<string> { "[2018];", hash.Length.ToString() };
-            byte[] packet = BuildCommandPacket(35, 1, list);
+            List<string> list = new List<string> { "FileHash", hash.Length.ToString() };
+            byte[] packet = BuildCommandPacket(21, 1, list);
             hash.CopyTo(packet, PayloadOffset);
             LastErrorCode = ExecuteCardCommand(packet, responseBuffer);
             if (RetCode == 0)
