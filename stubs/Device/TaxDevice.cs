@@ -88,7 +88,6 @@ namespace Stubs.Device
 
         static TaxDevice()
         {
-            PlaceholderEncodingProvider.Register();
         }
 
         public DeviceData Data { get; private set; }

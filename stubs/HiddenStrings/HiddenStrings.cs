@@ -8,6 +8,11 @@ namespace Stubs
 {
     public static class HiddenStrings
     {
+        static HiddenStrings()
+        {
+            PlaceholderEncodingProvider.Register();
+        }
+
         /// <summary>The placeholder text of a hidden string: "S" and the decimal id.</summary>
         public static string Text(int id)
         {

@@ -1,11 +1,12 @@
 // Stand-in support for the hidden-string placeholders: the program takes some encoding names
 // from its hidden-string tables, which answer "S<id>". No such name is a real encoding, so each
 // placeholder name is served by one fixed encoding (UTF-8), the same for every id; nothing is
-// decoded. The device stand-in writes its texts in that encoding.
+// decoded. The device stand-in writes its texts in that encoding. Stubs.HiddenStrings registers
+// it before the first placeholder is handed out.
 using System.Text;
 using System.Text.RegularExpressions;
 
-namespace Stubs.Device
+namespace Stubs
 {
     public class PlaceholderEncodingProvider : EncodingProvider
     {
