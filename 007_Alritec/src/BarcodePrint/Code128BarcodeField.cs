@@ -46,7 +46,7 @@ namespace BarcodePrint
         public override System.Xml.XmlElement CreateXmlElement(System.Xml.XmlDocument doc)
         {
             // The element name is fixed here, whatever the field's contents.
-            System.Xml.XmlElement xmlele = doc.CreateElement("QR");
+            System.Xml.XmlElement xmlele = doc.CreateElement("Code128");
             return xmlele;
         }
         #endregion 创建Xml节点End

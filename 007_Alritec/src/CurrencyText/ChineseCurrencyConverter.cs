@@ -218,12 +218,12 @@ namespace CurrencyText
 
 		public static decimal GetMinimumAmount()
 		{
-			return 9999999999999999999999999.99m;
+			return -9999999999999999999999999.99m;
 		}
 
 		public static decimal GetMaximumAmount()
 		{
-			return -9999999999999999999999999.99m;
+			return 9999999999999999999999999.99m;
 		}
 
 		/// <summary>

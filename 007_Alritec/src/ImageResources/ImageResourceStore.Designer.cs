@@ -452,6 +452,17 @@ namespace ImageResources
         }
 
 
+        /// <summary>
+        /// The up scroll button of the navigation menu under the pointer.
+        /// </summary>
+        internal static Bitmap UpArrowHoverImage()
+        {
+            var @object = Resources.GetObject("UpArrowHoverImage", resourceCulture);
+            var bitmap = (Bitmap)@object;
+            return bitmap;
+        }
+
+
         internal static Bitmap 修改分类
         {
             get

@@ -1,0 +1,9 @@
+namespace Storage
+{
+    /// <summary>
+    /// One entry of a RecordBook.
+    /// </summary>
+    internal class Record
+    {
+    }
+}
