@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using ImageResources;
 using Navigation.Events;
+using FlagStorage;
 
 namespace NavigateMenu2
 {
@@ -75,6 +76,16 @@ namespace NavigateMenu2
             SetControlStyles();
 
             this.isNavigateMenuVisible = false;
+
+            // Row sizes and fonts; the title bar and the margin under it make the 44 pixels at
+            // which SetRootNode starts the first row.
+            this.menuTitleHeight = 36;
+            this.menuMargin = 8;
+            this.menuHeight = 28;
+            this.menuLeftMargin = 28;
+            this.menuLeft3DMargin = 16;
+            this.fontL = new Font(this.Font.FontFamily, 9F);
+            this.fontM = new Font(this.Font.FontFamily, 10.5F, FontStyle.Bold);
         }
         #endregion
 
@@ -498,8 +509,7 @@ namespace NavigateMenu2
             {
                 // Counts how many whole rows fit below the title bar and margin; the remainder is
                 // dropped, so e.g. a height of 200, a title of 30, a margin of 5 and rows of 24
-                // give (200 - 30 - 5) / 24 = 6 rows. This divides by menuHeight, so a zero row
-                // height throws here once a root node is set and expanded.
+                // give (200 - 30 - 5) / 24 = 6 rows.
                 int rectCount = (this.Height - this.menuTitleHeight - this.menuMargin) / this.menuHeight;
 
                 //  添加子菜单
