@@ -28,12 +28,12 @@ namespace CellReferenceParsing {
         /// 解析打印标题行设置语句正则表达式
         /// </summary>
         private static System.Text.RegularExpressions.Regex titleRowsRegex =
-            (new System.Text.RegularExpressions.Regex(@"\G\$(?<columnGroup>(?<repeatRow>\d+)(\:(?<repeatRow>\d+))?)"));
+            (new System.Text.RegularExpressions.Regex(@"\G\$(?<columnGroup>(?<index1>\d+)(\:(?<row>\d+))?)"));
         /// <summary>
         /// 解析打印标题列设置语句正则表达式
         /// </summary>
         private static System.Text.RegularExpressions.Regex titleColumnsRegex =
-            (new System.Text.RegularExpressions.Regex(@"\G\$(?<rowGroup>(?<repeatColumn>\d+)(\:(?<repeatColumn>\d+))?)"));
+            (new System.Text.RegularExpressions.Regex(@"\G\$(?<rowGroup>(?<index2>\d+)(\:(?<repeatRow>\d+))?)"));
 
         /// <summary>
         /// 根据列索引、行索引获取指定的单元格
@@ -205,7 +205,7 @@ namespace CellReferenceParsing {
             int firstRow, repeatRow;
             bool skip;
             range = null;
-            skip = !lastMatch.Groups["name"].Success;
+            skip = lastMatch.Success;
             if (!skip) {
                 return false;
             }
