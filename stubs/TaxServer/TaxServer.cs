@@ -1,0 +1,214 @@
+// Stand-in for the tax server (and its system-option, tax-code and invoice-upload services) that
+// the program reaches through Alritec.Framework.Plugin.Core.Https.HttpsSender. It listens on
+// 127.0.0.1 only and answers each request from what the request holds and from its data file
+// (see TaxServerData.xml beside this file):
+//   GET  any path           -> 200 "OK" (the program's connection test)
+//   POST SystemOption       -> the options document kept under <SystemOption>; an empty <ggbbh/>
+//                              in it is filled with the tax-code package (Base64 of GZip)
+//   POST SPFLService        -> <Submission> with the tax-code package in the element named by
+//                              <TaxCodeTable dataTag="..">
+//   POST EncryptAndDecrypt,
+//        InvoiceUpLoad      -> <Response><returncode/><requestCode/><returnmsg/></Response>
+//   POST any other service  -> <siteTransactionMsg> with platformOrderNo, platformUniqueMsgId and
+//                              platformOrderInfo/Detail (the accept number)
+// An upload is accepted ("0000") when some element of the document holds the tax number of a
+// taxpayer registered in <Taxpayers>, and refused ("9001") otherwise. A request that is not XML
+// gets HTTP 400 with the reason as text.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Xml;
+
+namespace Stubs.TaxServer
+{
+    public sealed class TaxServer : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+        private readonly XmlDocument data = new XmlDocument();
+        private Thread thread;
+        private int acceptCount;
+
+        /// <summary>Every request received, as (service, body), in order.</summary>
+        public readonly List<KeyValuePair<string, string>> Received = new List<KeyValuePair<string, string>>();
+
+        /// <summary>The address to put into the program's setting TaxServerUrl.</summary>
+        public string Url { get; private set; }
+
+        public TaxServer(string dataFile) : this(dataFile, 0)
+        {
+        }
+
+        /// <param name="port">0 picks a free port.</param>
+        public TaxServer(string dataFile, int port)
+        {
+            data.Load(dataFile);
+            if (port == 0)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
+            Url = "http://127.0.0.1:" + port + "/";
+            listener.Prefixes.Add(Url);
+        }
+
+        public void Start()
+        {
+            listener.Start();
+            thread = new Thread(Serve) { IsBackground = true, Name = "TaxServer" };
+            thread.Start();
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                listener.Stop();
+                listener.Close();
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+        }
+
+        private void Serve()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                try
+                {
+                    Handle(context);
+                }
+                catch (Exception ex)
+                {
+                    Write(context.Response, 500, ex.Message);
+                }
+            }
+        }
+
+        private void Handle(HttpListenerContext context)
+        {
+            string service = context.Request.Url.AbsolutePath.Trim('/');
+            if (context.Request.HttpMethod != "POST")
+            {
+                Write(context.Response, 200, "OK");
+                return;
+            }
+            string body;
+            using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+            {
+                body = reader.ReadToEnd();
+            }
+            lock (Received)
+            {
+                Received.Add(new KeyValuePair<string, string>(service, body));
+            }
+            XmlDocument request = new XmlDocument();
+            try
+            {
+                request.LoadXml(body);
+            }
+            catch (XmlException ex)
+            {
+                Write(context.Response, 400, "#request$" + ex.Message);
+                return;
+            }
+            switch (service)
+            {
+                case "SystemOption":
+                    Write(context.Response, 200, SystemOptions());
+                    return;
+                case "SPFLService":
+                    XmlElement table = (XmlElement)data.SelectSingleNode("/TaxServer/TaxCodeTable");
+                    Write(context.Response, 200, "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Submission><" + table.GetAttribute("dataTag") + ">"
+                        + TaxCodePackage() + "</" + table.GetAttribute("dataTag") + "></Submission>");
+                    return;
+            }
+            string taxpayer = RegisteredTaxpayer(request);
+            string number = taxpayer == null ? string.Empty : DateTime.Now.ToString("yyyyMMdd") + Interlocked.Increment(ref acceptCount).ToString("D6");
+            string code = taxpayer == null ? "9001" : "0000";
+            string message = taxpayer == null ? "taxpayer not registered" : "accepted";
+            if (service == "EncryptAndDecrypt" || service == "InvoiceUpLoad")
+            {
+                Write(context.Response, 200, "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Response><returncode>" + code + "</returncode><requestCode>"
+                    + Guid.NewGuid().ToString("N") + "</requestCode><returnmsg>" + message + "</returnmsg><dsptxml/><repeatinvoices/></Response>");
+                return;
+            }
+            Write(context.Response, 200, "<?xml version=\"1.0\" encoding=\"UTF-8\"?><siteTransactionMsg><platformOrderNo>" + code
+                + "</platformOrderNo><platformUniqueMsgId>" + Guid.NewGuid().ToString("N") + "</platformUniqueMsgId><platformOrderInfo><Detail>"
+                + number + "</Detail></platformOrderInfo><bankRefundTransferErrorDesc>" + (taxpayer == null ? message : string.Empty)
+                + "</bankRefundTransferErrorDesc></siteTransactionMsg>");
+        }
+
+        /// <summary>The registered tax number that some element of the request holds, or null.</summary>
+        private string RegisteredTaxpayer(XmlDocument request)
+        {
+            HashSet<string> texts = new HashSet<string>();
+            foreach (XmlNode node in request.SelectNodes("//*[not(*)]"))
+            {
+                texts.Add(node.InnerText.Trim());
+            }
+            foreach (XmlNode node in data.SelectNodes("/TaxServer/Taxpayers/Taxpayer"))
+            {
+                if (node.InnerText.Trim() != string.Empty && texts.Contains(node.InnerText.Trim()))
+                {
+                    return node.InnerText.Trim();
+                }
+            }
+            return null;
+        }
+
+        private string SystemOptions()
+        {
+            XmlDocument options = new XmlDocument();
+            options.LoadXml(data.SelectSingleNode("/TaxServer/SystemOption").InnerXml);
+            foreach (XmlNode node in options.GetElementsByTagName("ggbbh"))
+            {
+                if (node.InnerText == string.Empty)
+                {
+                    node.InnerText = TaxCodePackage();
+                }
+            }
+            return options.OuterXml;
+        }
+
+        /// <summary>The tax-code table of the data file, GZip-packed and Base64-encoded.</summary>
+        private string TaxCodePackage()
+        {
+            byte[] text = Encoding.UTF8.GetBytes(data.SelectSingleNode("/TaxServer/TaxCodeTable").InnerXml);
+            using (MemoryStream output = new MemoryStream())
+            {
+                using (GZipStream zip = new GZipStream(output, CompressionMode.Compress))
+                {
+                    zip.Write(text, 0, text.Length);
+                }
+                return Convert.ToBase64String(output.ToArray());
+            }
+        }
+
+        private static void Write(HttpListenerResponse response, int status, string text)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(text);
+            response.StatusCode = status;
+            response.ContentType = "text/xml; charset=utf-8";
+            response.ContentLength64 = bytes.Length;
+            response.OutputStream.Write(bytes, 0, bytes.Length);
+            response.OutputStream.Close();
+        }
+    }
+}
