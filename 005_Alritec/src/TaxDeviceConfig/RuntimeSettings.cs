@@ -66,5 +66,18 @@ namespace TaxDeviceConfig
         internal static bool IsOfflineMode;
         internal static bool IsLoggingEnabled;
         internal static bool IsSandboxMode;
+        /// <summary>Replies of the incremental upload are XOR-decoded before use.</summary>
+        internal static bool W25CMIF42l;
+        /// <summary>Duplicate-invoice replies are shown with the duplicate message.</summary>
+        internal static bool UseDuplicateMessage;
+        /// <summary>The missing-invoice report is rebuilt after an upload.</summary>
+        internal static bool ShouldReloadInvoiceNumbers;
+        /// <summary>Card-period synchronisation shows no dialogs.</summary>
+        internal static bool QuietMode;
+        /// <summary>Results left for the host when the card is ready (ErrCode, ErrMsg ...).</summary>
+        internal static Dictionary<string, string> ResultValues = new Dictionary<string, string>();
+        internal static Dictionary<string, string> SignatureValues = new Dictionary<string, string>();
+        internal static Dictionary<string, string> dict = new Dictionary<string, string>();
+        internal static Dictionary<string, string> hIuCkweDCy = new Dictionary<string, string>();
     }
 }

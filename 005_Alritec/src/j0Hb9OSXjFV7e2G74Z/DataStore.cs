@@ -1,0 +1,10 @@
+using System.Data;
+
+namespace j0Hb9OSXjFV7e2G74Z
+{
+    /// <summary>The program's in-memory invoice status table, shared by all jobs (lock it).</summary>
+    internal static class DataStore
+    {
+        public static DataTable InvoiceTable = new DataTable("InvoiceTable");
+    }
+}
