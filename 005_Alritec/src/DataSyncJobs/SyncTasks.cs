@@ -10,6 +10,8 @@ using Alritec.Framework.Plugin.Core.Util;
 using Alritec.FTaxBase;
 using App.Logging;
 using TaxDeviceConfig;
+using j0Hb9OSXjFV7e2G74Z;
+using zZSIqRhcOf8ppyYD4p;
 
 
 namespace DataSyncJobs
@@ -72,7 +74,7 @@ namespace DataSyncJobs
 						}
 						if (taxCard.SubSoftVersion == StringLookup.StringTable.GetString(58186))
 						{
-							var builder = new InvoiceXmlBuilder();
+							var builder = new gk8s3Dclop6mikxuyM();
 							var xml = builder.BuildXml(xmlRows);
 							FileLogger.LogMessage(StringLookup.StringTable.GetString(58208) + xml);
 							var result = taxCard.GeneralCmdHandle(StringLookup.StringTable.GetString(58242), xml);
@@ -173,7 +175,7 @@ namespace DataSyncJobs
 								// effect even if the report or the database update later fails.
 								if (!row[StringLookup.StringTable.GetString(44766)].ToString().Equals(StringLookup.StringTable.GetString(52370)))
 								{
-									repository.UpdateInvoiceStatus(
+									repository.IncrementRecordCount(
 									row[StringLookup.StringTable.GetString(44754)].ToString(),
 									row[StringLookup.StringTable.GetString(25878)].ToString(),
 									row[StringLookup.StringTable.GetString(44766)].ToString(),
@@ -192,7 +194,7 @@ namespace DataSyncJobs
 						}
 						if (taxCard.SubSoftVersion == StringLookup.StringTable.GetString(58186))
 						{
-							var builder = new InvoiceXmlBuilder();
+							var builder = new gk8s3Dclop6mikxuyM();
 							var xml = builder.BuildXml(xmlRows);
 							FileLogger.LogMessage(StringLookup.StringTable.GetString(58208) + xml);
 							
@@ -283,7 +285,7 @@ namespace DataSyncJobs
 						}
 						if (taxCard.SubSoftVersion == StringLookup.StringTable.GetString(58186))
 						{
-							var builder = new InvoiceXmlBuilder();
+							var builder = new gk8s3Dclop6mikxuyM();
 							var xml = builder.BuildXml(xmlRows);
 							FileLogger.LogMessage(StringLookup.StringTable.GetString(58208) + xml);
 							
@@ -352,6 +354,8 @@ namespace DataSyncJobs
 					var dao = BaseDAOFactory.GetBaseDAOSQLite();
 					TaxCard.CreateInstance(CTaxCardType.CTAXCARDTYPE_CORP);
 					var sqlIds = new List<string>();
+					// The records whose remark is stamped, one per SQL id.
+					var stamped = new List<Dictionary<string, object>>();
 					for (int i = 0; i < RuntimeSettings.PendingRecords.Count; i++)
 					{
 						// Records without a remark key get no SQL id and their remark is left
@@ -359,6 +363,7 @@ namespace DataSyncJobs
 						if (RuntimeSettings.PendingRecords[i].ContainsKey(StringLookup.StringTable.GetString(26778)))
 						{
 							sqlIds.Add(StringLookup.StringTable.GetString(52382));
+							stamped.Add(RuntimeSettings.PendingRecords[i]);
 							// The prefix goes in front of the old text. Cutting to 195 characters
 							// afterwards therefore drops the end of the original remark, not the
 							// stamp. For example, a 30-character prefix plus a 180-character
@@ -375,7 +380,7 @@ namespace DataSyncJobs
 					}
 					// The queue is cleared only after at least one row was updated. Otherwise the
 					// records stay queued and the next run handles them again.
-					if (dao.updateSQL(sqlIds.ToArray(), RuntimeSettings.PendingRecords) > 0)
+					if (dao.updateSQL(sqlIds.ToArray(), stamped) > 0)
 					{
 						RuntimeSettings.PendingRecords.Clear();
 					}
@@ -401,6 +406,8 @@ namespace DataSyncJobs
 						var dao = BaseDAOFactory.GetBaseDAOSQLite();
 						TaxCard.CreateInstance(CTaxCardType.CTAXCARDTYPE_CORP);
 						var sqlIds = new List<string>();
+						// The records whose remark is stamped, one per SQL id.
+						var stamped = new List<Dictionary<string, object>>();
 						for (int i = 0; i < RuntimeSettings.ProcessedRecords.Count; i++)
 						{
 							if (RuntimeSettings.ProcessedRecords[i].ContainsKey(StringLookup.StringTable.GetString(26778)))
@@ -416,6 +423,7 @@ namespace DataSyncJobs
 								{
 									sqlIds.Add(StringLookup.StringTable.GetString(52382));
 								}
+								stamped.Add(RuntimeSettings.ProcessedRecords[i]);
 								RuntimeSettings.ProcessedRecords[i][StringLookup.StringTable.GetString(26778)] = StringLookup.StringTable.GetString(34390) +
 								DateTime.Now.ToString(StringLookup.StringTable.GetString(3850)) + StringLookup.StringTable.GetString(34396) +
 								RuntimeSettings.ProcessedRecords[i][StringLookup.StringTable.GetString(26778)].ToString();
@@ -428,7 +436,7 @@ namespace DataSyncJobs
 						}
 						// The processed queue is cleared only when the update reports at least one
 						// changed row.
-						if (dao.updateSQL(sqlIds.ToArray(), RuntimeSettings.ProcessedRecords) > 0)
+						if (dao.updateSQL(sqlIds.ToArray(), stamped) > 0)
 						{
 							RuntimeSettings.ProcessedRecords.Clear();
 						}

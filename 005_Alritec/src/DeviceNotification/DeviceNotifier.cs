@@ -80,7 +80,7 @@ namespace DeviceNotification
          private static bool IsSpecialDevice(string devicename)
          {
              // The comparison ignores case and must match the whole extracted string exactly.
-             bool rt = string.Compare(devicename, "USB#VID_0771&PID_5621", true) == 0;
+             bool rt = string.Compare(devicename, "VID_0771&PID_5621", true) == 0;
              return rt;
          }
 

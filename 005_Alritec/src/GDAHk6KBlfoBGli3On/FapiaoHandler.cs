@@ -9,7 +9,7 @@ using TaxDeviceConfig;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class FapiaoHandler
+    internal partial class gk8s3Dclop6mikxuyM
     {
         // 方法
         //将发票对象转换为XML

@@ -8,7 +8,7 @@ using App.Logging;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    partial class InvoiceExport
+    partial class gk8s3Dclop6mikxuyM
     {
         #region 解析网银接口资料
         /// <remarks>
@@ -146,7 +146,7 @@ namespace GDAHk6KBlfoBGli3On
                         invoiceRecord.FPSQHRecieveTime = DateTime.Now.ToString();
                         invoiceRecord.ISFpDownFailed = false;
                         invoiceRecord.IsFpUpFailed = false;
-                        invoiceRecord.SetFlag(false);
+                        invoiceRecord.SetSpzFlag(false);
                         foreach (XmlNode item in outPar)
                         {
                             if (string.Equals(item.Name, "platformReqFpNSRSBH", StringComparison.CurrentCultureIgnoreCase))
@@ -304,7 +304,7 @@ namespace GDAHk6KBlfoBGli3On
                         invoiceRecord.FPSQHRecieveTime = DateTime.Now.ToString();
                         invoiceRecord.ISFpDownFailed = false;
                         invoiceRecord.IsFpUpFailed = false;
-                        invoiceRecord.SetFlag(false);
+                        invoiceRecord.SetSpzFlag(false);
                         foreach (XmlNode item in outPar)
                         {
                             if (string.Equals(item.Name, "platformReqFpNSRSBH", StringComparison.CurrentCultureIgnoreCase))

@@ -16,7 +16,7 @@ using Alritec.Framework.Dao;
 namespace GDAHk6KBlfoBGli3On
 {
 
-    internal partial class InvoiceImportService
+    internal partial class gk8s3Dclop6mikxuyM
     {
         /// <summary>
         /// 从XML中取出Base64编码的内容并解码
@@ -207,10 +207,10 @@ namespace GDAHk6KBlfoBGli3On
                             print.FPSQHRecieveTime = System.DateTime.Now.ToString();
                             print.FPStatus = "发票待打印";
                             print.FpUploadTime = dr["UpdDate"].ToString();
-                            // insert(true) is called before the failure flags and ZFBZ are set.
+                            // SetSpzFlag(true) is called before the failure flags and ZFBZ are set.
                             // The record is saved through invoiceRepository afterwards with all
                             // fields filled in.
-                            print.insert(true);
+                            print.SetSpzFlag(true);
                             print.ISFpDownFailed = false;
                             print.IsFpUpFailed = false;
                             // "Y"/"N" are the usual values for the void flag. Anything else goes
@@ -250,10 +250,9 @@ namespace GDAHk6KBlfoBGli3On
             }
             else if (xNode.InnerText.IndexOf("<![CDATA[") > -1)
             {
-                // The offset 8 is one short of the 9-character "<![CDATA[" prefix, so the returned
-                // text keeps the prefix's final '[' character. If "]]>" is missing, IndexOf
-                // returns -1, the length goes negative and Substring throws.
-                return xNode.InnerText.Substring(xNode.InnerText.IndexOf("<![CDATA[") + 8, xNode.InnerText.IndexOf("]]>") - xNode.InnerText.IndexOf("<![CDATA[") - 8);
+                // The text between the 9-character "<![CDATA[" prefix and "]]>". If "]]>" is
+                // missing, IndexOf returns -1, the length goes negative and Substring throws.
+                return xNode.InnerText.Substring(xNode.InnerText.IndexOf("<![CDATA[") + 9, xNode.InnerText.IndexOf("]]>") - xNode.InnerText.IndexOf("<![CDATA[") - 9);
             }
             else
             {

@@ -6,7 +6,7 @@ using TaxDeviceConfig;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class InvoiceNodeBuilder
+    internal partial class gk8s3Dclop6mikxuyM
     {
         /// <summary>
         /// еҲӣе»әеҸ‘зҘЁStatisticNodeж–Үжң¬
@@ -364,11 +364,11 @@ namespace GDAHk6KBlfoBGli3On
                     // IndexOf is called on skr directly, so skr must be non-null whenever this
                     // block runs.
                     string KHPH = fpxx.skr;
-                    int Phindex = KHPH.IndexOf("иҘҝдј еёҗеҸ·");
+                    int Phindex = KHPH.IndexOf("西传帐号");
                     if (Phindex > -1)
                     {
-                        // PH holds only the text before the marker, for example "123иҘҝдј
-                        // еёҗеҸ·..." gives "123". If the marker is absent, PH is appended empty.
+                        // PH holds only the text before the marker, for example "123西传帐号..."
+                        // gives "123". If the marker is absent, PH is appended empty.
                         ph.InnerText = KHPH.Substring(0, Phindex);
                     }
                     statisticNode.AppendChild(ph);

@@ -8,7 +8,7 @@ using App.Logging;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class InvoicePrintXmlBuilder
+    internal partial class gk8s3Dclop6mikxuyM
     {
         //密钥占位，需替换为实际密钥
         private static readonly byte[] ExportKeyPlaceholder = new byte[32];
@@ -346,7 +346,7 @@ namespace GDAHk6KBlfoBGli3On
                     zfsj2.SetAttribute("KEY1", "ZFSJ2");
                     if ( DateTime.TryParse(e [j].zfsj, out zfsj_dt ))
                     {
-                        if (!zfsj_dt.ToString("yyyyMMdd").Equals("0001年01月01日"))
+                        if (!zfsj_dt.ToString("yyyyMMdd").Equals("00010101"))
                         {
                             zfsj2.InnerText = zfsj_dt.ToString("yyyyMMdd");
                         }
@@ -451,6 +451,7 @@ namespace GDAHk6KBlfoBGli3On
                     XmlElement fpxx3 = doc.CreateElement("FPJM");
                     fpxx3.SetAttribute("KEY1", "signature");
                     fpxx3.InnerText =Alritec.Framework.Plugin.Core.Crypto.MD5_Crypt.GetHashString32(sb.ToString());
+                    FPXX.AppendChild(fpxx3);
                 }
                 return doc;
             }

@@ -8,9 +8,9 @@ using Alritec.Framework.MainForm.UpDown;
 using log4net;
 using System.Xml;
 using TaxCardAccess;
-using SwrHK3WLKUPZHivfJYH;
+using StringLookup;
 using TaxInvoiceSync;
-using gdcJb3paH2Rw8Tgusx;
+using SqliteDataAccess;
 using App.Logging;
 using TaxDeviceConfig;
 using CXgsh3ThJHaMI0p5yh;
@@ -20,7 +20,7 @@ using j0Hb9OSXjFV7e2G74Z;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class InvoiceTaskProcessor
+    internal partial class gk8s3Dclop6mikxuyM
     {
         #region 添加发票任务
         /// <summary>
@@ -50,7 +50,7 @@ namespace GDAHk6KBlfoBGli3On
                 fp.FPSQHRecieveTime = DateTime.Now.ToString();
                 fp.ISFpDownFailed = false;
                 fp.IsFpUpFailed = false;
-                fp.SetIsDZfp(false);
+                fp.SetSpzFlag(false);
                 // Only three type strings are mapped. They map to 11, 12 and 42. Any other value
                 // leaves Fplx unset, and that unset value is then passed to the key calculation.
                 if (fplx.Equals(StringTable.GetString(40056)))
@@ -256,7 +256,7 @@ namespace GDAHk6KBlfoBGli3On
                         {
                             fp.ISFpDownFailed = true;
                             fp.FPStatus = StringTable.GetString(2132);
-                            fp.SetIsDZfp(false);
+                            fp.SetSpzFlag(false);
                             // A non-empty result means at least one invoice timed out. Later rows
                             // do not reset it.
                             ret = StringTable.GetString(2850);

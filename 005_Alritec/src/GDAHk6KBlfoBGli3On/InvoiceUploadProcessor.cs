@@ -7,12 +7,12 @@ using Alritec.Framework.MainForm.UpDown;
 using Alritec.Framework.Plugin.Core.Util;
 using Alritec.Fwkp.BusinessObject;
 using App.Logging;
-using SwrHK3WLKUPZHivfJYH;
+using StringLookup;
 using TaxDeviceConfig;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class InvoiceUploadProcessor
+    internal partial class gk8s3Dclop6mikxuyM
     {
         /// <summary>
         /// Reconciles every pending invoice category against the local store and appends XML
@@ -44,7 +44,7 @@ namespace GDAHk6KBlfoBGli3On
             {
                 // Fills the six working lists in one call; a false result aborts the run before
                 // any batch is built. nus is passed as a string, so an int of 5 is sent as "5".
-                if (!invoiceRepository.GetPendingUploadInvoices(ref YJList_SHFP, ref YJList_ZYFP, ref YJList_DZFP, ref YJList_SHFP_NEW, ref YJList_JSFP_NEW, ref YJList_DZFP_NEW, nus.ToString(), updateMethod, syh, kpsxh, clientId, zdrxm))
+                if (!invoiceRepository.SplitInvoicesByType(ref YJList_SHFP, ref YJList_ZYFP, ref YJList_DZFP, ref YJList_SHFP_NEW, ref YJList_JSFP_NEW, ref YJList_DZFP_NEW, nus.ToString(), updateMethod, syh, kpsxh, clientId, zdrxm))
                     return false;
                 // Null is checked as well as empty because the fetch takes the lists by ref and
                 // may replace them.

@@ -14,7 +14,7 @@ using j0Hb9OSXjFV7e2G74Z;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class InvoiceUploadService
+    internal partial class gk8s3Dclop6mikxuyM
     {
         // 将响应数据进行归类
         public bool ProcessInvoiceResult(XmlDocument xml, XmlDocument reqXml)
@@ -76,10 +76,10 @@ namespace GDAHk6KBlfoBGli3On
                                 {
                                     // Single quotes are doubled so that an invoice number such as
                                     // O'1 stays inside the RowFilter string literal.
-                                    DataStore.InvoiceTable.DefaultView.RowFilter = "InvoiceNumber='" + invoiceNumber.Replace("'", "''") + "'";
+                                    DataStore.InvoiceTable.DefaultView.RowFilter = TaxInvoiceSync.ExtendMethod.GetSJtest() + "='" + invoiceNumber.Replace("'", "''") + "'";
                                     DataView defaultView = DataStore.InvoiceTable.DefaultView;
                                     bool bIsDistinct = true;
-                                    string[] columnNames = new string[] { "InvoiceNumber", "InvoiceCode", "fpTypeFlag" };
+                                    string[] columnNames = new string[] { TaxInvoiceSync.ExtendMethod.GetSJtest(), TaxInvoiceSync.ExtendMethod.GetfpdmDJ(), TaxInvoiceSync.ExtendMethod.GetFplxDataTable() };
                                     // Passing true for distinct collapses rows that share number,
                                     // code and type into one, so each invoice is updated once.
                                     dataTable = defaultView.ToTable(bIsDistinct, columnNames);
@@ -96,13 +96,13 @@ namespace GDAHk6KBlfoBGli3On
                                 for (int i = 0; i < dataTable.Rows.Count; i++)
                                 {
                                     InvoiceRecord record = new InvoiceRecord();
-                                    record.FPNO = dataTable.Rows[i]["InvoiceNumber"].ToString();
-                                    record.FPDM = dataTable.Rows[i]["InvoiceCode"].ToString();
-                                    record.Fplx = dataTable.Rows[i]["fpTypeFlag"].ToString();
+                                    record.FPNO = dataTable.Rows[i][TaxInvoiceSync.ExtendMethod.GetSJtest()].ToString();
+                                    record.FPDM = dataTable.Rows[i][TaxInvoiceSync.ExtendMethod.GetfpdmDJ()].ToString();
+                                    record.Fplx = dataTable.Rows[i][TaxInvoiceSync.ExtendMethod.GetFplxDataTable()].ToString();
                                     // The record is looked up again by number and code. The type
                                     // set on the temporary record above is replaced by the stored
                                     // one, or the record becomes null if nothing matches.
-                                    record = invoiceRepository.FindInvoice(DataStore.InvoiceTable, record.FPNO, record.FPDM);
+                                    record = invoiceRepository.FindInvoiceRecord(DataStore.InvoiceTable, record.FPNO, record.FPDM);
                                     if (record != null)
                                     {
                                         // On acceptance the invoice is set to status "2" and
@@ -111,8 +111,8 @@ namespace GDAHk6KBlfoBGli3On
                                         record.FPSQHRecieveTime = DateTime.Now.ToString();
                                         record.ISFpDownFailed = true;
                                         record.FPStatus = "2";
-                                        record.MarkDirty(false);
-                                        invoiceRepository.Save(record, RecordAction.Update);
+                                        record.SetSpzFlag(false);
+                                        invoiceRepository.SaveInvoiceRecord(record, RecordAction.Update);
                                     }
                                 }
                             }
@@ -268,7 +268,7 @@ namespace GDAHk6KBlfoBGli3On
                                                 // reply. Items with no local match are skipped
                                                 // without a display row.
                                                 FileLogger.LogMessage("发票号码：" + record.FPNO + "，发票代码：" + record.FPDM + "，成功标识：" + resultCode + ",返回信息：" + resultMessage);
-                                                record = invoiceRepository.FindInvoice(DataStore.InvoiceTable, record.FPNO, record.FPDM);
+                                                record = invoiceRepository.FindInvoiceRecord(DataStore.InvoiceTable, record.FPNO, record.FPDM);
                                                 if (record != null)
                                                 {
                                                     string showMessage = string.Empty;
@@ -306,8 +306,8 @@ namespace GDAHk6KBlfoBGli3On
                                                                 FileLogger.LogMessage("修改后企业版返回空发票");
                                                                 record.FPSQHRecieveTime = DateTime.Now.ToString();
                                                                 record.FPStatus = "4";
-                                                                record.MarkDirty(false);
-                                                                invoiceRepository.Save(record, RecordAction.Update);
+                                                                record.SetSpzFlag(false);
+                                                                invoiceRepository.SaveInvoiceRecord(record, RecordAction.Update);
                                                                 showMessage = resultMessage;
                                                                 RuntimeSettings.CertificatePath = "0008";
                                                                 RuntimeSettings.SessionToken = showMessage;
@@ -317,8 +317,8 @@ namespace GDAHk6KBlfoBGli3On
                                                                 FileLogger.LogMessage("修改后企业版返回错误信息");
                                                                 record.FPSQHRecieveTime = DateTime.Now.ToString();
                                                                 record.FPStatus = "0";
-                                                                record.MarkDirty(false);
-                                                                invoiceRepository.Save(record, RecordAction.Update);
+                                                                record.SetSpzFlag(false);
+                                                                invoiceRepository.SaveInvoiceRecord(record, RecordAction.Update);
                                                                 // With MaxCacheEntries at 5, counts 0 to 3 give the
                                                                 // manual message and 4 or more give the 30-second
                                                                 // auto-retry message.
@@ -349,8 +349,8 @@ namespace GDAHk6KBlfoBGli3On
                                                                 {
                                                                     record.FPSQHRecieveTime = DateTime.Now.ToString();
                                                                     record.FPStatus = "2";
-                                                                    record.MarkDirty(false);
-                                                                    invoiceRepository.Save(record, RecordAction.Update);
+                                                                    record.SetSpzFlag(false);
+                                                                    invoiceRepository.SaveInvoiceRecord(record, RecordAction.Update);
                                                                     showMessage = "发票修改之后重下企业版超时，隔30秒后自动重试";
                                                                 }
                                                             }
@@ -364,7 +364,7 @@ namespace GDAHk6KBlfoBGli3On
                                                         FileLogger.LogMessage("没有获取到企业版返回的标识：" + resultCode.ToString());
                                                         record.FPSQHRecieveTime = DateTime.Now.ToString();
                                                         record.FPStatus = "3";
-                                                        record.MarkDirty(false);
+                                                        record.SetSpzFlag(false);
                                                         if (resultMessage.StartsWith("当重复发票已开具"))
                                                         {
                                                             showMessage = "重复发票：" + resultMessage + "重复发票类型：红字发票。一个发票号码反复使用会被国税控告，我们已查重，没有找到重复的发票代码和发票号码，请检查，谢谢！";
@@ -395,7 +395,7 @@ namespace GDAHk6KBlfoBGli3On
                                                             // auto-retry branch at once.
                                                             codeCalculator.QueryIntWithValue(record.FPNO, record.FPDM, record.Fplx, RuntimeSettings.MaxCacheEntries - 1);
                                                         }
-                                                        invoiceRepository.Save(record, RecordAction.Update);
+                                                        invoiceRepository.SaveInvoiceRecord(record, RecordAction.Update);
                                                         // Red-letter invoices show no dialog and leave the
                                                         // runtime status unchanged. Only other types surface
                                                         // the duplicate to the user.

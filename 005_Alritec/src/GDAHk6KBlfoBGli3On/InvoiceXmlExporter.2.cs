@@ -12,7 +12,7 @@ using TaxDeviceConfig;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class InvoiceXmlExporter
+    internal partial class gk8s3Dclop6mikxuyM
     {
         /// <summary>
         /// 上传发票数据

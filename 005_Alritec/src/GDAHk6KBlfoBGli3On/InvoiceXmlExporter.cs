@@ -10,7 +10,7 @@ using TaxDeviceConfig;
 
 namespace GDAHk6KBlfoBGli3On
 {
-	internal partial class InvoiceXmlExporter
+	internal partial class gk8s3Dclop6mikxuyM
 	{
 		/// <summary>
 		/// Builds one XML document for all given invoices: a Head element with the header codes,

@@ -13,7 +13,7 @@ using TaxDeviceConfig;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class PrintFunction
+    internal partial class gk8s3Dclop6mikxuyM
     {
         /// <summary>
         /// 解析金税托卡中的终端用户文件中的授权信息
@@ -136,7 +136,7 @@ namespace GDAHk6KBlfoBGli3On
                         }
 
                         // Stays false unless the refresh below is attempted and reports success.
-                        // Without it, FromXInitStat is never called.
+                        // Without it, SubmitCommaSeparatedRequest is never called.
                         bool flag = false;
                         FileLogger.LogMessage("读取金税托卡授权信息成功！纳税人识别码：" + ggbbhdsf + "/" + taxCard.SQInfo.NSRXZ + "；行业：" + ggbbhbsp + "/" + taxCard.SQInfo.HYLX + "；经济类型：" + ggbbhjsbsp + "/" + taxCard.SQInfo.TLQYBS);
                         string payerNo = PropertyUtil.GetValue("PAYER_NO");
@@ -178,7 +178,7 @@ namespace GDAHk6KBlfoBGli3On
                         }
                         if (flag)
                         {
-                            electronicInvoiceData.FromXInitStat(dsfkl);
+                            electronicInvoiceData.SubmitCommaSeparatedRequest(dsfkl);
 
                             if (!(string.IsNullOrEmpty(skpkl)) && !RuntimeSettings.IsCardReady)
                             {

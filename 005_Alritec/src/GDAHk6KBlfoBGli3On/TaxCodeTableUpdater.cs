@@ -18,7 +18,7 @@ namespace GDAHk6KBlfoBGli3On
     using System.Windows.Forms;
     using System.Xml;
 
-    internal partial class TaxCodeTableUpdater
+    internal partial class gk8s3Dclop6mikxuyM
     {
         /// <summary>
         /// Built once on first use and then shared by every call. Keys are row child-element names
@@ -104,7 +104,7 @@ namespace GDAHk6KBlfoBGli3On
                         {
                             if (!silent)
                             {
-                                MessageDialogs.Tyu91cqurP(StateFlags.fFB4mIfioW + "：税收分类编码表无需更新。");
+                                MessageDialogs.ShowInfoAlert(StateFlags.fFB4mIfioW + "：税收分类编码表无需更新。");
                             }
                             return;
                         }

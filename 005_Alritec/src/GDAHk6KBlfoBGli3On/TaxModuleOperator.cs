@@ -14,7 +14,7 @@ using TaxInvoiceSync;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    partial class TaxModuleOperator
+    partial class gk8s3Dclop6mikxuyM
     {
         private TaxCard taxCard;
         private InvoiceManager invoiceRepository;
@@ -25,6 +25,22 @@ namespace GDAHk6KBlfoBGli3On
         private string firstValue;
         private string extraData;
         private string boardNumber;
+
+        /// <summary>
+        /// Takes the tax card of the program and the taxpayer, machine and device numbers that
+        /// every request and record of this class carries.
+        /// </summary>
+        public gk8s3Dclop6mikxuyM()
+        {
+            taxCard = Alritec.Framework.Plugin.Core.TaxCardFactory.CreateTaxCard();
+            invoiceRepository = new InvoiceManager();
+            electronicInvoiceData = new DzdzxxClassDal();
+            codeCalculator = new TaxCardRepository();
+            firstValue = taxCard.TaxCode;
+            billingMachineNumber = taxCard.Machine.ToString();
+            branchCode = taxCard.GetInvControlNum();
+            extraData = ProductName.xfVersion;
+        }
 
         private XmlDocument GetRule35CollectXMLDocument(List<Fpxx> fpList)
         {
@@ -260,7 +276,7 @@ namespace GDAHk6KBlfoBGli3On
                     // empty and xml1 stays "".
                     if (selectInvoiceType == FPLX.HYFP)
                     {
-                        doc2 = BuildInvoiceXml2(fpList);
+                        doc2 = GetRule35CollectXMLDocument(fpList);
                     }
                     else if (selectInvoiceType == FPLX.JDCFP)
                     {

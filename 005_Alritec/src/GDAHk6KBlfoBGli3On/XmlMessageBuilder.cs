@@ -9,7 +9,7 @@ using App.Logging;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    partial class XmlMessageBuilder
+    partial class gk8s3Dclop6mikxuyM
     {
         /// <summary>
         /// 生成管理员列表上传的xml

@@ -10,6 +10,8 @@ using StringLookup;
 using TaxCardAccess;
 using TaxDeviceConfig;
 using TaxInvoiceSync;
+using CXgsh3ThJHaMI0p5yh;
+using j0Hb9OSXjFV7e2G74Z;
 
 namespace InvoiceUpload
 {
@@ -45,11 +47,19 @@ namespace InvoiceUpload
 
         public UploadSession UploadSession;
 
-        private InvoiceBatchBuilder batchBuilder;
+        private gk8s3Dclop6mikxuyM batchBuilder;
 
         private InvoiceManager invoiceManager;
 
         private TaxCardRepository taxCardRepository;
+
+        public InvoiceUploader()
+        {
+            UploadSession = new UploadSession();
+            batchBuilder = new gk8s3Dclop6mikxuyM();
+            invoiceManager = new InvoiceManager();
+            taxCardRepository = new TaxCardRepository();
+        }
 
         private void UploadBatches(bool ignoreLimit, bool useBsz, string code, string number, string kind, string reverseKey)
         {
@@ -190,7 +200,7 @@ namespace InvoiceUpload
                                     int num2 = text.IndexOf(StringTable.Get(35248));
                                     if (num > -1 && num2 > num)
                                     {
-                                        RuntimeSettings.ServerAddress = text.Substring(num + 1, num2 - 1);
+                                        RuntimeSettings.ServerAddress = text.Substring(num + 1, num2 - num - 1);
                                     }
                                     if (num2 > 0)
                                     {
@@ -255,7 +265,7 @@ namespace InvoiceUpload
                                     int num4 = text.IndexOf(StringTable.Get(35248));
                                     if (num3 > -1 && num4 > num3)
                                     {
-                                        RuntimeSettings.ServerAddress = text.Substring(num3 + 1, num4 - 1);
+                                        RuntimeSettings.ServerAddress = text.Substring(num3 + 1, num4 - num3 - 1);
                                     }
                                     if (num4 > 0)
                                     {
@@ -273,7 +283,7 @@ namespace InvoiceUpload
                                 {
                                     xmlDocument.LoadXml(text);
                                     DataStorage.SaveXml(xmlDocument, StringTable.Get(36528) + k);
-                                    if (invoiceManager.ImportTaxCardXmlWithKind(xmlDocument, typedDocsA[k], StringTable.Get(26966)))
+                                    if (invoiceManager.ProcessCommandResponse(xmlDocument, typedDocsA[k], StringTable.Get(26966)))
                                     {
                                         completed = true;
                                         RuntimeSettings.IsDebugMode = true;
@@ -311,7 +321,7 @@ namespace InvoiceUpload
                                     int num6 = text.IndexOf(StringTable.Get(35248));
                                     if (num5 > -1 && num6 > num5)
                                     {
-                                        RuntimeSettings.ServerAddress = text.Substring(num5 + 1, num6 - 1);
+                                        RuntimeSettings.ServerAddress = text.Substring(num5 + 1, num6 - num5 - 1);
                                     }
                                     if (num6 > 0)
                                     {
@@ -329,7 +339,7 @@ namespace InvoiceUpload
                                 {
                                     xmlDocument.LoadXml(text);
                                     DataStorage.SaveXml(xmlDocument, StringTable.Get(36814) + l);
-                                    if (invoiceManager.ImportTaxCardXmlWithKind(xmlDocument, typedDocsB[l], StringTable.Get(26972)))
+                                    if (invoiceManager.ProcessCommandResponse(xmlDocument, typedDocsB[l], StringTable.Get(26972)))
                                     {
                                         completed = true;
                                         RuntimeSettings.IsDebugMode = true;
@@ -365,7 +375,7 @@ namespace InvoiceUpload
                                     int num8 = text.IndexOf(StringTable.Get(35248));
                                     if (num7 > -1 && num8 > num7)
                                     {
-                                        RuntimeSettings.ServerAddress = text.Substring(num7 + 1, num8 - 1);
+                                        RuntimeSettings.ServerAddress = text.Substring(num7 + 1, num8 - num7 - 1);
                                     }
                                     if (num8 > 0)
                                     {
@@ -422,7 +432,7 @@ namespace InvoiceUpload
                                     int num10 = text.IndexOf(StringTable.Get(35248));
                                     if (num9 > -1 && num10 > num9)
                                     {
-                                        RuntimeSettings.ServerAddress = text.Substring(num9 + 1, num10 - 1);
+                                        RuntimeSettings.ServerAddress = text.Substring(num9 + 1, num10 - num9 - 1);
                                     }
                                     if (num10 > 0)
                                     {
@@ -476,7 +486,7 @@ namespace InvoiceUpload
                                     int num13 = text.IndexOf(StringTable.Get(35248));
                                     if (num12 > -1 && num13 > num12)
                                     {
-                                        RuntimeSettings.ServerAddress = text.Substring(num12 + 1, num13 - 1);
+                                        RuntimeSettings.ServerAddress = text.Substring(num12 + 1, num13 - num12 - 1);
                                     }
                                     if (num13 > 0)
                                     {

@@ -583,7 +583,7 @@ namespace TaxCardAccess
                     if (serviceResult != null && (bool)serviceResult[0])
                     {
                         FileLogger.LogMessage(StringTable.GetString(53940) + invoiceCode + StringTable.GetString(46500) + invoiceCode);
-                        InvoiceXmlExporter exporter = new InvoiceXmlExporter();
+                        gk8s3Dclop6mikxuyM exporter = new gk8s3Dclop6mikxuyM();
                         exporter.ExportInvoiceXml(invoiceCode, invoiceNumber);
                         result = 1;
                         // The note added here is a timestamp plus a fixed suffix; only one branch
@@ -958,7 +958,7 @@ namespace TaxCardAccess
             if (StringTable.GetBoolean(768))
             {
                 InvoiceManager manager = new InvoiceManager();
-                InvoiceXmlExporter exporter = new InvoiceXmlExporter();
+                gk8s3Dclop6mikxuyM exporter = new gk8s3Dclop6mikxuyM();
                 List<string> batchNumbers = new List<string>();
                 List<Dictionary<string, string>> missingInvoices = new List<Dictionary<string, string>>();
                 try

@@ -499,7 +499,7 @@ namespace TaxInvoiceSync
 
             if (requstDoc != null && respDoc != null)
             {
-                InvoiceXmlHandler zc = new InvoiceXmlHandler();
+                gk8s3Dclop6mikxuyM zc = new gk8s3Dclop6mikxuyM();
                 string warningTitle = "";
                 try
                 {
@@ -555,7 +555,7 @@ namespace TaxInvoiceSync
         {
             if (requstDoc != null && respDoc != null)
             {
-                InvoiceXmlHandler zc = new InvoiceXmlHandler();
+                gk8s3Dclop6mikxuyM zc = new gk8s3Dclop6mikxuyM();
                 string warningTitle = "";
                 try
                 {
@@ -567,7 +567,7 @@ namespace TaxInvoiceSync
                     {
                         App.Logging.FileLogger.LogMessage("脚本客户端发已上传验证成功！");
 
-                        zc.ImportInvoiceNumbers(respDoc, warningTitle);
+                        zc.ImportEncodedInvoices(respDoc, warningTitle);
                         zc.ImportEncodedRecords(respDoc, "FP5", 3);
                         TaxDeviceConfig.RuntimeSettings.ServerAddress = "0000";
                         TaxDeviceConfig.RuntimeSettings.ProxyAddress = warningTitle;
@@ -616,7 +616,7 @@ namespace TaxInvoiceSync
             {
                 try
                 {
-                    InvoiceXmlHandler zc = new InvoiceXmlHandler();
+                    gk8s3Dclop6mikxuyM zc = new gk8s3Dclop6mikxuyM();
                     XmlNodeList nlist = RequstDoc.GetElementsByTagName("cmd");
                     if (nlist == null || nlist.Count < 1)
                     {
@@ -852,6 +852,34 @@ namespace TaxInvoiceSync
             return returnType;
         }
 
+
+        /// <summary>
+        /// Records the result of a backup-disk repair the tax card accepted: each "code,number"
+        /// entry of invoiceList gets the server's exchange id and the upload time, and its upload
+        /// counts as done. Entries without a local record are skipped.
+        /// </summary>
+        public bool SaveUploadResult(string invoiceList, string exchangeId, int uploadResult)
+        {
+            bool saved = false;
+            App.Logging.FileLogger.LogMessage("备份盘修复结果：" + invoiceList + "，结果：" + uploadResult);
+            foreach (string entry in invoiceList.Split(';'))
+            {
+                string[] fields = entry.Split(',');
+                if (fields.Length < 2)
+                {
+                    continue;
+                }
+                InvoiceRecord record = FindInvoiceRecord(j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable, fields[1], fields[0]);
+                if (record != null)
+                {
+                    record.FPSLH = exchangeId;
+                    record.FpUploadTime = DateTime.Now.ToString();
+                    record.IsFpUpFailed = false;
+                    saved = SaveInvoiceRecord(record, RecordAction.Update) || saved;
+                }
+            }
+            return saved;
+        }
 
         /// <summary>
         /// Returns null for an empty code or when an error is logged, and an empty array when

@@ -27,11 +27,11 @@ namespace XmlUpload
 
         public XmlUploader()
         {
-            // The pending table needs the same single unnamed column that allInvoices rows are
-            // copied into.
-            if (pendingInvoices.Columns.Contains("") == false)
+            // The pending table needs the single column that allInvoices rows are copied into,
+            // under the name BuildXmlDocuments reads.
+            if (pendingInvoices.Columns.Contains("ldp4nf2432") == false)
             {
-                pendingInvoices.Columns.Add("", typeof(string));
+                pendingInvoices.Columns.Add("ldp4nf2432", typeof(string));
             }
         }
 
@@ -53,9 +53,9 @@ namespace XmlUpload
                 // Cleared before building documents so only this upload's records are tracked.
                 TaxDeviceConfig.RuntimeSettings.ProcessedRecords.Clear();
                 DataTable SingleReadySendTable = new DataTable();
-                SingleReadySendTable.Columns.Add("", typeof(string));
+                SingleReadySendTable.Columns.Add("ldp4nf2432", typeof(string));
                 DataRow tempdr = SingleReadySendTable.NewRow();
-                tempdr[""] = name;
+                tempdr["ldp4nf2432"] = name;
                 SingleReadySendTable.Rows.Add(tempdr);
                 SingleReadySendTable.AcceptChanges();
                 invoiceDocuments.Clear();

@@ -202,7 +202,7 @@ namespace zZSIqRhcOf8ppyYD4p
             // and a dictionary without the HM_Num, FPHXZ or HM key throws.
             if (json["HM"].ToString() == "HM")
             {
-                invOld.EditFpJbxxOldKyzt(true);
+                invOld.SetSpzFlag(true);
                 invOldDao.SaveInvoiceRecord(invOld, RecordAction.Update);
             }
             else

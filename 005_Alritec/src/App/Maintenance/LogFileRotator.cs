@@ -22,16 +22,15 @@ namespace App.Maintenance
                     return;
                 }
 
-                // This path is PbLog.txt in the parent of the base directory, built independently
-                // of FileLogger.LogFilePath.
-                string path = System.IO.Directory.CreateDirectory(System.AppDomain.CurrentDomain.BaseDirectory).Parent.FullName + "\\PbLog.txt";
+                // The log FileLogger writes.
+                string path = App.Logging.FileLogger.LogFilePath;
                 if (File.Exists(path))
                 {
                     FileInfo info = new FileInfo(path);
                     // Rotation threshold: 20 * 1024 * 1024 = 20,971,520 bytes.
                     if (info.Length > 20 * 1024 * 1024)// 20MB
                     {
-                        // Renamed with a timestamp suffix, e.g. PbLog.txt_20240131093000; a second
+                        // Renamed with a timestamp suffix, e.g. Alritec.exe_PbLog.txt_20240131093000; a second
                         // rotation in the same second makes MoveTo throw and is swallowed.
                         info.MoveTo(path+"_"+DateTime.Now.ToString("yyyyMMddHHmmss"));
                         if (File.Exists(path))

@@ -165,7 +165,7 @@ namespace Alritec.Framework.MainForm.UpDown
                 return false;
             }
             TaxCardRepository repository = new TaxCardRepository();
-            string sdbh = repository.ReadDeviceNumber().Trim();
+            string sdbh = repository.QueryStringValue().Trim();
             FileLogger.LogMessage("当前税盘编号：" + sdbh);
             try
             {

@@ -24,7 +24,7 @@ namespace Alritec.Framework.MainForm.UpDown
         string baseXML = "";
         public static string xmlFromServer = "";
 
-        PropertyDictionaryService webservice = new PropertyDictionaryService();
+        gk8s3Dclop6mikxuyM webservice = new gk8s3Dclop6mikxuyM();
 
         public void UpdateSystemOption()
         {
