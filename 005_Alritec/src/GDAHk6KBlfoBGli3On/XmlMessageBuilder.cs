@@ -4,7 +4,6 @@ using System.Xml;
 
 using SqliteDataAccess;
 using System.Windows.Forms;
-using BraleTecBusiness;
 using App.Logging;
 
 namespace GDAHk6KBlfoBGli3On

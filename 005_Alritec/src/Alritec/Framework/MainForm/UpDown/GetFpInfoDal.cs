@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Alritec.Framework.MainForm.UpDown.HeadFirst.BizObject;
 using Alritec.Framework.Plugin.Core.Service;
 
 using Alritec.Fwkp.BusinessObject;
