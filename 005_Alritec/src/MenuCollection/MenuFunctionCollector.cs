@@ -14,7 +14,7 @@ namespace MenuCollection
         /// <param name="toolStrip"></param>
         /// <param name="functionIds"></param>
         /// <param name="foundIds"></param>
-        internal static void CollectFunctionIds(ToolStrip toolStrip, List<string> functionIds, List<string> foundIds)
+        internal static void Collect(ToolStrip toolStrip, List<string> functionIds, List<string> foundIds)
         {
             // foundIds is emptied first, so it holds only this call's results; functionIds is only
             // read.
@@ -41,6 +41,42 @@ namespace MenuCollection
                 {
                     foundIds.Add(f.FunctionID);
                 
+                }
+            }
+        }
+
+        /// <summary>
+        /// 收集菜单中全部功能ID（menuIds），以及其中可用的功能ID（shownIds）
+        /// </summary>
+        internal static void GetShowNoticeMenuName(ToolStrip toolStrip, List<string> menuIds, List<string> shownIds)
+        {
+            menuIds.Clear();
+            shownIds.Clear();
+            CollectAll(toolStrip.Items, menuIds, shownIds);
+        }
+
+        private static void CollectAll(ToolStripItemCollection items, List<string> menuIds, List<string> shownIds)
+        {
+            foreach (ToolStripItem item in items)
+            {
+                ToolStripMenuItem menuItem = item as ToolStripMenuItem;
+                if (menuItem == null)
+                {
+                    continue;
+                }
+                if (menuItem.DropDownItems.Count > 0)
+                {
+                    CollectAll(menuItem.DropDownItems, menuIds, shownIds);
+                    continue;
+                }
+                MenuCommand f = item as MenuCommand;
+                if (f != null)
+                {
+                    menuIds.Add(f.FunctionID);
+                    if (f.Enabled)
+                    {
+                        shownIds.Add(f.FunctionID);
+                    }
                 }
             }
         }

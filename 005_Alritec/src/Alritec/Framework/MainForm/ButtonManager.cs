@@ -7,10 +7,8 @@ using System.Windows.Forms;
 using System.Xml;
 
 using Alritec.Framework.Plugin.Core.Controls;
-using Alritec.Framework.Plugin.Core.Properties;
 using Alritec.Framework.Plugin.Core.Util;
 using Alritec.Framework.Plugin.Core;
-using Alritec.Framework.Plugin.Core.Common;
 
 
 namespace Alritec.Framework.MainForm

@@ -28,6 +28,18 @@ namespace Alritec.Framework.MainForm
         private int warnDays;
         private DataTable versionTable;
 
+        public CheckRegFileOutDate()
+        {
+            listHasMessage = new List<Dictionary<string, string>>();
+            listOnlyVer = new List<string>();
+            taxCard = Alritec.Framework.Plugin.Core.TaxCardFactory.CreateTaxCard();
+            log = Alritec.Framework.Plugin.Core.Util.LogUtil.GetLogger<CheckRegFileOutDate>();
+            checkNearExpiry = true;
+            checkExpired = true;
+            warnDays = int.Parse(Alritec.Framework.Plugin.Core.Util.PropertyUtil.GetValue("RegFileWarnDays", "30"));
+            InitializeComponent();
+        }
+
         /// <summary>
         /// The version table must load first, because GetVersionName reads it while the files are
         /// checked.

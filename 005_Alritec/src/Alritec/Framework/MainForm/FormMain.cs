@@ -20,7 +20,6 @@ using Alritec.Framework.Plugin.Core.MessageDlg;
 using Alritec.Framework.Plugin.Core.Toolbar;
 using Alritec.Framework.Plugin.Core.Util;
 using Alritec.Framework.Startup.Login;
-using Alritec.Framework.MainForm.UserType;
 using Alritec.Framework.MainForm.UpDown;
 using Alritec.Framework.Dao;
 using Alritec.FTaxBase;
@@ -109,6 +108,16 @@ namespace Alritec.Framework.MainForm
         private System.Windows.Forms.ToolStripStatusLabel maxVersionLabel;
         #endregion
         #endregion
+
+        public FormMain()
+        {
+            InitializeComponent();
+            queryIntervalSeconds = RuntimeSettings.PollIntervalSeconds;
+            uploadWorker.DoWork += new DoWorkEventHandler(UploadWorker_DoWork);
+            uploadWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(UploadWorker_RunWorkerCompleted);
+            syncWorker.DoWork += new DoWorkEventHandler(SyncWorker_DoWork);
+            syncWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(SyncWorker_RunWorkerCompleted);
+        }
 
         private void RefreshStatusHandler(object sender, EventArgs e)
         {
@@ -932,7 +941,7 @@ namespace Alritec.Framework.MainForm
                 DateTime startTime_new = DateTime.Now;
                 bool uploadFailed = true;
 
-                invoiceUploader.UploadSession.lqwh5l4rxh();
+                invoiceUploader.UploadSession.Reset();
 
                 while (!uploadWorker.CancellationPending)
                 {
@@ -1007,7 +1016,7 @@ namespace Alritec.Framework.MainForm
                 }
 
                 uploadStopped = false;
-                invoiceUploader.UploadSession.lqwh5l4rxh();
+                invoiceUploader.UploadSession.Reset();
                 while (!uploadWorker.CancellationPending)
                 {
                     if (UpLoadCheckState.CheckState())

@@ -9,6 +9,14 @@ namespace Alritec.Framework.MainForm
         private List<string> actionIdLst;
         private List<string> menuNameLst;
 
+        public InvManagNavForm()
+        {
+            actionIdLst = new List<string>();
+            // The functions of this page's buttons and drop-down items, looked for in the main menu.
+            menuNameLst = new List<string> { StringLookup.StringTable.GetString(7674), StringLookup.StringTable.GetString(7724), StringLookup.StringTable.GetString(7782), StringLookup.StringTable.GetString(7830), StringLookup.StringTable.GetString(6628), StringLookup.StringTable.GetString(6674), StringLookup.StringTable.GetString(6720), StringLookup.StringTable.GetString(7884), StringLookup.StringTable.GetString(7930), StringLookup.StringTable.GetString(7976), StringLookup.StringTable.GetString(8022), StringLookup.StringTable.GetString(8070), StringLookup.StringTable.GetString(8118), StringLookup.StringTable.GetString(8170), StringLookup.StringTable.GetString(8316), StringLookup.StringTable.GetString(8222), StringLookup.StringTable.GetString(8362), StringLookup.StringTable.GetString(8268), StringLookup.StringTable.GetString(8420), StringLookup.StringTable.GetString(6806), StringLookup.StringTable.GetString(8458), StringLookup.StringTable.GetString(8504), StringLookup.StringTable.GetString(6848), StringLookup.StringTable.GetString(8550), StringLookup.StringTable.GetString(8748), StringLookup.StringTable.GetString(8674), StringLookup.StringTable.GetString(8606), StringLookup.StringTable.GetString(8820), StringLookup.StringTable.GetString(8888), StringLookup.StringTable.GetString(8950), StringLookup.StringTable.GetString(9020), StringLookup.StringTable.GetString(9224), StringLookup.StringTable.GetString(9156), StringLookup.StringTable.GetString(9090) };
+            InitializeComponent();
+        }
+
         private void InvManagNavForm_Load(object sender, EventArgs e)
         {
             // The permitted list is filled from the parent's main menu here, so it must run before

@@ -186,6 +186,7 @@ namespace Alritec.Framework.MainForm
             CheckUpdate_Tool = new ToolStripMenuItem();
             CheckUpdate_Tool.Name = "CheckUpdate_Tool";
             CheckUpdate_Tool.Text = "升级辅助工具";
+            CheckUpdate_Tool.Click += new EventHandler(this.UpDateTool_Click);
             Item.DropDownItems.Add(CheckUpdate_Tool);
 
             subItem = new ToolStripMenuItem();
@@ -293,7 +294,7 @@ namespace Alritec.Framework.MainForm
         /// <param name="e"></param>
         private void tsmitem_checkVer_Click(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.Start("http://203.0.113.10:8888/attachment/client_3.0.0_20131106.rar");
+            System.Diagnostics.Process.Start(PropertyUtil.GetValue("ClientDownloadUrl", "http://127.0.0.1:8888/attachment/client_3.0.0_20131106.rar"));
 
         }
 
@@ -774,11 +775,12 @@ namespace Alritec.Framework.MainForm
         {
             try
             {
-                string tokenUrl = "https://remote.service.example/api/token";
+                string remoteServiceUrl = PropertyUtil.GetValue("RemoteServiceUrl", "http://127.0.0.1:8090").TrimEnd('/');
+                string tokenUrl = remoteServiceUrl + "/api/token";
                 byte[] tokenRequest = Encoding.UTF8.GetBytes("{\"appId\":\"YOUR_APP_ID\",\"appSecret\":\"YOUR_APP_SECRET\"}");
                 string tokenResponse = PostData(tokenUrl, tokenRequest, "", "");
                 JObject token = JObject.Parse(tokenResponse);
-                string serviceUrl = "https://remote.service.example/api/session";
+                string serviceUrl = remoteServiceUrl + "/api/session";
 
                 JObject auth = new JObject();
                 auth.Add("userId", token["user_id"].ToString());
@@ -825,7 +827,7 @@ namespace Alritec.Framework.MainForm
                 // generic failure box.
                 if (result["status"].ToString().ToLower() == "success")
                 {
-                    string url = string.Format("https://remote.service.example/session?user={0}&name={1}&token={2}",
+                    string url = string.Format(remoteServiceUrl + "/session?user={0}&name={1}&token={2}",
                         token["user_id"].ToString(), token["user_name"].ToString(), token["token"].ToString());
                     System.Diagnostics.Process.Start(url);
                 }
@@ -1054,7 +1056,7 @@ namespace Alritec.Framework.MainForm
             System.Net.HttpWebRequest request = null;
             try
             {
-                string url = @"https://203.0.113.20/CSTOONLINE/index.asp";
+                string url = PropertyUtil.GetValue("OnlineServiceUrl", "http://127.0.0.1/CSTOONLINE/index.asp");
                 request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(new Uri(url));
                 request.Method = "GET";
 

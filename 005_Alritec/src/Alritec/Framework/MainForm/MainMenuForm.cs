@@ -15,6 +15,14 @@ namespace Alritec.Framework.MainForm
 
 		private List<string> subMenusTitle;
 
+		public MainMenuForm()
+		{
+			menusTitle = new List<string>();
+			// The functions of this page's buttons and drop-down items, looked for in the main menu.
+			subMenusTitle = new List<string> { StringTable.Get(0x1822), StringTable.Get(0x1860), StringTable.Get(0x18A2), StringTable.Get(0x19E4), StringTable.Get(0x1A12), StringTable.Get(0x1A40), StringTable.Get(0x18DC), StringTable.Get(0x191E), StringTable.Get(0x1960), StringTable.Get(0x19A2), StringTable.Get(0x1A6A), StringTable.Get(0x1A96), StringTable.Get(0x1AC0) };
+			InitializeComponent();
+		}
+
 		private void MainMenuForm_Load(object sender, EventArgs e)
 		{
 			// The permission lists are filled from the parent's main menu before permissoinCtl

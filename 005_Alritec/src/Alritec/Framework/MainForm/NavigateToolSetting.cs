@@ -42,6 +42,17 @@ namespace Alritec.Framework.MainForm
         private AlritecBTN btnExchangeSingle;
         private AlritecBTN btnExchangeMutil;
 
+        public NavigateToolSetting(NavigateMenuNodeCollection nodes, string xmlFilePath)
+        {
+            this._pRoot = new NavigateMenuNode();
+            this._pRoot.Node = nodes;
+            this._xmlFilePath = xmlFilePath;
+            this._m_lstAllChildMenuNode = new List<NavigateMenuNode>();
+            this.InitializeComponent();
+            this.Load += new EventHandler(this.NavigateToolSetting_Load);
+            this.FormClosing += new FormClosingEventHandler(this.NavigateToolSetting_FormClosing);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && this.components != null)
@@ -247,7 +258,7 @@ namespace Alritec.Framework.MainForm
                 flag2 = xmlDocument != null && xmlDocument.HasChildNodes;
                 if (flag2)
                 {
-                    XmlNodeList xmlNodeList = xmlDocument.SelectNodes("//Tool");
+                    XmlNodeList xmlNodeList = xmlDocument.SelectNodes("//ToolItem");
                     flag2 = (xmlNodeList != null && xmlNodeList.Count > 0);
                     if (flag2)
                     {
@@ -255,9 +266,9 @@ namespace Alritec.Framework.MainForm
                         {
                             XmlNode xmlNode = (XmlNode)obj;
                             XmlAttributeCollection attributes = xmlNode.Attributes;
-                            // Every Tool element must carry a Key attribute. Without it the
+                            // Every ToolItem element must carry a Name attribute. Without it the
                             // indexer returns null and reading Value throws.
-                            string item = attributes["Key"].Value;
+                            string item = attributes["Name"].Value;
                             list.Add(item);
                         }
                     }
@@ -278,7 +289,7 @@ namespace Alritec.Framework.MainForm
                     listViewItem.ImageKey = navigateMenuNode.ImageKey;
                     listViewItem.Text = navigateMenuNode.SimpleText;
                     listViewItem.ToolTipText = navigateMenuNode.SimpleText;
-                    // A tool is shown when its Name equals some Key in the file. listView1
+                    // A tool is shown when its Name equals some Name in the file. listView1
                     // therefore follows the menu tree order, not the order of the Tool elements.
                     // Keys that match no leaf are ignored.
                     flag2 = list.Contains(navigateMenuNode.Name);

@@ -49,6 +49,15 @@ namespace Alritec.Framework.MainForm
                 dataTable = dao.querySQLDataTable(sql);
             }
             #endregion
+            // Rows of rz_fwy_gg_org (the status-bar notices) hold the notice text in ggxx and its
+            // start date in kssj; they are read under the names the list uses.
+            if (dataTable != null && dataTable.Columns.Contains("ggxx") && !dataTable.Columns.Contains("公告标题"))
+            {
+                dataTable.Columns.Add("公告标题", typeof(string), "ggxx");
+                dataTable.Columns.Add("公告内容", typeof(string), "ggxx");
+                dataTable.Columns.Add("简短内容", typeof(string), "ggxx");
+                dataTable.Columns.Add("公告时间", typeof(string), "kssj");
+            }
             #region " 声明列索引 "
             // A fresh table is built on every call, so the Contains checks below always pass and
             // the previous rows are dropped.

@@ -190,7 +190,7 @@ namespace Alritec.Framework.MainForm
             string value = string.Empty;
             // A non-zero send result, or a reply that analasysInfoFromServer cannot parse, becomes
             // status "3" carrying the raw reply.
-            string[] array = (HttpsSender.SendMsg("https://evaluation-check.example/yhpj/getyzm.do?isNew=renew", sEXml, out value) != 0) ? new string[]
+            string[] array = (HttpsSender.SendMsg(PropertyUtil.GetValue("ServiceEvaluationCheckUrl", "http://127.0.0.1/yhpj/getyzm.do?isNew=renew"), sEXml, out value) != 0) ? new string[]
 			{
 				"3",
 				value

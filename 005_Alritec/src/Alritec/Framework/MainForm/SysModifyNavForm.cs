@@ -14,6 +14,14 @@ namespace Alritec.Framework.MainForm
 {
     public class SysModifyNavForm : BaseNavForm
     {
+        public SysModifyNavForm()
+        {
+            this.userPermits = new List<string>();
+            // The functions of this page's buttons, looked for in the main menu.
+            this.menuNames = new List<string> { StringLookup.StringTable.GetString(18892), StringLookup.StringTable.GetString(18966), StringLookup.StringTable.GetString(19038), StringLookup.StringTable.GetString(19150) };
+            this.InitializeComponent();
+        }
+
         private void RefreshButtonState()
         {
             this.button2.Enabled = this.userPermits.Contains(StringLookup.StringTable.GetString(18892));

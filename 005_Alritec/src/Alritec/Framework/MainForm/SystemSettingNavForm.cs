@@ -14,6 +14,15 @@ namespace Alritec.Framework.MainForm
 {
 	public class SystemSettingNavForm : BaseNavForm
 	{
+		public SystemSettingNavForm()
+		{
+			this.userPermits = new List<string>();
+			// The functions of this page's buttons, looked for in the main menu.
+			this.menuNames = new List<string> { StringLookup.StringTable.GetString(19300), StringLookup.StringTable.GetString(19342), StringLookup.StringTable.GetString(19390), StringLookup.StringTable.GetString(19418), StringLookup.StringTable.GetString(19446), StringLookup.StringTable.GetString(19478), StringLookup.StringTable.GetString(19506) };
+			this.InitializeComponent();
+			this.Load += new EventHandler(this.SystemSettingNavForm_Load);
+		}
+
 		private void SystemSettingNavForm_Load(object e, EventArgs m)
         {
 			MenuFunctionCollector.Collect(MdiParent.MainMenuStrip, this.menuNames, this.userPermits);

@@ -5,11 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Resources;
 using System.Windows.Forms;
-using Alritec.Framework.MainForm.Config;
 using Alritec.Framework.MainForm.Properties;
-using Alritec.Framework.MainForm.Util;
-using Alritec.Framework.Plugin.Core.Business;
-using Alritec.Framework.Plugin.Core.Control;
 using Alritec.Framework.Plugin.Core.Util;
 using MenuCollection;
 
@@ -34,6 +30,11 @@ namespace Alritec.Framework.MainForm
         private Button recentOperationsButton;
         private Button searchForInvoiceButton;
         private IContainer components;
+
+        public TaxReportNavForm()
+        {
+            this.InitializeComponent();
+        }
 
         void TaxReportNavForm_Load(object sender, EventArgs e)
         {

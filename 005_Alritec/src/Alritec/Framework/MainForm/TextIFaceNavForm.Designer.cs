@@ -55,6 +55,14 @@ namespace Alritec.Framework.MainForm
 
         #region Methods definition
 
+        public TextIFaceNavForm()
+        {
+            availableFunctions = new System.Collections.Generic.List<string>();
+            // The functions of this page's buttons and drop-down items, looked for in the main menu.
+            collectedMenuItems = new System.Collections.Generic.List<string> { StringLookup.StringTable.GetString(0x5654), StringLookup.StringTable.GetString(0x566C), StringLookup.StringTable.GetString(0x5688), StringLookup.StringTable.GetString(0x569A), StringLookup.StringTable.GetString(0x56AC), StringLookup.StringTable.GetString(0x56BE), StringLookup.StringTable.GetString(0x56D0), StringLookup.StringTable.GetString(0x56E6), StringLookup.StringTable.GetString(0x56FC), StringLookup.StringTable.GetString(0x5712), StringLookup.StringTable.GetString(0x5736), StringLookup.StringTable.GetString(0x5758), StringLookup.StringTable.GetString(0x5784), StringLookup.StringTable.GetString(0x57B0), StringLookup.StringTable.GetString(0x57E2), StringLookup.StringTable.GetString(0x585C), StringLookup.StringTable.GetString(0x587E), StringLookup.StringTable.GetString(0x58AA), StringLookup.StringTable.GetString(0x58D4), StringLookup.StringTable.GetString(0x58FE), StringLookup.StringTable.GetString(0x5816), StringLookup.StringTable.GetString(0x582C), StringLookup.StringTable.GetString(0x5846) };
+            InitializeComponent();
+        }
+
         private void OnFormLoad(object e, System.EventArgs m)
         {
             MenuCollection.MenuFunctionCollector.Collect(MdiParent.MainMenuStrip, collectedMenuItems, availableFunctions);
@@ -253,7 +261,7 @@ namespace Alritec.Framework.MainForm
             components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources;
             resources = new System.ComponentModel.ComponentResourceManager(
-                System.Type.GetTypeFromHandle(ResourceTypes.ColumnTypes.GetTypeHandle(0x2000027))
+                typeof(TextIFaceNavForm)
             );
 
             bottomRightButton = new System.Windows.Forms.Button();

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Alritec.FTaxBase;
 
 namespace Alritec.Framework.Plugin.Core.Controls
 {
@@ -28,6 +29,11 @@ namespace Alritec.Framework.Plugin.Core.Controls
             set { tabText = value; }
         }
 
+        /// <summary>The tax card the program works with.</summary>
+        protected TaxCard TaxCardInstance
+        {
+            get { return TaxCardFactory.CreateTaxCard(); }
+        }
 
         /// <summary>Called on the main window when one of its DockForms opens (null) or closes (the form).</summary>
         public virtual void SetTSBStates(object object_0)
