@@ -4,12 +4,11 @@ using System.Xml;
 
 using SqliteDataAccess;
 using System.Windows.Forms;
-using BraleTecBusiness;
 using App.Logging;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    partial class XmlMessageBuilder
+    partial class gk8s3Dclop6mikxuyM
     {
         /// <summary>
         /// 生成管理员列表上传的xml
