@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Xml;
 using Alritec.Framework.Plugin.Core.Controls;
 using BarcodePrint;
+using ConfirmDialogs;
 using NavigateMenu2;
 using NoticeDialogs;
 using Xunit;
@@ -86,6 +87,19 @@ namespace Tests.Pieces
             using (MessageDialog dialog = new MessageDialog("导入完成"))
             {
                 Assert.Equal(DialogResult.Cancel, ShowAndClick(dialog, "bcancel"));
+            }
+        }
+
+        [Fact]
+        public void ConfirmDialogAnswersYesOrNo()
+        {
+            using (ConfirmDialog dialog = new ConfirmDialog("删除该发票？"))
+            {
+                Assert.Equal(DialogResult.Yes, ShowAndClick(dialog, "AlritecBTN2"));
+            }
+            using (ConfirmDialog dialog = new ConfirmDialog("删除该发票？"))
+            {
+                Assert.Equal(DialogResult.No, ShowAndClick(dialog, "AlritecBTNRef"));
             }
         }
 

@@ -99,7 +99,7 @@ namespace TaxErrorReport
 
                 XmlElement xeMachType = xmlDoc.CreateElement("TERMINAL_TYPE");
                 XmlElement xeMachcode;
-                if (TaxCardInstance.Machine == Alritec.Framework.Plugin.Core.SKPService.BLL.SKP_BLL.emMachine.emMachDSK)
+                if (TaxCardInstance.Machine == (int)Alritec.Framework.Plugin.Core.SKPService.BLL.SKP_BLL.emMachine.emMachDSK)
                 {
                     xeMachType.InnerText = info.MachineInfo = "DSK";
                     xeMachcode = xmlDoc.CreateElement("TERMINAL_QUANTITY");
