@@ -29,6 +29,13 @@ namespace Alritec.Framework.Plugin.Core.Controls
             set { ColumnHeadersVisible = value; }
         }
 
+        /// <summary>Height of the column headers; a height under the grid's least (4) gives the least.</summary>
+        public new int ColumnHeadersHeight
+        {
+            get { return base.ColumnHeadersHeight; }
+            set { base.ColumnHeadersHeight = System.Math.Max(value, 4); }
+        }
+
         protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
         {
             base.OnCellPainting(e);
