@@ -2,7 +2,8 @@
  * LockWorkStation locks this machine's display through the desktop's screen locker
  * (xdg-screensaver lock), started in the background; it returns 1 when the locker was started.
  * AnimateWindow (the service-evaluation tip's slide-in) has no X11 counterpart: Windows Forms shows
- * the window itself, so it returns 1. Built into libuser32.so beside the program. */
+ * the window itself, so it returns 1. Built into libuser32-mainform.so beside the program; 005_Alritec/App.config maps the two
+ * calls to it (the tax card's user32 stand-in, stubs/Device/native, is libuser32.so). */
 #include <stdint.h>
 #include <unistd.h>
 

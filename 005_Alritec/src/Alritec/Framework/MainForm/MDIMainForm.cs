@@ -1207,6 +1207,8 @@ namespace Alritec.Framework.MainForm
             // The bounds are saved on every close and read back by LoadFormMain under the same key
             // on the next start.
             PropertyUtil.SetRectangle("MainFormRectange", this.Bounds);
+            // FormMain's closing handler, attached first, has already saved the settings.
+            PropertyUtil.Save();
         }
 
         protected override void Dispose(bool disposing)

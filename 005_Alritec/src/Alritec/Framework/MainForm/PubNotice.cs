@@ -50,13 +50,14 @@ namespace Alritec.Framework.MainForm
             }
             #endregion
             // Rows of rz_fwy_gg_org (the status-bar notices) hold the notice text in ggxx and its
-            // start date in kssj; they are read under the names the list uses.
+            // start date in kssj (yyyy-MM-dd); they are read under the names and the time form
+            // (yyyyMMddHHmmss) the list uses.
             if (dataTable != null && dataTable.Columns.Contains("ggxx") && !dataTable.Columns.Contains("公告标题"))
             {
                 dataTable.Columns.Add("公告标题", typeof(string), "ggxx");
                 dataTable.Columns.Add("公告内容", typeof(string), "ggxx");
                 dataTable.Columns.Add("简短内容", typeof(string), "ggxx");
-                dataTable.Columns.Add("公告时间", typeof(string), "kssj");
+                dataTable.Columns.Add("公告时间", typeof(string), "SUBSTRING(kssj, 1, 4) + SUBSTRING(kssj, 6, 2) + SUBSTRING(kssj, 9, 2) + '000000'");
             }
             #region " 声明列索引 "
             // A fresh table is built on every call, so the Contains checks below always pass and
