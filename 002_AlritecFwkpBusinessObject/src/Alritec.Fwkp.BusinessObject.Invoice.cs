@@ -31,7 +31,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             // TypeByte must hold at least 48 bytes. The first 32 become the AES key and the next
             // 16 the IV. Anything shorter makes Array.Copy throw ArgumentException.
-            CheckCodeData = this.TypeByte;
+            CheckCodeData = TypeByte;
             keyArry = new byte[32];
             Array.Copy(CheckCodeData, keyArry, 32);
             IvArry = new byte[16];
@@ -168,7 +168,7 @@ namespace Alritec.Fwkp.BusinessObject
                     redInvoice.taxRateText = string.Empty;
                     this.Code = redInvoice.GetCode();
                     this.Params = redInvoice.Params;
-                    this.Logger.Error(ResourceStrings.StringLookup.GetString(8890) + redInvoice.GetCode());
+                    Logger.Error(ResourceStrings.StringLookup.GetString(8890) + redInvoice.GetCode());
                 }
                 redInvoice.pendingTaxCode = FieldFormatter.Text2.Negate(this.pendingTaxCode);
                 redInvoice.CachedMessage = FieldFormatter.Text2.Negate(this.CachedMessage);
@@ -295,7 +295,7 @@ namespace Alritec.Fwkp.BusinessObject
                         {
                             this.Params[0] = k.ToString();
                         }
-                        this.Logger.Error(ResourceStrings.StringLookup.GetString(8890) + redInvoice.GetCode());
+                        Logger.Error(ResourceStrings.StringLookup.GetString(8890) + redInvoice.GetCode());
                     }
                 }
                 else if (spxx3.GetLineNature() == LineNature.ZKXX)
@@ -319,7 +319,7 @@ namespace Alritec.Fwkp.BusinessObject
                         }
                         else
                         {
-                            this.Logger.ErrorFormat(ResourceStrings.StringLookup.GetString(8920), spxxIndex, i, this.Items.Count);
+                            Logger.ErrorFormat(ResourceStrings.StringLookup.GetString(8920), spxxIndex, i, this.Items.Count);
                         }
                     }
                     // SpbhBefore is the share of each goods amount taken by the discount. The
@@ -441,7 +441,7 @@ namespace Alritec.Fwkp.BusinessObject
                             {
                                 this.Params[0] = k.ToString();
                             }
-                            this.Logger.Error(ResourceStrings.StringLookup.GetString(8890) + redInvoice.GetCode());
+                            Logger.Error(ResourceStrings.StringLookup.GetString(8890) + redInvoice.GetCode());
                         }
                     }
                 }

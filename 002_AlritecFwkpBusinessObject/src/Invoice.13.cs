@@ -56,7 +56,7 @@ namespace Alritec.Fwkp.BusinessObject
 				}
 				// Values below the base value are rejected here; a value equal to the base is
 				// later treated as an empty price.
-				if (value.Length > 0 && !FieldFormatter.Text2.IsNotLess(value, AppConstants.ConfigConstants.BaseResourcePath, true))
+				if (value.Length > 0 && !FieldFormatter.Text2.IsNotLess(value, AppConfiguration.ConfigConstants.BaseResourcePath, true))
 				{
 					Code = ResourceStrings.StringLookup.GetText(10802);
 					Invoice invoice = this;
@@ -88,7 +88,7 @@ namespace Alritec.Fwkp.BusinessObject
 					invoice.Params = array;
 					return false;
 				}
-				if (value.Length > 0 && FieldFormatter.Text2.AreEqual(value, AppConstants.ConfigConstants.BaseResourcePath))
+				if (value.Length > 0 && FieldFormatter.Text2.AreEqual(value, AppConfiguration.ConfigConstants.BaseResourcePath))
 				{
 					value = "";
 				}
@@ -109,7 +109,7 @@ namespace Alritec.Fwkp.BusinessObject
 				oldTax = item.Se;
 				oldAmount = item.Je;
 				oldTaxIncluded = item.GetTaxIncluded();
-				string text = FieldFormatter.Text2.FormatNumber(FieldFormatter.Text2.Add(value, AppConstants.ConfigConstants.BaseResourcePath), AppConstants.ConfigConstants.MaxExportRows, false, AppConstants.ConfigConstants.DecimalScale, true);
+				string text = FieldFormatter.Text2.FormatNumber(FieldFormatter.Text2.Add(value, AppConfiguration.ConfigConstants.BaseResourcePath), AppConfiguration.ConfigConstants.MaxExportRows, false, AppConfiguration.ConfigConstants.DecimalScale, true);
 				if (text == null)
 				{
 					Code = ResourceStrings.StringLookup.GetText(9276);
@@ -123,7 +123,7 @@ namespace Alritec.Fwkp.BusinessObject
 				// The price is stored rounded half away from zero to the configured scale, after
 				// the formatted text was produced, so the stored value may have fewer digits than
 				// the formatted one.
-				item.Dj = decimal.Round(decimal.Parse(text), AppConstants.ConfigConstants.MaxSearchResults, MidpointRounding.AwayFromZero).ToString();
+				item.Dj = decimal.Round(decimal.Parse(text), AppConfiguration.ConfigConstants.MaxSearchResults, MidpointRounding.AwayFromZero).ToString();
 				// This special category always prices tax-inclusive, ignoring the invoice-level
 				// amount flag.
 				if (item.GetSpecialType() != InvoiceCategory.HYSY)
@@ -143,47 +143,47 @@ namespace Alritec.Fwkp.BusinessObject
 						// For this category the amount is gross times (base minus rate), and the
 						// tax is the rest of the gross, so amount plus tax always equals price
 						// times quantity.
-						item.Je = FieldFormatter.Text2.Multiply(FieldFormatter.Text2.Multiply(item.Dj, item.SL, AppConstants.ConfigConstants.RoundingMode), FieldFormatter.Text2.Subtract(ResourceStrings.StringLookup.GetText(7478), item.SLv, 0), AppConstants.ConfigConstants.RoundingMode);
-						item.Se = FieldFormatter.Text2.Subtract(FieldFormatter.Text2.Multiply(item.Dj, item.SL, AppConstants.ConfigConstants.RoundingMode), item.Je, 0);
+						item.Je = FieldFormatter.Text2.Multiply(FieldFormatter.Text2.Multiply(item.Dj, item.SL, AppConfiguration.ConfigConstants.RoundingMode), FieldFormatter.Text2.Subtract(ResourceStrings.StringLookup.GetText(7478), item.SLv, 0), AppConfiguration.ConfigConstants.RoundingMode);
+						item.Se = FieldFormatter.Text2.Subtract(FieldFormatter.Text2.Multiply(item.Dj, item.SL, AppConfiguration.ConfigConstants.RoundingMode), item.Je, 0);
 					}
 					else
 					{
 						if (!item.GetTaxIncluded())
 						{
-							item.Je = FieldFormatter.Text2.Multiply(item.SL, item.Dj, AppConstants.ConfigConstants.RoundingMode);
+							item.Je = FieldFormatter.Text2.Multiply(item.SL, item.Dj, AppConfiguration.ConfigConstants.RoundingMode);
 						}
 						else if (SpecialType != InvoiceCategory.JZ_50_15 && SpecialType != InvoiceCategory.CEZS)
 						{
 							// A tax-inclusive gross is split as gross divided by (base plus rate);
 							// for example 113 at a rate of 0.13 gives an amount of 100 and a tax
 							// of 13.
-							item.Je = FieldFormatter.Text2.Divide(FieldFormatter.Text2.Multiply(item.Dj, item.SL, AppConstants.ConfigConstants.RoundingMode), FieldFormatter.Text2.Add(ResourceStrings.StringLookup.GetText(7478), item.SLv), AppConstants.ConfigConstants.RoundingMode);
+							item.Je = FieldFormatter.Text2.Divide(FieldFormatter.Text2.Multiply(item.Dj, item.SL, AppConfiguration.ConfigConstants.RoundingMode), FieldFormatter.Text2.Add(ResourceStrings.StringLookup.GetText(7478), item.SLv), AppConfiguration.ConfigConstants.RoundingMode);
 						}
 						else
 						{
-							item.Je = FieldFormatter.Text2.ComputeSpecialAmount(SpecialType, FieldFormatter.Text2.Multiply(item.Dj, item.SL, AppConstants.ConfigConstants.RoundingMode), AppConstants.ConfigConstants.RoundingMode, null, item);
+							item.Je = FieldFormatter.Text2.ComputeSpecialAmount(SpecialType, FieldFormatter.Text2.Multiply(item.Dj, item.SL, AppConfiguration.ConfigConstants.RoundingMode), AppConfiguration.ConfigConstants.RoundingMode, null, item);
 						}
 						// Tax-inclusive tax is taken as gross minus amount rather than amount
 						// times rate, so rounding never leaves the two parts short of the gross.
 						if (item.GetTaxIncluded())
 						{
-							item.Se = FieldFormatter.Text2.Subtract(FieldFormatter.Text2.Multiply(item.SL, item.Dj, AppConstants.ConfigConstants.RoundingMode), item.Je, 0);
+							item.Se = FieldFormatter.Text2.Subtract(FieldFormatter.Text2.Multiply(item.SL, item.Dj, AppConfiguration.ConfigConstants.RoundingMode), item.Je, 0);
 						}
 						else if (item.GetLineNature() != LineNature.XJDYZSFPQD)
 						{
 							if (SpecialType != InvoiceCategory.JZ_50_15 && SpecialType != InvoiceCategory.CEZS)
 							{
-								item.Se = FieldFormatter.Text2.Multiply(item.Je, item.SLv, AppConstants.ConfigConstants.RoundingMode);
+								item.Se = FieldFormatter.Text2.Multiply(item.Je, item.SLv, AppConfiguration.ConfigConstants.RoundingMode);
 							}
 							else
 							{
-								item.Se = FieldFormatter.Text2.ComputeSpecialTax(SpecialType, item.Je, AppConstants.ConfigConstants.RoundingMode, item);
+								item.Se = FieldFormatter.Text2.ComputeSpecialTax(SpecialType, item.Je, AppConfiguration.ConfigConstants.RoundingMode, item);
 							}
 						}
 					}
 					// Amount, tax and the amount display text must fit their configured lengths; a
 					// leading sign character gets one extra position.
-					if (!(item.Je.Length <= AppConstants.ConfigConstants.MaxHistoryDays && item.Se.Length <= AppConstants.ConfigConstants.MaxPrintCopies && (AppConstants.ConfigConstants.NoSelectionIndex <= 0 || item.GetAmountText().Length <= AppConstants.ConfigConstants.NoSelectionIndex + (item.GetAmountText().StartsWith(ResourceStrings.StringLookup.GetText(5748)) ? 1 : 0))))
+					if (!(item.Je.Length <= AppConfiguration.ConfigConstants.MaxHistoryDays && item.Se.Length <= AppConfiguration.ConfigConstants.MaxPrintCopies && (AppConfiguration.ConfigConstants.NoSelectionIndex <= 0 || item.GetAmountText().Length <= AppConfiguration.ConfigConstants.NoSelectionIndex + (item.GetAmountText().StartsWith(ResourceStrings.StringLookup.GetText(5748)) ? 1 : 0))))
 					{
 						if (item != null)
 						{
@@ -202,7 +202,7 @@ namespace Alritec.Fwkp.BusinessObject
 					}
 					// A computed amount equal to the base value is rejected and the line restored,
 					// since such a price would give a line with no amount.
-					if (FieldFormatter.Text2.AreEqual(item.Je, AppConstants.ConfigConstants.BaseResourcePath))
+					if (FieldFormatter.Text2.AreEqual(item.Je, AppConfiguration.ConfigConstants.BaseResourcePath))
 					{
 						if (item != null)
 						{
@@ -224,7 +224,7 @@ namespace Alritec.Fwkp.BusinessObject
 				{
 					// The quantity is the line's total divided by the price, using amount plus tax
 					// when the line is tax-inclusive.
-					string quantityText = FieldFormatter.Text2.FormatNumber(FieldFormatter.Text2.DivideQuantity(item.GetTaxIncluded() ? FieldFormatter.Text2.Add(item.Je, item.Se) : item.Je, item.Dj, AppConstants.ConfigConstants.ImportBatchSize), AppConstants.ConfigConstants.PreviewRowCount, false, AppConstants.ConfigConstants.DecimalScale, true);
+					string quantityText = FieldFormatter.Text2.FormatNumber(FieldFormatter.Text2.DivideQuantity(item.GetTaxIncluded() ? FieldFormatter.Text2.Add(item.Je, item.Se) : item.Je, item.Dj, AppConfiguration.ConfigConstants.ImportBatchSize), AppConfiguration.ConfigConstants.PreviewRowCount, false, AppConfiguration.ConfigConstants.DecimalScale, true);
 					if (quantityText == null)
 					{
 						if (item != null)
@@ -335,12 +335,12 @@ namespace Alritec.Fwkp.BusinessObject
 					Code = ResourceStrings.StringLookup.GetText(10838);
 					return false;
 				}
-				value = FieldFormatter.Text2.RoundText(value, AppConstants.ConfigConstants.DefaultPrintCopies);
+				value = FieldFormatter.Text2.RoundText(value, AppConfiguration.ConfigConstants.DefaultPrintCopies);
 				// For this invoice type only the pending totals are re-split by the new rate; the
 				// lines are not touched.
 				if (invoiceType == InvoiceType2.JDCFP)
 				{
-					if (!SkipSetup && !AppConstants.ConfigConstants.WarningMessages.Contains(value) && !SkipDiscountLines)
+					if (!SkipSetup && !AppConfiguration.ConfigConstants.WarningMessages.Contains(value) && !SkipDiscountLines)
 					{
 						Code = ResourceStrings.StringLookup.GetText(9898);
 						return false;
@@ -349,7 +349,7 @@ namespace Alritec.Fwkp.BusinessObject
 					string text = FieldFormatter.Text2.Add(pendingTaxCode, CachedMessage);
 					// The combined total is divided by (rate plus base) to get the new amount, and
 					// the tax is the remainder, so the sum stays the same.
-					pendingTaxCode = FieldFormatter.Text2.Divide(text, FieldFormatter.Text2.Add(taxRateText, ResourceStrings.StringLookup.GetText(7478)), AppConstants.ConfigConstants.RoundingMode);
+					pendingTaxCode = FieldFormatter.Text2.Divide(text, FieldFormatter.Text2.Add(taxRateText, ResourceStrings.StringLookup.GetText(7478)), AppConfiguration.ConfigConstants.RoundingMode);
 					CachedMessage = FieldFormatter.Text2.Subtract(text, pendingTaxCode, 0);
 					Code = ResourceStrings.StringLookup.GetText(2406);
 					return true;
@@ -365,7 +365,7 @@ namespace Alritec.Fwkp.BusinessObject
 					Code = ResourceStrings.StringLookup.GetText(10850);
 					return false;
 				}
-				allowed = SkipSetup || AppConstants.ConfigConstants.ExcludedItems.Contains(value) || SkipDiscountLines;
+				allowed = SkipSetup || AppConfiguration.ConfigConstants.ExcludedItems.Contains(value) || SkipDiscountLines;
 			}
 			if (!allowed)
 			{

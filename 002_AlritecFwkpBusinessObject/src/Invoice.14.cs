@@ -1,7 +1,6 @@
 using System;
 
 using AppConfiguration;
-using NNShuiWu.CommonLibrary;
 
 namespace Alritec.Fwkp.BusinessObject
 {
@@ -48,12 +47,12 @@ namespace Alritec.Fwkp.BusinessObject
                 }
                 // Numerically equal values in a different text form are also accepted as unchanged
                 // when no split is required.
-                if (!CheckAmountFlag && decimal.TryParse(value, out _) && decimal.TryParse(spxx.Je, out _) && StringHelper.StringOps.ValidateAmount(value, spxx.Je))
+                if (!CheckAmountFlag && decimal.TryParse(value, out _) && decimal.TryParse(spxx.Je, out _) && FieldFormatter.Text2.ValidateAmount(value, spxx.Je))
                     return true;
 
                 // Rounds to two places first, so the range check applies to the value that will
                 // actually be stored.
-                if (value.Length > 0 && StringHelper.StringOps.ValidateAmount(StringHelper.StringOps.DoConvertToTwoDecimalPlace(value, ConfigConstants.RoundingMode), ConfigConstants.BaseResourcePath))
+                if (value.Length > 0 && FieldFormatter.Text2.ValidateAmount(FieldFormatter.Text2.DoConvertToTwoDecimalPlace(value, ConfigConstants.RoundingMode), ConfigConstants.BaseResourcePath))
                 {
                     Code = "2000";
                     Params = new string[1] { Convert.ToString(index + 1) };
@@ -65,7 +64,7 @@ namespace Alritec.Fwkp.BusinessObject
                 {
                     if (invoiceType != InvoiceType2.HYFP)
                     {
-                        if (value.Length > 0 && StringHelper.StringOps.CheckAmount(value, ConfigConstants.BaseResourcePath, false))
+                        if (value.Length > 0 && FieldFormatter.Text2.CheckAmount(value, ConfigConstants.BaseResourcePath, false))
                         {
                             Code = "2019";
                             Params = new string[1] { Convert.ToString(index + 1) };
@@ -74,7 +73,7 @@ namespace Alritec.Fwkp.BusinessObject
                     }
                     else
                     {
-                        if (value.Length > 0 && !StringHelper.StringOps.CheckAmount(value, ConfigConstants.BaseResourcePath, true))
+                        if (value.Length > 0 && !FieldFormatter.Text2.CheckAmount(value, ConfigConstants.BaseResourcePath, true))
                         {
                             Code = "2020";
                             Params = new string[1] { Convert.ToString(index + 1) };
@@ -87,7 +86,7 @@ namespace Alritec.Fwkp.BusinessObject
                     //非折扣行
                     if (spxx.GetLineNature() != LineNature.ZKXX && spxx.GetLineNature() != LineNature.XHQDZK)
                     {
-                        if (value.Length > 0 && !StringHelper.StringOps.CheckAmount(value, ConfigConstants.BaseResourcePath, true))
+                        if (value.Length > 0 && !FieldFormatter.Text2.CheckAmount(value, ConfigConstants.BaseResourcePath, true))
                         {
                             Code = "2021";
                             Params = new string[1] { Convert.ToString(index + 1) };
@@ -140,7 +139,7 @@ namespace Alritec.Fwkp.BusinessObject
                 {
                     // All later arithmetic works on the two-place rounded value, not the raw
                     // entry.
-                    value = StringHelper.StringOps.DoConvertToTwoDecimalPlace(value, ConfigConstants.RoundingMode);
+                    value = FieldFormatter.Text2.DoConvertToTwoDecimalPlace(value, ConfigConstants.RoundingMode);
 
                     // When CheckAmountFlag is set the entered value is treated as tax-inclusive
                     // and split into amount and tax; otherwise, or for HYSY, it is taken as the
@@ -153,11 +152,11 @@ namespace Alritec.Fwkp.BusinessObject
                             {
                                 // Amount before tax = inclusive value / (1 + rate). Example:
                                 // 113.00 at rate 0.13 gives 100.00.
-                                spxx.Je = StringHelper.StringOps.DivideAmount(value, StringHelper.StringOps.Add(spxx.SLv, OutputCode.Invoice_1), ConfigConstants.RoundingMode);
+                                spxx.Je = FieldFormatter.Text2.DivideAmount(value, FieldFormatter.Text2.Add(spxx.SLv, OutputCode.Invoice_1), ConfigConstants.RoundingMode);
                             }
                             else
                             {
-                                spxx.Je = StringHelper.StringOps.getOriJe(SpecialType, value, ConfigConstants.RoundingMode, null, spxx);
+                                spxx.Je = FieldFormatter.Text2.getOriJe(SpecialType, value, ConfigConstants.RoundingMode, null, spxx);
                             }
                         }
                         else
@@ -165,17 +164,17 @@ namespace Alritec.Fwkp.BusinessObject
                             // With no rate, the existing tax is subtracted from the inclusive
                             // value, or zero when the tax is empty, so the line total stays equal
                             // to what was entered.
-                            spxx.Je = StringHelper.StringOps.DoConvertToTwoDecimalPlace(StringHelper.StringOps.Subtract(value, spxx.Se.Length > 0 ? spxx.Se : OutputCode.Invoice_ZeroText, 0), ConfigConstants.RoundingMode);
+                            spxx.Je = FieldFormatter.Text2.DoConvertToTwoDecimalPlace(FieldFormatter.Text2.Subtract(value, spxx.Se.Length > 0 ? spxx.Se : OutputCode.Invoice_ZeroText, 0), ConfigConstants.RoundingMode);
                         }
                     }
                     else
                     {
-                        spxx.Je = StringHelper.StringOps.DoConvertToTwoDecimalPlace(value, ConfigConstants.RoundingMode);
+                        spxx.Je = FieldFormatter.Text2.DoConvertToTwoDecimalPlace(value, ConfigConstants.RoundingMode);
                     }
 
                     //计算金额对应的税额
                     if (spxx.GetCategory() == InvoiceCategory.HYSY)
-                        spxx.Se = StringHelper.StringOps.DivideAmount(StringHelper.StringOps.Multiply(spxx.Je, spxx.SLv), StringHelper.StringOps.Subtract(OutputCode.Invoice_1, spxx.SLv, 0), ConfigConstants.RoundingMode);
+                        spxx.Se = FieldFormatter.Text2.DivideAmount(FieldFormatter.Text2.Multiply(spxx.Je, spxx.SLv), FieldFormatter.Text2.Subtract(OutputCode.Invoice_1, spxx.SLv, 0), ConfigConstants.RoundingMode);
                     else
                     {
                         if (this.CheckAmountFlag)
@@ -183,7 +182,7 @@ namespace Alritec.Fwkp.BusinessObject
                             // Tax is the remainder after the split, so amount plus tax always
                             // equals the entered value, whatever rounding the division applied.
                             // Example: 113.00 - 100.00 = 13.00.
-                            spxx.Se = StringHelper.StringOps.Subtract(value, spxx.Je, 0);
+                            spxx.Se = FieldFormatter.Text2.Subtract(value, spxx.Je, 0);
                         }
                         else
                         {
@@ -191,12 +190,12 @@ namespace Alritec.Fwkp.BusinessObject
                             {
                                 if (spxx.SLv.Length > 0)
                                 {
-                                    spxx.Se = StringHelper.StringOps.getDisSe(spxx.Je, spxx.SLv, ConfigConstants.RoundingMode);
+                                    spxx.Se = FieldFormatter.Text2.getDisSe(spxx.Je, spxx.SLv, ConfigConstants.RoundingMode);
                                 }
                             }
                             else
                             {
-                                spxx.Se = StringHelper.StringOps.getSE(spxx.GetCategory(), spxx.Je, ConfigConstants.RoundingMode, spxx);
+                                spxx.Se = FieldFormatter.Text2.getSE(spxx.GetCategory(), spxx.Je, ConfigConstants.RoundingMode, spxx);
                             }
                         }
                     }
@@ -215,21 +214,21 @@ namespace Alritec.Fwkp.BusinessObject
                         {
                             if (spxx.GetCategory() == InvoiceCategory.HYSY)
                             {
-                                spxx.SL = StringHelper.StringOps.Divide(spxx.GetTotalAmount(), spxx.GetTaxInclusivePrice(), ConfigConstants.ImportBatchSize);
+                                spxx.SL = FieldFormatter.Text2.Divide(spxx.GetTotalAmount(), spxx.GetTaxInclusivePrice(), ConfigConstants.ImportBatchSize);
                             }
                             else
                             {
                                 // Quantity = (amount + tax when the price is tax-inclusive, else
                                 // amount) / unit price. Example: 100.00 + 13.00 at price 11.3
                                 // gives quantity 10.
-                                spxx.SL = StringHelper.StringOps.convertNum(StringHelper.StringOps.Divide(
-                                    spxx.GetTaxIncluded() ? StringHelper.StringOps.Add(spxx.Je, spxx.Se) : spxx.Je, spxx.Dj, ConfigConstants.ImportBatchSize),
+                                spxx.SL = FieldFormatter.Text2.convertNum(FieldFormatter.Text2.Divide(
+                                    spxx.GetTaxIncluded() ? FieldFormatter.Text2.Add(spxx.Je, spxx.Se) : spxx.Je, spxx.Dj, ConfigConstants.ImportBatchSize),
                                     ConfigConstants.PreviewRowCount, false, -1, true);
                             }
                             // A null result means the quantity cannot be formatted within the
                             // allowed length and scale, so the line is rolled back and 2023 is
                             // reported.
-                            string strTemp = StringHelper.StringOps.convertNum(spxx.SL, ConfigConstants.PreviewRowCount, false, ConfigConstants.DecimalScale, false);
+                            string strTemp = FieldFormatter.Text2.convertNum(spxx.SL, ConfigConstants.PreviewRowCount, false, ConfigConstants.DecimalScale, false);
                             if (strTemp == null)
                             {
                                 if (spxx != null)
@@ -252,7 +251,7 @@ namespace Alritec.Fwkp.BusinessObject
                             {
                                 if (spxx.GetCategory() == InvoiceCategory.HYSY)
                                 {
-                                    spxx.Dj = StringHelper.StringOps.Divide(spxx.GetTotalAmount(), spxx.SL, ConfigConstants.MaxSearchResults);
+                                    spxx.Dj = FieldFormatter.Text2.Divide(spxx.GetTotalAmount(), spxx.SL, ConfigConstants.MaxSearchResults);
                                 }
                                 else
                                 {
@@ -260,11 +259,11 @@ namespace Alritec.Fwkp.BusinessObject
                                     // tax-inclusive flag from CheckAmountFlag, since that flag
                                     // decided how the value was split above.
                                     spxx.SetTaxIncluded(this.CheckAmountFlag);
-                                    spxx.Dj = StringHelper.StringOps.Divide(value, spxx.SL, ConfigConstants.MaxSearchResults);
+                                    spxx.Dj = FieldFormatter.Text2.Divide(value, spxx.SL, ConfigConstants.MaxSearchResults);
                                 }
                                 // A null result means the unit price does not fit the allowed
                                 // length and scale; the line is rolled back and 2009 is reported.
-                                string strTemp = StringHelper.StringOps.convertNum(spxx.Dj, ConfigConstants.MaxExportRows, false, ConfigConstants.DecimalScale, true);
+                                string strTemp = FieldFormatter.Text2.convertNum(spxx.Dj, ConfigConstants.MaxExportRows, false, ConfigConstants.DecimalScale, true);
                                 if (strTemp == null)
                                 {
                                     if (spxx != null)
@@ -289,14 +288,14 @@ namespace Alritec.Fwkp.BusinessObject
                         {
                             if (spxx.GetCategory() == InvoiceCategory.HYSY)
                             {
-                                spxx.Dj = StringHelper.StringOps.Divide(spxx.GetTotalAmount(), spxx.SL, ConfigConstants.MaxSearchResults);
+                                spxx.Dj = FieldFormatter.Text2.Divide(spxx.GetTotalAmount(), spxx.SL, ConfigConstants.MaxSearchResults);
                             }
                             else
                             {
                                 spxx.SetTaxIncluded(this.CheckAmountFlag);
-                                spxx.Dj = StringHelper.StringOps.Divide(value, spxx.SL, ConfigConstants.MaxSearchResults);
+                                spxx.Dj = FieldFormatter.Text2.Divide(value, spxx.SL, ConfigConstants.MaxSearchResults);
                             }
-                            string strTemp = StringHelper.StringOps.convertNum(spxx.Dj, ConfigConstants.MaxExportRows, false,
+                            string strTemp = FieldFormatter.Text2.convertNum(spxx.Dj, ConfigConstants.MaxExportRows, false,
                                 ConfigConstants.DecimalScale, true);
                             if (strTemp == null)
                             {
@@ -320,15 +319,15 @@ namespace Alritec.Fwkp.BusinessObject
                             {
                                 if (spxx.GetCategory() == InvoiceCategory.HYSY)
                                 {
-                                    spxx.SL = StringHelper.StringOps.Divide(spxx.GetTotalAmount(), spxx.Dj, ConfigConstants.ImportBatchSize);
+                                    spxx.SL = FieldFormatter.Text2.Divide(spxx.GetTotalAmount(), spxx.Dj, ConfigConstants.ImportBatchSize);
                                 }
                                 else
                                 {
-                                    spxx.SL = StringHelper.StringOps.convertNum(StringHelper.StringOps.Divide(
-                                        spxx.GetTaxIncluded() ? StringHelper.StringOps.Add(spxx.Je, spxx.Se) : spxx.Je, spxx.Dj, ConfigConstants.ImportBatchSize),
+                                    spxx.SL = FieldFormatter.Text2.convertNum(FieldFormatter.Text2.Divide(
+                                        spxx.GetTaxIncluded() ? FieldFormatter.Text2.Add(spxx.Je, spxx.Se) : spxx.Je, spxx.Dj, ConfigConstants.ImportBatchSize),
                                         ConfigConstants.PreviewRowCount, false, -1, true);
                                 }
-                                string strTemp = StringHelper.StringOps.convertNum(spxx.SL, ConfigConstants.PreviewRowCount, false,
+                                string strTemp = FieldFormatter.Text2.convertNum(spxx.SL, ConfigConstants.PreviewRowCount, false,
                                     ConfigConstants.DecimalScale, false);
                                 if (strTemp == null)
                                 {

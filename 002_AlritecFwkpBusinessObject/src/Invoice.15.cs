@@ -19,8 +19,8 @@ namespace Alritec.Fwkp.BusinessObject
 			// than to null.
 			if (value.Length == 0)
 			{
-				pendingTaxCode = Constants.FieldKeys.BaseResourcePath;
-				CachedMessage = Constants.FieldKeys.BaseResourcePath;
+				pendingTaxCode = AppConfiguration.ConfigConstants.BaseResourcePath;
+				CachedMessage = AppConfiguration.ConfigConstants.BaseResourcePath;
 				Code = ResourceStrings.StringLookup.GetString(2406);
 				return true;
 			}
@@ -31,12 +31,12 @@ namespace Alritec.Fwkp.BusinessObject
 			}
 			// Under AppendBlankRate only a value at or below BaseResourcePath is allowed, and
 			// otherwise only one at or above it. Neither rule applies to operation DJ.
-			if (AppendBlankRate && FieldFormatter.Text2.IsGreater(value, Constants.FieldKeys.BaseResourcePath, false) && operationType != OpType.DJ)
+			if (AppendBlankRate && FieldFormatter.Text2.IsGreater(value, AppConfiguration.ConfigConstants.BaseResourcePath, false) && operationType != OpType.DJ)
 			{
 				Code = ResourceStrings.StringLookup.GetString(10934);
 				return false;
 			}
-			if (!AppendBlankRate && FieldFormatter.Text2.IsGreater(Constants.FieldKeys.BaseResourcePath, value, false) && operationType != OpType.DJ)
+			if (!AppendBlankRate && FieldFormatter.Text2.IsGreater(AppConfiguration.ConfigConstants.BaseResourcePath, value, false) && operationType != OpType.DJ)
 			{
 				Code = ResourceStrings.StringLookup.GetString(10946);
 				return false;
@@ -49,15 +49,15 @@ namespace Alritec.Fwkp.BusinessObject
 				Params = new string[2]
 				{
 					FieldLabel,
-					FieldFormatter.Text2.RoundAmount(value, Constants.FieldKeys.RoundingMode)
+					FieldFormatter.Text2.RoundAmount(value, AppConfiguration.ConfigConstants.RoundingMode)
 				};
 				return false;
 			}
-			value = FieldFormatter.Text2.RoundAmount(value, Constants.FieldKeys.RoundingMode);
+			value = FieldFormatter.Text2.RoundAmount(value, AppConfiguration.ConfigConstants.RoundingMode);
 			// Splits the total with tax into net and tax at the current rate. If string 7478 is
 			// one, a total of 113 at a rate of 0.13 gives a net of 100 and a tax of 13, where the
 			// tax is taken as the remainder so that the two always sum to the rounded total.
-			pendingTaxCode = FieldFormatter.Text2.Divide(value, FieldFormatter.Text2.Add(taxRateText, ResourceStrings.StringLookup.GetString(7478)), Constants.FieldKeys.RoundingMode);
+			pendingTaxCode = FieldFormatter.Text2.Divide(value, FieldFormatter.Text2.Add(taxRateText, ResourceStrings.StringLookup.GetString(7478)), AppConfiguration.ConfigConstants.RoundingMode);
 			CachedMessage = FieldFormatter.Text2.Subtract(value, pendingTaxCode, 0);
 			Code = ResourceStrings.StringLookup.GetString(2406);
 			return true;
@@ -90,8 +90,8 @@ namespace Alritec.Fwkp.BusinessObject
 			Code = ResourceStrings.StringLookup.GetString(2406);
 			// The deduction is stored already formatted. Under AppendBlankRate a value above
 			// BaseResourcePath is negated, so the user may enter it unsigned.
-			item.Kce = FieldFormatter.Text2.FormatAmount(value, Constants.FieldKeys.RoundingMode);
-			if (AppendBlankRate && FieldFormatter.Text2.IsGreater(item.Kce, Constants.FieldKeys.BaseResourcePath, false))
+			item.Kce = FieldFormatter.Text2.FormatAmount(value, AppConfiguration.ConfigConstants.RoundingMode);
+			if (AppendBlankRate && FieldFormatter.Text2.IsGreater(item.Kce, AppConfiguration.ConfigConstants.BaseResourcePath, false))
 			{
 				item.Kce = FieldFormatter.Text2.Negate(item.Kce);
 			}
@@ -181,13 +181,13 @@ namespace Alritec.Fwkp.BusinessObject
 						// When AppendBlankRate is on, only a tax that is not greater than
 						// BaseResourcePath is accepted. This matches the sign rule that SetKce and
 						// SetSL apply.
-						if (!AppendBlankRate || !FieldFormatter.Text2.IsGreater(value, Constants.FieldKeys.BaseResourcePath, false))
+						if (!AppendBlankRate || !FieldFormatter.Text2.IsGreater(value, AppConfiguration.ConfigConstants.BaseResourcePath, false))
 						{
-							item.Se = FieldFormatter.Text2.RoundAmount(value, Constants.FieldKeys.RoundingMode);
+							item.Se = FieldFormatter.Text2.RoundAmount(value, AppConfiguration.ConfigConstants.RoundingMode);
 							// Setting the tax clears the pending values that SetJshj cached, so
 							// that a whole-invoice total and a per-line edit never stay in effect
 							// together.
-							if (item.Je.Length <= Constants.FieldKeys.MaxHistoryDays && item.Se.Length <= Constants.FieldKeys.MaxPrintCopies && (Constants.FieldKeys.NoSelectionIndex <= 0 || item.GetAmountWithTax().Length <= Constants.FieldKeys.NoSelectionIndex + (item.GetAmountWithTax().StartsWith(ResourceStrings.StringLookup.GetString(5748)) ? 1 : 0)))
+							if (item.Je.Length <= AppConfiguration.ConfigConstants.MaxHistoryDays && item.Se.Length <= AppConfiguration.ConfigConstants.MaxPrintCopies && (AppConfiguration.ConfigConstants.NoSelectionIndex <= 0 || item.GetAmountWithTax().Length <= AppConfiguration.ConfigConstants.NoSelectionIndex + (item.GetAmountWithTax().StartsWith(ResourceStrings.StringLookup.GetString(5748)) ? 1 : 0)))
 							{
 								Code = ResourceStrings.StringLookup.GetString(2406);
 								pendingTaxCode = null;
@@ -270,7 +270,7 @@ namespace Alritec.Fwkp.BusinessObject
 				}
 				// A quantity equal to BaseResourcePath is treated as blank, so it falls through to
 				// the branch below that clears quantity, amount and tax together.
-				if (value.Length > 0 && FieldFormatter.Text2.AreEqual(value, Constants.FieldKeys.BaseResourcePath))
+				if (value.Length > 0 && FieldFormatter.Text2.AreEqual(value, AppConfiguration.ConfigConstants.BaseResourcePath))
 				{
 					value = "";
 				}
@@ -295,7 +295,7 @@ namespace Alritec.Fwkp.BusinessObject
 				}
 				if (AppendBlankRate)
 				{
-					if (FieldFormatter.Text2.IsGreater(value, Constants.FieldKeys.BaseResourcePath, false))
+					if (FieldFormatter.Text2.IsGreater(value, AppConfiguration.ConfigConstants.BaseResourcePath, false))
 					{
 						Code = ResourceStrings.StringLookup.GetString(11054);
 						Params = new string[1]
@@ -305,7 +305,7 @@ namespace Alritec.Fwkp.BusinessObject
 						return false;
 					}
 				}
-				else if (FieldFormatter.Text2.IsGreater(Constants.FieldKeys.BaseResourcePath, value, false))
+				else if (FieldFormatter.Text2.IsGreater(AppConfiguration.ConfigConstants.BaseResourcePath, value, false))
 				{
 					Code = ResourceStrings.StringLookup.GetString(11066);
 					Params = new string[1]
@@ -321,7 +321,7 @@ namespace Alritec.Fwkp.BusinessObject
 				sL = item.SL;
 				se = item.Se;
 				je = item.Je;
-				string text = FieldFormatter.Text2.NormalizeNumber(value, Constants.FieldKeys.PreviewRowCount, false, Constants.FieldKeys.DecimalScale, false);
+				string text = FieldFormatter.Text2.NormalizeNumber(value, AppConfiguration.ConfigConstants.PreviewRowCount, false, AppConfiguration.ConfigConstants.DecimalScale, false);
 				if (text == null)
 				{
 					Code = ResourceStrings.StringLookup.GetString(9264);
@@ -334,7 +334,7 @@ namespace Alritec.Fwkp.BusinessObject
 				// Rounds the quantity with MidpointRounding.AwayFromZero, so a value exactly
 				// halfway between two steps moves away from zero; a negative quantity rounds to
 				// the larger magnitude rather than toward an even digit.
-				item.SL = decimal.Round(decimal.Parse(text), Constants.FieldKeys.ImportBatchSize, System.MidpointRounding.AwayFromZero).ToString();
+				item.SL = decimal.Round(decimal.Parse(text), AppConfiguration.ConfigConstants.ImportBatchSize, System.MidpointRounding.AwayFromZero).ToString();
 				if (item.Dj.Length > 0)
 				{
 					if (SpecialType == InvoiceCategory.HYSY)
@@ -342,14 +342,14 @@ namespace Alritec.Fwkp.BusinessObject
 						// For HYSY the amount is price times quantity times (string 7478 minus the
 						// rate), and the tax is whatever remains of the gross, so amount plus tax
 						// always adds back up to price times quantity.
-						item.Je = FieldFormatter.Text2.Multiply(FieldFormatter.Text2.Multiply(item.Dj, item.SL, Constants.FieldKeys.RoundingMode), FieldFormatter.Text2.Subtract(ResourceStrings.StringLookup.GetString(7478), item.SLv, 0), Constants.FieldKeys.RoundingMode);
-						item.Se = FieldFormatter.Text2.Subtract(FieldFormatter.Text2.Multiply(item.Dj, item.SL, Constants.FieldKeys.RoundingMode), item.Je, 0);
+						item.Je = FieldFormatter.Text2.Multiply(FieldFormatter.Text2.Multiply(item.Dj, item.SL, AppConfiguration.ConfigConstants.RoundingMode), FieldFormatter.Text2.Subtract(ResourceStrings.StringLookup.GetString(7478), item.SLv, 0), AppConfiguration.ConfigConstants.RoundingMode);
+						item.Se = FieldFormatter.Text2.Subtract(FieldFormatter.Text2.Multiply(item.Dj, item.SL, AppConfiguration.ConfigConstants.RoundingMode), item.Je, 0);
 					}
 					else
 					{
 						if (!item.IsTaxIncluded())
 						{
-							item.Je = FieldFormatter.Text2.Multiply(item.SL, item.Dj, Constants.FieldKeys.RoundingMode);
+							item.Je = FieldFormatter.Text2.Multiply(item.SL, item.Dj, AppConfiguration.ConfigConstants.RoundingMode);
 						}
 						else if (SpecialType != InvoiceCategory.JZ_50_15 && SpecialType != InvoiceCategory.CEZS)
 						{
@@ -357,25 +357,25 @@ namespace Alritec.Fwkp.BusinessObject
 							// (the value of string 7478 plus the rate). If that string holds one,
 							// a gross of 113 at a rate of 0.13 gives 113 / 1.13 = 100, and the tax
 							// computed below is 113 - 100 = 13.
-							item.Je = FieldFormatter.Text2.Divide(FieldFormatter.Text2.Multiply(item.Dj, item.SL, Constants.FieldKeys.RoundingMode), FieldFormatter.Text2.Add(ResourceStrings.StringLookup.GetString(7478), item.SLv), Constants.FieldKeys.RoundingMode);
+							item.Je = FieldFormatter.Text2.Divide(FieldFormatter.Text2.Multiply(item.Dj, item.SL, AppConfiguration.ConfigConstants.RoundingMode), FieldFormatter.Text2.Add(ResourceStrings.StringLookup.GetString(7478), item.SLv), AppConfiguration.ConfigConstants.RoundingMode);
 						}
 						else
 						{
-							item.Je = FieldFormatter.Text2.CalculateSpecialAmount(SpecialType, FieldFormatter.Text2.Multiply(item.Dj, item.SL, Constants.FieldKeys.RoundingMode), Constants.FieldKeys.RoundingMode, null, item);
+							item.Je = FieldFormatter.Text2.CalculateSpecialAmount(SpecialType, FieldFormatter.Text2.Multiply(item.Dj, item.SL, AppConfiguration.ConfigConstants.RoundingMode), AppConfiguration.ConfigConstants.RoundingMode, null, item);
 						}
 						if (item.IsTaxIncluded())
 						{
-							item.Se = FieldFormatter.Text2.Subtract(FieldFormatter.Text2.Multiply(item.SL, item.Dj, Constants.FieldKeys.RoundingMode), item.Je, 0);
+							item.Se = FieldFormatter.Text2.Subtract(FieldFormatter.Text2.Multiply(item.SL, item.Dj, AppConfiguration.ConfigConstants.RoundingMode), item.Je, 0);
 						}
 						else if (item.SLv.Length > 0)
 						{
 							if (SpecialType != InvoiceCategory.JZ_50_15 && SpecialType != InvoiceCategory.CEZS)
 							{
-								item.Se = FieldFormatter.Text2.Multiply(item.Je, item.SLv, Constants.FieldKeys.RoundingMode);
+								item.Se = FieldFormatter.Text2.Multiply(item.Je, item.SLv, AppConfiguration.ConfigConstants.RoundingMode);
 							}
 							else
 							{
-								item.Se = FieldFormatter.Text2.CalculateSpecialTax(SpecialType, item.Je, Constants.FieldKeys.RoundingMode, item);
+								item.Se = FieldFormatter.Text2.CalculateSpecialTax(SpecialType, item.Je, AppConfiguration.ConfigConstants.RoundingMode, item);
 							}
 						}
 					}
@@ -383,7 +383,7 @@ namespace Alritec.Fwkp.BusinessObject
 					// measured as strings, and a leading sign character is not counted against the
 					// amount-with-tax limit. The limit on amount-with-tax applies only while
 					// NoSelectionIndex is positive.
-					if (!(item.Je.Length <= Constants.FieldKeys.MaxHistoryDays && item.Se.Length <= Constants.FieldKeys.MaxPrintCopies && (Constants.FieldKeys.NoSelectionIndex <= 0 || item.GetAmountWithTax().Length <= Constants.FieldKeys.NoSelectionIndex + (item.GetAmountWithTax().StartsWith(ResourceStrings.StringLookup.GetString(5748)) ? 1 : 0))))
+					if (!(item.Je.Length <= AppConfiguration.ConfigConstants.MaxHistoryDays && item.Se.Length <= AppConfiguration.ConfigConstants.MaxPrintCopies && (AppConfiguration.ConfigConstants.NoSelectionIndex <= 0 || item.GetAmountWithTax().Length <= AppConfiguration.ConfigConstants.NoSelectionIndex + (item.GetAmountWithTax().StartsWith(ResourceStrings.StringLookup.GetString(5748)) ? 1 : 0))))
 					{
 						if (item != null)
 						{
@@ -401,7 +401,7 @@ namespace Alritec.Fwkp.BusinessObject
 					// A quantity that gives an amount equal to BaseResourcePath is rejected and
 					// the line is restored, even though the quantity itself passed the sign
 					// checks.
-					if (FieldFormatter.Text2.AreEqual(item.Je, Constants.FieldKeys.BaseResourcePath))
+					if (FieldFormatter.Text2.AreEqual(item.Je, AppConfiguration.ConfigConstants.BaseResourcePath))
 					{
 						if (item != null)
 						{
@@ -420,7 +420,7 @@ namespace Alritec.Fwkp.BusinessObject
 				else if (item.Je.Length > 0)
 				{
 					bool taxIncluded = SpecialType == InvoiceCategory.HYSY || CheckAmountFlag;
-					string price = FieldFormatter.Text2.NormalizeNumber(FieldFormatter.Text2.DivideUnitPrice(taxIncluded ? item.GetAmountWithTax() : item.Je, item.SL, Constants.FieldKeys.MaxSearchResults), Constants.FieldKeys.MaxExportRows, false, Constants.FieldKeys.DecimalScale, true);
+					string price = FieldFormatter.Text2.NormalizeNumber(FieldFormatter.Text2.DivideUnitPrice(taxIncluded ? item.GetAmountWithTax() : item.Je, item.SL, AppConfiguration.ConfigConstants.MaxSearchResults), AppConfiguration.ConfigConstants.MaxExportRows, false, AppConfiguration.ConfigConstants.DecimalScale, true);
 					if (price == null)
 					{
 						if (item != null)

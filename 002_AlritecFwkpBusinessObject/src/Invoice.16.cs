@@ -26,13 +26,13 @@ namespace Alritec.Fwkp.BusinessObject {
                     if (value.Length > 0) {
                         // The value is stripped with ConfigConstants.DefaultPrintCopies before it
                         // is compared or stored.
-                        value = StringHelper.StringOps.Strip(value, ConfigConstants.DefaultPrintCopies);
+                        value = FieldFormatter.Text2.Strip(value, ConfigConstants.DefaultPrintCopies);
                     }
                 }
                 item = this.Items[index];
                 // An unchanged, numeric rate returns true early without touching Code, so Code
                 // keeps whatever the previous call left there.
-                if (decimal.TryParse(value, out num) && decimal.TryParse(item.SLv, out num) && StringHelper.StringOps.AreEqual(value, item.SLv) && !StringHelper.StringOps.AreEqual(value, StringResources.MessageTable.Get(2510))) {
+                if (decimal.TryParse(value, out num) && decimal.TryParse(item.SLv, out num) && FieldFormatter.Text2.AreEqual(value, item.SLv) && !FieldFormatter.Text2.AreEqual(value, StringResources.MessageTable.Get(2510))) {
                     return true;
                 }
                 // SPXX_ZK and ZKXX lines keep their rate; the two natures are reported with
@@ -100,13 +100,13 @@ namespace Alritec.Fwkp.BusinessObject {
                 if (item.IsTaxInclusive()) {
                     if (item.Dj.Length > 0 && item.SL.Length > 0) {
                         if (item.GetCategory() == InvoiceCategory.HYSY) {
-                            item.Je = StringHelper.StringOps.Multiply(StringHelper.StringOps.MultiplyExact(item.Dj, item.SL), StringHelper.StringOps.Subtract(StringResources.MessageTable.Get(7478), item.SLv, 0), ConfigConstants.RoundingMode);
+                            item.Je = FieldFormatter.Text2.Multiply(FieldFormatter.Text2.MultiplyExact(item.Dj, item.SL), FieldFormatter.Text2.Subtract(StringResources.MessageTable.Get(7478), item.SLv, 0), ConfigConstants.RoundingMode);
 
                         } else if (this.SpecialType == InvoiceCategory.CEZS) {
-                            item.Je = StringHelper.StringOps.ComputeDeductionAmount(this.SpecialType,
-                              StringHelper.StringOps.Multiply(item.Dj, item.SL, ConfigConstants.RoundingMode), ConfigConstants.RoundingMode, null, item);
+                            item.Je = FieldFormatter.Text2.ComputeDeductionAmount(this.SpecialType,
+                              FieldFormatter.Text2.Multiply(item.Dj, item.SL, ConfigConstants.RoundingMode), ConfigConstants.RoundingMode, null, item);
                         } else {
-                            item.Je = StringHelper.StringOps.Multiply(item.GetUnitPrice(), item.SL, ConfigConstants.RoundingMode);
+                            item.Je = FieldFormatter.Text2.Multiply(item.GetUnitPrice(), item.SL, ConfigConstants.RoundingMode);
                         }
                     }
                     // The rollback here and in the later and catch-block branches restores the tax
@@ -131,8 +131,8 @@ namespace Alritec.Fwkp.BusinessObject {
                         item.SetTaxInclusive(true);
                     }
                     if ((item.Dj.Length > 0) && (item.GetCategory() == InvoiceCategory.HYSY)) {
-                        item.Dj = StringHelper.StringOps.Divide(item.Dj, StringHelper.StringOps.Subtract(StringResources.MessageTable.Get(7478), item.SLv, 0), ConfigConstants.MaxSearchResults);
-                        string str = StringHelper.StringOps.FormatDecimal(item.Dj, ConfigConstants.MaxExportRows, false, ConfigConstants.DecimalScale, true);
+                        item.Dj = FieldFormatter.Text2.Divide(item.Dj, FieldFormatter.Text2.Subtract(StringResources.MessageTable.Get(7478), item.SLv, 0), ConfigConstants.MaxSearchResults);
+                        string str = FieldFormatter.Text2.FormatDecimal(item.Dj, ConfigConstants.MaxExportRows, false, ConfigConstants.DecimalScale, true);
                         // A null from FormatDecimal means the new price does not fit the allowed
                         // format, so the change is rejected.
                         if (str == null) {
@@ -154,22 +154,22 @@ namespace Alritec.Fwkp.BusinessObject {
                     if (item.IsTaxInclusive() && item.Dj.Length > 0 && item.SL.Length > 0) {
                         // Tax-inclusive tax is the gross SL times Dj minus the net Je, so the two
                         // always add back to the gross total.
-                        item.Se = StringHelper.StringOps.Subtract(StringHelper.StringOps.Multiply(item.SL, item.Dj, ConfigConstants.RoundingMode), item.Je, 0);
+                        item.Se = FieldFormatter.Text2.Subtract(FieldFormatter.Text2.Multiply(item.SL, item.Dj, ConfigConstants.RoundingMode), item.Je, 0);
                     }
                     else if (item.GetCategory() == InvoiceCategory.HYSY) {
                         // HYSY tax is rate times Je divided by the factor from message 7478 minus
                         // the rate, rounded by RoundingMode.
-                        item.Se = StringHelper.StringOps.DivideRounded(StringHelper.StringOps.MultiplyExact(item.SLv, item.Je), StringHelper.StringOps.Subtract(StringResources.MessageTable.Get(7478), item.SLv, 0), ConfigConstants.RoundingMode);
+                        item.Se = FieldFormatter.Text2.DivideRounded(FieldFormatter.Text2.MultiplyExact(item.SLv, item.Je), FieldFormatter.Text2.Subtract(StringResources.MessageTable.Get(7478), item.SLv, 0), ConfigConstants.RoundingMode);
                     }
                     else if (item.SLv.Length > 0) {
                         if ((item.GetCategory() != InvoiceCategory.JZ_50_15) && (item.GetCategory() != InvoiceCategory.CEZS)) {
                             // Ordinary lines take Je times the rate rounded to two places, so
                             // 100.00 at 0.13 gives 13.00.
                             item.Se =
-                                  StringHelper.StringOps.Multiply(item.Je, item.SLv, 2);
+                                  FieldFormatter.Text2.Multiply(item.Je, item.SLv, 2);
                         }
                         else {
-                            item.Se = StringHelper.StringOps.ComputeDeductionTax(item.GetCategory(), item.Je, ConfigConstants.RoundingMode, item);
+                            item.Se = FieldFormatter.Text2.ComputeDeductionTax(item.GetCategory(), item.Je, ConfigConstants.RoundingMode, item);
                         }
                     }
                     // The length limits on Se and Je, and on the amount text with one extra

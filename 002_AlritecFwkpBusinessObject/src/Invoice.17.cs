@@ -4,9 +4,6 @@ using System.Text;
 using System.Reflection;
 using Alritec.FTaxBase;
 using Alritec.Framework.Plugin.Core;
-using Alritec.Framework.Plugin.Core.Tax;
-using Alritec.Framework.Plugin.Core.Tax.Business;
-using Alritec.Framework.Plugin.Core.BaseInfo;
 using System;
 using AppConfiguration;
 

@@ -62,7 +62,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             set
             {
-                this.remark = FieldFormatter.Text2.Format(value, Constants.FieldKeys.MaxFileSizeKb, false, false);
+                this.remark = FieldFormatter.Text2.Format(value, AppConfiguration.ConfigConstants.MaxFileSizeKb, false, false);
             }
         }
 
@@ -74,7 +74,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             set
             {
-                this.measurementUnit = FieldFormatter.Text2.Format(value, Constants.FieldKeys.SerialPrefixLength, false, true);
+                this.measurementUnit = FieldFormatter.Text2.Format(value, AppConfiguration.ConfigConstants.SerialPrefixLength, false, true);
             }
         }
 
@@ -86,7 +86,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             set
             {
-                this.kIyIxtt3SM = FieldFormatter.Text2.Format(value, Constants.FieldKeys.HashLength, false, true);
+                this.kIyIxtt3SM = FieldFormatter.Text2.Format(value, AppConfiguration.ConfigConstants.HashLength, false, true);
             }
         }
 
@@ -98,7 +98,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             set
             {
-                this.SellerAddressPhone2 = FieldFormatter.Text2.Format(value, Constants.FieldKeys.MaxRemarkLength, false, true);
+                this.SellerAddressPhone2 = FieldFormatter.Text2.Format(value, AppConfiguration.ConfigConstants.MaxRemarkLength, false, true);
             }
         }
 
@@ -113,7 +113,7 @@ namespace Alritec.Fwkp.BusinessObject
                 value = ((value == null) ? "" : value);
                 if (value.Length <= 0 || new Regex(ResourceStrings.StringLookup.GetString(12582)).IsMatch(value.ToUpper()))
                 {
-                    this.Remark3 = FieldFormatter.Text2.Format(value, Constants.FieldKeys.DateFieldLength, false, true).ToUpper();
+                    this.Remark3 = FieldFormatter.Text2.Format(value, AppConfiguration.ConfigConstants.DateFieldLength, false, true).ToUpper();
                 }
             }
         }
@@ -134,7 +134,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             set
             {
-                this.SellerBankAccount = FieldFormatter.Text2.Format(value, Constants.FieldKeys.MaxAddressLength, false, true);
+                this.SellerBankAccount = FieldFormatter.Text2.Format(value, AppConfiguration.ConfigConstants.MaxAddressLength, false, true);
             }
         }
 
@@ -154,7 +154,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             set
             {
-                this.ownerName = FieldFormatter.Text2.Format(value, Constants.FieldKeys.MaxNameLength, false, true);
+                this.ownerName = FieldFormatter.Text2.Format(value, AppConfiguration.ConfigConstants.MaxNameLength, false, true);
             }
         }
 
@@ -166,7 +166,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             set
             {
-                this.phone = FieldFormatter.Text2.Format(value, Constants.FieldKeys.BankAccountLength, false, true);
+                this.phone = FieldFormatter.Text2.Format(value, AppConfiguration.ConfigConstants.BankAccountLength, false, true);
             }
         }
 
@@ -190,7 +190,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             set
             {
-                this.enterpriseName = ((value == null) ? "" : FieldFormatter.Text2.Format(value.Trim(), Constants.FieldKeys.MaxItemsPerPage, false, true));
+                this.enterpriseName = ((value == null) ? "" : FieldFormatter.Text2.Format(value.Trim(), AppConfiguration.ConfigConstants.MaxItemsPerPage, false, true));
             }
         }
 
@@ -214,7 +214,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             set
             {
-                this.companyName = FieldFormatter.Text2.Format(value, Constants.FieldKeys.MinDigits, false, true);
+                this.companyName = FieldFormatter.Text2.Format(value, AppConfiguration.ConfigConstants.MinDigits, false, true);
             }
         }
 
@@ -226,7 +226,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             set
             {
-                this.address = FieldFormatter.Text2.Format(value, Constants.FieldKeys.MaxBankNameLength, false, true);
+                this.address = FieldFormatter.Text2.Format(value, AppConfiguration.ConfigConstants.MaxBankNameLength, false, true);
             }
         }
 
@@ -240,7 +240,7 @@ namespace Alritec.Fwkp.BusinessObject
             {
                 if (this.invoiceType == InvoiceType2.ESC)
                 {
-                    this.escRemark = ((value == null) ? "" : FieldFormatter.Text2.Format(value, Constants.FieldKeys.MaxLogLineLength, false, true));
+                    this.escRemark = ((value == null) ? "" : FieldFormatter.Text2.Format(value, AppConfiguration.ConfigConstants.MaxLogLineLength, false, true));
                 }
             }
         }
@@ -255,7 +255,7 @@ namespace Alritec.Fwkp.BusinessObject
             {
                 if (this.invoiceType == InvoiceType2.ESC)
                 {
-                    this.Reviewer2 = ((value == null) ? "" : FieldFormatter.Text2.Format(value, Constants.FieldKeys.MaxGoodsNameLength, false, true));
+                    this.Reviewer2 = ((value == null) ? "" : FieldFormatter.Text2.Format(value, AppConfiguration.ConfigConstants.MaxGoodsNameLength, false, true));
                 }
             }
         }
@@ -554,12 +554,12 @@ namespace Alritec.Fwkp.BusinessObject
                         invoiceRecord.gfmc = "";
                         invoiceRecord.gfsh = "";
                     }
-                    invoiceRecord.gfmc = FieldFormatter.Text2.Format(invoiceRecord.gfmc, Constants.FieldKeys.MaxRetryAttempts, false, true);
-                    invoiceRecord.gfdzdh = FieldFormatter.Text2.Format(invoiceRecord.gfdzdh, Constants.FieldKeys.RetryDelaySeconds, false, true);
-                    invoiceRecord.gfyhzh = FieldFormatter.Text2.Format(invoiceRecord.gfyhzh, Constants.FieldKeys.TimeoutSeconds, false, true);
-                    invoiceRecord.xfmc = FieldFormatter.Text2.Format(invoiceRecord.xfmc, Constants.FieldKeys.MaxItemsPerPage, false, true);
-                    invoiceRecord.xfdzdh = FieldFormatter.Text2.Format(invoiceRecord.xfdzdh, Constants.FieldKeys.ReadBufferSize, false, true);
-                    invoiceRecord.xfyhzh = FieldFormatter.Text2.Format(invoiceRecord.xfyhzh, Constants.FieldKeys.WriteBufferSize, false, true);
+                    invoiceRecord.gfmc = FieldFormatter.Text2.Format(invoiceRecord.gfmc, AppConfiguration.ConfigConstants.MaxRetryAttempts, false, true);
+                    invoiceRecord.gfdzdh = FieldFormatter.Text2.Format(invoiceRecord.gfdzdh, AppConfiguration.ConfigConstants.RetryDelaySeconds, false, true);
+                    invoiceRecord.gfyhzh = FieldFormatter.Text2.Format(invoiceRecord.gfyhzh, AppConfiguration.ConfigConstants.TimeoutSeconds, false, true);
+                    invoiceRecord.xfmc = FieldFormatter.Text2.Format(invoiceRecord.xfmc, AppConfiguration.ConfigConstants.MaxItemsPerPage, false, true);
+                    invoiceRecord.xfdzdh = FieldFormatter.Text2.Format(invoiceRecord.xfdzdh, AppConfiguration.ConfigConstants.ReadBufferSize, false, true);
+                    invoiceRecord.xfyhzh = FieldFormatter.Text2.Format(invoiceRecord.xfyhzh, AppConfiguration.ConfigConstants.WriteBufferSize, false, true);
                     this.BuyerName = invoiceRecord.gfmc;
                     invoiceRecord.gfmc = this.buyerName;
                     result = hander.IssueInvoice(invoiceRecord, MD5_Crypt.GetHash(invoiceRecord.xfsh + ResourceStrings.StringLookup.GetString(12336)));

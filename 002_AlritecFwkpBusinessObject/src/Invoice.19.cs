@@ -49,7 +49,7 @@ namespace Alritec.Fwkp.BusinessObject
 			}
 			set
 			{
-				this.customsCertNo = StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxDescriptionLength, false, true);
+				this.customsCertNo = FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxDescriptionLength, false, true);
 			}
 		}
 
@@ -61,7 +61,7 @@ namespace Alritec.Fwkp.BusinessObject
 			}
 			set
 			{
-				this.engineNumber = StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxQuantityDigits, false, true);
+				this.engineNumber = FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxQuantityDigits, false, true);
 			}
 		}
 
@@ -73,7 +73,7 @@ namespace Alritec.Fwkp.BusinessObject
 			}
 			set
 			{
-				this.machineCertNo = StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.TokenLength, false, true);
+				this.machineCertNo = FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.TokenLength, false, true);
 			}
 		}
 
@@ -85,7 +85,7 @@ namespace Alritec.Fwkp.BusinessObject
 			}
 			set
 			{
-				this.machineNumber = StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.DecimalPlaces, false, true);
+				this.machineNumber = FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.DecimalPlaces, false, true);
 			}
 		}
 
@@ -97,7 +97,7 @@ namespace Alritec.Fwkp.BusinessObject
 			}
 			set
 			{
-				this.bankName = StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxContactLength, false, true);
+				this.bankName = FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxContactLength, false, true);
 			}
 		}
 
@@ -121,7 +121,7 @@ namespace Alritec.Fwkp.BusinessObject
 			}
 			set
 			{
-				this.enterpriseCode = StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.SessionTimeoutMinutes, false, true);
+				this.enterpriseCode = FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.SessionTimeoutMinutes, false, true);
 			}
 		}
 
@@ -139,7 +139,7 @@ namespace Alritec.Fwkp.BusinessObject
 				}
 				else
 				{
-					this.buyerAddressPhone = StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.RetryDelaySeconds, false, true);
+					this.buyerAddressPhone = FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.RetryDelaySeconds, false, true);
 				}
 			}
 		}
@@ -158,7 +158,7 @@ namespace Alritec.Fwkp.BusinessObject
 				}
 				else
 				{
-					this.buyerBankAccount = StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.TimeoutSeconds, false, true);
+					this.buyerBankAccount = FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.TimeoutSeconds, false, true);
 				}
 			}
 		}
@@ -205,7 +205,7 @@ namespace Alritec.Fwkp.BusinessObject
 					}
 					else
 					{
-						this.buyerName = StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxRetryAttempts, false, true);
+						this.buyerName = FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxRetryAttempts, false, true);
 					}
 					string text = StringResources.MessageTable.GetString(7556) + this.OriginalFpdm + this.OriginalFphm;
 					byte[] array = Encoding.Unicode.GetBytes(MD5_Crypt.GetHashStr(text));
@@ -238,9 +238,9 @@ namespace Alritec.Fwkp.BusinessObject
 							return;
 						}
 					}
-					if (value.Length == 0 || true == StringHelper.StringOps.IsAlNum(value.ToUpper()))
+					if (value.Length == 0 || true == FieldFormatter.Text2.IsAlNum(value.ToUpper()))
 					{
-						this.ExtraInfo = StringHelper.StringOps.ExSubstringEnc(value.ToUpper(), ConfigConstants.DefaultBatchSize, false, true);
+						this.ExtraInfo = FieldFormatter.Text2.ExSubstringEnc(value.ToUpper(), ConfigConstants.DefaultBatchSize, false, true);
 					}
 				}
 			}
@@ -256,7 +256,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (!string.IsNullOrEmpty(value))
 				{
-					this.pendingTaxCode = StringHelper.StringOps.FormatAmount(value, ConfigConstants.RoundingMode);
+					this.pendingTaxCode = FieldFormatter.Text2.FormatAmount(value, ConfigConstants.RoundingMode);
 				}
 			}
 		}
@@ -271,7 +271,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (!string.IsNullOrEmpty(value))
 				{
-					this.CachedMessage = StringHelper.StringOps.FormatAmount(value, ConfigConstants.RoundingMode);
+					this.CachedMessage = FieldFormatter.Text2.FormatAmount(value, ConfigConstants.RoundingMode);
 				}
 			}
 		}
@@ -284,7 +284,7 @@ namespace Alritec.Fwkp.BusinessObject
 			}
 			set
 			{
-				this.reviewer = StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxSheetNameLength, false, true);
+				this.reviewer = FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxSheetNameLength, false, true);
 			}
 		}
 
@@ -296,7 +296,7 @@ namespace Alritec.Fwkp.BusinessObject
 			}
 			set
 			{
-				this.drawer = StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxRowsPerSheet, false, true);
+				this.drawer = FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxRowsPerSheet, false, true);
 			}
 		}
 
@@ -308,7 +308,7 @@ namespace Alritec.Fwkp.BusinessObject
 			}
 			set
 			{
-				this.Cashier = StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxPasswordLength, false, true);
+				this.Cashier = FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxPasswordLength, false, true);
 			}
 		}
 
@@ -331,9 +331,9 @@ namespace Alritec.Fwkp.BusinessObject
 							return;
 						}
 					}
-					if (value.Length == 0 || true == StringHelper.StringOps.IsAlNum(value.ToUpper()))
+					if (value.Length == 0 || true == FieldFormatter.Text2.IsAlNum(value.ToUpper()))
 					{
-						this.PayeeName = StringHelper.StringOps.ExSubstringEnc(value.ToUpper(), ConfigConstants.DefaultBatchSize, false, true);
+						this.PayeeName = FieldFormatter.Text2.ExSubstringEnc(value.ToUpper(), ConfigConstants.DefaultBatchSize, false, true);
 					}
 				}
 			}
@@ -349,7 +349,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.transactionTaxId = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.UnitCodeLength, false, true));
+					this.transactionTaxId = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.UnitCodeLength, false, true));
 				}
 			}
 		}
@@ -364,7 +364,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.transactionName = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxSpecLength, false, true));
+					this.transactionName = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxSpecLength, false, true));
 				}
 			}
 		}
@@ -379,7 +379,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.AgentTaxNumber = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxTaxItemLength, false, true));
+					this.AgentTaxNumber = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxTaxItemLength, false, true));
 				}
 			}
 		}
@@ -394,7 +394,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.AgentAddress = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.RateCodeLength, false, true));
+					this.AgentAddress = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.RateCodeLength, false, true));
 				}
 			}
 		}
@@ -409,7 +409,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.AgentName = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxUnitNameLength, false, true));
+					this.AgentName = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxUnitNameLength, false, true));
 				}
 			}
 		}
@@ -424,7 +424,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.OriginalInvoiceNumber = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.StoreCodeLength, false, true));
+					this.OriginalInvoiceNumber = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.StoreCodeLength, false, true));
 				}
 			}
 		}
@@ -439,7 +439,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.OriginalInvoiceCode = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxStoreNameLength, false, true));
+					this.OriginalInvoiceCode = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxStoreNameLength, false, true));
 				}
 			}
 		}
@@ -454,7 +454,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.OriginalInvoiceDate = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxOperatorNameLength, false, true));
+					this.OriginalInvoiceDate = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxOperatorNameLength, false, true));
 				}
 			}
 		}
@@ -469,7 +469,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.productionTaxId = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.TerminalCodeLength, false, true));
+					this.productionTaxId = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.TerminalCodeLength, false, true));
 				}
 			}
 		}
@@ -484,7 +484,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.productionName = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxCategoryLength, false, true));
+					this.productionName = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxCategoryLength, false, true));
 				}
 			}
 		}
@@ -499,7 +499,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.BuyerBankName = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxReasonLength, false, true));
+					this.BuyerBankName = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxReasonLength, false, true));
 				}
 			}
 		}
@@ -514,7 +514,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.SellerName3 = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxCompanyNameLength, false, true));
+					this.SellerName3 = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxCompanyNameLength, false, true));
 				}
 			}
 		}
@@ -529,7 +529,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.SellerTaxNumber = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.BuyerAddressLength, false, true));
+					this.SellerTaxNumber = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.BuyerAddressLength, false, true));
 				}
 			}
 		}
@@ -544,7 +544,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.SellerAddress = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.BuyerPhoneLength, false, true));
+					this.SellerAddress = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.BuyerPhoneLength, false, true));
 				}
 			}
 		}
@@ -559,7 +559,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.BuyerAddress = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.CheckDigitLength, false, true));
+					this.BuyerAddress = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.CheckDigitLength, false, true));
 				}
 			}
 		}
@@ -574,7 +574,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.SellerBankAccount3 = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxEntryLength, false, true));
+					this.SellerBankAccount3 = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxEntryLength, false, true));
 				}
 			}
 		}
@@ -589,7 +589,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.SellerBankName = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxAttachmentNameLength, false, true));
+					this.SellerBankName = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxAttachmentNameLength, false, true));
 				}
 			}
 		}
@@ -604,7 +604,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.SellerPhone = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.SellerPhoneLength, false, true));
+					this.SellerPhone = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.SellerPhoneLength, false, true));
 				}
 			}
 		}
@@ -619,7 +619,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.bankDisplayName = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxEmptyLines, false, true));
+					this.bankDisplayName = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxEmptyLines, false, true));
 				}
 			}
 		}
@@ -635,7 +635,7 @@ namespace Alritec.Fwkp.BusinessObject
 				value = ((value == null) ? "" : value);
 				if (value.Length == 0 || new Regex(StringResources.MessageTable.GetString(12582)).IsMatch(value.ToUpper()))
 				{
-					this.BuyerPhone = StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.CustomerCodeLength, false, true).ToUpper();
+					this.BuyerPhone = FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.CustomerCodeLength, false, true).ToUpper();
 				}
 			}
 		}
@@ -650,7 +650,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.BuyerBankAccount2 = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxNoteLength, false, true));
+					this.BuyerBankAccount2 = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxNoteLength, false, true));
 				}
 			}
 		}
@@ -665,7 +665,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.BuyerTaxNumber = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.CountryCodeLength, false, true));
+					this.BuyerTaxNumber = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.CountryCodeLength, false, true));
 				}
 			}
 		}
@@ -680,7 +680,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.Payee2 = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MaxSupplierNameLength, false, true));
+					this.Payee2 = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MaxSupplierNameLength, false, true));
 				}
 			}
 		}
@@ -695,7 +695,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.retailFlag = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MajorVersion, false, true));
+					this.retailFlag = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MajorVersion, false, true));
 				}
 			}
 		}
@@ -710,7 +710,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.escDrawer = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.LogIndexLength, false, true));
+					this.escDrawer = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.LogIndexLength, false, true));
 				}
 			}
 		}
@@ -725,7 +725,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.classificationCode = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.ErrorCodeLength, false, true));
+					this.classificationCode = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.ErrorCodeLength, false, true));
 				}
 			}
 		}
@@ -740,7 +740,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.shortName = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.ShortNameLength, false, true));
+					this.shortName = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.ShortNameLength, false, true));
 				}
 			}
 		}
@@ -755,7 +755,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.sellerBank = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.MinorVersion, false, true));
+					this.sellerBank = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.MinorVersion, false, true));
 				}
 			}
 		}
@@ -785,7 +785,7 @@ namespace Alritec.Fwkp.BusinessObject
 			{
 				if (this.invoiceType == InvoiceType2.ESC)
 				{
-					this.itemCode = ((value == null) ? "" : StringHelper.StringOps.ExSubstringEnc(value, ConfigConstants.ReservedFieldLength, false, true));
+					this.itemCode = ((value == null) ? "" : FieldFormatter.Text2.ExSubstringEnc(value, ConfigConstants.ReservedFieldLength, false, true));
 				}
 			}
 		}

@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using Alritec.FTaxBase;
 using Alritec.Framework.Plugin.Core;
 using Alritec.Framework.Plugin.Core.Registry;
-using Alritec.Fwkp.CommonLibrary;
 
 namespace Alritec.Fwkp.BusinessObject
 {
@@ -68,7 +67,7 @@ namespace Alritec.Fwkp.BusinessObject
                         // HashBuffer and the full cipher are kept here, after the check succeeded,
                         // so later calls can reuse them.
                         savedPolicy = HashBuffer;
-                        this.sessionKey = cipherText;
+                        sessionKey = cipherText;
 
                         // Each key byte XOR the matching HashBuffer byte gives a slot in
                         // FieldLengths, and that slot stores the position i. A result of 16 or
@@ -280,7 +279,7 @@ namespace Alritec.Fwkp.BusinessObject
 
                     // The original-invoice checks apply to red invoices only, and only outside
                     // setup and software-card mode.
-                    if (this.AppendBlankRate && !this.SkipSetup && !this.softwareCardMode)
+                    if (this.AppendBlankRate && !SkipSetup && !this.softwareCardMode)
                     {
                         // Special invoices, and transport invoices for non-ISTLQY enterprises,
                         // must reference a notice number. The other invoice types must instead
@@ -419,7 +418,7 @@ namespace Alritec.Fwkp.BusinessObject
                     // with "DK" at positions 8–9. For example, in "12345678DK12345" those
                     // positions hold "DK". They are skipped for blank-waste, software-card and
                     // setup runs.
-                    if (!this.SkipDetailCheck && taxCode.Length == 15 && taxCode.Substring(8, 2).ToUpper().Equals("DK") && !this.softwareCardMode && !this.SkipSetup)
+                    if (!this.SkipDetailCheck && taxCode.Length == 15 && taxCode.Substring(8, 2).ToUpper().Equals("DK") && !this.softwareCardMode && !SkipSetup)
                     {
                         if (this.invoiceType == InvoiceType2.ZYFP && string.IsNullOrEmpty(this.sellerBankAccount))
                         {

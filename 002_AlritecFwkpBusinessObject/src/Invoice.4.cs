@@ -15,7 +15,7 @@ namespace Alritec.Fwkp.BusinessObject
 			string text;
 			if (this.pendingTaxCode == null)
 			{
-				text = AppConstants.ConfigConstants.BaseResourcePath;
+				text = AppConfiguration.ConfigConstants.BaseResourcePath;
 				foreach (InvoiceItem current in this.Items)
 				{
 					// Discount-detail lines (XHQDZK) and lines with an empty amount are skipped,
@@ -32,15 +32,15 @@ namespace Alritec.Fwkp.BusinessObject
 						{
 							value = current.Je;
 						}
-						text = StringHelper.StringOps.AddAmounts(text2, value);
+						text = FieldFormatter.Text2.AddAmounts(text2, value);
 					}
 				}
 				// A freight invoice whose total stayed at the starting value is passed through
 				// FormatAmount when AppendBlankRate is set; other invoice types return the raw
 				// value.
-				if (this.AppendBlankRate && this.invoiceType == InvoiceType2.HYFP && StringHelper.StringOps.IsEqual(text, AppConstants.ConfigConstants.BaseResourcePath, false))
+				if (this.AppendBlankRate && this.invoiceType == InvoiceType2.HYFP && FieldFormatter.Text2.IsEqual(text, AppConfiguration.ConfigConstants.BaseResourcePath, false))
 				{
-					text = StringHelper.StringOps.FormatAmount(text);
+					text = FieldFormatter.Text2.FormatAmount(text);
 				}
 				return text;
 			}
@@ -48,7 +48,7 @@ namespace Alritec.Fwkp.BusinessObject
 			// when the invoice is both HYSY and ZYFP.
 			if (this.CheckAmountFlag && (this.SpecialType != InvoiceCategory.HYSY || this.invoiceType != InvoiceType2.ZYFP))
 			{
-				return StringHelper.StringOps.AddAmounts(this.pendingTaxCode, this.GetHjSe());
+				return FieldFormatter.Text2.AddAmounts(this.pendingTaxCode, this.GetHjSe());
 			}
 			return this.pendingTaxCode;
 		}
@@ -58,16 +58,16 @@ namespace Alritec.Fwkp.BusinessObject
 			string text;
 			if (this.pendingTaxCode != null)
 			{
-				text = StringHelper.StringOps.AddAmounts(this.pendingTaxCode, this.GetHjSe());
+				text = FieldFormatter.Text2.AddAmounts(this.pendingTaxCode, this.GetHjSe());
 			}
 			else
 			{
-				text = AppConstants.ConfigConstants.BaseResourcePath;
+				text = AppConfiguration.ConfigConstants.BaseResourcePath;
 				// Freight invoices build the gross total as net plus tax rather than summing
 				// per-line tax-inclusive amounts.
 				if (this.invoiceType == InvoiceType2.HYFP)
 				{
-					text = StringHelper.StringOps.AddAmounts(this.GetHjJeNotHs(), this.GetHjSe());
+					text = FieldFormatter.Text2.AddAmounts(this.GetHjJeNotHs(), this.GetHjSe());
 				}
 				else
 				{
@@ -75,13 +75,13 @@ namespace Alritec.Fwkp.BusinessObject
 					{
 						if (current.GetNature() != LineNature.XHQDZK && current.Je.Length > 0)
 						{
-							text = StringHelper.StringOps.AddAmounts(text, current.GetAmountWithTax());
+							text = FieldFormatter.Text2.AddAmounts(text, current.GetAmountWithTax());
 						}
 					}
 				}
-				if (this.AppendBlankRate && this.invoiceType == InvoiceType2.HYFP && StringHelper.StringOps.IsEqual(text, AppConstants.ConfigConstants.BaseResourcePath, false))
+				if (this.AppendBlankRate && this.invoiceType == InvoiceType2.HYFP && FieldFormatter.Text2.IsEqual(text, AppConfiguration.ConfigConstants.BaseResourcePath, false))
 				{
-					text = StringHelper.StringOps.FormatAmount(text);
+					text = FieldFormatter.Text2.FormatAmount(text);
 				}
 			}
 			return text;
@@ -96,17 +96,17 @@ namespace Alritec.Fwkp.BusinessObject
 			}
 			else
 			{
-				text = AppConstants.ConfigConstants.BaseResourcePath;
+				text = AppConfiguration.ConfigConstants.BaseResourcePath;
 				foreach (InvoiceItem current in this.Items)
 				{
 					if (current.GetNature() != LineNature.XHQDZK && current.Je.Length > 0)
 					{
-						text = StringHelper.StringOps.AddAmounts(text, current.Je);
+						text = FieldFormatter.Text2.AddAmounts(text, current.Je);
 					}
 				}
-				if (this.AppendBlankRate && this.invoiceType == InvoiceType2.HYFP && StringHelper.StringOps.IsEqual(text, AppConstants.ConfigConstants.BaseResourcePath, false))
+				if (this.AppendBlankRate && this.invoiceType == InvoiceType2.HYFP && FieldFormatter.Text2.IsEqual(text, AppConfiguration.ConfigConstants.BaseResourcePath, false))
 				{
-					text = StringHelper.StringOps.FormatAmount(text);
+					text = FieldFormatter.Text2.FormatAmount(text);
 				}
 			}
 			return text;
@@ -125,17 +125,17 @@ namespace Alritec.Fwkp.BusinessObject
 			}
 			else
 			{
-				text = AppConstants.ConfigConstants.BaseResourcePath;
+				text = AppConfiguration.ConfigConstants.BaseResourcePath;
 				foreach (InvoiceItem current in this.Items)
 				{
 					if (current.GetNature() != LineNature.XHQDZK && current.Se.Length > 0)
 					{
-						text = StringHelper.StringOps.AddAmounts(text, current.Se);
+						text = FieldFormatter.Text2.AddAmounts(text, current.Se);
 					}
 				}
-				if (this.AppendBlankRate && this.invoiceType == InvoiceType2.HYFP && StringHelper.StringOps.IsEqual(text, AppConstants.ConfigConstants.BaseResourcePath, false))
+				if (this.AppendBlankRate && this.invoiceType == InvoiceType2.HYFP && FieldFormatter.Text2.IsEqual(text, AppConfiguration.ConfigConstants.BaseResourcePath, false))
 				{
-					text = StringHelper.StringOps.FormatAmount(text);
+					text = FieldFormatter.Text2.FormatAmount(text);
 				}
 			}
 			return text;

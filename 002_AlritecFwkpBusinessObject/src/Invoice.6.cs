@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Alritec.Framework.Plugin.Core;
-using Alritec.Fwkp.CommonLibrary;
 
 namespace Alritec.Fwkp.BusinessObject
 {
@@ -26,7 +25,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             // Rejects the line only when Je is filled and equals zero. An empty amount passes here
             // and is dealt with by the checks that follow.
-            if (!(string.IsNullOrEmpty(spxx.Je) || !FieldFormatter.Text2.IsEqual(spxx.Je, Constants.FieldKeys.ZeroValue)))
+            if (!(string.IsNullOrEmpty(spxx.Je) || !FieldFormatter.Text2.IsEqual(spxx.Je, AppConfiguration.ConfigConstants.ZeroValue)))
             {
                 Code = ResourceStrings.StringLookup.GetString(9180);
                 Params = new string[] { Convert.ToString((index < 0 ? Items.Count : index) + 1) };
@@ -45,7 +44,7 @@ namespace Alritec.Fwkp.BusinessObject
             // The rate was parsed above, so rounding here always starts from a numeric string.
             if (spxx.SLv.Length > 0)
             {
-                spxx.SLv = FieldFormatter.Text2.TaxRateRound(spxx.SLv, Constants.FieldKeys.TaxRateDigits);
+                spxx.SLv = FieldFormatter.Text2.TaxRateRound(spxx.SLv, AppConfiguration.ConfigConstants.TaxRateDigits);
             }
 
             // A zero unit price or quantity is stored as empty, so the rate-required checks below
@@ -81,20 +80,20 @@ namespace Alritec.Fwkp.BusinessObject
                 {
                     // With AppendBlankRate, the amount's sign is fixed by invoice type: HYFP uses
                     // one CompareAmount mode and every other type uses the other.
-                    if (!(invoiceType == InvoiceType2.HYFP || FieldFormatter.Text2.CompareAmount(spxx.Je, Constants.FieldKeys.ZeroValue, false)))
+                    if (!(invoiceType == InvoiceType2.HYFP || FieldFormatter.Text2.CompareAmount(spxx.Je, AppConfiguration.ConfigConstants.ZeroValue, false)))
                     {
                         Code = ResourceStrings.StringLookup.GetString(9228);
                         Params = new string[] { Convert.ToString((index < 0 ? Items.Count : index) + 1) };
                         return -1;
                     }
-                    if (!(invoiceType != InvoiceType2.HYFP || FieldFormatter.Text2.CompareAmount(spxx.Je, Constants.FieldKeys.ZeroValue, true)))
+                    if (!(invoiceType != InvoiceType2.HYFP || FieldFormatter.Text2.CompareAmount(spxx.Je, AppConfiguration.ConfigConstants.ZeroValue, true)))
                     {
                         Code = ResourceStrings.StringLookup.GetString(9240);
                         Params = new string[] { Convert.ToString((index < 0 ? Items.Count : index) + 1) };
                         return -1;
                     }
                 }
-                else if (!(spxx.GetLineNature() == LineNature.ZKXX || spxx.GetLineNature() == LineNature.XHQDZK || FieldFormatter.Text2.CompareAmount(spxx.Je, Constants.FieldKeys.ZeroValue, true)))
+                else if (!(spxx.GetLineNature() == LineNature.ZKXX || spxx.GetLineNature() == LineNature.XHQDZK || FieldFormatter.Text2.CompareAmount(spxx.Je, AppConfiguration.ConfigConstants.ZeroValue, true)))
                 {
                     Code = ResourceStrings.StringLookup.GetString(9252);
                     Params = new string[] { Convert.ToString((index < 0 ? Items.Count : index) + 1) };
@@ -105,34 +104,34 @@ namespace Alritec.Fwkp.BusinessObject
             {
                 // ToMaxAmountValue returning null means the quantity cannot fit QuantityMaxLength.
                 // Otherwise the result is rounded half away from zero to QuantityDecimals.
-                string sTmp = FieldFormatter.Text2.ToMaxAmountValue(spxx.SL, Constants.FieldKeys.QuantityMaxLength, false, Constants.FieldKeys.ValueDecimals, false);
+                string sTmp = FieldFormatter.Text2.ToMaxAmountValue(spxx.SL, AppConfiguration.ConfigConstants.QuantityMaxLength, false, AppConfiguration.ConfigConstants.ValueDecimals, false);
                 if (sTmp == null)
                 {
                     Code = ResourceStrings.StringLookup.GetString(9264);
                     Params = new string[] { Convert.ToString((index < 0 ? Items.Count : index) + 1) };
                     return -1;//数量非法
                 }
-                spxx.SL = Decimal.Round(Decimal.Parse(sTmp), Constants.FieldKeys.QuantityDecimals, MidpointRounding.AwayFromZero).ToString();
+                spxx.SL = Decimal.Round(Decimal.Parse(sTmp), AppConfiguration.ConfigConstants.QuantityDecimals, MidpointRounding.AwayFromZero).ToString();
             }
             if (!string.IsNullOrEmpty(spxx.Dj))
             {
-                string sTmpDj = FieldFormatter.Text2.ToMaxAmountValue(spxx.Dj, Constants.FieldKeys.PriceMaxLength, false, Constants.FieldKeys.ValueDecimals, true);
+                string sTmpDj = FieldFormatter.Text2.ToMaxAmountValue(spxx.Dj, AppConfiguration.ConfigConstants.PriceMaxLength, false, AppConfiguration.ConfigConstants.ValueDecimals, true);
                 if (sTmpDj == null)
                 {
                     Code = ResourceStrings.StringLookup.GetString(9276);
                     Params = new string[] { Convert.ToString((index < 0 ? Items.Count : index) + 1) };
                     return -1;//单价非法
                 }
-                spxx.Dj = Decimal.Round(Decimal.Parse(sTmpDj), Constants.FieldKeys.PriceDecimals, MidpointRounding.AwayFromZero).ToString();
+                spxx.Dj = Decimal.Round(Decimal.Parse(sTmpDj), AppConfiguration.ConfigConstants.PriceDecimals, MidpointRounding.AwayFromZero).ToString();
             }
 
             if (!string.IsNullOrEmpty(spxx.Je))
             {
-                spxx.Je = FieldFormatter.Text2.FormatAmount(spxx.Je, Constants.FieldKeys.AmountFormat);
+                spxx.Je = FieldFormatter.Text2.FormatAmount(spxx.Je, AppConfiguration.ConfigConstants.AmountFormat);
                 // The integer-digit limit allows one extra character when the integer part starts
                 // with the sign string from resource 5748, so a signed amount gets the same number
                 // of digits as an unsigned one.
-                if (spxx.Je.Length > Constants.FieldKeys.AmountMaxLength || (Constants.FieldKeys.AmountIntegerDigits > 0 && spxx.GetIntegerPart().Length > Constants.FieldKeys.AmountIntegerDigits + (spxx.GetIntegerPart().StartsWith(ResourceStrings.StringLookup.GetString(5748)) ? 1 : 0)))
+                if (spxx.Je.Length > AppConfiguration.ConfigConstants.AmountMaxLength || (AppConfiguration.ConfigConstants.AmountIntegerDigits > 0 && spxx.GetIntegerPart().Length > AppConfiguration.ConfigConstants.AmountIntegerDigits + (spxx.GetIntegerPart().StartsWith(ResourceStrings.StringLookup.GetString(5748)) ? 1 : 0)))
                 {
                     Code = ResourceStrings.StringLookup.GetString(7490);
                     Params = new string[] { Convert.ToString((index < 0 ? Items.Count : index) + 1) };
@@ -141,8 +140,8 @@ namespace Alritec.Fwkp.BusinessObject
             }
             if (!string.IsNullOrEmpty(spxx.Se))
             {
-                spxx.Se = FieldFormatter.Text2.FormatAmount(spxx.Se, Constants.FieldKeys.AmountFormat);
-                if (spxx.Se.Length > Constants.FieldKeys.TaxAmountMaxLength)
+                spxx.Se = FieldFormatter.Text2.FormatAmount(spxx.Se, AppConfiguration.ConfigConstants.AmountFormat);
+                if (spxx.Se.Length > AppConfiguration.ConfigConstants.TaxAmountMaxLength)
                 {
                     Code = ResourceStrings.StringLookup.GetString(9288);
                     Params = new string[] { Convert.ToString((index < 0 ? Items.Count : index) + 1) };
@@ -158,7 +157,7 @@ namespace Alritec.Fwkp.BusinessObject
                 {
                     if (string.IsNullOrEmpty(spxx.Kce) && !string.IsNullOrEmpty(spxx.Je) && !string.IsNullOrEmpty(spxx.Se) && !string.IsNullOrEmpty(spxx.SLv))
                     {
-                        if (FieldFormatter.Text2.IsEqual(spxx.SLv, Constants.FieldKeys.ZeroValue))
+                        if (FieldFormatter.Text2.IsEqual(spxx.SLv, AppConfiguration.ConfigConstants.ZeroValue))
                         {
                             spxx.Kce = ResourceStrings.StringLookup.GetString(480);
                         }
@@ -168,7 +167,7 @@ namespace Alritec.Fwkp.BusinessObject
                             // the rate: Je + Se - Se * (k + SLv) / SLv, with k read from resource
                             // string 486. A zero rate is handled separately above, because this
                             // formula divides by SLv.
-                            spxx.Kce = FieldFormatter.Text2.SubAmount(FieldFormatter.Text2.AddAmount(spxx.Je, spxx.Se), FieldFormatter.Text2.MultiplyAmount(FieldFormatter.Text2.DivideAmount(FieldFormatter.Text2.AddAmount(ResourceStrings.StringLookup.GetString(486), spxx.SLv), spxx.SLv), spxx.Se, Constants.FieldKeys.AmountFormat), 0);
+                            spxx.Kce = FieldFormatter.Text2.SubAmount(FieldFormatter.Text2.AddAmount(spxx.Je, spxx.Se), FieldFormatter.Text2.MultiplyAmount(FieldFormatter.Text2.DivideAmount(FieldFormatter.Text2.AddAmount(ResourceStrings.StringLookup.GetString(486), spxx.SLv), spxx.SLv), spxx.Se, AppConfiguration.ConfigConstants.AmountFormat), 0);
                         }
                     }
                 }
@@ -199,7 +198,7 @@ namespace Alritec.Fwkp.BusinessObject
                     spxx.SetLineNature(LineNature.XJDYZSFPQD);
                     spxx.Dj = string.Empty;
                     spxx.SL = string.Empty;
-                    spxx.Spmc = Constants.FieldKeys.BlankItemName;
+                    spxx.Spmc = AppConfiguration.ConfigConstants.BlankItemName;
                 }
                 // Whether discounts are allowed comes from the tax card's enterprise type and is
                 // passed to ValidateItem for the first line only.
@@ -259,11 +258,11 @@ namespace Alritec.Fwkp.BusinessObject
                         || SpecialType == InvoiceCategory.RLY
                         || SpecialType == InvoiceCategory.RLY_DDZG))
             {
-                spxx.JLdw = Constants.FieldKeys.DefaultUnit;
+                spxx.JLdw = AppConfiguration.ConfigConstants.DefaultUnit;
                 // Removing the suffix before appending it keeps the name ending in exactly one
                 // copy. For example, with suffix "X", "AX" becomes "A" + "X" = "AX" rather than
                 // "AXX".
-                string sExtSpmc = spxx.Spmc.Replace(Constants.FieldKeys.CategorySuffixes[SpecialType], "") + Constants.FieldKeys.CategorySuffixes[SpecialType];
+                string sExtSpmc = spxx.Spmc.Replace(AppConfiguration.ConfigConstants.CategorySuffixes[SpecialType], "") + AppConfiguration.ConfigConstants.CategorySuffixes[SpecialType];
                 spxx.Spmc = sExtSpmc;
                 if (!string.Equals(spxx.Spmc, sExtSpmc))
                 {

@@ -45,7 +45,7 @@ namespace Alritec.Fwkp.BusinessObject
                     // and every other column with mode 0. When FieldLengths is null, every column
                     // uses mode 0. When FieldLengths is not null, it must hold at least seven
                     // entries or this line throws.
-                    array[i] = ((this.FieldLengths == null || this.FieldLengths[6] != i) ? this.DeleteUnVisibleChar(array[i], 0) : this.DeleteUnVisibleChar(array[i], 1));
+                    array[i] = ((FieldLengths == null || FieldLengths[6] != i) ? this.DeleteUnVisibleChar(array[i], 0) : this.DeleteUnVisibleChar(array[i], 1));
                 }
                 // The array is written back into the same slot, so DataArgs[1] remains a string[]
                 // for later readers.
@@ -150,7 +150,7 @@ namespace Alritec.Fwkp.BusinessObject
             // The card is released before any check, so it is released even when the early return
             // below is taken.
             this.ReleaseTaxCard(card);
-            if (!this.SkipSetup)
+            if (!SkipSetup)
             {
                 // When the card is not a motor-vehicle card, the code clears the rate list, marks
                 // the operation as an error and returns. It returns before SkipSetup is reset and
@@ -165,7 +165,7 @@ namespace Alritec.Fwkp.BusinessObject
                 }
                 this.IsQuotaExempt = false;
                 ConfigConstants.WarningMessages.Clear();
-                PZSQType pzsqtype = card.SQInfo[InvoiceType.JDCFP];
+                PZSQType pzsqtype = card.SQInfo[Alritec.FTaxBase.InvoiceType.JDCFP];
                 this.FieldLabel = pzsqtype.InvAmountLimit.ToString(StringResources.MessageTable.AJHOYSOkPT(9470));
                 // The rate list was cleared just above, so it holds only the rates of this card's
                 // authorisation.
@@ -183,7 +183,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             // SkipSetup suppresses the card checks for one call only. It is reset here on every
             // path that reaches the layout values.
-            this.SkipSetup = false;
+            SkipSetup = false;
             ConfigConstants.WriteBufferSize = 100;
             ConfigConstants.MaxItemsPerPage = 100;
             ConfigConstants.MaxInvoiceNoLength = 92;
@@ -207,7 +207,7 @@ namespace Alritec.Fwkp.BusinessObject
         {
             // The authorisation entry is read without a null check, unlike the entry read in
             // ConfigureTaxParameters.
-            PZSQType pzsqtype = card.SQInfo[InvoiceType.JDCJZFP];
+            PZSQType pzsqtype = card.SQInfo[Alritec.FTaxBase.InvoiceType.JDCJZFP];
             this.FieldLabel = pzsqtype.InvAmountLimit.ToString(StringResources.MessageTable.AJHOYSOkPT(9470));
             ConfigConstants.MaxRetryAttempts = 72;
         }
@@ -221,7 +221,7 @@ namespace Alritec.Fwkp.BusinessObject
         {
             // The card is released before the checks, just as in ApplyTaxRateLimits.
             this.ReleaseTaxCard(card);
-            if (!this.SkipSetup)
+            if (!SkipSetup)
             {
                 // A card that cannot issue ordinary invoices returns early with an error code,
                 // leaving SkipSetup and the layout values untouched.
@@ -236,7 +236,7 @@ namespace Alritec.Fwkp.BusinessObject
                 this.IsQuotaExempt = false;
 
                 this.IsFixedBatch = true;
-                PZSQType pzsqtype = card.SQInfo[InvoiceType.PTFP];
+                PZSQType pzsqtype = card.SQInfo[Alritec.FTaxBase.InvoiceType.PTFP];
                 // When there is no ordinary-invoice authorisation, the rate list is neither
                 // cleared nor refilled, and FieldLabel keeps its previous value.
                 if (pzsqtype != null)
@@ -254,7 +254,7 @@ namespace Alritec.Fwkp.BusinessObject
                 this.SnyEnabled = false;
                 this.SkipXtTypeCheck = false;
             }
-            this.SkipSetup = false;
+            SkipSetup = false;
             ConfigConstants.MaxRetryAttempts = 80;
             // A null fplx becomes an empty string so that the IndexOf and equality tests below do
             // not throw. An empty string matches neither substring and falls into the error
@@ -336,7 +336,7 @@ namespace Alritec.Fwkp.BusinessObject
                 {
                     num = ConfigConstants.AlternatePortNumber;
                 }
-                if (StringHelper.StringOps.b73cFid7sC(2019, 7, 1, 0, 0, 0))
+                if (FieldFormatter.Text2.b73cFid7sC(2019, 7, 1, 0, 0, 0))
                 {
                     num = ConfigConstants.MaxUploadSizeKb;
                 }
@@ -424,23 +424,23 @@ namespace Alritec.Fwkp.BusinessObject
                 // The amount is adjusted by invoice kind before the tax check. HYSY and JZ_50_15
                 // combine the amount with the tax, and JZ_50_15 also scales the result by
                 // RoundingMode. CEZS combines the amount with KCE.
-                if (this.SpecialType == SpecialInvoiceType.HYSY)
+                if (this.SpecialType == InvoiceCategory.HYSY)
                 {
-                    text = StringHelper.StringOps.VBXccgdjUP(text, text2);
+                    text = FieldFormatter.Text2.VBXccgdjUP(text, text2);
                 }
-                else if (this.SpecialType == SpecialInvoiceType.JZ_50_15)
+                else if (this.SpecialType == InvoiceCategory.JZ_50_15)
                 {
-                    text = StringHelper.StringOps.UQVcy8MYUY(StringHelper.StringOps.VBXccgdjUP(text, text2), StringResources.MessageTable.AJHOYSOkPT(9664), ConfigConstants.RoundingMode);
+                    text = FieldFormatter.Text2.UQVcy8MYUY(FieldFormatter.Text2.VBXccgdjUP(text, text2), StringResources.MessageTable.AJHOYSOkPT(9664), ConfigConstants.RoundingMode);
                 }
-                else if (this.SpecialType == SpecialInvoiceType.CEZS)
+                else if (this.SpecialType == InvoiceCategory.CEZS)
                 {
-                    text = StringHelper.StringOps.yb7cnuU5Yl(text, dictionary[InvoiceItemField.KCE], 1);
+                    text = FieldFormatter.Text2.yb7cnuU5Yl(text, dictionary[InvoiceItemField.KCE], 1);
                 }
                 string text4 = ConfigConstants.ReportFooter;
                 // The consistency check runs only for non-zero-tax invoices that pass the
                 // ReportFooter test and have a non-empty rate. Rows with an empty rate are never
                 // checked.
-                if (this.ZeroTaxFlag == 0 && StringHelper.StringOps.he3Q1gaUVS(text4, ConfigConstants.BaseResourcePath, true) && text3.Length > 0 && !StringHelper.StringOps.Xvic0aaZWK(text, text3, text2, ConfigConstants.RoundingMode, text4))
+                if (this.ZeroTaxFlag == 0 && FieldFormatter.Text2.he3Q1gaUVS(text4, ConfigConstants.BaseResourcePath, true) && text3.Length > 0 && !FieldFormatter.Text2.Xvic0aaZWK(text, text3, text2, ConfigConstants.RoundingMode, text4))
                 {
                     this.Code = StringResources.MessageTable.AJHOYSOkPT(9676);
                     this.Params = new string[]
@@ -452,10 +452,10 @@ namespace Alritec.Fwkp.BusinessObject
                     // unchecked.
                     return false;
                 }
-                if (this.SpecialType == SpecialInvoiceType.JZ_50_15)
+                if (this.SpecialType == InvoiceCategory.JZ_50_15)
                 {
-                    text = StringHelper.StringOps.VBXccgdjUP(dictionary[InvoiceItemField.JE], text2);
-                    text2 = StringHelper.StringOps.jcocN9QB2X(text2, StringResources.MessageTable.AJHOYSOkPT(9664), ConfigConstants.RoundingMode);
+                    text = FieldFormatter.Text2.VBXccgdjUP(dictionary[InvoiceItemField.JE], text2);
+                    text2 = FieldFormatter.Text2.jcocN9QB2X(text2, StringResources.MessageTable.AJHOYSOkPT(9664), ConfigConstants.RoundingMode);
                 }
             }
             // An empty list passes.

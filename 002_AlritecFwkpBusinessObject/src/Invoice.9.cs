@@ -39,7 +39,7 @@ namespace Alritec.Fwkp.BusinessObject
             // never for JSFP, and only when AppendBlankRate is set.
             if (taxRate.Length == 0)
             {
-                if (!(SpecialType == SpecialInvoiceType.HYSY || SpecialType == SpecialInvoiceType.JZ_50_15 || SpecialType == SpecialInvoiceType.CEZS || invoiceType == InvoiceType2.DZFP)
+                if (!(SpecialType == InvoiceCategory.HYSY || SpecialType == InvoiceCategory.JZ_50_15 || SpecialType == InvoiceCategory.CEZS || invoiceType == InvoiceType2.DZFP)
                     && invoiceType != InvoiceType2.JSFP)
                 {
                     // Without AppendBlankRate a blank rate always fails. With rowIndex -1 the
@@ -92,12 +92,12 @@ namespace Alritec.Fwkp.BusinessObject
 
             // The rate is normalized before any comparison, so all lists and literals below are
             // matched against the normalized form, not the raw input.
-            taxRate = StringHelper.StringOps.Normalize(taxRate, AppConstants.ConfigConstants.DefaultPrintCopies);
+            taxRate = FieldFormatter.Text2.Normalize(taxRate, AppConfiguration.ConfigConstants.DefaultPrintCopies);
             // Strict rate rules run only when blank rates are not being appended and the caller
             // asked for strict mode.
             if (!AppendBlankRate && strict)
             {
-                if (checkTaxpayer && SpecialType != SpecialInvoiceType.NCP_SG)
+                if (checkTaxpayer && SpecialType != InvoiceCategory.NCP_SG)
                 {
                     // Outside the first group of three rates, non-ZYFP invoices accept only two
                     // further rates. Those are then allowed only by the tax-code or flag/remark
@@ -168,7 +168,7 @@ namespace Alritec.Fwkp.BusinessObject
                 // the rate from message 2510.
                 if (ChargeMode == StringResources.MessageTable.GetString(438)
                     && (taxRate == StringResources.MessageTable.GetString(2510) || taxRate == StringResources.MessageTable.GetString(2498) || taxRate == StringResources.MessageTable.GetString(6730) || taxRate == StringResources.MessageTable.GetString(9076))
-                    && !(SpecialType == SpecialInvoiceType.HYSY && taxRate == StringResources.MessageTable.GetString(2510)))
+                    && !(SpecialType == InvoiceCategory.HYSY && taxRate == StringResources.MessageTable.GetString(2510)))
                 {
                     Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9802) : StringResources.MessageTable.GetString(9790));
                     Params = new string[1]
@@ -217,7 +217,7 @@ namespace Alritec.Fwkp.BusinessObject
                 // After the list check, the special categories still pin the rate: HYSY to one
                 // value and JZ_50_15 to another. HYFP must also appear in ExcludedItems unless
                 // SkipSetup is set.
-                if (SpecialType == SpecialInvoiceType.HYSY && !StringHelper.StringOps.AreEqual(taxRate, StringResources.MessageTable.GetString(2510)))
+                if (SpecialType == InvoiceCategory.HYSY && !FieldFormatter.Text2.AreEqual(taxRate, StringResources.MessageTable.GetString(2510)))
                 {
                     Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9814) : StringResources.MessageTable.GetString(9790));
                     Params = new string[1]
@@ -226,7 +226,7 @@ namespace Alritec.Fwkp.BusinessObject
                     };
                     return false;
                 }
-                if (SpecialType == SpecialInvoiceType.JZ_50_15 && !StringHelper.StringOps.AreEqual(taxRate, StringResources.MessageTable.GetString(9076)))
+                if (SpecialType == InvoiceCategory.JZ_50_15 && !FieldFormatter.Text2.AreEqual(taxRate, StringResources.MessageTable.GetString(9076)))
                 {
                     Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9802) : StringResources.MessageTable.GetString(9790));
                     Params = new string[1]
@@ -235,7 +235,7 @@ namespace Alritec.Fwkp.BusinessObject
                     };
                     return false;
                 }
-                if (!SkipSetup && invoiceType == InvoiceType2.HYFP && !AppConstants.ConfigConstants.ExcludedItems.Contains(taxRate))
+                if (!SkipSetup && invoiceType == InvoiceType2.HYFP && !AppConfiguration.ConfigConstants.ExcludedItems.Contains(taxRate))
                 {
                     Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9886) : StringResources.MessageTable.GetString(9790));
                     Params = new string[1]
@@ -244,7 +244,7 @@ namespace Alritec.Fwkp.BusinessObject
                     };
                     return false;
                 }
-                if (invoiceType == InvoiceType2.ZYFP && StringHelper.StringOps.AreEqual(taxRate, AppConstants.ConfigConstants.BaseResourcePath))
+                if (invoiceType == InvoiceType2.ZYFP && FieldFormatter.Text2.AreEqual(taxRate, AppConfiguration.ConfigConstants.BaseResourcePath))
                 {
                     Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9814) : StringResources.MessageTable.GetString(9790));
                     Params = new string[1]
@@ -265,7 +265,7 @@ namespace Alritec.Fwkp.BusinessObject
             {
                 // Both directions are tested: the rate containing the completed label, and the
                 // fallback label containing the rate.
-                if (StringHelper.StringOps.Contains(taxRate, AppConstants.ConfigConstants.CompletedLabel, false) || StringHelper.StringOps.Contains(AppConstants.ConfigConstants.FallbackLabel, taxRate, false))
+                if (FieldFormatter.Text2.Contains(taxRate, AppConfiguration.ConfigConstants.CompletedLabel, false) || FieldFormatter.Text2.Contains(AppConfiguration.ConfigConstants.FallbackLabel, taxRate, false))
                 {
                     Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9922) : StringResources.MessageTable.GetString(9910));
                     Params = new string[1]
@@ -277,11 +277,11 @@ namespace Alritec.Fwkp.BusinessObject
             }
             else if (invoiceType == InvoiceType2.ZYFP)
             {
-                if (SpecialType == SpecialInvoiceType.HYSY)
+                if (SpecialType == InvoiceCategory.HYSY)
                 {
                     // The rate has to equal the fixed value and also be present in SkippedItems,
                     // so changing either one alone will not admit it.
-                    if (!(StringHelper.StringOps.AreEqual(taxRate, StringResources.MessageTable.GetString(2510)) && AppConstants.ConfigConstants.SkippedItems.Contains(taxRate)))
+                    if (!(FieldFormatter.Text2.AreEqual(taxRate, StringResources.MessageTable.GetString(2510)) && AppConfiguration.ConfigConstants.SkippedItems.Contains(taxRate)))
                     {
                         Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9814) : StringResources.MessageTable.GetString(9790));
                         Params = new string[1]
@@ -291,9 +291,9 @@ namespace Alritec.Fwkp.BusinessObject
                         return false;
                     }
                 }
-                else if (SpecialType == SpecialInvoiceType.JZ_50_15)
+                else if (SpecialType == InvoiceCategory.JZ_50_15)
                 {
-                    if (!(StringHelper.StringOps.AreEqual(taxRate, StringResources.MessageTable.GetString(9076)) && AppConstants.ConfigConstants.SkippedItems.Contains(taxRate)))
+                    if (!(FieldFormatter.Text2.AreEqual(taxRate, StringResources.MessageTable.GetString(9076)) && AppConfiguration.ConfigConstants.SkippedItems.Contains(taxRate)))
                     {
                         Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9814) : StringResources.MessageTable.GetString(9790));
                         Params = new string[1]
@@ -307,7 +307,7 @@ namespace Alritec.Fwkp.BusinessObject
                 {
                     // Ordinary ZYFP rates return true here without the consistency loop, while
                     // HYSY and JZ_50_15 rates fall through to it.
-                    if (!AppConstants.ConfigConstants.PendingItems.Contains(taxRate))
+                    if (!AppConfiguration.ConfigConstants.PendingItems.Contains(taxRate))
                     {
                         Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9814) : StringResources.MessageTable.GetString(9790));
                         Params = new string[1]
@@ -322,10 +322,10 @@ namespace Alritec.Fwkp.BusinessObject
             }
             else if (invoiceType == InvoiceType2.PTFP)
             {
-                if (SpecialType == SpecialInvoiceType.NCP_SG)
+                if (SpecialType == InvoiceCategory.NCP_SG)
                 {
                     // For NCP_SG only the single BaseResourcePath value is accepted.
-                    if (!(taxRate.Length != 0 && StringHelper.StringOps.AreEqual(taxRate, AppConstants.ConfigConstants.BaseResourcePath)))
+                    if (!(taxRate.Length != 0 && FieldFormatter.Text2.AreEqual(taxRate, AppConfiguration.ConfigConstants.BaseResourcePath)))
                     {
                         Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9838) : StringResources.MessageTable.GetString(9826));
                         Params = new string[1]
@@ -335,9 +335,9 @@ namespace Alritec.Fwkp.BusinessObject
                         return false;
                     }
                 }
-                else if (SpecialType == SpecialInvoiceType.JZ_50_15)
+                else if (SpecialType == InvoiceCategory.JZ_50_15)
                 {
-                    if (!(StringHelper.StringOps.AreEqual(taxRate, StringResources.MessageTable.GetString(9076)) && AppConstants.ConfigConstants.FailedItems.Contains(taxRate)))
+                    if (!(FieldFormatter.Text2.AreEqual(taxRate, StringResources.MessageTable.GetString(9076)) && AppConfiguration.ConfigConstants.FailedItems.Contains(taxRate)))
                     {
                         Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9850) : StringResources.MessageTable.GetString(9790));
                         Params = new string[1]
@@ -347,7 +347,7 @@ namespace Alritec.Fwkp.BusinessObject
                         return false;
                     }
                 }
-                else if (!AppConstants.ConfigConstants.ErrorMessages.Contains(taxRate))
+                else if (!AppConfiguration.ConfigConstants.ErrorMessages.Contains(taxRate))
                 {
                     Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9850) : StringResources.MessageTable.GetString(9790));
                     Params = new string[1]
@@ -362,7 +362,7 @@ namespace Alritec.Fwkp.BusinessObject
                 // For DZFP the NCP_SG restriction applies first, and then the rate must also be in
                 // ImportedFileNames or be one of the six rates allowed when blank rates are
                 // appended.
-                if (!(SpecialType != SpecialInvoiceType.NCP_SG || (taxRate.Length != 0 && StringHelper.StringOps.AreEqual(taxRate, AppConstants.ConfigConstants.BaseResourcePath))))
+                if (!(SpecialType != InvoiceCategory.NCP_SG || (taxRate.Length != 0 && FieldFormatter.Text2.AreEqual(taxRate, AppConfiguration.ConfigConstants.BaseResourcePath))))
                 {
                     Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9838) : StringResources.MessageTable.GetString(9826));
                     Params = new string[1]
@@ -371,7 +371,7 @@ namespace Alritec.Fwkp.BusinessObject
                     };
                     return false;
                 }
-                bool allowed = AppConstants.ConfigConstants.ImportedFileNames.Contains(taxRate)
+                bool allowed = AppConfiguration.ConfigConstants.ImportedFileNames.Contains(taxRate)
                     || (AppendBlankRate && (taxRate == StringResources.MessageTable.GetString(2462) || taxRate == StringResources.MessageTable.GetString(6686) || taxRate == StringResources.MessageTable.GetString(9030) || taxRate == StringResources.MessageTable.GetString(9042) || taxRate == StringResources.MessageTable.GetString(9066) || taxRate == StringResources.MessageTable.GetString(2474)));
                 if (!allowed)
                 {
@@ -385,7 +385,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             else if (invoiceType == InvoiceType2.JSFP)
             {
-                if (!AppConstants.ConfigConstants.InfoMessages.Contains(taxRate))
+                if (!AppConfiguration.ConfigConstants.InfoMessages.Contains(taxRate))
                 {
                     Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9874) : StringResources.MessageTable.GetString(9790));
                     Params = new string[1]
@@ -397,7 +397,7 @@ namespace Alritec.Fwkp.BusinessObject
             }
             else if (invoiceType == InvoiceType2.HYFP)
             {
-                if (!AppConstants.ConfigConstants.ExcludedItems.Contains(taxRate))
+                if (!AppConfiguration.ConfigConstants.ExcludedItems.Contains(taxRate))
                 {
                     Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9886) : StringResources.MessageTable.GetString(9790));
                     Params = new string[1]
@@ -407,7 +407,7 @@ namespace Alritec.Fwkp.BusinessObject
                     return false;
                 }
             }
-            else if (invoiceType == InvoiceType2.JDCFP && !AppConstants.ConfigConstants.WarningMessages.Contains(taxRate))
+            else if (invoiceType == InvoiceType2.JDCFP && !AppConfiguration.ConfigConstants.WarningMessages.Contains(taxRate))
             {
                 Code = ((rowIndex < 0) ? StringResources.MessageTable.GetString(9898) : StringResources.MessageTable.GetString(9790));
                 Params = new string[1]
@@ -423,7 +423,7 @@ namespace Alritec.Fwkp.BusinessObject
             // rate.
             for (int i = 0; i < Items.Count; i++)
             {
-                bool consistent = (IsFixedBatch && SpecialType != SpecialInvoiceType.JZ_50_15 && SpecialType != SpecialInvoiceType.CEZS)
+                bool consistent = (IsFixedBatch && SpecialType != InvoiceCategory.JZ_50_15 && SpecialType != InvoiceCategory.CEZS)
                     || taxRate.Equals(Items[i].SLv)
                     || i == rowIndex;
                 if (!consistent)

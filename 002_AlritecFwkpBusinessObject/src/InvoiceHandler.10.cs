@@ -5,20 +5,10 @@ using System.Text;
 using Alritec.Framework.Plugin.Core.Crypto;
 using Alritec.Framework.Plugin.Core;
 using System.Windows.Forms;
-using Alritec.Fwkp.Fpgl;
 using Alritec.Framework.Plugin.Core.Util;
-using Alritec.Framework.Dao;
 using System.IO;
-using Alritec.Framework.Mainframe;
-using Alritec.Fwkp.Fpgl.BLL;
-using Alritec.Fwkp.Fpkj.BLL;
-using Alritec.Fwkp.Fpkj.BLL.Printer;
-using Alritec.Fwkp.Fpkj.BLL.Print;
-using Alritec.Fwkp.Fpgl.BLL.TaxInterface;
-using Alritec.Fwkp.Fpkj.NewVersionUpdate;
+using Alritec.Framework.Dao;
 
-using Alritec.Fwkp.Bdk.Util;
-using Alritec.Fwkp.Xfgl.Mxwh;
 
 namespace Alritec.Fwkp.BusinessObject
 {

@@ -506,8 +506,8 @@ namespace Alritec.Fwkp.BusinessObject
                 // card hash has the 5748 string removed, is uppercased and is padded to 8
                 // characters.
                 string fileHash = !string.IsNullOrEmpty(InvoiceHandler.clientCode) ? InvoiceHandler.clientCode : BitConverter.ToString(this.taxCard.ReadFileHash(), 0).Replace(ResourceStrings.StringLookup.GetString(5748), string.Empty).ToUpper().PadLeft(8, '0');
-                string cachedEntry = this.FindCachedEntry(code);
-                string decryptedRecord = this.LoadDecryptedRecord(code);
+                string cachedEntry = FindCachedEntry(code);
+                string decryptedRecord = LoadDecryptedRecord(code);
                 string cachedFlag = "";
                 string recordFlag = "";
                 DateTime taxClock = this.taxCard.TaxClock;

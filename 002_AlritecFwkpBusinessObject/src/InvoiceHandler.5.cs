@@ -417,7 +417,7 @@ namespace Alritec.Fwkp.BusinessObject
                 taxCard.GetPeriodCount((int)fpxx.fplx, out periodList, 0);
 
                 //检查发票代码
-                string invCodeMsg = this.CheckFpdm(fpxx.fpdm);
+                string invCodeMsg = CheckFpdm(fpxx.fpdm);
                 if (!invCodeMsg.Equals(ResourceStrings.StringLookup.GetString(2406)))
                 {
                     return invCodeMsg;
@@ -468,7 +468,7 @@ namespace Alritec.Fwkp.BusinessObject
 
                 #region 计算校验码
                 string calcMsg = string.Empty;
-                string checkResult = CalculateCheckFinalName(fpxx, out calcMsg, false);
+                string checkResult = BuildInvoiceContent(fpxx, out calcMsg, false);
                 if (checkResult != ResourceStrings.StringLookup.GetString(2406))
                 {
                     return checkResult;

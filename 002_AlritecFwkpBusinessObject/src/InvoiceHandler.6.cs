@@ -4,22 +4,15 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
-using Alritec.Fwkp.Interface;
-using Alritec.Fwkp.Interface.Log;
 
-using Alritec.Fwkp.Service;
 
 using Alritec.FTaxBase;
 using Alritec.Framework.Plugin.Core;
 using Alritec.Framework.Plugin.Core.Util;
-using Alritec.Fwkp.Print;
-using Alritec.Framework.PrintControl.ExtendControls;
 
 using System.Windows.Forms;
 
-using Alritec.Fwkp.BusinessObject.Services;
 
-using TalveLia.ConstSet;
 namespace Alritec.Fwkp.BusinessObject
 {
     public partial class InvoiceHandler
@@ -189,7 +182,7 @@ namespace Alritec.Fwkp.BusinessObject
                                     listRate.Add(curRate);
                                     if (!string.IsNullOrEmpty(curRate))
                                     {
-                                        curRate = FieldFormatter.Text2.Get_Rate(curRate, Constants.FieldKeys.DefaultPrintCopies);
+                                        curRate = FieldFormatter.Text2.Get_Rate(curRate, AppConfiguration.ConfigConstants.DefaultPrintCopies);
                                     }
                                     // Rates that normalize to the same text are merged. For
                                     // example, two rows at the same rate with amounts 100 and 50
@@ -222,7 +215,7 @@ namespace Alritec.Fwkp.BusinessObject
                         // line of its own.
                         output.Append(fpxx.fphm + mutilINVKind).Append(LineFeedIndicator.Linefeed);
                         //开票日期标准化输出格式 20140619
-                        string strDateTime = Alritec.Framework.Plugin.Core.Util.ToolUtil.FormatDateTime(invoiceDate).Replace("/", "");
+                        string strDateTime = Alritec.Framework.Plugin.Core.Util.ToolUtil.FormatDateTime(nowTime).Replace("/", "");
                         output.Append(strDateTime + ResourceStrings.StringLookup.GetString(5716) + ProductName.innerVersion + ResourceStrings.StringLookup.GetString(5716) + taxCard.StateInfo.DriverVersion).Append(LineFeedIndicator.Linefeed);
                         output.Append(fpxx.gfmc).Append(LineFeedIndicator.Linefeed);
                         output.Append(fpxx.gfsh).Append(LineFeedIndicator.Linefeed);
@@ -425,7 +418,7 @@ namespace Alritec.Fwkp.BusinessObject
                         output.Append(returnMsg).Append(LineFeedIndicator.Linefeed);
 
                         //开票日期标准化输出格式 20140619
-                        string strDateTime = Alritec.Framework.Plugin.Core.Util.ToolUtil.FormatDateTime(invoiceDate).Replace("/", "");
+                        string strDateTime = Alritec.Framework.Plugin.Core.Util.ToolUtil.FormatDateTime(nowTime).Replace("/", "");
                         output.Append(strDateTime).Append(LineFeedIndicator.Linefeed);
                         output.Append(fpxx.cyrmc).Append(LineFeedIndicator.Linefeed);
                         output.Append(fpxx.spfmc).Append(LineFeedIndicator.Linefeed);
@@ -539,7 +532,7 @@ namespace Alritec.Fwkp.BusinessObject
                         output.Append(returnMsg).Append(LineFeedIndicator.Linefeed);
 
                         //开票日期标准化输出格式 20140619
-                        string strDateTime = Alritec.Framework.Plugin.Core.Util.ToolUtil.FormatDateTime(invoiceDate).Replace("/", "");
+                        string strDateTime = Alritec.Framework.Plugin.Core.Util.ToolUtil.FormatDateTime(nowTime).Replace("/", "");
                         output.Append(strDateTime + ResourceStrings.StringLookup.GetString(5716) + ProductName.innerVersion + ResourceStrings.StringLookup.GetString(5716) + taxCard.StateInfo.DriverVersion).Append(LineFeedIndicator.Linefeed);
                         output.Append(fpxx.gfmc).Append(LineFeedIndicator.Linefeed);
                         output.Append(fpxx.cllx).Append(LineFeedIndicator.Linefeed);
@@ -631,9 +624,9 @@ namespace Alritec.Fwkp.BusinessObject
                             if (curRate == "9等")
                             {
                                 DateTime pdDate = new DateTime(2019, 4, 1, 0, 0, 0);
-                                if (invoiceDate < pdDate)
+                                if (nowTime < pdDate)
                                 {
-                                    logger.Error("开票日期" + Alritec.Framework.Plugin.Core.Util.ToolUtil.FormatDateTime(invoiceDate));
+                                    logger.Error("开票日期" + Alritec.Framework.Plugin.Core.Util.ToolUtil.FormatDateTime(nowTime));
                                     returnResult = "开启《税控菜单》->《配置管理》->《企业信息配置》（Alt+R+B）->《玩转发票》->《商品和服务分类简称编码》后，复选框《是否使用简易编码》改为选中状态，然后保存配置后在点击打印";
                                     return returnResult;
                                 }

@@ -3,14 +3,8 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Text;
 using Alritec.Fwkp.BusinessObject;
-using Alritec.Framework.Plugin.Core.BaseObject;
-using Alritec.Framework.Plugin.Core.DBService;
-using Alritec.Framework.Plugin.Core.Encode;
 using Alritec.Framework.Plugin.Core.Util;
 using Alritec.FTaxBase;
-using Alritec.Fwkp.dao;
-using Alritec.Fwkp.SchemaProvider;
-using Alritec.Fwkp.Common;
 
 namespace Alritec.Fwkp.BusinessObject
 {
@@ -68,9 +62,9 @@ namespace Alritec.Fwkp.BusinessObject
                             taxCard.GetInvControlNum(out checkCode, fp.kpjh);
                             sb.Append(checkCode).Append(ResourceStrings.StringLookup.Get(4850));
 
-                            // The issue date comes from the handler's issueDate field, not from
+                            // The issue date comes from the handler's nowTime field, not from
                             // the record. The lookup-5748 string is removed from it.
-                            string strKprq = ToolUtil.FormatDateTime(issueDate).Replace(ResourceStrings.StringLookup.Get(5748), "");
+                            string strKprq = ToolUtil.FormatDateTime(nowTime).Replace(ResourceStrings.StringLookup.Get(5748), "");
                             sb.Append(strKprq).Append(ResourceStrings.StringLookup.Get(4850));
                             sb.Append(fp.cyrmc).Append(ResourceStrings.StringLookup.Get(4850));
                             sb.Append(fp.spfmc).Append(ResourceStrings.StringLookup.Get(4850));
@@ -218,7 +212,7 @@ namespace Alritec.Fwkp.BusinessObject
                             taxCard.GetInvControlNum(out checkCode, fp.kpjh);
                             sb.Append(checkCode).Append(ResourceStrings.StringLookup.Get(4850));
 
-                            string strKprq = ToolUtil.FormatDateTime(issueDate).Replace(ResourceStrings.StringLookup.Get(5748), "");
+                            string strKprq = ToolUtil.FormatDateTime(nowTime).Replace(ResourceStrings.StringLookup.Get(5748), "");
                             // The program version and driver version ride inside the date field,
                             // not in fields of their own. The separator count therefore does not
                             // change.
@@ -350,7 +344,7 @@ namespace Alritec.Fwkp.BusinessObject
 
                             // Unlike the other layouts, the used-car date keeps the lookup-5748
                             // string.
-                            string kprqStrEsc = ToolUtil.FormatDateTime(issueDate);
+                            string kprqStrEsc = ToolUtil.FormatDateTime(nowTime);
 
                             sb.Append(kprqStrEsc).Append(ResourceStrings.StringLookup.Get(4850));
 
@@ -604,7 +598,7 @@ namespace Alritec.Fwkp.BusinessObject
                         sb.Append(fp.fphm).Append(addtionFlag).Append(ResourceStrings.StringLookup.Get(4850));
 
 
-                        string strKprq = ToolUtil.FormatDateTime(issueDate).Replace(ResourceStrings.StringLookup.Get(5748), "");
+                        string strKprq = ToolUtil.FormatDateTime(nowTime).Replace(ResourceStrings.StringLookup.Get(5748), "");
                         strKprq += ResourceStrings.StringLookup.Get(5716) + ProductName.innerVersion + ResourceStrings.StringLookup.Get(5716) + taxCard.StateInfo.DriverVersion;
                         sb.Append(strKprq).Append(ResourceStrings.StringLookup.Get(4850));
 

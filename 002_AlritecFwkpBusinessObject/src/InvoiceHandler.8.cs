@@ -156,7 +156,7 @@ namespace Alritec.Fwkp.BusinessObject {
                 string invstr = string.Empty;
                 // Only the exact success string counts as success; any other return is logged and
                 // ends the build with null.
-                string sreRet = Vipynf2iRr(fpxx, out invstr, false);
+                string sreRet = BuildInvoiceContent(fpxx, out invstr, false);
                 if (sreRet != ResourceStrings.StringLookup.AJHOYSOkPT(2406)) {
                     logger.Error(ResourceStrings.StringLookup.AJHOYSOkPT(21408) + sreRet);
                     return null;
@@ -630,7 +630,7 @@ namespace Alritec.Fwkp.BusinessObject {
             System.Array.Copy(spxx, 0, temp_spxx2, 0, temp_spxx2.Length);
 
             DocumentRecord result = new DocumentRecord();
-            result.Cb2cTina0T(allinfo);
+            result.SetTitle(allinfo);
             result.SetEntries(txInfo);
             result.SetTags(txInfo_nonconvert);
             result.SetSourcePath(mxStruct);
@@ -763,7 +763,7 @@ namespace Alritec.Fwkp.BusinessObject {
             System.Array.Copy(spxx, 0, temp_spxx2, 0, temp_spxx2.Length);
 
             DocumentRecord result = new DocumentRecord();
-            result.Cb2cTina0T(allinfo);
+            result.SetTitle(allinfo);
             result.SetEntries(txInfo);
             result.SetTags(txInfo_nonconvert);
             //存放感叹号矩阵 为空的情况

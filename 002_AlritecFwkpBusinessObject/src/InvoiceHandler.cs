@@ -2,7 +2,6 @@ namespace Alritec.Fwkp.BusinessObject
 {
     using Alritec.FTaxBase;
     using Alritec.Framework.Plugin.Core;
-    using Alritec.Framework.Plugin.Core.Controls.PrintControl;
     using Alritec.Framework.Plugin.Core.Crypto;
     using Alritec.Framework.Plugin.Core.Util;
     using DocumentModels;
@@ -150,7 +149,7 @@ namespace Alritec.Fwkp.BusinessObject
                 // The third argument and the out value come from CheckInvoice. The out text is
                 // what the character checks below inspect, first against the allowed-character
                 // pattern and later against GB2312.
-                string message = this.CheckInvoice(inv, out errorMessage, true);
+                string message = this.BuildInvoiceContent(inv, out errorMessage, true);
                 if (message != "")
                 {
                     logger.Error("发票信息不正确：" + message);
@@ -249,7 +248,7 @@ namespace Alritec.Fwkp.BusinessObject
                 }
                 this.currentTaxTime = this.taxCard.TaxClock;
                 string errorMessage = string.Empty;
-                string message = this.CheckInvoice(inv, out errorMessage, true);
+                string message = this.BuildInvoiceContent(inv, out errorMessage, true);
                 if (message != "")
                 {
                     logger.Error("发票信息不正确：" + message);

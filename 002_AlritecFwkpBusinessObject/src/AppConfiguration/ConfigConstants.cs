@@ -11,9 +11,9 @@ namespace AppConfiguration
     {
         #region Constant
         /// <summary>
-        /// Holds a 32-character value that FallbackLabel repeats.
+        /// The zero amount that sums start from and amounts are compared with.
         /// </summary>
-        internal static string BaseResourcePath = "YOUR_32_CHAR_KEY_PLACEHOLDER_000";
+        internal static string BaseResourcePath = "0";
         internal static int DefaultBatchSize = 20;
 
         internal static int MaxItemsPerPage = 100;
@@ -174,6 +174,25 @@ namespace AppConfiguration
         internal static List<string> ImportedFileNames = new List<string>();
         internal static string CompletedLabel = "";
         internal static string FallbackLabel = "YOUR_32_CHAR_KEY_PLACEHOLDER_000";
+        // Line and header limits the files read and no fragment declared.
+        internal static string ZeroValue = "0";
+        internal static int AmountFormat = 2;
+        internal static int AmountIntegerDigits = 14;
+        internal static int AmountMaxLength = 18;
+        internal static int TaxAmountMaxLength = 18;
+        internal static int QuantityMaxLength = 20;
+        internal static int PriceMaxLength = 20;
+        internal static int ValueDecimals = 15;
+        internal static int QuantityDecimals = 8;
+        internal static int PriceDecimals = 8;
+        internal static string BlankItemName = "";
+        internal static string DefaultUnit = "";
+        internal static Dictionary<InvoiceCategory, string> CategorySuffixes = new Dictionary<InvoiceCategory, string>();
+        internal static int BuyerAddressLength = 100;
+        internal static int BuyerPhoneLength = 100;
+        internal static int SellerPhoneLength = 100;
+        internal static int ShortNameLength = 20;
+        internal static int SeatCount = 20;
         #endregion
     }
 }
