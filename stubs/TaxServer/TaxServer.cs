@@ -9,10 +9,11 @@
 //                              <TaxCodeTable dataTag="..">
 //   POST EncryptAndDecrypt,
 //        InvoiceUpLoad      -> <Response><returncode/><requestCode/><returnmsg/></Response>
-//   POST any other service  -> <siteTransactionMsg> with platformOrderNo, platformUniqueMsgId and
-//                              platformOrderInfo/Detail (the accept number)
-// An upload is accepted ("0000") when some element of the document holds the tax number of a
-// taxpayer registered in <Taxpayers>, and refused ("9001") otherwise. A request that is not XML
+//   POST any other service  -> <siteTransactionMsg> with platformOrderNo, platformUniqueMsgId,
+//                              platformOrderInfo/Detail (the accept number), the taxpayer and one
+//                              platformFpXXlist per invoice of the request (fpdm, fphm, fplx)
+// The options and the tax-code package are the same for every caller. An upload is accepted ("0000") when some element or attribute of the document holds the tax
+// number of a taxpayer registered in <Taxpayers>, and refused ("9001") otherwise. A request that is not XML
 // gets HTTP 400 with the reason as text.
 using System;
 using System.Collections.Generic;
@@ -118,16 +119,6 @@ namespace Stubs.TaxServer
             {
                 Received.Add(new KeyValuePair<string, string>(service, body));
             }
-            XmlDocument request = new XmlDocument();
-            try
-            {
-                request.LoadXml(body);
-            }
-            catch (XmlException ex)
-            {
-                Write(context.Response, 400, "#request$" + ex.Message);
-                return;
-            }
             switch (service)
             {
                 case "SystemOption":
@@ -139,6 +130,16 @@ namespace Stubs.TaxServer
                         + TaxCodePackage() + "</" + table.GetAttribute("dataTag") + "></Submission>");
                     return;
             }
+            XmlDocument request = new XmlDocument();
+            try
+            {
+                request.LoadXml(body);
+            }
+            catch (XmlException ex)
+            {
+                Write(context.Response, 400, "#request$" + ex.Message);
+                return;
+            }
             string taxpayer = RegisteredTaxpayer(request);
             string number = taxpayer == null ? string.Empty : DateTime.Now.ToString("yyyyMMdd") + Interlocked.Increment(ref acceptCount).ToString("D6");
             string code = taxpayer == null ? "9001" : "0000";
@@ -149,17 +150,30 @@ namespace Stubs.TaxServer
                     + Guid.NewGuid().ToString("N") + "</requestCode><returnmsg>" + message + "</returnmsg><dsptxml/><repeatinvoices/></Response>");
                 return;
             }
+            // The accepted invoices are those of the request: each element with fpdm and fphm
+            // children (and fplx, when the request gives the kind).
+            StringBuilder invoices = new StringBuilder();
+            if (taxpayer != null)
+            {
+                foreach (XmlNode node in request.SelectNodes("//*[fpdm and fphm]"))
+                {
+                    XmlNode kind = node.SelectSingleNode("fplx");
+                    invoices.Append("<platformFpXXlist><platformFpDM>" + node.SelectSingleNode("fpdm").InnerText + "</platformFpDM>"
+                        + (kind == null ? string.Empty : "<platformFplx>" + kind.InnerText + "</platformFplx>")
+                        + "<platformFphm>" + node.SelectSingleNode("fphm").InnerText + "</platformFphm></platformFpXXlist>");
+                }
+            }
             Write(context.Response, 200, "<?xml version=\"1.0\" encoding=\"UTF-8\"?><siteTransactionMsg><platformOrderNo>" + code
                 + "</platformOrderNo><platformUniqueMsgId>" + Guid.NewGuid().ToString("N") + "</platformUniqueMsgId><platformOrderInfo><Detail>"
                 + number + "</Detail></platformOrderInfo><bankRefundTransferErrorDesc>" + (taxpayer == null ? message : string.Empty)
-                + "</bankRefundTransferErrorDesc></siteTransactionMsg>");
+                + "</bankRefundTransferErrorDesc><platformReqFpNSRSBH>" + taxpayer + "</platformReqFpNSRSBH>" + invoices + "</siteTransactionMsg>");
         }
 
         /// <summary>The registered tax number that some element of the request holds, or null.</summary>
         private string RegisteredTaxpayer(XmlDocument request)
         {
             HashSet<string> texts = new HashSet<string>();
-            foreach (XmlNode node in request.SelectNodes("//*[not(*)]"))
+            foreach (XmlNode node in request.SelectNodes("//*[not(*)] | //@*"))
             {
                 texts.Add(node.InnerText.Trim());
             }

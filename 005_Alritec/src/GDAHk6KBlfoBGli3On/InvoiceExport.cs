@@ -5,6 +5,7 @@ using CXgsh3ThJHaMI0p5yh;
 using TaxCardAccess;
 using TaxInvoiceSync;
 using App.Logging;
+using Alritec.FTaxBase;
 
 namespace GDAHk6KBlfoBGli3On
 {

@@ -346,9 +346,9 @@ namespace GDAHk6KBlfoBGli3On
             return rtn;
         }
 
-        private Alritec.Fwkp.BusinessObject.Fpxx QueryInvoiceInfo(string fpdm, int fphm, string strkpsj, string mm, DateTime dekpsj)
+        private Alritec.Fwkp.BusinessObject.InvoiceRecord QueryInvoiceInfo(string fpdm, int fphm, string strkpsj, string mm, DateTime dekpsj)
         {
-            Alritec.Fwkp.BusinessObject.Fpxx newInvoice = new Alritec.Fwkp.BusinessObject.Fpxx();
+            Alritec.Fwkp.BusinessObject.InvoiceRecord newInvoice = new Alritec.Fwkp.BusinessObject.InvoiceRecord();
             InvDetail invoice = taxCard.QueryInvInfo(fpdm, fphm, strkpsj, mm, dekpsj);
             // A non-zero RetCode from the tax card means the query failed, so null is returned and
             // callers must handle null.
@@ -364,7 +364,7 @@ namespace GDAHk6KBlfoBGli3On
             }
         }
 
-        private void SaveInvoiceRecord(int fpzllx, string fpzldm, Alritec.Fwkp.BusinessObject.FPLX fpLx)
+        private void SaveInvoiceRecord(int fpzllx, string fpzldm, Alritec.Fwkp.BusinessObject.InvoiceType2 fpLx)
         {
             IBaseDAO baseDao = BaseDAOFactory.GetBaseDAOSQLite();
             Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -392,7 +392,7 @@ namespace GDAHk6KBlfoBGli3On
             }
         }
 
-        private string GetInvoiceTypeCode(Alritec.Fwkp.BusinessObject.FPLX fplx)
+        private string GetInvoiceTypeCode(Alritec.Fwkp.BusinessObject.InvoiceType2 fplx)
         {
             string strFplx;
             // Matching uses the enum's name text, ignoring case. ZP and PTFP both map to "2".
@@ -432,7 +432,7 @@ namespace GDAHk6KBlfoBGli3On
             return strFplx;
         }
 
-        private void UpdateInvoiceStatus(int fpzllx, string fpzldm, Alritec.Fwkp.BusinessObject.FPLX fpLx, string strFpLXName)
+        private void UpdateInvoiceStatus(int fpzllx, string fpzldm, Alritec.Fwkp.BusinessObject.InvoiceType2 fpLx, string strFpLXName)
         {
             IBaseDAO baseDao = BaseDAOFactory.GetBaseDAOSQLite();
             Dictionary<string, object> parameters = new Dictionary<string, object>();

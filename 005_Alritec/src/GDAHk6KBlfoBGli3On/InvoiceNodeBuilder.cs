@@ -13,7 +13,7 @@ namespace GDAHk6KBlfoBGli3On
         /// </summary>
         /// <param name="fpxx">еҸ‘зҘЁдҝЎжҒҜ</param>
         /// <returns>StatisticNode</returns>
-        private XmlNode BuildInvoiceNode(Alritec.Fwkp.BusinessObject.Fpxx fpxx, ref XmlDocument mXmlDoc)
+        private XmlNode BuildInvoiceNode(Alritec.Fwkp.BusinessObject.InvoiceRecord fpxx, ref XmlDocument mXmlDoc)
         {
             XmlNode statisticNode = null;
             // If either argument is null, nothing is built and the method returns null. Callers

@@ -6,6 +6,7 @@ using Alritec.Fwkp.BusinessObject;
 using Alritec.Framework.Plugin.Core.Crypto;
 using App.Logging;
 
+using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
 namespace GDAHk6KBlfoBGli3On
 {
     internal partial class gk8s3Dclop6mikxuyM
@@ -447,7 +448,6 @@ namespace GDAHk6KBlfoBGli3On
                         FPXX.AppendChild(gb);
                         sb.Append(gb.InnerText);
                     }
-                    MD5_Crypt md5Crypt = new MD5_Crypt();
                     XmlElement fpxx3 = doc.CreateElement("FPJM");
                     fpxx3.SetAttribute("KEY1", "signature");
                     fpxx3.InnerText =Alritec.Framework.Plugin.Core.Crypto.MD5_Crypt.GetHashString32(sb.ToString());

@@ -10,6 +10,9 @@ using App.Logging;
 using StringLookup;
 using TaxDeviceConfig;
 
+using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
+using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
+using SPXX = Alritec.Fwkp.BusinessObject.InvoiceItemField;
 namespace GDAHk6KBlfoBGli3On
 {
     internal partial class gk8s3Dclop6mikxuyM

@@ -10,6 +10,9 @@ using App.Logging;
 using App.Storage;
 using TaxDeviceConfig;
 
+using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
+using SPXX = Alritec.Fwkp.BusinessObject.InvoiceItemField;
+using ZYFP_LX = Alritec.Fwkp.BusinessObject.InvoiceCategory;
 namespace GDAHk6KBlfoBGli3On
 {
     internal partial class gk8s3Dclop6mikxuyM

@@ -8,6 +8,10 @@ using App.Logging;
 using TaxDeviceConfig;
 
 
+using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
+using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
+using SPXX = Alritec.Fwkp.BusinessObject.InvoiceItemField;
+using ZYFP_LX = Alritec.Fwkp.BusinessObject.InvoiceCategory;
 namespace GDAHk6KBlfoBGli3On
 {
 	internal partial class gk8s3Dclop6mikxuyM

@@ -12,6 +12,8 @@ using TaxDeviceConfig;
 using TaxCardAccess;
 using TaxInvoiceSync;
 
+using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
+using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
 namespace GDAHk6KBlfoBGli3On
 {
     partial class gk8s3Dclop6mikxuyM
@@ -101,7 +103,7 @@ namespace GDAHk6KBlfoBGli3On
         /// Builds a Control/Header/Body/Input envelope whose detail is a second document embedded
         /// as Base64 text, so the outer XML never nests the invoice elements directly.
         /// </summary>
-        private XmlDocument BuildSummaryXml(List<Alritec.Fwkp.BusinessObject.Fpxx> fpList)
+        private XmlDocument BuildSummaryXml(List<Alritec.Fwkp.BusinessObject.InvoiceRecord> fpList)
         {
              if (fpList != null && fpList.Count >= 1)
             {
@@ -198,7 +200,7 @@ namespace GDAHk6KBlfoBGli3On
         /// Only FPLX.HYFP and FPLX.JDCFP select a detail builder; any other type sends an empty
         /// INVOICETYPE value and serializes an empty document.
         /// </summary>
-        private XmlDocument BuildDeclarationXml(List<Alritec.Fwkp.BusinessObject.Fpxx> fpList, FPLX selectInvoiceType)
+        private XmlDocument BuildDeclarationXml(List<Alritec.Fwkp.BusinessObject.InvoiceRecord> fpList, FPLX selectInvoiceType)
         {
             if (fpList != null && fpList.Count >= 1)
             {

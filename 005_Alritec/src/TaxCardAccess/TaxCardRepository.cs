@@ -18,6 +18,8 @@ using StringLookup;
 using TaxDeviceConfig;
 using TaxInvoiceSync;
 
+using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
+using InvoiceRecord = CXgsh3ThJHaMI0p5yh.InvoiceRecord;
 namespace TaxCardAccess
 {
     class TaxCardRepository

@@ -11,6 +11,9 @@ using CXgsh3ThJHaMI0p5yh;
 using TaxCardAccess;
 using a3c30rFBZbPVuyCXuX;
 
+using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
+using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
+using InvoiceRecord = CXgsh3ThJHaMI0p5yh.InvoiceRecord;
 namespace TaxInvoiceSync
 {
     internal class InvoiceManager
@@ -512,8 +515,9 @@ namespace TaxInvoiceSync
                     if (!string.IsNullOrEmpty(returnCode) && returnCode == "0000" && !string.IsNullOrEmpty(warningTitle))
                     {
 
-                        zc.ImportInvoices(respDoc, warningTitle);
-                        zc.CollectInvoiceRecords(respDoc, "FP5", 3);
+                        // The invoices and the pending records are read from the reply, like its code.
+                        zc.ImportInvoices(requstDoc, warningTitle);
+                        zc.CollectInvoiceRecords(requstDoc, "FP5", 3);
                         TaxDeviceConfig.RuntimeSettings.ServerAddress = "0000";
                         TaxDeviceConfig.RuntimeSettings.ProxyAddress = warningTitle;
                         return true;
@@ -531,7 +535,7 @@ namespace TaxInvoiceSync
                         }
                         TaxDeviceConfig.RuntimeSettings.ServerAddress = "9005";
                         TaxDeviceConfig.RuntimeSettings.ProxyAddress = "发票服务器参数错误";
-                        zc.CollectInvoiceRecords(respDoc,returnMsg, 0);
+                        zc.CollectInvoiceRecords(requstDoc,returnMsg, 0);
                         App.Logging.FileLogger.LogSafe("加载行政区划代码文件失败"+ returnCode);
                         return false;
 

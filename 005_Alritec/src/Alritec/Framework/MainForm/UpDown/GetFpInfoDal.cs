@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using Alritec.Framework.Plugin.Core.Service;
 
 using Alritec.Fwkp.BusinessObject;
-using Alritec.Fwkp.Bill;
 using App.Logging;
 
+using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
 namespace Alritec.Framework.MainForm.UpDown
 {
     /// <summary>
