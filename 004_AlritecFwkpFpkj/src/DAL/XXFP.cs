@@ -15,7 +15,7 @@ namespace Alritec.Fwkp.Fpkj.DAL
 		/// branch below adds the same keys, so the key set never depends on the input.
 		/// Dictionary.Add throws if two ids resolve to the same text.
 		/// </summary>
-		private Dictionary<string, object> FpxxToDictionary(BusinessObject.Fpxx fpxx)
+		private Dictionary<string, object> FpxxToDictionary(BusinessObject.InvoiceRecord fpxx)
 		{
 			Dictionary<string, object> dictionary;
 			dictionary = new Dictionary<string, object>();

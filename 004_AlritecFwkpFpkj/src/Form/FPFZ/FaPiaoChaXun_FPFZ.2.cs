@@ -1,27 +1,11 @@
 using Alritec.Framework.Plugin.Core;
-using Alritec.Framework.Plugin.Core.ComContainer;
 using Alritec.Framework.Plugin.Core.Controls;
-using Alritec.Framework.Plugin.Core.Private;
 using Alritec.Framework.Plugin.Core.Service;
 using Alritec.Framework.Plugin.Core.Util;
-using Alritec.Framework.WaitingForm.BLL;
-using Alritec.Fwkp.Abstraction;
-using DAO;
-using DAO.ELEC;
-using Model;
-using SoltaBex.AxwControlUtil;
-using SoltaBex.Classes;
-using SoltaBex.Common;
-using SoltaBex.FPFZ;
-using SoltaBex.Invoice;
-using SoltaBex.Print;
-using SoltaBex.PublicForm;
-using SoltaBex.Util;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Text;
-using Alritec.Framework.Plugin.Core.BaseInfo;
 namespace Alritec.Fwkp.Fpkj.Form.FPFZ
 {
 	public partial class FaPiaoChaXun_FPFZ : DockForm

@@ -174,7 +174,7 @@ namespace Alritec.Fwkp.Fpkj.Form.FPFZ
 
                 dictionary = new Dictionary<string, string>();
                 dictionary.Add(text(19204), text(26246));
-                dictionary.Add(text(19238), text(26254));
+                dictionary.Add(text(19238), text(412));
                 dictionary.Add(text(19258), widthA);
                 dictionary.Add(text(19282), text(19294));
                 dictionary.Add(text(19306), text(19366));
@@ -814,7 +814,7 @@ namespace Alritec.Fwkp.Fpkj.Form.FPFZ
                     // Changing that one string changes all three.
                     defaultCellStyle8.Format = text(19492);
                 }
-                column = PagedDataGrid.Columns[text(26254)];
+                column = PagedDataGrid.Columns[text(412)];
                 if (column != null)
                 {
                     DataGridViewCellStyle defaultCellStyle9 = column.DefaultCellStyle;

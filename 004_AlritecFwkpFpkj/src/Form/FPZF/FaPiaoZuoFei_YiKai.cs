@@ -218,7 +218,7 @@ namespace Alritec.Fwkp.Fpkj.Form.FPZF
                 columnStyle.Format = new String('0', 8);
             }
 
-            foreach (int nameId in new int[] { 400, 26254, 422 })
+            foreach (int nameId in new int[] { 400, 412, 422 })
             {
                 column = dataGridView.Columns[Res(nameId)];
                 if (column != null)
