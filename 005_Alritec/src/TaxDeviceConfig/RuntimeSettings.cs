@@ -76,8 +76,9 @@ namespace TaxDeviceConfig
         internal static bool QuietMode;
         /// <summary>Results left for the host when the card is ready (ErrCode, ErrMsg ...).</summary>
         internal static Dictionary<string, string> ResultValues = new Dictionary<string, string>();
+        /// <summary>The settings left for the host when the card is ready, read under three names.</summary>
         internal static Dictionary<string, string> SignatureValues = new Dictionary<string, string>();
-        internal static Dictionary<string, string> dict = new Dictionary<string, string>();
-        internal static Dictionary<string, string> hIuCkweDCy = new Dictionary<string, string>();
+        internal static Dictionary<string, string> dict = SignatureValues;
+        internal static Dictionary<string, string> hIuCkweDCy = SignatureValues;
     }
 }
