@@ -36,5 +36,20 @@ namespace Alritec.Framework.MainForm.Wsbg
 		public static string bmdbz_name = Input.大16parse字符g("곆");
 		public static string ExemptionStartTimeField = Input.大16parse字符g("곆");
 		public static string ExemptionEndTimeField = Input.大16parse字符g("곇");
+		/// <summary>
+		/// Tag names of the QYCSTB change list (AnalyzeFromServer_BGXX_QYCSTB): the new values of the
+		/// company record and the invoice-limit fields of each FPZL.
+		/// </summary>
+		public static string XgmzkzpBz = "XGMZKZPBZ";
+		public static string HysqdmXx = "HYSQDMXX";
+		public static string CpyqybzXx = "CPYQYBZXX";
+		public static string CpyqylfSj = "CPYQYLFSJ";
+		public static string CpyqyjzSj = "CPYQYJZSJ";
+		public static string FpzlDm = "FPZLDM";
+		public static string DzzgkpEd = "DZZGKPED";
+		public static string LxkpSx = "LXKPSX";
+		public static string LxkpLjEd = "LXKPLJED";
+		public static string YljkpXe_Jdc = "YLJKPXE_JDC";
+		public static string YljtpXe_Jdc = "YLJTPXE_JDC";
 	}
 }

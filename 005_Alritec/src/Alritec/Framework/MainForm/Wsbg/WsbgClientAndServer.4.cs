@@ -338,6 +338,7 @@ namespace Alritec.FrameWork.MainForm.Wsbg
                     });
                     WsbgInfo.WsbgSucessFlag = false;
                     xmlDocument = null;
+                    return xmlDocument;
                 }
                 XmlElement xmlElement17 = xmlDocument.CreateElement("SQInfo");
                 xmlElement17.InnerText = dzdzxxClassDal.GetSQXX();

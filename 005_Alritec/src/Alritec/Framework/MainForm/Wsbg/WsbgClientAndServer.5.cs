@@ -5,6 +5,7 @@ using Alritec.Framework.MainForm.Wsbg;
 using Alritec.Framework.MainForm.UpDown;
 using Alritec.FTaxBase;
 using Alritec.Framework.Plugin.Core;
+using Alritec.Framework.Plugin.Core.Util;
 using log4net;
 using TaxChange;
 using System.Windows.Forms;
@@ -137,7 +138,7 @@ namespace Alritec.FrameWork.MainForm.Wsbg
                 // This uses zsfwqsj and zssjs as they were last stored by WriteTaxcard. On a
                 // second pass they come from the previous server reply, so WriteTaxcard must run
                 // before this for the signature to use the server's values.
-                TaxChange.TaxCgUtils.ReSignCertData(src_ZS,type,cert, zsfwqsj, zssjs,path, out sgDataForZS, out envelopForZS);
+                TaxChange.TaxCgUtils.ReSignCertData(path,type,cert, zsfwqsj, zssjs,src_ZS, out sgDataForZS, out envelopForZS);
                 Logger.Debug("Debug209 === " + type + ";" + cert.ClientID + ";" +
                     cert.DeviceID + ";" + cert.EndDate + ";" + cert.FullSymmAlgID + ";" +
                     cert.Nsrsbh + ";" + cert.PK + ";" + cert.SN + ";" + cert.StartDate + ";" +

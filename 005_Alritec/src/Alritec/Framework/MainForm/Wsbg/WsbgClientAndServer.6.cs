@@ -11,9 +11,6 @@ using log4net;
 using System.Web;
 using Alritec.Framework.Plugin.Core;
 using Alritec.Framework.Plugin.Core.Util;
-using Alritec.Framework.Plugin.Core.BaseInfoData;
-using Alritec.Framework.Plugin.Core.ConfigData;
-using Alritec.Framework.Plugin.Core.BasicInfo;
 using Alritec.Framework.Plugin.Core.Https;
 using TaxChange;
 

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using Alritec.Framework.MainForm.Common;
 using Alritec.Framework.MainForm.UpDown;
 using Alritec.Framework.MainForm.Wsbg;
-using Alritec.Framework.Plugin.Core.Encode;
 using Alritec.Framework.Plugin.Core.Util;
-using Alritec.Framework.Plugin.Interface.Encode;
 using Alritec.FTaxBase;
 using log4net;
 namespace Alritec.FrameWork.MainForm.Wsbg

@@ -404,7 +404,7 @@ namespace Alritec.Framework.MainForm.Wsbg
                     string str2 = "\r\n";
                     for (int k = 0; k < WsbgClientAndServer.hysqxxList_QYCSTB.Count; k++)
                     {
-                        str2 = str2 + "\r\n" + WsbgClientAndServer.hysqxxList_QYCSTB[k].Hysqdm + "~" + WsbgClientAndServer.hysqxxList_QYCSTB[k].Hysqmc + "!!!";
+                        str2 = str2 + "\r\n" + WsbgClientAndServer.hysqxxList_QYCSTB[k].HysqCode + "~" + WsbgClientAndServer.hysqxxList_QYCSTB[k].HysqName + "!!!";
                     }
                     this.dataGridViewQYXX.Rows[i].Cells[2].Value = str2.Substring(1, str2.Length - 1);
                 }
