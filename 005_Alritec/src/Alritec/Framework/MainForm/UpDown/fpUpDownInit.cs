@@ -5,6 +5,7 @@ using Alritec.Framework.Plugin.Core;
 using Alritec.FTaxBase;
 using TaxDeviceConfig;
 using TaxInvoiceSync;
+using j0Hb9OSXjFV7e2G74Z;
 
 namespace Alritec.Framework.MainForm.UpDown
 {
