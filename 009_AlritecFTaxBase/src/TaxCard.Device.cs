@@ -42,17 +42,12 @@ namespace Alritec.FTaxBase
             taxRateAuthBackup = new TaxRateAuthorize();
             InvStock = new List<InvVolumeApp>();
             extendedParams = new Dictionary<string, string>();
+            logBuilder = new StringBuilder();
             DeviceCode = ConfigurationManager.AppSettings["TaxDeviceCode"] ?? "";
             SignServerType = CommonTool.GetInvSignServer();
             cardNumber = "";
             RegisteredTaxCode = "";
             cardDriver = TaxCardManager.GetInstance(this);
-        }
-
-        public event EventHandler CardRestarted
-        {
-            add { cardRestarted += value; }
-            remove { cardRestarted -= value; }
         }
 
         public CTaxCardMode TaxMode
@@ -127,10 +122,6 @@ namespace Alritec.FTaxBase
 
         public bool ConfirmMessage(string message)
         {
-            if (customMsgBoxHandler != null)
-            {
-                return customMsgBoxHandler(message);
-            }
             if (CustomMessageBox != null)
             {
                 return CustomMessageBox(message);
