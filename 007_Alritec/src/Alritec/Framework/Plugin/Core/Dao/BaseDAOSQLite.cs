@@ -35,7 +35,7 @@ namespace Alritec.Framework.Dao
                 }
                 preparedFile = file;
             }
-            SQLiteConnection connection = new SQLiteConnection("Data Source=" + file + ";Pooling=True");
+            SQLiteConnection connection = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = file, Pooling = true }.ToString());
             connection.Open();
             return connection;
         }
@@ -48,7 +48,7 @@ namespace Alritec.Framework.Dao
             SQLiteConnection.CreateFile(file);
             try
             {
-                using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + file))
+                using (SQLiteConnection connection = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = file }.ToString()))
                 {
                     connection.Open();
                     using (SQLiteCommand command = connection.CreateCommand())
