@@ -52,7 +52,6 @@ namespace Alritec.Fwkp.BusinessObject
             this.Items = new List<InvoiceItem>();
             this.ExtraFields = new Dictionary<string, object>();
             this.SavedFields = new Dictionary<string, object>();
-            this.Params = new string[0];
             this.AppendBlankRate = isRed;
             this.IsSubmitted = listFlag;
             this.CheckAmountFlag = taxIncluded;

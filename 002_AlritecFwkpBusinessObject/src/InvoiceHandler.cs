@@ -389,7 +389,9 @@ namespace Alritec.Fwkp.BusinessObject
 
         public string CheckTaxCode(string string_7, InvoiceType2 fplx_0)
         {
-            return ValidateTaxNumber(string_7, false, fplx_0);
+            // Its callers take "" as success, like the other checks here.
+            string result = ValidateTaxNumber(string_7, false, fplx_0);
+            return result == ResourceStrings.StringLookup.GetString(2406) ? "" : result;
         }
 
 

@@ -158,7 +158,8 @@ namespace AppConfiguration
         #endregion
 
         #region Static
-        internal static string InvoiceTypeSpecialLabel = "", EmptyValueText = "", NotAvailableText = "", BlankText = "";
+        // The name marker of a return-document line ("退单"); empty, it matched every line.
+        internal static string InvoiceTypeSpecialLabel = "退单", EmptyValueText = "", NotAvailableText = "", BlankText = "";
         internal static string[] DefaultReplacements = { "", "", "" };
         /// <summary>
         /// Shared lists created once per process. Every caller adds to the same instance, so
