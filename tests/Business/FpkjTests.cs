@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using Alritec.Fwkp.BusinessObject;
+using Alritec.Fwkp.Fpkj.DKFPPLXZ;
+using Alritec.Fwkp.Fpkj.Form.FPFZ;
+using Alritec.Fwkp.Fpkj.Form.FPZF;
+using Xunit;
+
+namespace Tests.Business
+{
+    public class FpkjTests
+    {
+        [Fact]
+        public void TaxCancelVoidsAnIssuedInvoice()
+        {
+            using (TempStore store = new TempStore())
+            {
+                store.Issued("1001");
+                TaxCancelCom.TaxCancelCom com = new TaxCancelCom.TaxCancelCom();
+                Assert.Equal("true", com.TaxCancel(new string[] { "0", "1100241130", "1001", "wrong buyer" }));
+                Assert.True(InvoiceStore.Find("1100241130", "1001").zfbz);
+                Assert.StartsWith("false-", com.TaxCancel(new string[] { "0", "1100241130", "1001", "again" }));
+                Assert.StartsWith("false-", com.TaxCancel(new string[] { "0", "1100241130", "9999", "none" }));
+            }
+        }
+
+        [Fact]
+        public void ScreensShowIssuedInvoices()
+        {
+            using (TempStore store = new TempStore())
+            {
+                store.Issued("1001");
+                store.Issued("1002").zfbz = true;
+                InvoiceRecord voided = InvoiceStore.Find("1100241130", "1002");
+                voided.zfbz = true;
+                InvoiceStore.Save(voided);
+                using (FaPiaoChaXun_FPFZ list = new FaPiaoChaXun_FPFZ())
+                {
+                    Assert.Equal(2, list.GridRows.Count);
+                }
+                using (FaPiaoZuoFei_YiKai voidForm = new FaPiaoZuoFei_YiKai())
+                {
+                    List<Dictionary<string, object>> rows = voidForm.GridRows;
+                    Assert.Single(rows);
+                    Assert.Equal(1001, rows[0][LocalizationHelper.LocalizedStrings.GetString(142)]);
+                }
+            }
+        }
+
+        [Fact]
+        public void BatchDownloadStoresTheCardsInvoices()
+        {
+            using (TempStore store = new TempStore())
+            {
+                // The command is offered only to a card in server mode; the stand-in card is local.
+                Assert.False(new Entry().IsValid());
+                int added = new InvoiceDownloader().Download();
+                Assert.Equal(added, InvoiceStore.All().Count);
+                Assert.Equal(0, new InvoiceDownloader().Download());
+            }
+        }
+    }
+}
