@@ -24,6 +24,15 @@ namespace Tests.Business
         }
 
         [Fact]
+        public void AutoImportStartsAndStops()
+        {
+            System.Reflection.Assembly.Load("Alritec.Fwkp.Fptk");
+            TaxCancelCom.TaxCancelCom com = new TaxCancelCom.TaxCancelCom();
+            Assert.Equal("开启自动导入", com.StartAutoImport("ZYFP"));
+            Assert.Equal("停止自动导入", com.ExitAutoImport());
+        }
+
+        [Fact]
         public void ScreensShowIssuedInvoices()
         {
             using (TempStore store = new TempStore())

@@ -122,7 +122,7 @@ namespace TaxCancelCom
                         AssemblyBusinessObject = ass;
                     }
                 }
-                Type TYPEFPLX = AssemblyBusinessObject.GetType("Alritec.Fwkp.BusinessObject.FPLX");
+                Type TYPEFPLX = AssemblyBusinessObject.GetType("Alritec.Fwkp.BusinessObject.InvoiceType2");
                 var VFPLX = System.Enum.Parse(TYPEFPLX, fplx, true);
 
                 string fpdm = string.Empty;
@@ -164,27 +164,27 @@ namespace TaxCancelCom
                 // on as null.
                 foreach (PropertyInfo property in proinfo)
                 {
-                    if (property.Name.ToString() == "Fplx")
+                    if (property.Name.ToString() == "InvoiceType")
                     {
                         currFplx = property.GetValue(objFpxx, null);
                         continue;
                     }
-                    if (property.Name.ToString() == "ZyfpLx")
+                    if (property.Name.ToString() == "InvoiceKindValue")
                     {
                         currZyfplx = property.GetValue(objFpxx, null);
                         continue;
                     }
-                    if (property.Name.ToString() == "SLv")
+                    if (property.Name.ToString() == "TaxRate")
                     {
                         currSlvlx = property.GetValue(objFpxx, null);
                         continue;
                     }
-                    if (property.Name.ToString() == "Fpdm")
+                    if (property.Name.ToString() == "InvoiceCode")
                     {
                         CurFpdm = property.GetValue(objFpxx, null);
                         continue;
                     }
-                    if (property.Name.ToString() == "Fphm")
+                    if (property.Name.ToString() == "InvoiceNumber")
                     {
                         CurFphm = property.GetValue(objFpxx, null);
                         continue;
