@@ -16,7 +16,7 @@ using Alritec.Framework.Dao;
 namespace GDAHk6KBlfoBGli3On
 {
 
-    internal partial class InvoiceImportService
+    internal partial class gk8s3Dclop6mikxuyM
     {
         /// <summary>
         /// 从XML中取出Base64编码的内容并解码
@@ -207,10 +207,10 @@ namespace GDAHk6KBlfoBGli3On
                             print.FPSQHRecieveTime = System.DateTime.Now.ToString();
                             print.FPStatus = "发票待打印";
                             print.FpUploadTime = dr["UpdDate"].ToString();
-                            // insert(true) is called before the failure flags and ZFBZ are set.
+                            // SetSpzFlag(true) is called before the failure flags and ZFBZ are set.
                             // The record is saved through invoiceRepository afterwards with all
                             // fields filled in.
-                            print.insert(true);
+                            print.SetSpzFlag(true);
                             print.ISFpDownFailed = false;
                             print.IsFpUpFailed = false;
                             // "Y"/"N" are the usual values for the void flag. Anything else goes
@@ -250,10 +250,9 @@ namespace GDAHk6KBlfoBGli3On
             }
             else if (xNode.InnerText.IndexOf("<![CDATA[") > -1)
             {
-                // The offset 8 is one short of the 9-character "<![CDATA[" prefix, so the returned
-                // text keeps the prefix's final '[' character. If "]]>" is missing, IndexOf
-                // returns -1, the length goes negative and Substring throws.
-                return xNode.InnerText.Substring(xNode.InnerText.IndexOf("<![CDATA[") + 8, xNode.InnerText.IndexOf("]]>") - xNode.InnerText.IndexOf("<![CDATA[") - 8);
+                // The text between the 9-character "<![CDATA[" prefix and "]]>". If "]]>" is
+                // missing, IndexOf returns -1, the length goes negative and Substring throws.
+                return xNode.InnerText.Substring(xNode.InnerText.IndexOf("<![CDATA[") + 9, xNode.InnerText.IndexOf("]]>") - xNode.InnerText.IndexOf("<![CDATA[") - 9);
             }
             else
             {
@@ -347,9 +346,9 @@ namespace GDAHk6KBlfoBGli3On
             return rtn;
         }
 
-        private Alritec.Fwkp.BusinessObject.Fpxx QueryInvoiceInfo(string fpdm, int fphm, string strkpsj, string mm, DateTime dekpsj)
+        private Alritec.Fwkp.BusinessObject.InvoiceRecord QueryInvoiceInfo(string fpdm, int fphm, string strkpsj, string mm, DateTime dekpsj)
         {
-            Alritec.Fwkp.BusinessObject.Fpxx newInvoice = new Alritec.Fwkp.BusinessObject.Fpxx();
+            Alritec.Fwkp.BusinessObject.InvoiceRecord newInvoice = new Alritec.Fwkp.BusinessObject.InvoiceRecord();
             InvDetail invoice = taxCard.QueryInvInfo(fpdm, fphm, strkpsj, mm, dekpsj);
             // A non-zero RetCode from the tax card means the query failed, so null is returned and
             // callers must handle null.
@@ -365,7 +364,7 @@ namespace GDAHk6KBlfoBGli3On
             }
         }
 
-        private void SaveInvoiceRecord(int fpzllx, string fpzldm, Alritec.Fwkp.BusinessObject.FPLX fpLx)
+        private void SaveInvoiceRecord(int fpzllx, string fpzldm, Alritec.Fwkp.BusinessObject.InvoiceType2 fpLx)
         {
             IBaseDAO baseDao = BaseDAOFactory.GetBaseDAOSQLite();
             Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -393,7 +392,7 @@ namespace GDAHk6KBlfoBGli3On
             }
         }
 
-        private string GetInvoiceTypeCode(Alritec.Fwkp.BusinessObject.FPLX fplx)
+        private string GetInvoiceTypeCode(Alritec.Fwkp.BusinessObject.InvoiceType2 fplx)
         {
             string strFplx;
             // Matching uses the enum's name text, ignoring case. ZP and PTFP both map to "2".
@@ -433,7 +432,7 @@ namespace GDAHk6KBlfoBGli3On
             return strFplx;
         }
 
-        private void UpdateInvoiceStatus(int fpzllx, string fpzldm, Alritec.Fwkp.BusinessObject.FPLX fpLx, string strFpLXName)
+        private void UpdateInvoiceStatus(int fpzllx, string fpzldm, Alritec.Fwkp.BusinessObject.InvoiceType2 fpLx, string strFpLXName)
         {
             IBaseDAO baseDao = BaseDAOFactory.GetBaseDAOSQLite();
             Dictionary<string, object> parameters = new Dictionary<string, object>();

@@ -12,9 +12,11 @@ using TaxDeviceConfig;
 using TaxCardAccess;
 using TaxInvoiceSync;
 
+using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
+using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
 namespace GDAHk6KBlfoBGli3On
 {
-    partial class TaxModuleOperator
+    partial class gk8s3Dclop6mikxuyM
     {
         private TaxCard taxCard;
         private InvoiceManager invoiceRepository;
@@ -25,6 +27,22 @@ namespace GDAHk6KBlfoBGli3On
         private string firstValue;
         private string extraData;
         private string boardNumber;
+
+        /// <summary>
+        /// Takes the tax card of the program and the taxpayer, machine and device numbers that
+        /// every request and record of this class carries.
+        /// </summary>
+        public gk8s3Dclop6mikxuyM()
+        {
+            taxCard = Alritec.Framework.Plugin.Core.TaxCardFactory.CreateTaxCard();
+            invoiceRepository = new InvoiceManager();
+            electronicInvoiceData = new DzdzxxClassDal();
+            codeCalculator = new TaxCardRepository();
+            firstValue = taxCard.TaxCode;
+            billingMachineNumber = taxCard.Machine.ToString();
+            branchCode = taxCard.GetInvControlNum();
+            extraData = ProductName.xfVersion;
+        }
 
         private XmlDocument GetRule35CollectXMLDocument(List<Fpxx> fpList)
         {
@@ -85,7 +103,7 @@ namespace GDAHk6KBlfoBGli3On
         /// Builds a Control/Header/Body/Input envelope whose detail is a second document embedded
         /// as Base64 text, so the outer XML never nests the invoice elements directly.
         /// </summary>
-        private XmlDocument BuildSummaryXml(List<Alritec.Fwkp.BusinessObject.Fpxx> fpList)
+        private XmlDocument BuildSummaryXml(List<Alritec.Fwkp.BusinessObject.InvoiceRecord> fpList)
         {
              if (fpList != null && fpList.Count >= 1)
             {
@@ -182,7 +200,7 @@ namespace GDAHk6KBlfoBGli3On
         /// Only FPLX.HYFP and FPLX.JDCFP select a detail builder; any other type sends an empty
         /// INVOICETYPE value and serializes an empty document.
         /// </summary>
-        private XmlDocument BuildDeclarationXml(List<Alritec.Fwkp.BusinessObject.Fpxx> fpList, FPLX selectInvoiceType)
+        private XmlDocument BuildDeclarationXml(List<Alritec.Fwkp.BusinessObject.InvoiceRecord> fpList, FPLX selectInvoiceType)
         {
             if (fpList != null && fpList.Count >= 1)
             {
@@ -260,7 +278,7 @@ namespace GDAHk6KBlfoBGli3On
                     // empty and xml1 stays "".
                     if (selectInvoiceType == FPLX.HYFP)
                     {
-                        doc2 = BuildInvoiceXml2(fpList);
+                        doc2 = GetRule35CollectXMLDocument(fpList);
                     }
                     else if (selectInvoiceType == FPLX.JDCFP)
                     {

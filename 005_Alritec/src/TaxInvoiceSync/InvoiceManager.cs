@@ -11,6 +11,9 @@ using CXgsh3ThJHaMI0p5yh;
 using TaxCardAccess;
 using a3c30rFBZbPVuyCXuX;
 
+using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
+using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
+using InvoiceRecord = CXgsh3ThJHaMI0p5yh.InvoiceRecord;
 namespace TaxInvoiceSync
 {
     internal class InvoiceManager
@@ -499,7 +502,7 @@ namespace TaxInvoiceSync
 
             if (requstDoc != null && respDoc != null)
             {
-                InvoiceXmlHandler zc = new InvoiceXmlHandler();
+                gk8s3Dclop6mikxuyM zc = new gk8s3Dclop6mikxuyM();
                 string warningTitle = "";
                 try
                 {
@@ -512,8 +515,9 @@ namespace TaxInvoiceSync
                     if (!string.IsNullOrEmpty(returnCode) && returnCode == "0000" && !string.IsNullOrEmpty(warningTitle))
                     {
 
-                        zc.ImportInvoices(respDoc, warningTitle);
-                        zc.CollectInvoiceRecords(respDoc, "FP5", 3);
+                        // The invoices and the pending records are read from the reply, like its code.
+                        zc.ImportInvoices(requstDoc, warningTitle);
+                        zc.CollectInvoiceRecords(requstDoc, "FP5", 3);
                         TaxDeviceConfig.RuntimeSettings.ServerAddress = "0000";
                         TaxDeviceConfig.RuntimeSettings.ProxyAddress = warningTitle;
                         return true;
@@ -531,7 +535,7 @@ namespace TaxInvoiceSync
                         }
                         TaxDeviceConfig.RuntimeSettings.ServerAddress = "9005";
                         TaxDeviceConfig.RuntimeSettings.ProxyAddress = "发票服务器参数错误";
-                        zc.CollectInvoiceRecords(respDoc,returnMsg, 0);
+                        zc.CollectInvoiceRecords(requstDoc,returnMsg, 0);
                         App.Logging.FileLogger.LogSafe("加载行政区划代码文件失败"+ returnCode);
                         return false;
 
@@ -555,7 +559,7 @@ namespace TaxInvoiceSync
         {
             if (requstDoc != null && respDoc != null)
             {
-                InvoiceXmlHandler zc = new InvoiceXmlHandler();
+                gk8s3Dclop6mikxuyM zc = new gk8s3Dclop6mikxuyM();
                 string warningTitle = "";
                 try
                 {
@@ -567,7 +571,7 @@ namespace TaxInvoiceSync
                     {
                         App.Logging.FileLogger.LogMessage("脚本客户端发已上传验证成功！");
 
-                        zc.ImportInvoiceNumbers(respDoc, warningTitle);
+                        zc.ImportEncodedInvoices(respDoc, warningTitle);
                         zc.ImportEncodedRecords(respDoc, "FP5", 3);
                         TaxDeviceConfig.RuntimeSettings.ServerAddress = "0000";
                         TaxDeviceConfig.RuntimeSettings.ProxyAddress = warningTitle;
@@ -616,7 +620,7 @@ namespace TaxInvoiceSync
             {
                 try
                 {
-                    InvoiceXmlHandler zc = new InvoiceXmlHandler();
+                    gk8s3Dclop6mikxuyM zc = new gk8s3Dclop6mikxuyM();
                     XmlNodeList nlist = RequstDoc.GetElementsByTagName("cmd");
                     if (nlist == null || nlist.Count < 1)
                     {
@@ -852,6 +856,34 @@ namespace TaxInvoiceSync
             return returnType;
         }
 
+
+        /// <summary>
+        /// Records the result of a backup-disk repair the tax card accepted: each "code,number"
+        /// entry of invoiceList gets the server's exchange id and the upload time, and its upload
+        /// counts as done. Entries without a local record are skipped.
+        /// </summary>
+        public bool SaveUploadResult(string invoiceList, string exchangeId, int uploadResult)
+        {
+            bool saved = false;
+            App.Logging.FileLogger.LogMessage("备份盘修复结果：" + invoiceList + "，结果：" + uploadResult);
+            foreach (string entry in invoiceList.Split(';'))
+            {
+                string[] fields = entry.Split(',');
+                if (fields.Length < 2)
+                {
+                    continue;
+                }
+                InvoiceRecord record = FindInvoiceRecord(j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable, fields[1], fields[0]);
+                if (record != null)
+                {
+                    record.FPSLH = exchangeId;
+                    record.FpUploadTime = DateTime.Now.ToString();
+                    record.IsFpUpFailed = false;
+                    saved = SaveInvoiceRecord(record, RecordAction.Update) || saved;
+                }
+            }
+            return saved;
+        }
 
         /// <summary>
         /// Returns null for an empty code or when an error is logged, and an empty array when

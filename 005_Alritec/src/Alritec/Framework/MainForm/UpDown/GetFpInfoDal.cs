@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 
-using Alritec.Framework.MainForm.UpDown.HeadFirst.BizObject;
 using Alritec.Framework.Plugin.Core.Service;
 
 using Alritec.Fwkp.BusinessObject;
-using Alritec.Fwkp.Bill;
 using App.Logging;
 
+using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
 namespace Alritec.Framework.MainForm.UpDown
 {
     /// <summary>
