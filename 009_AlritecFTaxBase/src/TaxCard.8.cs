@@ -15,7 +15,7 @@ namespace Alritec.FTaxBase
                 return;
             }
             this.pendingItems = null;
-            this.IsRalvoniaKey();
+            this.IsAisionKey();
             this.RegisteredTaxCode = "";
             int limitExponent = result[0] - 46;
             AppLogger.Logger.Info(AppResources.ResourceStrings.Get(12888) + limitExponent.ToString());
@@ -48,10 +48,9 @@ namespace Alritec.FTaxBase
             int deviceCodeLength = (int)result[46];
             if (deviceCodeLength > 0)
             {
-                this.logPath = Encoding.GetEncoding(AppResources.ResourceStrings.Get(1336)).GetString(result, 47, deviceCodeLength).Trim();
+                this.DeviceCode = Encoding.GetEncoding(AppResources.ResourceStrings.Get(1336)).GetString(result, 47, deviceCodeLength).Trim();
             }
-            AppLogger.Logger.Info(string.Format(AppResources.ResourceStrings.Get(13158), deviceCodeLength.ToString(), this.logPath));
-            long value = Convert.ToInt64(this.cardClockTime.ToString(AppResources.ResourceStrings.Get(13210)));
+            AppLogger.Logger.Info(string.Format(AppResources.ResourceStrings.Get(13158), deviceCodeLength.ToString(), this.DeviceCode));
             this.LastCheckDate = CommonTool.AcqTaxDateTime(result[155], result[156], result[157], result[158], result[159], result[160], 0);
             this.stateInfo.TutorialFlag = result[162];
             this.stateInfo.BigAmountInvCount = (int)result[163];
@@ -68,7 +67,7 @@ namespace Alritec.FTaxBase
             {
                 this.rawInvoiceInfo = this.rawInvoiceInfo.PadRight(10, ' ') + AppResources.ResourceStrings.Get(13230);
             }
-            if (this.ralvoniaKeyVerified)
+            if (this.aisionKeyVerified)
             {
                 AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(13236) + this.stateInfo.CompanyAuth);
                 string str = this.rawInvoiceInfo.Substring(0, 10);
@@ -615,7 +614,7 @@ namespace Alritec.FTaxBase
                                         simpleRateType.Rate = simpleRate;
                                         pzsqType.TaxRate.Add(simpleRateType);
                                     }
-                                    if (!this.ralvoniaKeyVerified)
+                                    if (!this.aisionKeyVerified)
                                     {
                                         this.QuotaInfo.PZSQType.Add(pzsqType);
                                     }
@@ -657,7 +656,7 @@ namespace Alritec.FTaxBase
             }
             AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(15092) + this.QuotaInfo.IndustryFlag);
             this.QuotaInfo.IndustryFlag2 = Encoding.ASCII.GetString(result, 4341, 1);
-            if (this.ralvoniaKeyVerified)
+            if (this.aisionKeyVerified)
             {
                 this.QuotaInfo.IndustryFlag3 = AppResources.ResourceStrings.Get(5030);
                 this.QuotaInfo.CPYBZ = AppResources.ResourceStrings.Get(5030);
@@ -760,7 +759,7 @@ namespace Alritec.FTaxBase
                     if (isNew)
                     {
                         AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(15418));
-                        if (this.ralvoniaKeyVerified)
+                        if (this.aisionKeyVerified)
                         {
                             AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(15440));
                             if (quota.invType == InvoiceType.common || quota.invType == InvoiceType.volticket || quota.invType == InvoiceType.Electronic)
@@ -901,7 +900,7 @@ namespace Alritec.FTaxBase
                     }
                 }
             }
-            if (this.ralvoniaKeyVerified && this.taxRateAuth.TaxRateTax.Contains(simpleRate))
+            if (this.aisionKeyVerified && this.taxRateAuth.TaxRateTax.Contains(simpleRate))
             {
                 this.taxRateAuth.TaxRateTax.Remove(simpleRate);
             }

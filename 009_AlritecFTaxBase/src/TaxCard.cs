@@ -1,8 +1,6 @@
-using Alritec.FPrint4Box;
 using AppLogger;
 using AppResources;
 using CardDriverApi;
-using nHuscYsTYHf32Y7lT9;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -189,8 +187,6 @@ namespace Alritec.FTaxBase
 
 		private string CurrentInvCode;
 
-		private string cardSerial;
-
 		private string volumeNo;
 
 		private string startNo;
@@ -202,8 +198,6 @@ namespace Alritec.FTaxBase
 		private string pubKeyHex;
 
 		private string DeviceCode;
-
-		private string logPath;
 
 		private string xmlPath;
 

@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 
-namespace TaxInfoComTax
+namespace Alritec.FTaxBase
 {
     /// <summary>
     /// Values follow declaration order from 0 to 7. Inserting or reordering members changes the
-    /// numbers that stored or exchanged values map to.
+    /// numbers that stored or exchanged values map to. The kinds after Other are the later
+    /// devices TaxCard compares with >= (tctPlain/tctGeneral, tctiTaxSK, ctCIIC, Backup); the
+    /// names at the end are the ones CreateInstance's callers use.
     /// </summary>
     public enum CTaxCardType
     {
@@ -18,16 +20,30 @@ namespace TaxInfoComTax
         tctBizCommerce,
         tctCommonInv,
         tctMultiInv,
-        const_7
+        Other,
+        tctPlain,
+        tctiTaxSK,
+        ctCIIC,
+        Backup,
+
+        tctGeneral = tctPlain,
+        CT_Invoice = tctAddedTax,
+        TAXCARD = tctAddedTax,
+        EnumTaxCardVATOut = tctAddedTax,
+        STExport = tctAddedTax,
+        CTAXCARDTYPE_CORP = tctAddedTax,
+        tctAddedInvoice = tctAddedTax,
+        InvoiceM = tctAddedTax,
+        TaxDisk = tctiTaxSK
     }
 
 
     /// <summary>
     /// Many properties have no setter, so their fields keep default values (null, false, 0,
-    /// DateTime.MinValue) unless set from inside this class. retCode, retSubCode and internalFlag
+    /// DateTime.MinValue) unless set from inside this class. RetCode (LastErrorCode), retSubCode and internalFlag
     /// are internal and can also be set from this assembly.
     /// </summary>
-    public class TaxCard
+    public partial class TaxCard
     {
         internal bool internalFlag;
         private bool reservedFlagA;
@@ -40,22 +56,18 @@ namespace TaxInfoComTax
         private bool booleanValue;
         private bool reservedFlagD;
         private byte[] rawData;
-        private CTaxCardType cardType;
         private DateTime reservedDateA;
         private DateTime reservedDateB;
         private DateTime cardBeginDate;
         private DateTime reservedDateC;
         private DateTime lastRepDate;
-        private DateTime taxClock;
         private DateTime repDate;
         private DateTime reservedDateD;
         private Dictionary<string, string> settings;
         private IntPtr handle;
         private int reservedIntA;
         private int reservedIntB;
-        private int machine;
         private int reservedIntC;
-        internal int retCode;
         internal int retSubCode;
         private int caErrorCode;
         private long reservedLongA;
@@ -95,8 +107,6 @@ namespace TaxInfoComTax
         private string reservedTextN;
         private string certPassword;
         private string reservedTextB;
-        private string taxCode;
-        private string companyName;
         private string bankAccount;
         private string address;
         private static TaxCard instance = null;
@@ -213,15 +223,15 @@ namespace TaxInfoComTax
         {
             get
             {
-                if (this.retCode == -1111)
-                    return "CA_" + Math.Abs(this.retCode).ToString();
-                if (this.retCode == -1112)
+                if (this.LastErrorCode == -1111)
+                    return "CA_" + Math.Abs(this.LastErrorCode).ToString();
+                if (this.LastErrorCode == -1112)
                     return "CA_" + this.caErrorCode.ToString();
-                if (this.retCode.ToString().StartsWith("777777"))
+                if (this.LastErrorCode.ToString().StartsWith("777777"))
                     return "CA_" + this.caErrorCode.ToString();
                 if (this.retSubCode != -1)
-                    return "TCD_" + this.retCode.ToString() + "_" + this.retSubCode.ToString();
-                return "TCD_" + this.retCode.ToString() + "_" + " ";
+                    return "TCD_" + this.LastErrorCode.ToString() + "_" + this.retSubCode.ToString();
+                return "TCD_" + this.LastErrorCode.ToString() + "_" + " ";
             }
         }
         public string FXSJDZ
@@ -281,7 +291,7 @@ namespace TaxInfoComTax
                 // taxCode must be non-null. Both conditions are needed: characters 6 to 11 must be
                 // "999999", as in "110101999999000", and the company name must match the fixed
                 // text exactly.
-                if (this.taxCode.Length >= 12 && this.taxCode.Substring(6, 6) == "999999")
+                if (this.stateInfo.TaxCode.Length >= 12 && this.stateInfo.TaxCode.Substring(6, 6) == "999999")
                     return this.companyName == "航信培训企业";
                 return false;
             }
@@ -321,7 +331,7 @@ namespace TaxInfoComTax
         {
             get
             {
-                return this.machine;
+                return this.stateInfo.MachineNumber;
             }
         }
         public string OldTaxCode
@@ -367,11 +377,11 @@ namespace TaxInfoComTax
         {
             get
             {
-                return this.retCode;
+                return this.LastErrorCode;
             }
             set
             {
-                this.retCode = value;
+                this.LastErrorCode = value;
             }
         }
         public string SoftVersion
@@ -406,28 +416,28 @@ namespace TaxInfoComTax
             get
             {
                 // Read from taxClock, not from the local system clock.
-                return this.taxClock.Month;
+                return this.cardClockTime.Month;
             }
         }
         public int SysYear
         {
             get
             {
-                return this.taxClock.Year;
+                return this.cardClockTime.Year;
             }
         }
         public DateTime TaxClock
         {
             get
             {
-                return this.taxClock;
+                return this.cardClockTime;
             }
         }
         public string TaxCode
         {
             get
             {
-                return this.taxCode;
+                return this.stateInfo.TaxCode;
             }
         }
         public int TaxDay

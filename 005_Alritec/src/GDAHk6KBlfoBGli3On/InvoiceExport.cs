@@ -5,10 +5,11 @@ using CXgsh3ThJHaMI0p5yh;
 using TaxCardAccess;
 using TaxInvoiceSync;
 using App.Logging;
+using Alritec.FTaxBase;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    partial class InvoiceExport
+    partial class gk8s3Dclop6mikxuyM
     {
         #region 解析网银接口资料
         /// <remarks>
@@ -146,7 +147,7 @@ namespace GDAHk6KBlfoBGli3On
                         invoiceRecord.FPSQHRecieveTime = DateTime.Now.ToString();
                         invoiceRecord.ISFpDownFailed = false;
                         invoiceRecord.IsFpUpFailed = false;
-                        invoiceRecord.SetFlag(false);
+                        invoiceRecord.SetSpzFlag(false);
                         foreach (XmlNode item in outPar)
                         {
                             if (string.Equals(item.Name, "platformReqFpNSRSBH", StringComparison.CurrentCultureIgnoreCase))
@@ -304,7 +305,7 @@ namespace GDAHk6KBlfoBGli3On
                         invoiceRecord.FPSQHRecieveTime = DateTime.Now.ToString();
                         invoiceRecord.ISFpDownFailed = false;
                         invoiceRecord.IsFpUpFailed = false;
-                        invoiceRecord.SetFlag(false);
+                        invoiceRecord.SetSpzFlag(false);
                         foreach (XmlNode item in outPar)
                         {
                             if (string.Equals(item.Name, "platformReqFpNSRSBH", StringComparison.CurrentCultureIgnoreCase))

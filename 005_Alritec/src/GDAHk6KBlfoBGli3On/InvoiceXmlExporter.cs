@@ -8,9 +8,13 @@ using App.Logging;
 using TaxDeviceConfig;
 
 
+using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
+using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
+using SPXX = Alritec.Fwkp.BusinessObject.InvoiceItemField;
+using ZYFP_LX = Alritec.Fwkp.BusinessObject.InvoiceCategory;
 namespace GDAHk6KBlfoBGli3On
 {
-	internal partial class InvoiceXmlExporter
+	internal partial class gk8s3Dclop6mikxuyM
 	{
 		/// <summary>
 		/// Builds one XML document for all given invoices: a Head element with the header codes,
