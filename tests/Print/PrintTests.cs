@@ -21,7 +21,7 @@ using log4net.Repository.Hierarchy;
 
 namespace Tests.Print
 {
-    public class PrintTests : IDisposable, IClassFixture<StartupFolder>
+    public class PrintTests : IDisposable
     {
         private readonly string outFolder = Path.Combine(Path.GetTempPath(), "PrintOut" + Guid.NewGuid().ToString("N"));
         private readonly string savedFolder = ImagePrinter.OutputFolder;
