@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using Alritec.Framework.Plugin.Core.Plugin;
+using Alritec.Fwkp.Fpkj.Form.FPCX;
 using Alritec.Fwkp.BusinessObject;
 using Alritec.Fwkp.Fpkj.DKFPPLXZ;
 using Alritec.Fwkp.Fpkj.Form.FPFZ;
@@ -32,21 +36,26 @@ namespace Tests.Business
             Assert.Equal("停止自动导入", com.ExitAutoImport());
         }
 
+        /// <summary>The invoice-management page's functions (plug-in XML) open the screens, which list the stored invoices.</summary>
         [Fact]
         public void ScreensShowIssuedInvoices()
         {
             using (TempStore store = new TempStore())
             {
                 store.Issued("1001");
-                store.Issued("1002").zfbz = true;
-                InvoiceRecord voided = InvoiceStore.Find("1100241130", "1002");
+                InvoiceRecord voided = store.Issued("1002");
                 voided.zfbz = true;
                 InvoiceStore.Save(voided);
-                using (FaPiaoChaXun_FPFZ list = new FaPiaoChaXun_FPFZ())
+                PlugIn.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../005_Alritec/Plugins"));
+                using (FaPiaoChaXun query = Assert.IsType<FaPiaoChaXun>(PlugIn.FindFunction("S7724").CreateObject()))
+                {
+                    Assert.Equal(2, query.Grid.Rows.Count);
+                }
+                using (FaPiaoChaXun_FPFZ list = Assert.IsType<FaPiaoChaXun_FPFZ>(PlugIn.FindFunction("S6628").CreateObject()))
                 {
                     Assert.Equal(2, list.GridRows.Count);
                 }
-                using (FaPiaoZuoFei_YiKai voidForm = new FaPiaoZuoFei_YiKai())
+                using (FaPiaoZuoFei_YiKai voidForm = Assert.IsType<FaPiaoZuoFei_YiKai>(PlugIn.FindFunction("S6674").CreateObject()))
                 {
                     List<Dictionary<string, object>> rows = voidForm.GridRows;
                     Assert.Single(rows);
