@@ -90,7 +90,11 @@ namespace Alritec.Fwkp.BusinessObject
                     break;
                 case InvoiceType2.JDCFP:
                     ApplyTaxRateLimits(card);
-                    ApplyAmountLimitFromSpecialType(card);
+                    // The amount limit is read only from a card that passed the motor-vehicle check.
+                    if (card.QYLX.ISJDC)
+                    {
+                        ApplyAmountLimitFromSpecialType(card);
+                    }
                     break;
                 default:
                     ConfigureTaxParameters(card, FPLX2Str(fplx));

@@ -35,8 +35,19 @@ namespace Tests.Business
         }
     }
 
-    public class InvoiceTests
+    public class InvoiceTests : IDisposable
     {
+        private Invoice filled;
+
+        /// <summary>HardwareCardMode is shared by all invoices: it is switched off again after each test.</summary>
+        public void Dispose()
+        {
+            if (filled != null)
+            {
+                filled.HardwareCardMode = false;
+            }
+        }
+
         /// <summary>The operation token the invoice form hands to a new Invoice: "KP" and the time, encrypted with the key TypeByte hands out.</summary>
         internal static byte[] Token(string op)
         {
@@ -52,9 +63,9 @@ namespace Tests.Business
         /// A special invoice with one line, filled as the invoice form does. The tax numbers use
         /// only characters of the placeholder alphabet the tax-number check reads (string 15134).
         /// </summary>
-        internal static Invoice Filled()
+        private Invoice Filled()
         {
-            Invoice inv = new Invoice(false, false, false, InvoiceType2.ZYFP, Token("KP"), "");
+            Invoice inv = filled = new Invoice(false, false, false, InvoiceType2.ZYFP, Token("KP"), "");
             inv.HardwareCardMode = true;
             inv.BuyerName = "Buyer Co";
             inv.BuyerTaxId = "134513451345134";

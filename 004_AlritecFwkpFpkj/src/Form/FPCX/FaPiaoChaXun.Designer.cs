@@ -47,10 +47,8 @@ namespace Alritec.Fwkp.Fpkj.Form.FPCX
                 this.dataGridView.Columns.Add(name, name);
             }
             this.kindBox.DropDownStyle = ComboBoxStyle.DropDownList;
-            foreach (InvoiceType2 kind in new InvoiceType2[] { InvoiceType2.ZYFP, InvoiceType2.PTFP, InvoiceType2.HYFP, InvoiceType2.JDCFP, InvoiceType2.JSFP, InvoiceType2.ESC, InvoiceType2.DZFP })
-            {
-                this.kindBox.Items.Add(kind);
-            }
+            // By name: the kinds have other spellings of the same value, which ToString may pick.
+            this.kindBox.Items.AddRange(new object[] { "ZYFP", "PTFP", "HYFP", "JDCFP", "JSFP", "ESC", "DZFP" });
             this.kindBox.SelectedIndex = 0;
             this.kindBox.SelectedIndexChanged += (s, e) => this.LoadData();
             this.monthBox.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -79,8 +77,7 @@ namespace Alritec.Fwkp.Fpkj.Form.FPCX
 
         public InvoiceType2 Kind
         {
-            get { return (InvoiceType2)this.kindBox.SelectedItem; }
-            set { this.kindBox.SelectedItem = value; }
+            get { return (InvoiceType2)Enum.Parse(typeof(InvoiceType2), (string)this.kindBox.SelectedItem); }
         }
 
         public int Month
