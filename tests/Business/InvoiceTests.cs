@@ -99,5 +99,30 @@ namespace Tests.Business
             Assert.False(inv.CheckInvoice());
             Assert.Equal("20030", inv.GetCode());
         }
+
+        /// <summary>
+        /// Issuing (KP) takes the buyer name as the invoice form encrypts it, with the form's
+        /// timestamp; that timestamp is read with a hidden format, so here the check turns the
+        /// invoice into an error (ER) invoice and the issue is refused before the card.
+        /// </summary>
+        [Fact]
+        public void IssueStopsAtTheFormTimestampCheck()
+        {
+            using (TempStore store = new TempStore())
+            {
+                Invoice inv = new Invoice(false, false, false, InvoiceType2.ZYFP, Token("KP"), "");
+                byte[] md5 = Encoding.Unicode.GetBytes(MD5_Crypt.GetHashStr(ResourceStrings.StringLookup.GetString(7556)));
+                byte[] key = new byte[32];
+                byte[] iv = new byte[16];
+                Array.Copy(md5, 0, key, 0, 32);
+                Array.Copy(md5, 32, iv, 0, 16);
+                string stamp = Convert.ToBase64String(AES_Crypt.Encrypt(Encoding.Unicode.GetBytes(DateTime.Now.ToString(ResourceStrings.StringLookup.GetString(8884))), key, iv));
+                InvoiceRecord rec = new InvoiceRecord { fplx = InvoiceType2.ZYFP, je = "100", se = "13", sLv = "0.13" };
+                rec.gfmc = Convert.ToBase64String(AES_Crypt.Encrypt(Encoding.Unicode.GetBytes(stamp + ";Buyer Co"), key, iv));
+                Assert.False(inv.IssueInvoice(rec));
+                Assert.Equal("", rec.gfmc);
+                Assert.Empty(InvoiceStore.All());
+            }
+        }
     }
 }
