@@ -233,7 +233,7 @@ namespace FieldFormatter
         public static bool ValueEquals(object a, object b, object unused = null) { return Eq(a, b); }
         public static bool RateEquals(object a, object b, object unused = null) { return Eq(a, b); }
         public static bool CompareText(object a, object b, object unused = null) { return Eq(a, b); }
-        public static bool he3Q1gaUVS(object a, object b, object unused = null) { return Eq(a, b); }
+        public static bool he3Q1gaUVS(object a, object b, object orEqual = null) { return Cmp(a, b, orEqual); }
         public static bool dHMQUIBZOC(object a, object b, object unused = null) { return Eq(a, b); }
         public static bool IsGreater(object a, object b, object orEqual = null) { return Cmp(a, b, orEqual); }
         public static bool Exceeds(object a, object b, object orEqual = null) { return Cmp(a, b, orEqual); }
@@ -243,30 +243,28 @@ namespace FieldFormatter
         public static bool IsNotLess(object a, object b, object unused = null) { return D(a) >= D(b); }
         public static bool ValidateBigDecimal(object a, object b, object unused = null) { return D(a) >= D(b); }
 
-        /// <summary>Whether two amounts differ by no more than a tolerance (default 0.06).</summary>
+        /// <summary>Whether two amounts, rounded, differ by no more than a tolerance (none when empty).</summary>
         public static bool AreClose(object a, object b, object digits = null, object tolerance = null)
         {
-            decimal tol = tolerance != null && tolerance.ToString().Length > 0 ? D(tolerance) : 0.06m;
-            return Math.Abs(D(a) - D(b)) <= tol;
+            return Math.Abs(D(R(D(a), digits)) - D(R(D(b), digits))) <= Math.Max(0m, D(tolerance));
         }
 
-        /// <summary>Whether amount b at rate a gives tax c, within one unit of the last rounded place.</summary>
-        public static bool NameMatchesRate(object tax, object rate, object amount, object digits = null, object unused = null)
+        /// <summary>Whether an amount times a ratio, rounded, gives the expected value.</summary>
+        public static bool NameMatchesRate(object amount, object ratio, object expected, object digits = null, object unused = null)
         {
-            int n = Digits(digits, 2);
-            decimal unit = n >= 0 && n <= 28 ? 1m / (decimal)Math.Pow(10, n) : 0m;
-            return Math.Abs(D(amount) * D(rate) - D(tax)) <= unit;
+            return D(R(D(amount) * D(ratio), digits)) == D(expected);
         }
 
-        public static bool NameMatchesRatio(object amount, object tax, object rate, object digits = null, object unused = null)
+        /// <summary>Whether a part over a whole, rounded, gives the ratio (rounded alike).</summary>
+        public static bool NameMatchesRatio(object part, object whole, object ratio, object digits = null, object unused = null)
         {
-            return NameMatchesRate(tax, rate, amount, digits, unused);
+            return D(whole) != 0m && D(R(D(part) / D(whole), digits)) == D(R(D(ratio), digits));
         }
 
-        /// <summary>Whether a price times a quantity gives an amount, within one unit of the last rounded place.</summary>
-        public static bool Xvic0aaZWK(object amount, object quantity, object price, object digits = null, object unused = null)
+        /// <summary>Whether an amount at a rate gives the tax, within a tolerance (none when empty).</summary>
+        public static bool Xvic0aaZWK(object amount, object rate, object tax, object digits = null, object tolerance = null)
         {
-            return NameMatchesRate(amount, quantity, price, digits, unused);
+            return Math.Abs(D(R(D(amount) * D(rate), digits)) - D(tax)) <= Math.Max(0m, D(tolerance));
         }
 
         public static bool Contains(object text, object part, object unused = null)
