@@ -235,13 +235,16 @@ namespace FieldFormatter
         public static bool CompareText(object a, object b, object unused = null) { return Eq(a, b); }
         public static bool he3Q1gaUVS(object a, object b, object orEqual = null) { return Cmp(a, b, orEqual); }
         public static bool dHMQUIBZOC(object a, object b, object unused = null) { return Eq(a, b); }
+        public static bool ValidateAmount(object a, object b, object unused = null) { return Eq(a, b); }
+        public static bool ValidateBigDecimal(object a, object b, object unused = null) { return Eq(a, b); }
         public static bool IsGreater(object a, object b, object orEqual = null) { return Cmp(a, b, orEqual); }
         public static bool Exceeds(object a, object b, object orEqual = null) { return Cmp(a, b, orEqual); }
-        public static bool CompareAmount(object a, object b, object orEqual = null) { return Cmp(a, b, orEqual); }
+        /// <summary>With the flag: a is not less than b; without: a is less than b (a red line's sign).</summary>
+        public static bool CompareAmount(object a, object b, object notLess = null) { return Flag(notLess) ? D(a) >= D(b) : D(a) < D(b); }
         public static bool CheckAmount(object a, object b, object orEqual = null) { return Cmp(a, b, orEqual); }
-        public static bool ValidateAmount(object a, object b, object orEqual = null) { return Cmp(a, b, orEqual); }
+
         public static bool IsNotLess(object a, object b, object unused = null) { return D(a) >= D(b); }
-        public static bool ValidateBigDecimal(object a, object b, object unused = null) { return D(a) >= D(b); }
+
 
         /// <summary>Whether two amounts, rounded, differ by no more than a tolerance (none when empty).</summary>
         public static bool AreClose(object a, object b, object digits = null, object tolerance = null)
