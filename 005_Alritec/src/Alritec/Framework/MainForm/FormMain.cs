@@ -1354,8 +1354,8 @@ namespace Alritec.Framework.MainForm
             string location = Assembly.GetExecutingAssembly().Location;
             // The file goes into WXQFile under the parent of the folder holding this assembly. For
             // example, an assembly in X\bin gives X\WXQFile.
-            string currentPath = location.Substring(0, location.LastIndexOf(@"\"));
-            string rootPath = currentPath.Substring(0, currentPath.LastIndexOf(@"\"));
+            string currentPath = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
+            string rootPath = currentPath.Substring(0, currentPath.LastIndexOf(Path.DirectorySeparatorChar));
             string pathName = Path.Combine(rootPath, "WXQFile");
             Directory.CreateDirectory(pathName);
             // One file per name per day (name plus yyyyMMdd.txt), opened in append mode so entries

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Alritec.Framework.Plugin.Core.Tree;
 
 namespace Alritec.Framework.Plugin.Core.Controls
 {
@@ -6,7 +7,7 @@ namespace Alritec.Framework.Plugin.Core.Controls
     /// The side navigation of the tabbed main window: holds the navigation tree (Nodes, filled by
     /// TreeLoader) and shows it as a tree; a double click runs the entry's function.
     /// </summary>
-    public class NavigatePage : Panel
+    public class NavigatePage : Panel, ITreeNodeHost
     {
         private readonly TreeView tree = new TreeView();
 
@@ -19,6 +20,26 @@ namespace Alritec.Framework.Plugin.Core.Controls
             tree.Dock = DockStyle.Fill;
             tree.NodeMouseDoubleClick += Tree_NodeMouseDoubleClick;
             Controls.Add(tree);
+        }
+
+        /// <summary>Adds a function node of TreeLoader (and its children) as a navigation entry.</summary>
+        public void AddNode(TreeNode node)
+        {
+            Nodes.Add(ToMenuNode(node));
+        }
+
+        private static NavigateMenuNode ToMenuNode(TreeNode node)
+        {
+            NavigateMenuNode menuNode = new NavigateMenuNode();
+            menuNode.Name = node.Name;
+            menuNode.Text = node.Text;
+            menuNode.ImageKey = node.ImageKey;
+            menuNode.Tag = node.Tag;
+            foreach (TreeNode child in node.Nodes)
+            {
+                menuNode.Node.Add(ToMenuNode(child));
+            }
+            return menuNode;
         }
 
         /// <summary>Shows the entries of Nodes again.</summary>
