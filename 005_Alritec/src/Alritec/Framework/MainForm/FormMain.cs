@@ -20,7 +20,6 @@ using Alritec.Framework.Plugin.Core.MessageDlg;
 using Alritec.Framework.Plugin.Core.Toolbar;
 using Alritec.Framework.Plugin.Core.Util;
 using Alritec.Framework.Startup.Login;
-using Alritec.Framework.MainForm.UserType;
 using Alritec.Framework.MainForm.UpDown;
 using Alritec.Framework.Dao;
 using Alritec.FTaxBase;
@@ -109,6 +108,16 @@ namespace Alritec.Framework.MainForm
         private System.Windows.Forms.ToolStripStatusLabel maxVersionLabel;
         #endregion
         #endregion
+
+        public FormMain()
+        {
+            InitializeComponent();
+            queryIntervalSeconds = RuntimeSettings.PollIntervalSeconds;
+            uploadWorker.DoWork += new DoWorkEventHandler(UploadWorker_DoWork);
+            uploadWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(UploadWorker_RunWorkerCompleted);
+            syncWorker.DoWork += new DoWorkEventHandler(SyncWorker_DoWork);
+            syncWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(SyncWorker_RunWorkerCompleted);
+        }
 
         private void RefreshStatusHandler(object sender, EventArgs e)
         {
@@ -932,7 +941,7 @@ namespace Alritec.Framework.MainForm
                 DateTime startTime_new = DateTime.Now;
                 bool uploadFailed = true;
 
-                invoiceUploader.UploadSession.lqwh5l4rxh();
+                invoiceUploader.UploadSession.Reset();
 
                 while (!uploadWorker.CancellationPending)
                 {
@@ -1007,7 +1016,7 @@ namespace Alritec.Framework.MainForm
                 }
 
                 uploadStopped = false;
-                invoiceUploader.UploadSession.lqwh5l4rxh();
+                invoiceUploader.UploadSession.Reset();
                 while (!uploadWorker.CancellationPending)
                 {
                     if (UpLoadCheckState.CheckState())
@@ -1345,8 +1354,8 @@ namespace Alritec.Framework.MainForm
             string location = Assembly.GetExecutingAssembly().Location;
             // The file goes into WXQFile under the parent of the folder holding this assembly. For
             // example, an assembly in X\bin gives X\WXQFile.
-            string currentPath = location.Substring(0, location.LastIndexOf(@"\"));
-            string rootPath = currentPath.Substring(0, currentPath.LastIndexOf(@"\"));
+            string currentPath = location.Substring(0, location.LastIndexOf(Path.DirectorySeparatorChar));
+            string rootPath = currentPath.Substring(0, currentPath.LastIndexOf(Path.DirectorySeparatorChar));
             string pathName = Path.Combine(rootPath, "WXQFile");
             Directory.CreateDirectory(pathName);
             // One file per name per day (name plus yyyyMMdd.txt), opened in append mode so entries
