@@ -19,6 +19,12 @@ namespace Alritec.Fwkp.BusinessObject
         JSFP = 41,
         ESC = 42,
         DZFP = 51,
+        // Kinds only 005 names (values of their own).
+        PTFP_ZY = 3,
+        PTFP_DZ = 52,
+        CPZFP = 61,
+        TYFP = 81,
+        ZYFP_PTFP = 200,
         // Other spellings callers use for the same kinds.
         XXFP = ZYFP,
         ZZSFP = ZYFP,
@@ -49,6 +55,25 @@ namespace Alritec.Fwkp.BusinessObject
         XT_CCP,
         XT_JSJHJ,
         XT_CPJGF,
+        // Categories only 005 names.
+        GeneralInvoice,
+        SpecialInvoice,
+        vat_card_normal,
+        vat_roll_normal,
+        vat_elec_normal,
+        vehicleInvoice,
+        vehicleInvoiceElec,
+        HY,
+        HT,
+        HT_ZRDW,
+        DZFP,
+        DZZP,
+        JDC,
+        ESC,
+        FLSPXS,
+        DZSYDPSJZP,
+        ZPHZTKPXE,
+        ZPHZFKPXE,
     }
 
     /// <summary>Keys of one goods line (the callers' SPXX).</summary>
@@ -56,6 +81,9 @@ namespace Alritec.Fwkp.BusinessObject
     public enum InvoiceItemField
     {
         SPMC, GGXH, JLDW, SL, DJ, JE, SLV, SE, HSJBZ, SPSM, FPHXZ, FLBM, SPBH, XSYH, YHSM, LSLVBS, KCE, BZ, BMJC, XTHASH,
+        // Keys only 005 names.
+        SPBM, XH, SLVMC, JSJE, SP_DJJE, ZK_RQ, ZK_JE, ZK_HJSE, ZKH, LC, FPSM, FLAG,
+        SPHXZ = FPHXZ,
     }
 
     /// <summary>Nature of a goods line: plain, discounted, discount, list discount and so on.</summary>
