@@ -5,7 +5,6 @@ using CXgsh3ThJHaMI0p5yh;
 using TaxCardAccess;
 using TaxInvoiceSync;
 using App.Logging;
-using Alritec.FTaxBase;
 
 namespace GDAHk6KBlfoBGli3On
 {

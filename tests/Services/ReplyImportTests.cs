@@ -1,0 +1,31 @@
+using System.Linq;
+using System.Xml;
+using Alritec.Framework.Plugin.Core;
+using Alritec.Framework.Plugin.Core.Https;
+using j0Hb9OSXjFV7e2G74Z;
+using TaxDeviceConfig;
+using Xunit;
+
+namespace Tests.Services
+{
+    public class ReplyImportTests : BackEndFixture
+    {
+        [Fact]
+        public void InvoicesTheServerAcceptedEnterTheStatusTableUnderItsAcceptNumber()
+        {
+            StartServer(true);
+            XmlDocument request = new XmlDocument();
+            request.LoadXml("<business><Head><nsrsbh>" + TaxCardFactory.CreateTaxCard().TaxCode + "</nsrsbh><Fpsjxx>"
+                + "<fpdm>1100241130</fpdm><fphm>00001001</fphm><fplx>0</fplx></Fpsjxx></Head></business>");
+            string text;
+            Assert.Equal(0, HttpsSender.SendMsg(StringLookup.StringTable.Get(36096), request.InnerXml, out text));
+            XmlDocument reply = new XmlDocument();
+            reply.LoadXml(text);
+
+            Assert.True(new TaxInvoiceSync.InvoiceManager().ImportTaxCardXml(reply, request));
+            var row = DataStore.InvoiceTable.Select("SJH = '00001001' and FPDM = '1100241130'").Single();
+            Assert.Equal(RuntimeSettings.ProxyAddress, row["SvrFPSLH"]);
+            Assert.Equal("invoice_back", row["SvrFPStatus"]);
+        }
+    }
+}

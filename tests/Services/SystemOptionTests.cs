@@ -1,0 +1,47 @@
+using System.Xml;
+using Alritec.Framework.Plugin.Core.Https;
+using AppState;
+using Xunit;
+
+namespace Tests.Services
+{
+    public class SystemOptionTests : BackEndFixture
+    {
+        /// <summary>As SystemOption.UpdateSystemOption does once the card is ready.</summary>
+        private void DownloadAndCheckOptions()
+        {
+            var service = new GDAHk6KBlfoBGli3On.gk8s3Dclop6mikxuyM();
+            XmlDocument call = service.BuildRequestXml();
+            string reply;
+            Assert.Equal(0, HttpsSender.SendMsg("SystemOption", call.InnerXml, out reply));
+            XmlDocument options = new XmlDocument();
+            options.LoadXml(reply);
+            service.LoadTaxCardXml(options);
+        }
+
+        [Fact]
+        public void DownloadedOptionsAreCheckedAndTheirTaxCodeTableIsImported()
+        {
+            StartServer(true);
+            DownloadAndCheckOptions();
+
+            // No upstream authorisation in the options: the local service address is used.
+            Assert.False(StateFlags.HasUpstream);
+            Assert.Equal("http://localhost:8083/BSZMainWebService.asmx", StateFlags.StatusMessage);
+            // The tax-code package was unpacked and its version compared with the local one,
+            // which a hidden SQL statement gives: the import stops there.
+            Assert.Contains("下载新的品目码表过程出现异常", StateFlags.qIN4ZcAOn7);
+        }
+
+        [Fact]
+        public void OptionsForAnotherProductStopTheCheckWithAConfigurationError()
+        {
+            StateFlags.HasError = false;
+            StartServer(true, "1");
+            DownloadAndCheckOptions();
+
+            Assert.True(StateFlags.HasError);
+            Assert.StartsWith("系统配置错误", StateFlags.ErrorMessage);
+        }
+    }
+}
