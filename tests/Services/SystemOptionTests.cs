@@ -7,7 +7,11 @@ namespace Tests.Services
 {
     public class SystemOptionTests : BackEndFixture
     {
-        /// <summary>As SystemOption.UpdateSystemOption does once the card is ready.</summary>
+        /// <summary>
+        /// As SystemOption.UpdateSystemOption does once the card is ready. (The request's XML
+        /// declaration is made of hidden strings, so the request is empty; when the card is not
+        /// ready, fpUpDownInit.init() therefore sends nothing.)
+        /// </summary>
         private void DownloadAndCheckOptions()
         {
             var service = new GDAHk6KBlfoBGli3On.gk8s3Dclop6mikxuyM();

@@ -31,7 +31,7 @@ namespace Alritec.Framework.MainForm.UpDown
             try
             {
                 String path = System.Reflection.Assembly.GetExecutingAssembly().Location;
-                orgSOXML = path.Substring(0, path.LastIndexOf("\\")) + "\\" + AttributeName.QYXXFileName;
+                orgSOXML = Path.Combine(Path.GetDirectoryName(path), AttributeName.QYXXFileName);
                 if (File.Exists(orgSOXML))
                     File.Delete(orgSOXML);
 
