@@ -17,6 +17,9 @@ namespace Tests.Services
         protected readonly string Dir = Path.Combine(Path.GetTempPath(), "services-" + Guid.NewGuid().ToString("N"));
         protected TaxServer Server;
 
+        private readonly string dbFile = PropertyUtil.GetValue("DB_FILE", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Alritec.db"));
+        private readonly string serverUrl = PropertyUtil.GetValue("TaxServerUrl", "http://127.0.0.1:8088/");
+
         protected BackEndFixture()
         {
             Directory.CreateDirectory(Dir);
@@ -52,6 +55,8 @@ namespace Tests.Services
                 Server.Dispose();
             }
             Alritec.Framework.Dao.BaseDAOFactory.GetBaseDAOSQLite().ClearResource();
+            PropertyUtil.SetValue("DB_FILE", dbFile);
+            PropertyUtil.SetValue("TaxServerUrl", serverUrl);
             Directory.Delete(Dir, true);
         }
     }
