@@ -5,7 +5,7 @@
 here="$(cd "$(dirname "$0")" && pwd)"
 port="${1:-8088}"
 data="$(readlink -f "${2:-$here/TaxServerData.xml}")"
-dll=$(ls "$here"/../bin/*/Stubs.dll | head -1)
+dll=$(ls -t "$here"/../bin/*/Stubs.dll | head -1)
 script=$(mktemp --suffix=.cs)
 trap 'rm -f "$script"' EXIT
 echo "var s = new Stubs.TaxServer.TaxServer(\"$data\", $port); s.Start(); System.Console.WriteLine(\"tax server on \" + s.Url); System.Console.ReadLine(); s.Dispose();" > "$script"
