@@ -1,0 +1,253 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Alritec.Framework.Dao;
+using Alritec.Framework.MainForm;
+using Alritec.Framework.Plugin.Core.Command;
+using Alritec.Framework.Plugin.Core.Menu;
+using Alritec.Framework.Plugin.Core.Plugin;
+using Alritec.Framework.Plugin.Core.Util;
+using Xunit;
+
+namespace Tests.MainForm
+{
+    public class PageCommand : AbstractCommand
+    {
+        public static int Runs;
+
+        protected override void RunCommand()
+        {
+            Runs++;
+        }
+    }
+
+    /// <summary>The main window as the program starts it, on temporary settings, plug-ins and database.</summary>
+    public class MainFormTests : IDisposable
+    {
+        private const string Cmd = "Tests.MainForm.PageCommand, Tests";
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "mainform-" + Guid.NewGuid().ToString("N"));
+        private readonly FieldInfo cardReady = typeof(FormMain).Assembly.GetType("TaxDeviceConfig.RuntimeSettings").GetField("IsCardReady", BindingFlags.NonPublic | BindingFlags.Static);
+        private MDIMainForm form;
+
+        public MainFormTests()
+        {
+            Directory.CreateDirectory(dir);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml"), Path.Combine(dir, "Settings.xml"));
+            PropertyUtil.Load(Path.Combine(dir, "Settings.xml"));
+            PropertyUtil.SetValue("DB_FILE", Path.Combine(dir, "Alritec.db"));
+            // The reminders FormMain shows from worker threads are modal, which under Mono disables
+            // the main window: the evaluation tip is out of its time (Starttime..Endtime holds the
+            // card clock) and the trial tip is for a device that is not ready.
+            PropertyUtil.SetValue("Starttime", "0001-01-01");
+            PropertyUtil.SetValue("Endtime", "2999-12-31");
+            cardReady.SetValue(null, true);
+            File.WriteAllText(Path.Combine(dir, "Menu.xml"), "<PlugIn Name=\"T\"><Path Name=\"MenuConfig.xml\">"
+                + "<MenuItem Id=\"SystemSetting\" Value=\"Label\" Text=\"S\"><MenuItem Id=\"S19300\" Text=\"A\" Class=\"" + Cmd + "\" /></MenuItem>"
+                + "<MenuItem Id=\"InvManag\" Value=\"Label\" Text=\"I\"><MenuItem Id=\"S7724\" Text=\"B\" Class=\"" + Cmd + "\" /></MenuItem>"
+                + "</Path></PlugIn>");
+            PlugIn.Load(dir);
+        }
+
+        public void Dispose()
+        {
+            if (form != null && !form.IsDisposed)
+            {
+                Close();
+            }
+            cardReady.SetValue(null, false);
+            BaseDAOFactory.GetBaseDAOSQLite().ClearResource();
+            PlugIn.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins"));
+            PropertyUtil.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml"));
+            Directory.Delete(dir, true);
+        }
+
+        private static T Field<T>(object target, string name)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
+                if (field != null)
+                {
+                    return (T)field.GetValue(target);
+                }
+            }
+            throw new MissingFieldException(name);
+        }
+
+        private void Open()
+        {
+            form = new MDIMainForm();
+            form.Show();
+            Application.DoEvents();
+        }
+
+        /// <summary>Closes the window as the user does; the process is kept (FormClosed exits it otherwise).</summary>
+        private void Close()
+        {
+            typeof(FormMain).GetField("isResetting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+            form.Close();
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void WindowOpensWithMenuToolbarStatusBarAndFirstPage()
+        {
+            Open();
+            Assert.Equal(new[] { "SystemSetting", "InvManag" }, form.MainMenuStrip.Items.OfType<MenuLabel>().Select(l => l.FunctionID));
+            Assert.True(Field<ToolStrip>(form, "mainToolStrip").Visible);
+            Assert.Contains(TaxCardFactoryCode(), Field<ToolStripStatusLabel>(form, "terminalLabel").Text);
+            Assert.IsType<SystemSettingNavForm>(Assert.Single(form.MdiChildren));
+            Assert.False(Field<ToolStripButton>(form, "systemSettingButton").Enabled);
+        }
+
+        private static string TaxCardFactoryCode()
+        {
+            return Alritec.Framework.Plugin.Core.TaxCardFactory.CreateTaxCard().TaxCode;
+        }
+
+        [Fact]
+        public void ToolbarSwitchesPageAndRemembersIt()
+        {
+            Open();
+            Field<ToolStripButton>(form, "invManagButton").PerformClick();
+            Application.DoEvents();
+            Assert.IsType<InvManagNavForm>(Assert.Single(form.MdiChildren));
+            Assert.Equal("InvManag", PropertyUtil.GetValue("FirstNavFormFunctionID"));
+            Assert.True(Field<ToolStripButton>(form, "systemSettingButton").Enabled);
+        }
+
+        [Fact]
+        public void PageButtonOfAMenuFunctionRunsIt()
+        {
+            Open();
+            Form page = form.MdiChildren.Single();
+            Button permitted = Field<Button>(page, "menuButton4");
+            Assert.True(permitted.Enabled);
+            Assert.False(Field<Button>(page, "menuButton3").Enabled);
+            int runs = PageCommand.Runs;
+            permitted.PerformClick();
+            Assert.Equal(runs + 1, PageCommand.Runs);
+        }
+
+        [Fact]
+        public void MenuItemRunsItsFunction()
+        {
+            Open();
+            MenuLabel label = form.MainMenuStrip.Items.OfType<MenuLabel>().First();
+            int runs = PageCommand.Runs;
+            label.DropDownItems.OfType<MenuCommand>().Single().PerformClick();
+            Assert.Equal(runs + 1, PageCommand.Runs);
+        }
+
+        [Fact]
+        public void OnlineServiceWithNoServerShowsTheErrorPage()
+        {
+            PropertyUtil.SetValue("OnlineServiceUrl", "http://127.0.0.1:9/CSTOONLINE/index.asp");
+            Open();
+            bool shown = false;
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                Form error = Application.OpenForms.OfType<webGSErrorForm>().FirstOrDefault();
+                if (error != null)
+                {
+                    shown = true;
+                    error.Close();
+                }
+            };
+            timer.Start();
+            Field<ToolStripButton>(form, "onlineServiceButton").PerformClick();
+            timer.Stop();
+            Assert.True(shown);
+        }
+
+        [Fact]
+        public void ClosingSavesTheWindowBoundsAndClosesTheCard()
+        {
+            Open();
+            Close();
+            PropertyUtil.Load(Path.Combine(dir, "Settings.xml"));
+            Assert.NotEqual(string.Empty, PropertyUtil.GetValue("MainFormRectange"));
+            Assert.True(form.IsDisposed);
+        }
+
+        [Fact]
+        public void NoticeListShowsTheStatusBarNoticesAndOneNotice()
+        {
+            IBaseDAO dao = BaseDAOFactory.GetBaseDAOSQLite();
+            dao.updateSQL("INSERT INTO rz_fwy_gg_org (ggxx, kssj, jssj, dqrq) VALUES (@ggxx, @kssj, @jssj, '')",
+                new Dictionary<string, object> { { "ggxx", "N1" }, { "kssj", "2000-01-01" }, { "jssj", "2999-12-31" } });
+            DataTable notices = dao.querySQLDataTable("SELECT * FROM rz_fwy_gg_org");
+            PubNotice list = new PubNotice();
+            list.setData(notices);
+            list.Show();
+            DataGridView grid = Field<DataGridView>(list, "ugd_1");
+            Assert.Equal("N1", grid.Rows[0].Cells["公告标题"].Value);
+
+            string shown = null;
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                NoticeDetail detail = Application.OpenForms.OfType<NoticeDetail>().FirstOrDefault();
+                if (detail != null)
+                {
+                    shown = string.Join("|", detail.Controls.Cast<Control>().Select(c => c.Text));
+                    detail.Close();
+                }
+            };
+            timer.Start();
+            grid.CurrentCell = grid.Rows[0].Cells["公告标题"];
+            typeof(PubNotice).GetMethod("ugd_1_CellClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(list, new object[] { grid, new DataGridViewCellEventArgs(1, 0) });
+            timer.Stop();
+            list.Close();
+            Assert.Contains("N1", shown);
+        }
+
+        [Fact]
+        public void NoticeListWithNoRowsIsEmpty()
+        {
+            PubNotice list = new PubNotice();
+            list.setData(new DataTable());
+            list.Show();
+            Assert.Equal(0, Field<DataGridView>(list, "ugd_1").Rows.Count);
+            list.Close();
+        }
+
+        [Fact]
+        public void SaveEncryptAppendsTheCipherTextOfTheDay()
+        {
+            string folder = Path.Combine(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)), "WXQFile");
+            string file = Path.Combine(folder, "T" + DateTime.Now.ToString("yyyyMMdd") + ".txt");
+            try
+            {
+                FormMain.SaveEncrypt("T", "明文", "L");
+                string text = File.ReadAllText(file, System.Text.Encoding.Default);
+                Assert.StartsWith("L", text);
+                Assert.EndsWith("行文本结束", text);
+                Assert.DoesNotContain("明文", text);
+            }
+            finally
+            {
+                File.Delete(file);
+                if (!Directory.EnumerateFileSystemEntries(folder).Any())
+                {
+                    Directory.Delete(folder);
+                }
+            }
+        }
+
+        [Fact]
+        public void RegistrationFileCheckWithNoFileListsNothing()
+        {
+            CheckRegFileOutDate check = new CheckRegFileOutDate();
+            check.Init();
+            Assert.Equal(0, check.iTotalRegFiles);
+            check.Dispose();
+        }
+    }
+}
