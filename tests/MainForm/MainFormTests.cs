@@ -93,6 +93,26 @@ namespace Tests.MainForm
             Application.DoEvents();
         }
 
+        /// <summary>Runs an action that opens a modal window, closes the first window that matches and gives its type and texts.</summary>
+        private static string CloseDialogOf(Action action, Func<Form, bool> match)
+        {
+            string shown = null;
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(match);
+                if (dialog != null && shown == null)
+                {
+                    shown = dialog.GetType().Name + "|" + string.Join("|", dialog.Controls.Cast<Control>().Select(c => c.Text));
+                    dialog.Close();
+                }
+            };
+            timer.Start();
+            action();
+            timer.Stop();
+            return shown;
+        }
+
         [Fact]
         public void WindowOpensWithMenuToolbarStatusBarAndFirstPage()
         {
@@ -144,25 +164,14 @@ namespace Tests.MainForm
         }
 
         [Fact]
-        public void OnlineServiceWithNoServerShowsTheErrorPage()
+        public void ServiceButtonsWithNoServerOpenTheirFallbackWindows()
         {
             PropertyUtil.SetValue("OnlineServiceUrl", "http://127.0.0.1:9/CSTOONLINE/index.asp");
+            PropertyUtil.SetValue("RemoteServiceUrl", "http://127.0.0.1:9");
             Open();
-            bool shown = false;
-            Timer timer = new Timer { Interval = 200 };
-            timer.Tick += delegate
-            {
-                Form error = Application.OpenForms.OfType<webGSErrorForm>().FirstOrDefault();
-                if (error != null)
-                {
-                    shown = true;
-                    error.Close();
-                }
-            };
-            timer.Start();
-            Field<ToolStripButton>(form, "onlineServiceButton").PerformClick();
-            timer.Stop();
-            Assert.True(shown);
+            Assert.StartsWith("webGSErrorForm", CloseDialogOf(Field<ToolStripButton>(form, "onlineServiceButton").PerformClick, f => f is webGSErrorForm));
+            Assert.NotNull(CloseDialogOf(Field<ToolStripButton>(form, "remoteServiceButton").PerformClick, f => f != form && !f.IsMdiChild && f.Modal));
+            Assert.StartsWith("ServiceEvaluationMain", CloseDialogOf(Field<ToolStripButton>(form, "serviceEvaluationButton").PerformClick, f => f is ServiceEvaluationMain));
         }
 
         [Fact]
@@ -188,22 +197,9 @@ namespace Tests.MainForm
             DataGridView grid = Field<DataGridView>(list, "ugd_1");
             Assert.Equal("N1", grid.Rows[0].Cells["公告标题"].Value);
 
-            string shown = null;
-            Timer timer = new Timer { Interval = 200 };
-            timer.Tick += delegate
-            {
-                NoticeDetail detail = Application.OpenForms.OfType<NoticeDetail>().FirstOrDefault();
-                if (detail != null)
-                {
-                    shown = string.Join("|", detail.Controls.Cast<Control>().Select(c => c.Text));
-                    detail.Close();
-                }
-            };
-            timer.Start();
             grid.CurrentCell = grid.Rows[0].Cells["公告标题"];
-            typeof(PubNotice).GetMethod("ugd_1_CellClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(list, new object[] { grid, new DataGridViewCellEventArgs(1, 0) });
-            timer.Stop();
+            MethodInfo click = typeof(PubNotice).GetMethod("ugd_1_CellClick", BindingFlags.NonPublic | BindingFlags.Instance);
+            string shown = CloseDialogOf(() => click.Invoke(list, new object[] { grid, new DataGridViewCellEventArgs(1, 0) }), f => f is NoticeDetail);
             list.Close();
             Assert.Contains("N1", shown);
         }
