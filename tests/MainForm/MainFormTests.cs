@@ -48,6 +48,8 @@ namespace Tests.MainForm
             File.WriteAllText(Path.Combine(dir, "Menu.xml"), "<PlugIn Name=\"T\"><Path Name=\"MenuConfig.xml\">"
                 + "<MenuItem Id=\"SystemSetting\" Value=\"Label\" Text=\"S\"><MenuItem Id=\"S19300\" Text=\"A\" Class=\"" + Cmd + "\" /></MenuItem>"
                 + "<MenuItem Id=\"InvManag\" Value=\"Label\" Text=\"I\"><MenuItem Id=\"S7724\" Text=\"B\" Class=\"" + Cmd + "\" /></MenuItem>"
+                + "<MenuItem Id=\"TaxReport\" Value=\"Label\" Text=\"T\" /><MenuItem Id=\"SystemModify\" Value=\"Label\" Text=\"M\" />"
+                + "<MenuItem Id=\"TextIFace\" Value=\"Label\" Text=\"F\" />"
                 + "</Path></PlugIn>");
             PlugIn.Load(dir);
         }
@@ -117,7 +119,7 @@ namespace Tests.MainForm
         public void WindowOpensWithMenuToolbarStatusBarAndFirstPage()
         {
             Open();
-            Assert.Equal(new[] { "SystemSetting", "InvManag" }, form.MainMenuStrip.Items.OfType<MenuLabel>().Select(l => l.FunctionID));
+            Assert.Equal(new[] { "SystemSetting", "InvManag", "TaxReport", "SystemModify", "TextIFace" }, form.MainMenuStrip.Items.OfType<MenuLabel>().Select(l => l.FunctionID));
             Assert.True(Field<ToolStrip>(form, "mainToolStrip").Visible);
             Assert.Contains(TaxCardFactoryCode(), Field<ToolStripStatusLabel>(form, "terminalLabel").Text);
             Assert.IsType<SystemSettingNavForm>(Assert.Single(form.MdiChildren));
@@ -130,14 +132,22 @@ namespace Tests.MainForm
         }
 
         [Fact]
-        public void ToolbarSwitchesPageAndRemembersIt()
+        public void ToolbarSwitchesPagesAndRemembersTheLast()
         {
             Open();
-            Field<ToolStripButton>(form, "invManagButton").PerformClick();
-            Application.DoEvents();
-            Assert.IsType<InvManagNavForm>(Assert.Single(form.MdiChildren));
-            Assert.Equal("InvManag", PropertyUtil.GetValue("FirstNavFormFunctionID"));
-            Assert.True(Field<ToolStripButton>(form, "systemSettingButton").Enabled);
+            foreach (Tuple<string, Type> page in new[] { Tuple.Create("invManagButton", typeof(InvManagNavForm)),
+                Tuple.Create("taxReportButton", typeof(TaxReportNavForm)), Tuple.Create("systemModifyButton", typeof(SysModifyNavForm)),
+                Tuple.Create("textIFaceButton", typeof(TextIFaceNavForm)), Tuple.Create("systemSettingButton", typeof(SystemSettingNavForm)) })
+            {
+                Field<ToolStripButton>(form, page.Item1).PerformClick();
+                Application.DoEvents();
+                Assert.IsType(page.Item2, Assert.Single(form.MdiChildren));
+                Assert.False(Field<ToolStripButton>(form, page.Item1).Enabled);
+            }
+            Assert.Equal("SystemSetting", PropertyUtil.GetValue("FirstNavFormFunctionID"));
+            // The ISign page's button shows only for a device with CPYBZ N or R; its page opens the same way.
+            Assert.True((bool)typeof(MDIMainForm).GetMethod("isValidFormName", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "ISign" }));
+            Assert.IsType<MainMenuForm>(Assert.Single(form.MdiChildren));
         }
 
         [Fact]
