@@ -4,7 +4,7 @@ namespace Alritec.Framework.MainForm.Properties
 {
     /// <summary>
     /// The main window's images. The program ships none, so each is a blank (transparent)
-    /// placeholder of the size it is shown at.
+    /// 32 x 32 placeholder.
     /// </summary>
     internal static class Resources
     {
