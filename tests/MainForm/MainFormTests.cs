@@ -48,6 +48,8 @@ namespace Tests.MainForm
             File.WriteAllText(Path.Combine(dir, "Menu.xml"), "<PlugIn Name=\"T\"><Path Name=\"MenuConfig.xml\">"
                 + "<MenuItem Id=\"SystemSetting\" Value=\"Label\" Text=\"S\"><MenuItem Id=\"S19300\" Text=\"A\" Class=\"" + Cmd + "\" /></MenuItem>"
                 + "<MenuItem Id=\"InvManag\" Value=\"Label\" Text=\"I\"><MenuItem Id=\"S7724\" Text=\"B\" Class=\"" + Cmd + "\" /></MenuItem>"
+                + "<MenuItem Id=\"TaxReport\" Value=\"Label\" Text=\"T\" /><MenuItem Id=\"SystemModify\" Value=\"Label\" Text=\"M\" />"
+                + "<MenuItem Id=\"TextIFace\" Value=\"Label\" Text=\"F\" />"
                 + "</Path></PlugIn>");
             PlugIn.Load(dir);
         }
@@ -93,11 +95,31 @@ namespace Tests.MainForm
             Application.DoEvents();
         }
 
+        /// <summary>Runs an action that opens a modal window, closes the first window that matches and gives its type and texts.</summary>
+        private static string CloseDialogOf(Action action, Func<Form, bool> match)
+        {
+            string shown = null;
+            Timer timer = new Timer { Interval = 200 };
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(match);
+                if (dialog != null && shown == null)
+                {
+                    shown = dialog.GetType().Name + "|" + string.Join("|", dialog.Controls.Cast<Control>().Select(c => c.Text));
+                    dialog.Close();
+                }
+            };
+            timer.Start();
+            action();
+            timer.Stop();
+            return shown;
+        }
+
         [Fact]
         public void WindowOpensWithMenuToolbarStatusBarAndFirstPage()
         {
             Open();
-            Assert.Equal(new[] { "SystemSetting", "InvManag" }, form.MainMenuStrip.Items.OfType<MenuLabel>().Select(l => l.FunctionID));
+            Assert.Equal(new[] { "SystemSetting", "InvManag", "TaxReport", "SystemModify", "TextIFace" }, form.MainMenuStrip.Items.OfType<MenuLabel>().Select(l => l.FunctionID));
             Assert.True(Field<ToolStrip>(form, "mainToolStrip").Visible);
             Assert.Contains(TaxCardFactoryCode(), Field<ToolStripStatusLabel>(form, "terminalLabel").Text);
             Assert.IsType<SystemSettingNavForm>(Assert.Single(form.MdiChildren));
@@ -110,14 +132,22 @@ namespace Tests.MainForm
         }
 
         [Fact]
-        public void ToolbarSwitchesPageAndRemembersIt()
+        public void ToolbarSwitchesPagesAndRemembersTheLast()
         {
             Open();
-            Field<ToolStripButton>(form, "invManagButton").PerformClick();
-            Application.DoEvents();
-            Assert.IsType<InvManagNavForm>(Assert.Single(form.MdiChildren));
-            Assert.Equal("InvManag", PropertyUtil.GetValue("FirstNavFormFunctionID"));
-            Assert.True(Field<ToolStripButton>(form, "systemSettingButton").Enabled);
+            foreach (Tuple<string, Type> page in new[] { Tuple.Create("invManagButton", typeof(InvManagNavForm)),
+                Tuple.Create("taxReportButton", typeof(TaxReportNavForm)), Tuple.Create("systemModifyButton", typeof(SysModifyNavForm)),
+                Tuple.Create("textIFaceButton", typeof(TextIFaceNavForm)), Tuple.Create("systemSettingButton", typeof(SystemSettingNavForm)) })
+            {
+                Field<ToolStripButton>(form, page.Item1).PerformClick();
+                Application.DoEvents();
+                Assert.IsType(page.Item2, Assert.Single(form.MdiChildren));
+                Assert.False(Field<ToolStripButton>(form, page.Item1).Enabled);
+            }
+            Assert.Equal("SystemSetting", PropertyUtil.GetValue("FirstNavFormFunctionID"));
+            // The ISign page's button shows only for a device with CPYBZ N or R; its page opens the same way.
+            Assert.True((bool)typeof(MDIMainForm).GetMethod("isValidFormName", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { "ISign" }));
+            Assert.IsType<MainMenuForm>(Assert.Single(form.MdiChildren));
         }
 
         [Fact]
@@ -144,25 +174,14 @@ namespace Tests.MainForm
         }
 
         [Fact]
-        public void OnlineServiceWithNoServerShowsTheErrorPage()
+        public void ServiceButtonsWithNoServerOpenTheirFallbackWindows()
         {
             PropertyUtil.SetValue("OnlineServiceUrl", "http://127.0.0.1:9/CSTOONLINE/index.asp");
+            PropertyUtil.SetValue("RemoteServiceUrl", "http://127.0.0.1:9");
             Open();
-            bool shown = false;
-            Timer timer = new Timer { Interval = 200 };
-            timer.Tick += delegate
-            {
-                Form error = Application.OpenForms.OfType<webGSErrorForm>().FirstOrDefault();
-                if (error != null)
-                {
-                    shown = true;
-                    error.Close();
-                }
-            };
-            timer.Start();
-            Field<ToolStripButton>(form, "onlineServiceButton").PerformClick();
-            timer.Stop();
-            Assert.True(shown);
+            Assert.StartsWith("webGSErrorForm", CloseDialogOf(Field<ToolStripButton>(form, "onlineServiceButton").PerformClick, f => f is webGSErrorForm));
+            Assert.NotNull(CloseDialogOf(Field<ToolStripButton>(form, "remoteServiceButton").PerformClick, f => f != form && !f.IsMdiChild && f.Modal));
+            Assert.StartsWith("ServiceEvaluationMain", CloseDialogOf(Field<ToolStripButton>(form, "serviceEvaluationButton").PerformClick, f => f is ServiceEvaluationMain));
         }
 
         [Fact]
@@ -188,22 +207,9 @@ namespace Tests.MainForm
             DataGridView grid = Field<DataGridView>(list, "ugd_1");
             Assert.Equal("N1", grid.Rows[0].Cells["公告标题"].Value);
 
-            string shown = null;
-            Timer timer = new Timer { Interval = 200 };
-            timer.Tick += delegate
-            {
-                NoticeDetail detail = Application.OpenForms.OfType<NoticeDetail>().FirstOrDefault();
-                if (detail != null)
-                {
-                    shown = string.Join("|", detail.Controls.Cast<Control>().Select(c => c.Text));
-                    detail.Close();
-                }
-            };
-            timer.Start();
             grid.CurrentCell = grid.Rows[0].Cells["公告标题"];
-            typeof(PubNotice).GetMethod("ugd_1_CellClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(list, new object[] { grid, new DataGridViewCellEventArgs(1, 0) });
-            timer.Stop();
+            MethodInfo click = typeof(PubNotice).GetMethod("ugd_1_CellClick", BindingFlags.NonPublic | BindingFlags.Instance);
+            string shown = CloseDialogOf(() => click.Invoke(list, new object[] { grid, new DataGridViewCellEventArgs(1, 0) }), f => f is NoticeDetail);
             list.Close();
             Assert.Contains("N1", shown);
         }
