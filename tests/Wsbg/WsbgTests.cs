@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using Alritec.Framework.MainForm.Wsbg;
+using Alritec.FrameWork.MainForm.Wsbg;
+using TaxChange;
+using Xunit;
+
+namespace Tests.Wsbg
+{
+    /// <summary>
+    /// The change report and certificate jobs (MainForm/Wsbg, TaxChange) against the device and
+    /// certificate-driver stand-ins.
+    /// </summary>
+    public class WsbgTests
+    {
+        private const string Pin = "88888888";
+
+        /// <summary>
+        /// The certificate-driver stand-in sits beside the tests; where the build has not put it
+        /// there, it is built from stubs/CertDriver.
+        /// </summary>
+        static WsbgTests()
+        {
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            if (!File.Exists(Path.Combine(bin, "libTAPKFRSHClt.so")))
+            {
+                string script = Path.Combine(bin, "../../../stubs/CertDriver/build.sh");
+                Process.Start(new ProcessStartInfo("bash", "\"" + script + "\" \"" + bin + "\"") { UseShellExecute = false }).WaitForExit();
+            }
+        }
+
+        /// <summary>Texts of the message boxes closed while a test ran (the driver's refusal is shown once per run).</summary>
+        private static readonly List<string> Messages = new List<string>();
+
+        /// <summary>Closes each message box that opens while it runs, noting its text.</summary>
+        private sealed class MessageCloser : IDisposable
+        {
+            private volatile bool stop;
+            private readonly Thread thread;
+
+            public MessageCloser()
+            {
+                thread = new Thread(() =>
+                {
+                    while (!stop)
+                    {
+                        try
+                        {
+                            foreach (Form form in Application.OpenForms)
+                            {
+                                FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                                if (text != null && form.Visible)
+                                {
+                                    lock (Messages)
+                                    {
+                                        Messages.Add((string)text.GetValue(form));
+                                    }
+                                    form.BeginInvoke(new Action(form.Close));
+                                }
+                            }
+                        }
+                        catch (InvalidOperationException)
+                        {
+                        }
+                        Thread.Sleep(50);
+                    }
+                }) { IsBackground = true };
+                thread.Start();
+            }
+
+            public void Dispose()
+            {
+                stop = true;
+                thread.Join();
+            }
+        }
+
+        [Fact]
+        public void ReadsTheCertificateAndSignsThroughTheDriver()
+        {
+            using (new MessageCloser())
+            {
+                TCCertInfo cert = TaxCgUtils.GetCertDetail(Pin, "client", "secret");
+                lock (Messages)
+                {
+                    Assert.Contains(Messages, m => m.StartsWith("接口应用未授权使用："));
+                }
+                Assert.Equal("110101200012345678", cert.Nsrsbh);
+                Assert.Equal("张三", cert.UserName);
+                Assert.Equal("ZS0001-620", cert.UserID);
+                Assert.Equal("661234567890", cert.DeviceID);
+                Assert.Equal(DateTime.UtcNow.AddDays(1825).ToString("yyyyMMdd"), cert.EndDate);
+
+                Assert.Equal(0, TaxCgUtils.ReSignCertData(Pin, 2, cert, "token", "url", "key", out string packed, out string signed));
+                Assert.NotEmpty(Convert.FromBase64String(packed));
+                Assert.Equal(256, Convert.FromBase64String(signed.Replace("%2B", "+")).Length);
+
+                Assert.NotEqual(0, TaxCgUtils.ReSignCertData("1", 2, cert, "token", "url", "key", out packed, out signed));
+                Assert.Equal("", signed);
+            }
+        }
+
+        [Fact]
+        public void CertificateReportIsSignedWithTheCertificatePin()
+        {
+            using (new MessageCloser())
+            {
+                WsbgClientAndServer.userPinAgin = Pin;
+                try
+                {
+                    XmlDocument report = WsbgClientAndServer.FormXMLByModel_ZS(new BGXXModel(), new List<FpModel>());
+                    Assert.Equal("1", report.GetElementsByTagName("SGKJID")[0].InnerText);
+                    Assert.NotEmpty(report.GetElementsByTagName("SGDATA")[0].InnerText);
+                    Assert.NotEmpty(report.GetElementsByTagName("ENVELOPE")[0].InnerText);
+                }
+                finally
+                {
+                    WsbgClientAndServer.userPinAgin = "";
+                }
+            }
+        }
+    }
+}
