@@ -35,8 +35,19 @@ namespace Tests.Business
         }
     }
 
-    public class InvoiceTests
+    public class InvoiceTests : IDisposable
     {
+        private Invoice filled;
+
+        /// <summary>HardwareCardMode is shared by all invoices: it is switched off again after each test.</summary>
+        public void Dispose()
+        {
+            if (filled != null)
+            {
+                filled.HardwareCardMode = false;
+            }
+        }
+
         /// <summary>The operation token the invoice form hands to a new Invoice: "KP" and the time, encrypted with the key TypeByte hands out.</summary>
         internal static byte[] Token(string op)
         {
@@ -52,9 +63,9 @@ namespace Tests.Business
         /// A special invoice with one line, filled as the invoice form does. The tax numbers use
         /// only characters of the placeholder alphabet the tax-number check reads (string 15134).
         /// </summary>
-        internal static Invoice Filled()
+        private Invoice Filled()
         {
-            Invoice inv = new Invoice(false, false, false, InvoiceType2.ZYFP, Token("KP"), "");
+            Invoice inv = filled = new Invoice(false, false, false, InvoiceType2.ZYFP, Token("KP"), "");
             inv.HardwareCardMode = true;
             inv.BuyerName = "Buyer Co";
             inv.BuyerTaxId = "134513451345134";
@@ -87,6 +98,31 @@ namespace Tests.Business
             inv.BuyerTaxId = "";
             Assert.False(inv.CheckInvoice());
             Assert.Equal("20030", inv.GetCode());
+        }
+
+        /// <summary>
+        /// Issuing (KP) takes the buyer name as the invoice form encrypts it, with the form's
+        /// timestamp; that timestamp is read with a hidden format, so here the check turns the
+        /// invoice into an error (ER) invoice and the issue is refused before the card.
+        /// </summary>
+        [Fact]
+        public void IssueStopsAtTheFormTimestampCheck()
+        {
+            using (TempStore store = new TempStore())
+            {
+                Invoice inv = new Invoice(false, false, false, InvoiceType2.ZYFP, Token("KP"), "");
+                byte[] md5 = Encoding.Unicode.GetBytes(MD5_Crypt.GetHashStr(ResourceStrings.StringLookup.GetString(7556)));
+                byte[] key = new byte[32];
+                byte[] iv = new byte[16];
+                Array.Copy(md5, 0, key, 0, 32);
+                Array.Copy(md5, 32, iv, 0, 16);
+                string stamp = Convert.ToBase64String(AES_Crypt.Encrypt(Encoding.Unicode.GetBytes(DateTime.Now.ToString(ResourceStrings.StringLookup.GetString(8884))), key, iv));
+                InvoiceRecord rec = new InvoiceRecord { fplx = InvoiceType2.ZYFP, je = "100", se = "13", sLv = "0.13" };
+                rec.gfmc = Convert.ToBase64String(AES_Crypt.Encrypt(Encoding.Unicode.GetBytes(stamp + ";Buyer Co"), key, iv));
+                Assert.False(inv.IssueInvoice(rec));
+                Assert.Equal("", rec.gfmc);
+                Assert.Empty(InvoiceStore.All());
+            }
         }
     }
 }
