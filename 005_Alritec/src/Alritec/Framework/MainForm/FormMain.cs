@@ -526,6 +526,7 @@ namespace Alritec.Framework.MainForm
             ShowTaxpayerStatus();
             invoiceUploader = new InvoiceUpload.InvoiceUploader();
             xmlUploader = new XmlUpload.XmlUploader();
+            new UpDown.fpUpDownInit().init();
 
             #region 启动线程
             try
