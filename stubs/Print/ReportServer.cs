@@ -5,6 +5,7 @@
 // key; the decrypted reports are kept in Reports.
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
@@ -21,10 +22,12 @@ namespace Stubs.Printing
         public ReportServer(int port, string clientKey) : base(port)
         {
             this.clientKey = clientKey;
+            Start();
         }
 
-        protected override byte[] Handle(string path, string body, NameValueHeaders headers)
+        protected override byte[] Handle(HttpListenerRequest httpRequest, string body, HttpListenerResponse response)
         {
+            string path = httpRequest.Url.AbsolutePath;
             object reply;
             if (path == "/key")
             {
@@ -34,7 +37,7 @@ namespace Stubs.Printing
                     masked[i] ^= 1;
                 }
                 string guid = Decrypt(Encoding.UTF8.GetString(masked), clientKey);
-                if (string.IsNullOrEmpty(headers["Authorization"]))
+                if (string.IsNullOrEmpty(httpRequest.Headers["Authorization"]))
                 {
                     reply = new { code = "401", msg = "no serverid" };
                 }

@@ -2,6 +2,7 @@
 // (POST /update/NPrint/VersionInfo.do, {"appCode","version"}) and of Print
 // (POST /api/ServicePack/GetService, version=..&name=..), and the package download (GET /package).
 // A client whose version differs from Version is told to update (Mandatory 1), else -1.
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -24,10 +25,12 @@ namespace Stubs.Printing
             {
                 Md5sum = System.BitConverter.ToString(md5.ComputeHash(package)).Replace("-", "").ToLower();
             }
+            Start();
         }
 
-        protected override byte[] Handle(string path, string body, NameValueHeaders headers)
+        protected override byte[] Handle(HttpListenerRequest request, string body, HttpListenerResponse response)
         {
+            string path = request.Url.AbsolutePath;
             if (path == "/package")
             {
                 return Package;

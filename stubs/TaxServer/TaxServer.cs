@@ -20,100 +20,36 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Xml;
 
 namespace Stubs.TaxServer
 {
-    public sealed class TaxServer : IDisposable
+    public sealed class TaxServer : LocalHttpServer
     {
-        private readonly HttpListener listener = new HttpListener();
         private readonly XmlDocument data = new XmlDocument();
-        private Thread thread;
         private int acceptCount;
 
         /// <summary>Every request received, as (service, body), in order.</summary>
         public readonly List<KeyValuePair<string, string>> Received = new List<KeyValuePair<string, string>>();
-
-        /// <summary>The address to put into the program's setting TaxServerUrl.</summary>
-        public string Url { get; private set; }
 
         public TaxServer(string dataFile) : this(dataFile, 0)
         {
         }
 
         /// <param name="port">0 picks a free port.</param>
-        public TaxServer(string dataFile, int port)
+        public TaxServer(string dataFile, int port) : base(port)
         {
             data.Load(dataFile);
-            if (port == 0)
-            {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            Url = "http://127.0.0.1:" + port + "/";
-            listener.Prefixes.Add(Url);
         }
 
-        public void Start()
+        protected override byte[] Handle(HttpListenerRequest httpRequest, string body, HttpListenerResponse response)
         {
-            listener.Start();
-            thread = new Thread(Serve) { IsBackground = true, Name = "TaxServer" };
-            thread.Start();
-        }
-
-        public void Dispose()
-        {
-            try
+            string service = httpRequest.Url.AbsolutePath.Trim('/');
+            if (httpRequest.HttpMethod != "POST")
             {
-                listener.Stop();
-                listener.Close();
-            }
-            catch (ObjectDisposedException)
-            {
-            }
-        }
-
-        private void Serve()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                try
-                {
-                    Handle(context);
-                }
-                catch (Exception ex)
-                {
-                    Write(context.Response, 500, ex.Message);
-                }
-            }
-        }
-
-        private void Handle(HttpListenerContext context)
-        {
-            string service = context.Request.Url.AbsolutePath.Trim('/');
-            if (context.Request.HttpMethod != "POST")
-            {
-                Write(context.Response, 200, "OK");
-                return;
-            }
-            string body;
-            using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-            {
-                body = reader.ReadToEnd();
+                return Reply(response, 200, "OK");
             }
             lock (Received)
             {
@@ -122,13 +58,11 @@ namespace Stubs.TaxServer
             switch (service)
             {
                 case "SystemOption":
-                    Write(context.Response, 200, SystemOptions());
-                    return;
+                    return Reply(response, 200, SystemOptions());
                 case "SPFLService":
                     XmlElement table = (XmlElement)data.SelectSingleNode("/TaxServer/TaxCodeTable");
-                    Write(context.Response, 200, "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Submission><" + table.GetAttribute("dataTag") + ">"
+                    return Reply(response, 200, "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Submission><" + table.GetAttribute("dataTag") + ">"
                         + TaxCodePackage() + "</" + table.GetAttribute("dataTag") + "></Submission>");
-                    return;
             }
             XmlDocument request = new XmlDocument();
             try
@@ -137,8 +71,7 @@ namespace Stubs.TaxServer
             }
             catch (XmlException ex)
             {
-                Write(context.Response, 400, "#request$" + ex.Message);
-                return;
+                return Reply(response, 400, "#request$" + ex.Message);
             }
             string taxpayer = RegisteredTaxpayer(request);
             string number = taxpayer == null ? string.Empty : DateTime.Now.ToString("yyyyMMdd") + Interlocked.Increment(ref acceptCount).ToString("D6");
@@ -146,9 +79,8 @@ namespace Stubs.TaxServer
             string message = taxpayer == null ? "taxpayer not registered" : "accepted";
             if (service == "EncryptAndDecrypt" || service == "InvoiceUpLoad")
             {
-                Write(context.Response, 200, "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Response><returncode>" + code + "</returncode><requestCode>"
+                return Reply(response, 200, "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Response><returncode>" + code + "</returncode><requestCode>"
                     + Guid.NewGuid().ToString("N") + "</requestCode><returnmsg>" + message + "</returnmsg><dsptxml/><repeatinvoices/></Response>");
-                return;
             }
             // The accepted invoices are those of the request: each element with fpdm and fphm
             // children (and fplx, when the request gives the kind).
@@ -163,7 +95,7 @@ namespace Stubs.TaxServer
                         + "<platformFphm>" + node.SelectSingleNode("fphm").InnerText + "</platformFphm></platformFpXXlist>");
                 }
             }
-            Write(context.Response, 200, "<?xml version=\"1.0\" encoding=\"UTF-8\"?><siteTransactionMsg><platformOrderNo>" + code
+            return Reply(response, 200, "<?xml version=\"1.0\" encoding=\"UTF-8\"?><siteTransactionMsg><platformOrderNo>" + code
                 + "</platformOrderNo><platformUniqueMsgId>" + Guid.NewGuid().ToString("N") + "</platformUniqueMsgId><platformOrderInfo><Detail>"
                 + number + "</Detail></platformOrderInfo><bankRefundTransferErrorDesc>" + (taxpayer == null ? message : string.Empty)
                 + "</bankRefundTransferErrorDesc><platformReqFpNSRSBH>" + taxpayer + "</platformReqFpNSRSBH>" + invoices + "</siteTransactionMsg>");
@@ -215,14 +147,11 @@ namespace Stubs.TaxServer
             }
         }
 
-        private static void Write(HttpListenerResponse response, int status, string text)
+        private static byte[] Reply(HttpListenerResponse response, int status, string text)
         {
-            byte[] bytes = Encoding.UTF8.GetBytes(text);
             response.StatusCode = status;
             response.ContentType = "text/xml; charset=utf-8";
-            response.ContentLength64 = bytes.Length;
-            response.OutputStream.Write(bytes, 0, bytes.Length);
-            response.OutputStream.Close();
+            return Encoding.UTF8.GetBytes(text);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace Tests.Services
                 .Replace("<cplxDm>2</cplxDm>", "<cplxDm>" + productType + "</cplxDm>"));
             Server = new TaxServer(data);
             Server.Start();
-            PropertyUtil.SetValue("TaxServerUrl", Server.Url);
+            PropertyUtil.SetValue("TaxServerUrl", Server.Url + "/");
         }
 
         public void Dispose()

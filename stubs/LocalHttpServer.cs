@@ -1,12 +1,13 @@
-// Base of the local stand-in servers of the print client (update server, cloud report server):
-// an HttpListener on 127.0.0.1 that answers each request from Handle.
+// Base of the local stand-in servers (the tax server, the print client's update and cloud report
+// servers): an HttpListener on 127.0.0.1 that answers each request from Handle.
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-namespace Stubs.Printing
+namespace Stubs
 {
     public abstract class LocalHttpServer : IDisposable
     {
@@ -15,16 +16,31 @@ namespace Stubs.Printing
         /// <summary>http://127.0.0.1:port, no trailing slash.</summary>
         public string Url { get; private set; }
 
+        /// <param name="port">0 picks a free port.</param>
         protected LocalHttpServer(int port)
         {
+            if (port == 0)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
             Url = "http://127.0.0.1:" + port;
             listener.Prefixes.Add(Url + "/");
-            listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
         }
 
-        /// <summary>Answers one request: its path and body give the reply body.</summary>
-        protected abstract byte[] Handle(string path, string body, NameValueHeaders headers);
+        public void Start()
+        {
+            listener.Start();
+            new Thread(Serve) { IsBackground = true, Name = GetType().Name }.Start();
+        }
+
+        /// <summary>
+        /// Answers one request from its path, method, headers and body: the reply body, its status
+        /// set on response (200 unless set); null answers 404.
+        /// </summary>
+        protected abstract byte[] Handle(HttpListenerRequest request, string body, HttpListenerResponse response);
 
         private void Serve()
         {
@@ -47,7 +63,7 @@ namespace Stubs.Printing
                 byte[] reply;
                 try
                 {
-                    reply = Handle(context.Request.Url.AbsolutePath, body, new NameValueHeaders(context.Request.Headers));
+                    reply = Handle(context.Request, body, context.Response);
                 }
                 catch (Exception ex)
                 {
@@ -67,22 +83,14 @@ namespace Stubs.Printing
 
         public void Dispose()
         {
-            listener.Close();
-        }
-    }
-
-    public class NameValueHeaders
-    {
-        private readonly System.Collections.Specialized.NameValueCollection headers;
-
-        public NameValueHeaders(System.Collections.Specialized.NameValueCollection headers)
-        {
-            this.headers = headers;
-        }
-
-        public string this[string name]
-        {
-            get { return headers[name]; }
+            try
+            {
+                listener.Stop();
+                listener.Close();
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
     }
 }
