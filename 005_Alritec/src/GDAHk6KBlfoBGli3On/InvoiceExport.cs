@@ -5,6 +5,7 @@ using CXgsh3ThJHaMI0p5yh;
 using TaxCardAccess;
 using TaxInvoiceSync;
 using App.Logging;
+using InvoiceType = Alritec.FTaxBase.InvoiceType;
 
 namespace GDAHk6KBlfoBGli3On
 {
