@@ -7,54 +7,39 @@ using System.Reflection;
 using System.Windows.Forms;
 using Alritec.Framework.Dao;
 using Alritec.Framework.MainForm;
-using Alritec.Framework.Plugin.Core.Command;
 using Alritec.Framework.Plugin.Core.Menu;
-using Alritec.Framework.Plugin.Core.Plugin;
 using Alritec.Framework.Plugin.Core.Util;
 using Xunit;
 
 namespace Tests.MainForm
 {
-    public class PageCommand : AbstractCommand
-    {
-        public static int Runs;
-
-        protected override void RunCommand()
-        {
-            Runs++;
-        }
-    }
-
     /// <summary>The main window as the program starts it, on temporary settings, plug-ins and database.</summary>
-    public class MainFormTests : IDisposable
+    public class MainFormTests : PlugInFolderTest
     {
-        private const string Cmd = "Tests.MainForm.PageCommand, Tests";
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "mainform-" + Guid.NewGuid().ToString("N"));
+        private const string Cmd = CountingCommand.Class;
         private readonly FieldInfo cardReady = typeof(FormMain).Assembly.GetType("TaxDeviceConfig.RuntimeSettings").GetField("IsCardReady", BindingFlags.NonPublic | BindingFlags.Static);
         private MDIMainForm form;
 
         public MainFormTests()
         {
-            Directory.CreateDirectory(dir);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml"), Path.Combine(dir, "Settings.xml"));
-            PropertyUtil.Load(Path.Combine(dir, "Settings.xml"));
-            PropertyUtil.SetValue("DB_FILE", Path.Combine(dir, "Alritec.db"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml"), Path.Combine(Dir, "Settings.xml"));
+            PropertyUtil.Load(Path.Combine(Dir, "Settings.xml"));
+            PropertyUtil.SetValue("DB_FILE", Path.Combine(Dir, "Alritec.db"));
             // The reminders FormMain shows from worker threads are modal, which under Mono disables
             // the main window: the evaluation tip is out of its time (Starttime..Endtime holds the
             // card clock) and the trial tip is for a device that is not ready.
             PropertyUtil.SetValue("Starttime", "0001-01-01");
             PropertyUtil.SetValue("Endtime", "2999-12-31");
             cardReady.SetValue(null, true);
-            File.WriteAllText(Path.Combine(dir, "Menu.xml"), "<PlugIn Name=\"T\"><Path Name=\"MenuConfig.xml\">"
+            LoadPlugIn("<Path Name=\"MenuConfig.xml\">"
                 + "<MenuItem Id=\"SystemSetting\" Value=\"Label\" Text=\"S\"><MenuItem Id=\"S19300\" Text=\"A\" Class=\"" + Cmd + "\" /></MenuItem>"
                 + "<MenuItem Id=\"InvManag\" Value=\"Label\" Text=\"I\"><MenuItem Id=\"S7724\" Text=\"B\" Class=\"" + Cmd + "\" /></MenuItem>"
                 + "<MenuItem Id=\"TaxReport\" Value=\"Label\" Text=\"T\" /><MenuItem Id=\"SystemModify\" Value=\"Label\" Text=\"M\" />"
                 + "<MenuItem Id=\"TextIFace\" Value=\"Label\" Text=\"F\" />"
-                + "</Path></PlugIn>");
-            PlugIn.Load(dir);
+                + "</Path>");
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             if (form != null && !form.IsDisposed)
             {
@@ -62,9 +47,8 @@ namespace Tests.MainForm
             }
             cardReady.SetValue(null, false);
             BaseDAOFactory.GetBaseDAOSQLite().ClearResource();
-            PlugIn.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins"));
             PropertyUtil.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml"));
-            Directory.Delete(dir, true);
+            base.Dispose();
         }
 
         private static T Field<T>(object target, string name)
@@ -158,9 +142,9 @@ namespace Tests.MainForm
             Button permitted = Field<Button>(page, "menuButton4");
             Assert.True(permitted.Enabled);
             Assert.False(Field<Button>(page, "menuButton3").Enabled);
-            int runs = PageCommand.Runs;
+            int runs = CountingCommand.Runs;
             permitted.PerformClick();
-            Assert.Equal(runs + 1, PageCommand.Runs);
+            Assert.Equal(runs + 1, CountingCommand.Runs);
         }
 
         [Fact]
@@ -168,9 +152,9 @@ namespace Tests.MainForm
         {
             Open();
             MenuLabel label = form.MainMenuStrip.Items.OfType<MenuLabel>().First();
-            int runs = PageCommand.Runs;
+            int runs = CountingCommand.Runs;
             label.DropDownItems.OfType<MenuCommand>().Single().PerformClick();
-            Assert.Equal(runs + 1, PageCommand.Runs);
+            Assert.Equal(runs + 1, CountingCommand.Runs);
         }
 
         [Fact]
@@ -189,7 +173,7 @@ namespace Tests.MainForm
         {
             Open();
             Close();
-            PropertyUtil.Load(Path.Combine(dir, "Settings.xml"));
+            PropertyUtil.Load(Path.Combine(Dir, "Settings.xml"));
             Assert.NotEqual(string.Empty, PropertyUtil.GetValue("MainFormRectange"));
             Assert.True(form.IsDisposed);
         }

@@ -71,36 +71,23 @@ namespace Tests.Pieces
             }
         }
 
+        /// <summary>Shows a dialog, presses one of its buttons and gives its answer.</summary>
         private static DialogResult ShowAndClick(Form dialog, string button)
         {
-            dialog.Shown += (s, e) => ((Button)dialog.Controls[button]).PerformClick();
-            return dialog.ShowDialog();
-        }
-
-        [Fact]
-        public void MessageDialogAnswersIgnoreOrCancel()
-        {
-            using (MessageDialog dialog = new MessageDialog("导入完成"))
+            using (dialog)
             {
-                Assert.Equal(DialogResult.Ignore, ShowAndClick(dialog, "bok"));
-            }
-            using (MessageDialog dialog = new MessageDialog("导入完成"))
-            {
-                Assert.Equal(DialogResult.Cancel, ShowAndClick(dialog, "bcancel"));
+                dialog.Shown += (s, e) => ((Button)dialog.Controls[button]).PerformClick();
+                return dialog.ShowDialog();
             }
         }
 
         [Fact]
-        public void ConfirmDialogAnswersYesOrNo()
+        public void DialogsAnswerWithTheButtonPressed()
         {
-            using (ConfirmDialog dialog = new ConfirmDialog("删除该发票？"))
-            {
-                Assert.Equal(DialogResult.Yes, ShowAndClick(dialog, "AlritecBTN2"));
-            }
-            using (ConfirmDialog dialog = new ConfirmDialog("删除该发票？"))
-            {
-                Assert.Equal(DialogResult.No, ShowAndClick(dialog, "AlritecBTNRef"));
-            }
+            Assert.Equal(DialogResult.Ignore, ShowAndClick(new MessageDialog("导入完成"), "bok"));
+            Assert.Equal(DialogResult.Cancel, ShowAndClick(new MessageDialog("导入完成"), "bcancel"));
+            Assert.Equal(DialogResult.Yes, ShowAndClick(new ConfirmDialog("删除该发票？"), "AlritecBTN2"));
+            Assert.Equal(DialogResult.No, ShowAndClick(new ConfirmDialog("删除该发票？"), "AlritecBTNRef"));
         }
 
         [Fact]

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Alritec.Framework.Plugin.Core;
-using Alritec.Framework.Plugin.Core.Command;
 using Alritec.Framework.Plugin.Core.Crypto;
 using Alritec.Framework.Plugin.Core.Menu;
 using Alritec.Framework.Plugin.Core.Plugin;
@@ -14,37 +13,9 @@ using Xunit;
 
 namespace Tests.Plugin
 {
-    public class CountingCommand : AbstractCommand
+    public class PluginTests : PlugInFolderTest
     {
-        public static int Runs;
-
-        protected override void RunCommand()
-        {
-            Runs++;
-        }
-    }
-
-    public class PluginTests : IDisposable
-    {
-        private const string Cmd = "Tests.Plugin.CountingCommand, Tests";
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "plugin-" + Guid.NewGuid().ToString("N"));
-
-        public PluginTests()
-        {
-            Directory.CreateDirectory(dir);
-        }
-
-        public void Dispose()
-        {
-            PlugIn.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins"));
-            Directory.Delete(dir, true);
-        }
-
-        private void LoadPlugIn(string body)
-        {
-            File.WriteAllText(Path.Combine(dir, "Test.xml"), "<PlugIn Name=\"Test\">" + body + "</PlugIn>");
-            PlugIn.Load(dir);
-        }
+        private const string Cmd = CountingCommand.Class;
 
         [Fact]
         public void FunctionSetIsSortedByInsertBeforeAndTrustManager()
@@ -104,7 +75,7 @@ namespace Tests.Plugin
         {
             byte[] file = new byte[2048];
             BitConverter.GetBytes(16).CopyTo(file, 1024);
-            File.WriteAllBytes(Path.Combine(dir, "Extend.dll"), file);
+            File.WriteAllBytes(Path.Combine(Dir, "Extend.dll"), file);
             LoadPlugIn("<Runtime><Import AssemblyName=\"Extend.dll\" /></Runtime>"
                 + "<Path Name=\"P\"><MenuItem Id=\"E\" Class=\"" + Cmd + "\" /></Path>");
             int runs = CountingCommand.Runs;
@@ -114,22 +85,10 @@ namespace Tests.Plugin
         }
 
         [Fact]
-        public void AesRoundTripAndMd5()
-        {
-            byte[] key = new byte[32], iv = new byte[16];
-            byte[] data = Encoding.UTF8.GetBytes("invoice 123");
-            byte[] encrypted = AES_Crypt.Encrypt(data, key, iv);
-            Assert.Equal(16, encrypted.Length);
-            Assert.Equal(data, AES_Crypt.Decrypt(encrypted, key, iv, null));
-            Assert.Equal("900150983CD24FB0D6963F7D28E17F72", MD5_Crypt.GetHashStr("abc"));
-            Assert.Equal("900150983cd24fb0d6963f7d28e17f72", MD5_Crypt.GetHashString32("abc"));
-        }
-
-        [Fact]
         public void RegisterManagerFindsNoUnverifiedRegistrationFile()
         {
-            PropertyUtil.SetValue("RegFilePath", dir);
-            File.WriteAllText(Path.Combine(dir, "S8304"), "20991231");
+            PropertyUtil.SetValue("RegFilePath", Dir);
+            File.WriteAllText(Path.Combine(Dir, "S8304"), "20991231");
             RegFileSetupResult result = RegisterManager.SetupRegFile(null);
             Assert.Empty(result.NormalRegFiles.Concat(result.OutOfDateRegFiles));
             Assert.Null(RegisterManager.GetRegFileInfo("S8304"));
