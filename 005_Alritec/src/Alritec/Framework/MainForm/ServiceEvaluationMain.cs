@@ -1,7 +1,5 @@
-using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using Alritec.Framework.Plugin.Core.Util;
 
 namespace Alritec.Framework.MainForm
 {
@@ -10,12 +8,7 @@ namespace Alritec.Framework.MainForm
     {
         public ServiceEvaluationMain()
         {
-            LinkLabel link = new LinkLabel();
-            link.Dock = DockStyle.Fill;
-            link.TextAlign = ContentAlignment.MiddleCenter;
-            link.Text = "满意度测评";
-            link.LinkClicked += delegate { Process.Start(PropertyUtil.GetValue("ServiceEvaluationUrl", "http://127.0.0.1/")); };
-            Controls.Add(link);
+            TextWindow.Fill(this, "满意度测评", "ServiceEvaluationUrl");
             Size = new Size(320, 160);
             StartPosition = FormStartPosition.CenterScreen;
             Text = "服务评价";

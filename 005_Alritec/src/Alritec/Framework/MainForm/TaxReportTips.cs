@@ -13,17 +13,8 @@ namespace Alritec.Framework.MainForm
     {
         public TaxReportTips()
         {
-            Label label = new Label();
-            label.Dock = DockStyle.Fill;
-            label.TextAlign = ContentAlignment.MiddleCenter;
-            label.Text = "体验版消息提示";
-            Controls.Add(label);
-            Size = new Size(260, 140);
-            FormBorderStyle = FormBorderStyle.FixedToolWindow;
-            StartPosition = FormStartPosition.Manual;
-            ShowInTaskbar = false;
-            TopMost = true;
-            Text = "提示";
+            TextWindow.Fill(this, "体验版消息提示", null);
+            TextWindow.Tip(this);
         }
 
         /// <summary>True when the tip is to be shown: the tax device is not ready (trial edition).</summary>
