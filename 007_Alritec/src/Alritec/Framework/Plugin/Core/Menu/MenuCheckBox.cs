@@ -22,11 +22,6 @@ namespace Alritec.Framework.Plugin.Core.Menu
             this.CheckOnClick = true;
         }
 
-        public string FunctionID
-        {
-            get { return this.function.Id; }
-        }
-
         protected override void OnClick(EventArgs e)
         {
             base.OnClick(e);

@@ -20,11 +20,6 @@ namespace Alritec.Framework.Plugin.Core.Toolbar
             this.TextImageRelation = TextImageRelation.ImageAboveText;
         }
 
-        public string FunctionID
-        {
-            get { return this.function.Id; }
-        }
-
         protected override void OnClick(EventArgs e)
         {
             base.OnClick(e);

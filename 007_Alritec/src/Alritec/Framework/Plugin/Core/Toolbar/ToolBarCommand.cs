@@ -21,11 +21,6 @@ namespace Alritec.Framework.Plugin.Core.Toolbar
             this.Text = function.Text;
         }
 
-        public string FunctionID
-        {
-            get { return this.function.Id; }
-        }
-
         protected override void OnClick(EventArgs e)
         {
             base.OnClick(e);

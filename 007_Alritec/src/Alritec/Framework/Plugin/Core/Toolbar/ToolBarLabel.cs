@@ -10,18 +10,10 @@ namespace Alritec.Framework.Plugin.Core.Toolbar
         /// <summary>Raised with the label's text while the mouse is over a label.</summary>
         public static event Action<string> SetStatusTextEvent;
 
-        private readonly Function function;
-
         internal ToolBarLabel(Function function, object owner)
         {
-            this.function = function;
             this.Name = function.Id;
             this.Text = function.Text;
-        }
-
-        public string FunctionID
-        {
-            get { return this.function.Id; }
         }
 
         protected override void OnMouseEnter(EventArgs e)

@@ -11,13 +11,8 @@ namespace Alritec.Framework.Plugin.Core.Tree
     /// </summary>
     public class TreeNodeCommand : TreeNode
     {
-        private readonly Function function;
-        private readonly object owner;
-
         internal TreeNodeCommand(Function function, object owner, ArrayList items)
         {
-            this.function = function;
-            this.owner = owner;
             this.Name = function.Id;
             this.Text = function.Text;
             string value;
@@ -37,17 +32,6 @@ namespace Alritec.Framework.Plugin.Core.Tree
                     }
                 }
             }
-        }
-
-        public string FunctionID
-        {
-            get { return this.function.Id; }
-        }
-
-        /// <summary>Runs the node's function.</summary>
-        public void Run()
-        {
-            this.function.Run(this.owner);
         }
     }
 }
