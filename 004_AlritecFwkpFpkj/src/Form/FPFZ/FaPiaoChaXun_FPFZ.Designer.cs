@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Alritec.Framework.Plugin.Core;
-using Alritec.FTaxBase;
 using Alritec.Fwkp.Fpkj.DAL;
 
 namespace Alritec.Fwkp.Fpkj.Form.FPFZ
@@ -32,11 +30,6 @@ namespace Alritec.Fwkp.Fpkj.Form.FPFZ
             this.InitializeControls();
             this.BuildInvoiceGrid();
             this.LoadData();
-        }
-
-        private TaxCard TaxCardInstance
-        {
-            get { return TaxCardFactory.CreateTaxCard(); }
         }
 
         private void InitializeComponent()

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Alritec.Framework.Plugin.Core;
-using Alritec.FTaxBase;
 using Alritec.Fwkp.BusinessObject;
 using Alritec.Fwkp.Fpkj.Common;
 using Alritec.Fwkp.Fpkj.DAL;
@@ -26,11 +24,6 @@ namespace Alritec.Fwkp.Fpkj.Form.FPZF
             this.InitializeComponent();
             this.InitColumnHead();
             this.LoadData();
-        }
-
-        private TaxCard TaxCardInstance
-        {
-            get { return TaxCardFactory.CreateTaxCard(); }
         }
 
         private void InitializeComponent()
