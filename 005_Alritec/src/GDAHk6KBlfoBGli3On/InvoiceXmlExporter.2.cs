@@ -359,7 +359,7 @@ namespace GDAHk6KBlfoBGli3On
                         {
                             try
                             {
-                                uint filecrc = ChecksumUtil.ToolCRC.GetFileCRC(sSignFile);
+                                uint filecrc = Alritec.Framework.Plugin.Core.Crypto.Crc32.GetFileCRC32(sSignFile);
                                 // The hex is uppercase and not zero-padded, so 0x0A1B becomes
                                 // "A1B".
                                 string filecrcHex = Convert.ToString((long)filecrc, 16).ToUpper();
