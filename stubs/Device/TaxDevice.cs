@@ -424,12 +424,7 @@ namespace Stubs.Device
             Array.Clear(r, 0, r.Length);
             int pos = Encoding.ASCII.GetBytes(invoice.Cipher, 0, invoice.Cipher.Length, r, 0);
             pos++;
-            r[pos] = (byte)(Clock.Year / 100);
-            r[pos + 1] = (byte)(Clock.Year % 100);
-            r[pos + 2] = (byte)Clock.Month;
-            r[pos + 3] = (byte)Clock.Day;
-            r[pos + 4] = (byte)Clock.Hour;
-            r[pos + 5] = (byte)Clock.Minute;
+            WriteClock(r, pos);
             r[pos + 12] = (byte)(HasStock() ? 0 : 1);
             r[pos + 15] = 1;
             int end = pos + 16 + Encoding.ASCII.GetBytes(invoice.Verify, 0, invoice.Verify.Length, r, pos + 16);
