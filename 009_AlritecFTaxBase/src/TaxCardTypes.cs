@@ -441,14 +441,12 @@ namespace Alritec.FTaxBase
     public class AssemblyRecord
     {
         private readonly string name;
-        private readonly string fullName;
         private readonly string location;
         private readonly byte[] hash;
 
         public AssemblyRecord(string name, string fullName, string location, byte[] hash)
         {
             this.name = name;
-            this.fullName = fullName;
             this.location = location;
             this.hash = hash;
         }

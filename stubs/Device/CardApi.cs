@@ -18,19 +18,16 @@ namespace NativeInterop
         /// <summary>Result of a read past the last record.</summary>
         public const int NoRecord = 404;
 
-        private static bool initialised;
         private static string period = "";
         private static readonly string[] slots = new string[2];
 
         public static int CSW_InitSDR()
         {
-            initialised = true;
             return NotRegistered;
         }
 
         public static int CSW_UninitSDR()
         {
-            initialised = false;
             return 0;
         }
 

@@ -321,7 +321,6 @@ namespace FieldFormatter
 
         public static string TrimText(object text) { return text == null ? "" : text.ToString().Trim(); }
         public static string convertNum(object value, object maxLen = null, object unused = null, object decimals = null, object unused2 = null) { return Fit(value, maxLen, decimals); }
-        private static string convertNumPlain(object value) { return value == null || value.ToString().Trim().Length == 0 ? "" : S(D(value)); }
         public static string CleanText(object value, object digits = null) { return Round(value, digits); }
         public static string FormatAmount(object value, object digits = null) { return Round(value, digits); }
         public static string DoConvertToTwoDecimalPlace(object value, object digits = null) { return Round(value, digits); }
