@@ -13,12 +13,6 @@ namespace Alritec.Framework.Plugin.Core
         private static Form waitForm;
         private static Label waitLabel;
 
-        /// <summary>The text shown now; empty when the window is closed.</summary>
-        public static string CurrentText
-        {
-            get { return waitForm == null || waitForm.IsDisposed ? string.Empty : waitLabel.Text; }
-        }
-
         public static void MsgWait(string text)
         {
             Form form = waitForm;

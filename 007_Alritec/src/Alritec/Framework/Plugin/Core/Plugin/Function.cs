@@ -20,14 +20,12 @@ namespace Alritec.Framework.Plugin.Core.Plugin
         private readonly PlugIn plugIn;
         private readonly string name;
         private readonly Dictionary<string, string> properties;
-        private readonly bool isItem;
 
         internal Function(PlugIn plugIn, string name, Dictionary<string, string> properties, bool isItem)
         {
             this.plugIn = plugIn;
             this.name = name;
             this.properties = properties;
-            this.isItem = isItem;
         }
 
         public PlugIn PlugIn
@@ -64,11 +62,6 @@ namespace Alritec.Framework.Plugin.Core.Plugin
         public Dictionary<string, string> Properties
         {
             get { return this.properties; }
-        }
-
-        public bool IsItem
-        {
-            get { return this.isItem; }
         }
 
         /// <summary>The Id of the function this one is placed before.</summary>
