@@ -196,12 +196,9 @@ namespace Tests.MainForm
             string shown = CloseDialogOf(() => click.Invoke(list, new object[] { grid, new DataGridViewCellEventArgs(1, 0) }), f => f is NoticeDetail);
             list.Close();
             Assert.Contains("N1", shown);
-        }
 
-        [Fact]
-        public void NoticeListWithNoRowsIsEmpty()
-        {
-            PubNotice list = new PubNotice();
+            // A table with no rows (and none of the notice columns) gives an empty list.
+            list = new PubNotice();
             list.setData(new DataTable());
             list.Show();
             Assert.Equal(0, Field<DataGridView>(list, "ugd_1").Rows.Count);

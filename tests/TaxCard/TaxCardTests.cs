@@ -111,20 +111,15 @@ namespace Tests.TaxCard
         }
 
         [Fact]
-        public void SetsTheClockAndThePassword()
+        public void SetsTheClockAndThePasswordButNotWithAWrongOldOne()
         {
+            Assert.Equal(SetPWResult.oldPwError, card.SetCardPassword("9999", "1234"));
+            Assert.Equal("", device.Data.Password);
             DateTime clock = new DateTime(2024, 3, 16, 10, 0, 0);
             card.SetCardClock(clock);
             Assert.Equal(clock, card.GetCardClock());
             Assert.Equal(SetPWResult.success, card.SetCardPassword("", "1234"));
             Assert.Equal("1234", device.Data.Password);
-        }
-
-        [Fact]
-        public void RefusesAWrongOldPassword()
-        {
-            Assert.Equal(SetPWResult.oldPwError, card.SetCardPassword("9999", "1234"));
-            Assert.Equal("", device.Data.Password);
         }
 
         [Fact]
