@@ -13,6 +13,7 @@ namespace Alritec.Fwkp.BusinessObject
     public enum InvoiceType2
     {
         ZYFP = 0,
+        ZZSFP = 1,
         PTFP = 2,
         HYFP = 11,
         JDCFP = 12,
@@ -27,7 +28,6 @@ namespace Alritec.Fwkp.BusinessObject
         ZYFP_PTFP = 200,
         // Other spellings callers use for the same kinds.
         XXFP = ZYFP,
-        ZZSFP = ZYFP,
         XHXXTXD = ZYFP,
         Hysy = HYFP,
         HYSY = HYFP,

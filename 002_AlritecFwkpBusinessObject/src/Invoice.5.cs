@@ -200,6 +200,8 @@ namespace Alritec.Fwkp.BusinessObject
                         strRowID = AppConfiguration.ConfigConstants.PendingItems;
                         strRowTax = AppConfiguration.ConfigConstants.SkippedItems;
                         break;
+                    case InvoiceType2.ZZSFP:
+                        break;
                     case InvoiceType2.PTFP:
                         strRowID = AppConfiguration.ConfigConstants.ErrorMessages;
                         strRowTax = AppConfiguration.ConfigConstants.FailedItems;

@@ -63,9 +63,9 @@ namespace Tests.Business
         /// A special invoice with one line, filled as the invoice form does. The tax numbers use
         /// only characters of the placeholder alphabet the tax-number check reads (string 15134).
         /// </summary>
-        private Invoice Filled()
+        private Invoice Filled(InvoiceType2 kind = InvoiceType2.ZYFP)
         {
-            Invoice inv = filled = new Invoice(false, false, false, InvoiceType2.ZYFP, Token("KP"), "");
+            Invoice inv = filled = new Invoice(false, false, false, kind, Token("KP"), "");
             inv.HardwareCardMode = true;
             inv.BuyerName = "Buyer Co";
             inv.BuyerTaxId = "134513451345134";
@@ -93,7 +93,7 @@ namespace Tests.Business
         [Fact]
         public void CheckInvoice()
         {
-            Invoice inv = Filled();
+            Invoice inv = Filled(InvoiceType2.ZZSFP);
             Assert.True(inv.CheckInvoice(), inv.GetCode());
             inv.BuyerTaxId = "";
             Assert.False(inv.CheckInvoice());
