@@ -65,7 +65,12 @@ namespace Tests.Business
         /// </summary>
         private Invoice Filled()
         {
-            Invoice inv = filled = new Invoice(false, false, false, InvoiceType2.ZYFP, Token("KP"), "");
+            return filled = Fill();
+        }
+
+        internal static Invoice Fill()
+        {
+            Invoice inv = new Invoice(false, false, false, InvoiceType2.ZYFP, Token("KP"), "");
             inv.HardwareCardMode = true;
             inv.BuyerName = "Buyer Co";
             inv.BuyerTaxId = "134513451345134";
