@@ -65,7 +65,12 @@ namespace Tests.Business
         /// </summary>
         private Invoice Filled(InvoiceType2 kind = InvoiceType2.ZYFP)
         {
-            Invoice inv = filled = new Invoice(false, false, false, kind, Token("KP"), "");
+            return filled = Fill(kind);
+        }
+
+        internal static Invoice Fill(InvoiceType2 kind = InvoiceType2.ZYFP)
+        {
+            Invoice inv = new Invoice(false, false, false, kind, Token("KP"), "");
             inv.HardwareCardMode = true;
             inv.BuyerName = "Buyer Co";
             inv.BuyerTaxId = "134513451345134";
