@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -15,7 +14,7 @@ using Xunit;
 namespace Tests.Wsbg
 {
     /// <summary>
-    /// The change report and certificate jobs (MainForm/Wsbg, TaxChange) against the device and
+    /// The certificate jobs (TaxChange.TaxCgUtils as MainForm/Wsbg calls it) against the device and
     /// certificate-driver stand-ins.
     /// </summary>
     public class WsbgTests
