@@ -62,6 +62,8 @@ namespace Stubs.Device
         public string LockDate;
         public string Oil;
         public string BspOil;
+        /// <summary>Whether the device allows the tax office to reset it remotely (card state 4).</summary>
+        public bool RemoteReset;
         public List<StockVolume> Stock = new List<StockVolume>();
         public List<StockVolume> Purchases = new List<StockVolume>();
     }
@@ -173,7 +175,13 @@ namespace Stubs.Device
                 case 21: return Query21(sub, packet, p, reply);
                 case 23: return CardNumber(reply);
                 case 25: return Cipher(p, reply);
-                case 29: return Ok;
+                case 29:
+                    // CheckCardState: "[1802]", 6, state, 6; byte 4 answers the remote-reset state.
+                    if (p.Count > 2 && p[0] == "[1802]" && p[2] == "4")
+                    {
+                        reply[4] = (byte)(Data.RemoteReset ? 1 : 0);
+                    }
+                    return Ok;
                 case 30:
                 case 36: CardInfo(reply); return Ok;
                 case 35: return Storage(packet, p, reply);
@@ -585,6 +593,22 @@ namespace Stubs.Device
                     return int.Parse(p[1]) <= Clock.Month ? Ok : 83;
                 case "HistStat":
                     return Ok;
+                case "S4884":
+                    // ApplyRemoteResetTaxCard: the 8 request bytes the tax office signs.
+                    new byte[8].CopyTo(r, 2);
+                    return Ok;
+                case "5500":
+                    {
+                        // UpdateRemoteResetTaxCard: "BG" and the new company record "TaxCode|CompanyName".
+                        string[] record = Encoding.UTF8.GetString(r, 2, int.Parse(p[1]) - 2).Split('|');
+                        if (record.Length != 2)
+                        {
+                            return UnknownCommand;
+                        }
+                        Data.TaxCode = record[0];
+                        Data.CompanyName = record[1];
+                        return Ok;
+                    }
                 default:
                     return UnknownCommand;
             }

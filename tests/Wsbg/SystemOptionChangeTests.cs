@@ -34,6 +34,7 @@ namespace Tests.Wsbg
 
         public void Dispose()
         {
+            Stubs.Device.TaxDevice.Load(null);
             PropertyUtil.SetValue(HttpsSender.ServerUrlKey, serverUrl);
             PropertyUtil.SetValue("extendedInvoicingFunction", functions);
             File.Delete(data);
@@ -54,6 +55,8 @@ namespace Tests.Wsbg
         {
             File.WriteAllText(data, "<TaxServer><Taxpayers/><SystemOption><SystemOptionResult><BBH>33.0</BBH>"
                 + changeList + "</SystemOptionResult></SystemOption></TaxServer>");
+            // The card allows the tax office to reset it remotely, which the start form needs.
+            Stubs.Device.TaxDevice.Current.Data.RemoteReset = true;
             using (TaxServer server = new TaxServer(data))
             {
                 server.Start();
@@ -81,7 +84,7 @@ namespace Tests.Wsbg
             return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
         }
 
-        [Fact(Skip = "Waits for the WsbgStartForm resources in Alritec.csproj and the remote-reset commands of the device stand-in (readme-notes/wsbg.md)")]
+        [Fact]
         public void ChangeListOfTheOptionsIsShownInTheStartFormUntilOk()
         {
             List<string> company = null, limits = null;

@@ -10,7 +10,7 @@ namespace Tests.Wsbg
     /// <summary>The server's reply to a change report written to the tax card (WsbgClientAndServer.WriteTaxcard).</summary>
     public class WriteTaxcardTests
     {
-        [Fact(Skip = "Waits for the remote-reset commands of the device stand-in (readme-notes/wsbg.md)")]
+        [Fact]
         public void ServerReplyWritesTheChangedCompanyToTheTaxCard()
         {
             byte[] record = Encoding.UTF8.GetBytes("110101200012345678|新名称有限公司");

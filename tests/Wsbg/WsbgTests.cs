@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -20,20 +19,6 @@ namespace Tests.Wsbg
     public class WsbgTests
     {
         private const string Pin = "88888888";
-
-        /// <summary>
-        /// The certificate-driver stand-in sits beside the tests; where the build has not put it
-        /// there, it is built from stubs/CertDriver.
-        /// </summary>
-        static WsbgTests()
-        {
-            string bin = AppDomain.CurrentDomain.BaseDirectory;
-            if (!File.Exists(Path.Combine(bin, "libTAPKFRSHClt.so")))
-            {
-                string script = Path.Combine(bin, "../../../stubs/CertDriver/build.sh");
-                Process.Start(new ProcessStartInfo("bash", "\"" + script + "\" \"" + bin + "\"") { UseShellExecute = false }).WaitForExit();
-            }
-        }
 
         /// <summary>Texts of the message boxes closed while a test ran (the driver's refusal is shown once per run).</summary>
         private static readonly List<string> Messages = new List<string>();
