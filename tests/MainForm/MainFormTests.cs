@@ -48,6 +48,9 @@ namespace Tests.MainForm
             cardReady.SetValue(null, false);
             BaseDAOFactory.GetBaseDAOSQLite().ClearResource();
             PropertyUtil.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml"));
+            // The evaluation tip's thread wakes 4 s after the window opened, maybe after this test.
+            PropertyUtil.SetValue("Starttime", "0001-01-01");
+            PropertyUtil.SetValue("Endtime", "2999-12-31");
             base.Dispose();
         }
 

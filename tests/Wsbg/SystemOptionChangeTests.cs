@@ -64,6 +64,9 @@ namespace Tests.Wsbg
                 SystemOption option = new SystemOption();
                 typeof(SystemOption).GetField("baseXML", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(option, "<business><REQUEST/></business>");
                 MethodInfo work = typeof(SystemOption).GetMethod("dowork", BindingFlags.NonPublic | BindingFlags.Instance);
+                // The program's UI thread sets up WinForms before any worker shows a form (under Mono,
+                // the first thread to do so is the one that runs every later posted callback).
+                new WindowsFormsSynchronizationContext().Dispose();
                 Thread worker = new Thread(() => work.Invoke(option, null));
                 worker.SetApartmentState(ApartmentState.STA);
                 worker.Start();

@@ -20,6 +20,8 @@ namespace Tests.Wsbg
             try
             {
                 WsbgInfo.WsbgSucessFlag = false;
+                // The program keeps its one card open (another test may have closed it).
+                Alritec.Framework.Plugin.Core.TaxCardFactory.CreateTaxCard();
                 WsbgClientAndServer.WriteTaxcard(reply);
                 Assert.True(WsbgInfo.WsbgSucessFlag);
                 Assert.Equal(record, WsbgClientAndServer.taxCard.ReadCompanyInfo());
