@@ -28,8 +28,7 @@ namespace Tests.MainForm
             // The reminders FormMain shows from worker threads are modal, which under Mono disables
             // the main window: the evaluation tip is out of its time (Starttime..Endtime holds the
             // card clock) and the trial tip is for a device that is not ready.
-            PropertyUtil.SetValue("Starttime", "0001-01-01");
-            PropertyUtil.SetValue("Endtime", "2999-12-31");
+            KeepEvaluationTipOutOfTime();
             cardReady.SetValue(null, true);
             LoadPlugIn("<Path Name=\"MenuConfig.xml\">"
                 + "<MenuItem Id=\"SystemSetting\" Value=\"Label\" Text=\"S\"><MenuItem Id=\"S19300\" Text=\"A\" Class=\"" + Cmd + "\" /></MenuItem>"
@@ -49,9 +48,14 @@ namespace Tests.MainForm
             BaseDAOFactory.GetBaseDAOSQLite().ClearResource();
             PropertyUtil.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml"));
             // The evaluation tip's thread wakes 4 s after the window opened, maybe after this test.
+            KeepEvaluationTipOutOfTime();
+            base.Dispose();
+        }
+
+        private static void KeepEvaluationTipOutOfTime()
+        {
             PropertyUtil.SetValue("Starttime", "0001-01-01");
             PropertyUtil.SetValue("Endtime", "2999-12-31");
-            base.Dispose();
         }
 
         private static T Field<T>(object target, string name)
