@@ -322,8 +322,8 @@ namespace Alritec.FTaxBase
         public byte[] Reserve = new byte[6];
     }
 
-    /// <summary>The state of one invoice type (reporting/lock dates and flags).</summary>
-    public class InvTypeInfo
+    /// <summary>The state of one invoice type (reporting/lock dates and flags); a value, as ParseCardInfo fills default(InvTypeInfo).</summary>
+    public struct InvTypeInfo
     {
         public byte InvType;
         public byte IsRepTime;

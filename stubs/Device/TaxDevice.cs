@@ -250,6 +250,9 @@ namespace Stubs.Device
             r[165] = 1;
             r[177] = 255;
             r[207] = 255;
+            // The segment block: its marker, then no segment (type 0, length 0); the type block follows it.
+            r[237] = 170;
+            WriteTypeBlock(r, 4101);
             r[4338] = (byte)Data.Nsrxz;
             Encoding.ASCII.GetBytes("0000000000").CopyTo(r, 4339);
             r[4349] = (byte)'0';
@@ -295,28 +298,44 @@ namespace Stubs.Device
             return result;
         }
 
+        private byte RepReached
+        {
+            get { return (byte)(Clock >= LockDate.AddDays(-15) ? 1 : 0); }
+        }
+
+        private byte LockReached
+        {
+            get { return (byte)(Clock >= LockDate ? 1 : 0); }
+        }
+
         /// <summary>The state block TaxCard.ReadTaxState reads (cmd 16).</summary>
         private int State(byte[] r)
         {
             r[0] = (byte)(HasStock() ? 0 : 1);
-            r[1] = (byte)(Clock >= LockDate.AddDays(-15) ? 1 : 0);
-            r[2] = (byte)(Clock >= LockDate ? 1 : 0);
+            r[1] = RepReached;
+            r[2] = LockReached;
             r[3] = (byte)(Data.Machine == 0 ? 1 : 0);
             r[4] = (byte)(Data.Machine & 0xFF);
             r[6] = 1;
+            WriteTypeBlock(r, 39);
+            r[1000] = (byte)(Data.Machine >> 8);
+            return Ok;
+        }
+
+        /// <summary>The 26-byte reporting records of the invoice types (state and card information block).</summary>
+        private void WriteTypeBlock(byte[] r, int start)
+        {
             int[] types = { 0, 2, 11, 12, 41, 42, 51 };
             for (int i = 0; i < types.Length; i++)
             {
-                int at = 39 + i * 26;
+                int at = start + i * 26;
                 r[at] = (byte)types[i];
-                r[at + 1] = r[1];
-                r[at + 2] = r[2];
+                r[at + 1] = RepReached;
+                r[at + 2] = LockReached;
                 Bcd(LastReport.ToString("yyyyMMddHHmm")).CopyTo(r, at + 8);
                 Bcd(LockDate.AddMonths(-1).AddDays(1).ToString("yyyyMMdd")).CopyTo(r, at + 14);
                 Bcd(LockDate.ToString("yyyyMMdd")).CopyTo(r, at + 18);
             }
-            r[1000] = (byte)(Data.Machine >> 8);
-            return Ok;
         }
 
         /// <summary>The invoice volume in use for a type: the first with invoices left.</summary>

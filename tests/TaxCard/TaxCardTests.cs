@@ -26,11 +26,13 @@ namespace Tests.TaxCard
             card.TaxCardClose();
         }
 
+        /// <summary>The login reads the card information with its segment block and invoice-type records.</summary>
         [Fact]
         public void OpenReadsTheCardAndCloseEndsTheSession()
         {
             Assert.Equal(DrvState.dsOpen, card.GetDriverState());
             Assert.Equal(0, card.RetCode);
+            Assert.Equal(5, card.StateInfo.InvTypeInfo.Count);
             Assert.True(card.TaxCardClose());
             Assert.Equal(DrvState.dsClose, card.GetDriverState());
         }
