@@ -268,6 +268,13 @@ namespace Alritec.Fwkp.BusinessObject
             se = detail.Tax.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
             sLv = detail.TaxClass.ToString(System.Globalization.CultureInfo.InvariantCulture);
             zfbz = detail.CancelFlag;
+            // The seller is the card's taxpayer; the buyer's tax number leads the stored record
+            // (its byte count, then its bytes, as CreateInvoice sent them).
+            xfsh = Alritec.Framework.Plugin.Core.TaxCardFactory.CreateTaxCard().TaxCode;
+            if (detail.OldTypeCode != null && detail.OldTypeCode.Length >= 4)
+            {
+                gfsh = System.Text.Encoding.ASCII.GetString(detail.OldTypeCode, 4, Math.Min((int)BitConverter.ToUInt32(detail.OldTypeCode, 0), detail.OldTypeCode.Length - 4));
+            }
             ssyf = detail.InvRepPeriod;
             keyFlagNo = detail.KeyFlagNo;
             invQryNo = detail.InvQryNo;

@@ -61,28 +61,34 @@ namespace Tests.Business
             Assert.Equal("S8864", red.GetCode());
         }
 
-        /// <summary>An invoice the card holds compares equal; a different amount does not.</summary>
+        /// <summary>An invoice the card holds compares equal, tax numbers included; a different amount does not.</summary>
         [Fact]
         public void ComparesWithTheCardsCopy()
         {
             Alritec.FTaxBase.TaxCard card = TaxCardFactory.CreateTaxCard();
             InvCodeNum code;
-            InvoiceResult result;
+            InvoiceResult result = Issue(card, out code);
+            InvoiceRecord fpxx = new InvoiceRecord { fplx = InvoiceType2.ZYFP, fpdm = code.InvTypeCode, fphm = code.InvNum, dzsyh = result.InvIndex,
+                kpsxh = result.InvSeqNo, kprq = result.InvDate.ToString("yyyy-MM-dd HH:mm:ss"), je = "100", se = "13",
+                gfsh = "110108000000001", xfsh = card.TaxCode };
+            Assert.Equal(0, filled.CompareFP(fpxx));
+            fpxx.je = "101";
+            Assert.Equal(-1, filled.CompareFP(fpxx));
+        }
+
+        /// <summary>Issues a special invoice of 100 + 13 to buyer 110108000000001 on the card.</summary>
+        internal static InvoiceResult Issue(Alritec.FTaxBase.TaxCard card, out InvCodeNum code)
+        {
             // CreateInvoice issues only while the program's invoice window is open.
             using (Form window = new Form { Text = AppResources.ResourceStrings.GetString(6710) })
             {
                 window.Show();
                 Application.DoEvents();
                 card.GetCurrentInvCode(InvoiceType.special, 0, out code);
-                card.CreateInvCipher("", 100.0, 0.13, 13.0, "Buyer Co", code.InvTypeCode, null, InvoiceType.special, null, null);
-                result = card.CreateInvoice(code.InvNum, 100.0, 0.13, 13.0, "", code.InvTypeCode, null,
+                card.CreateInvCipher("110108000000001", 100.0, 0.13, 13.0, "Buyer Co", code.InvTypeCode, null, InvoiceType.special, null, null);
+                return card.CreateInvoice(code.InvNum, 100.0, 0.13, 13.0, "110108000000001", code.InvTypeCode, null,
                     InvoiceType.special, Encoding.UTF8.GetBytes("1|pen|10|10.00"), "pen", "", null, null);
             }
-            InvoiceRecord fpxx = new InvoiceRecord { fplx = InvoiceType2.ZYFP, fpdm = code.InvTypeCode, fphm = code.InvNum, dzsyh = result.InvIndex,
-                kpsxh = result.InvSeqNo, kprq = result.InvDate.ToString("yyyy-MM-dd HH:mm:ss"), je = "100", se = "13" };
-            Assert.Equal(0, filled.CompareFP(fpxx));
-            fpxx.je = "101";
-            Assert.Equal(-1, filled.CompareFP(fpxx));
         }
     }
 }
