@@ -59,6 +59,8 @@ namespace Tests.TaxCard
             Assert.Equal("1100241130", code.InvTypeCode);
             Assert.Equal("00001001", code.InvNum);
             Assert.Equal("1050", code.EndNum);
+            card.GetCurrentInvCode(InvoiceType.common, 0, out code);
+            Assert.Equal("1100241160", code.InvTypeCode);
         }
 
         [Fact]
