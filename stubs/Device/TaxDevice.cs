@@ -88,6 +88,8 @@ namespace Stubs.Device
 
         private string pendingCipher = "";
 
+        private DateTime? countedMonth;
+
         static TaxDevice()
         {
         }
@@ -463,20 +465,26 @@ namespace Stubs.Device
             return Ok;
         }
 
-        /// <summary>Invoice queries (cmd 4): counts without parameters, details by index or by code and number.</summary>
+        /// <summary>
+        /// Invoice queries (cmd 4): a month's count without parameters (sub 1: this month, 2: the
+        /// one before ...), details by index or by code and number. The card numbers the invoices
+        /// of the month last counted from that count on (TaxCard.GetInvDetail adds the count to
+        /// the month's index).
+        /// </summary>
         private int Query(int sub, List<string> p, byte[] r)
         {
             if (p.Count == 0)
             {
-                DateTime month = Clock.AddMonths(1 - Math.Max(sub, 1));
-                BitConverter.GetBytes((uint)Issued.FindAll(i => i.Date.Year == month.Year && i.Date.Month == month.Month).Count).CopyTo(r, 0);
+                countedMonth = Clock.AddMonths(1 - Math.Max(sub, 1));
+                BitConverter.GetBytes((uint)CountedInvoices().Count).CopyTo(r, 0);
                 return Ok;
             }
             IssuedInvoice invoice = null;
             if (sub == 2 && p.Count == 1)
             {
-                int index = int.Parse(p[0]);
-                invoice = index >= 0 && index < Issued.Count ? Issued[index] : null;
+                List<IssuedInvoice> month = CountedInvoices();
+                int index = int.Parse(p[0]) - (countedMonth == null ? 0 : month.Count);
+                invoice = index >= 0 && index < month.Count ? month[index] : null;
             }
             else if (sub == 3)
             {
@@ -488,6 +496,13 @@ namespace Stubs.Device
             }
             WriteDetail(invoice, r);
             return Ok;
+        }
+
+        /// <summary>The invoices of the month last counted; before any count, of the clock's month.</summary>
+        private List<IssuedInvoice> CountedInvoices()
+        {
+            DateTime month = countedMonth ?? Clock;
+            return Issued.FindAll(i => i.Date.Year == month.Year && i.Date.Month == month.Month);
         }
 
         /// <summary>An invoice in the layout TaxCard.ParseInvDetail reads.</summary>

@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Alritec.Framework.Plugin.Core;
 using Alritec.Framework.Plugin.Core.Plugin;
+using Alritec.FTaxBase;
 using Alritec.Fwkp.Fpkj.Form.FPCX;
 using Alritec.Fwkp.BusinessObject;
 using Alritec.Fwkp.Fpkj.DKFPPLXZ;
 using Alritec.Fwkp.Fpkj.Form.FPFZ;
 using Alritec.Fwkp.Fpkj.Form.FPZF;
+using Stubs.Device;
 using Xunit;
 
 namespace Tests.Business
@@ -64,16 +67,22 @@ namespace Tests.Business
             }
         }
 
+        /// <summary>The month's invoices are read back after the card's count of them.</summary>
         [Fact]
         public void BatchDownloadStoresTheCardsInvoices()
         {
             using (TempStore store = new TempStore())
             {
+                TaxDevice.Load(null);
+                Alritec.FTaxBase.TaxCard card = TaxCardFactory.CreateTaxCard();
+                CardTests.Issue(card, out InvCodeNum code);
+                CardTests.Issue(card, out code);
                 // The command is offered only to a card in server mode; the stand-in card is local.
                 Assert.False(new Entry().IsValid());
-                int added = new InvoiceDownloader().Download();
-                Assert.Equal(added, InvoiceStore.All().Count);
+                Assert.Equal(2, new InvoiceDownloader().Download());
+                Assert.Equal("1002", InvoiceStore.Find(code.InvTypeCode, "1002").fphm);
                 Assert.Equal(0, new InvoiceDownloader().Download());
+                TaxDevice.Load(null);
             }
         }
     }

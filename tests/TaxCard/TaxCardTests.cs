@@ -101,6 +101,7 @@ namespace Tests.TaxCard
             Assert.Equal(100.0, detail.Amount);
             Assert.Equal(13.0, detail.Tax);
             Assert.Equal(result.InvVerify, Encoding.ASCII.GetString(detail.SignBuffer));
+            Assert.Equal(1, card.GetInvCount(result.InvDate.Year, result.InvDate.Month));
             Assert.Equal(1001u, card.GetInvDetail(0).InvNo);
             Assert.True(TaxCardManager.GetInstance(card).VerifyDeviceRecord(code.InvTypeCode, code.InvNum, 0, 1));
         }
