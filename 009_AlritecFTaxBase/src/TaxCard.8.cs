@@ -82,6 +82,7 @@ namespace Alritec.FTaxBase
                     AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(13324) + this.stateInfo.CompanyAuth);
                 }
             }
+            this.regionCode = this.rawInvoiceInfo;
             this.stateInfo.TaxCode = this.DeviceCode;
             string noTaxRates = "";
             string taxRates = "";

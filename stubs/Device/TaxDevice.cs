@@ -50,6 +50,8 @@ namespace Stubs.Device
         public string TaxCode;
         public string CompanyName;
         public string CardNumber;
+        /// <summary>The region code the card information block carries (10 digits, e.g. "1101000000").</summary>
+        public string RegionCode;
         public int Machine;
         public string Clock;
         public string Password;
@@ -250,6 +252,7 @@ namespace Stubs.Device
             r[159] = (byte)LastReport.Minute;
             r[160] = (byte)LastReport.Second;
             r[165] = 1;
+            Encoding.ASCII.GetBytes((Data.RegionCode ?? "").PadRight(10).Substring(0, 10)).CopyTo(r, 167);
             r[177] = 255;
             r[207] = 255;
             // The segment block: its marker, then no segment (type 0, length 0); the type block follows it.

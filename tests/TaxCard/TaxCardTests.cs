@@ -45,6 +45,7 @@ namespace Tests.TaxCard
             Assert.Equal(1, state.IsRepReached);
             Assert.Equal(device.Clock, card.GetCardClock());
             Assert.Equal("110101200012345678", card.TaxCode);
+            Assert.StartsWith("1101000000", card.RegionCode);
             Assert.Equal("Test Trading Co.", card.Corporation);
             Assert.Equal(0, card.Machine);
             Assert.Equal(100000, card.StateInfo.InvLimit);

@@ -5,9 +5,10 @@ namespace Alritec.Framework.Plugin.Core.Util
 {
     public static class IniFileUtil
     {
-        /// <summary>The value of key in [section] of an INI file; defaultValue when either is missing.</summary>
+        /// <summary>The value of key in [section] of an INI file (a Windows path: its backslashes are read as this system's separator); defaultValue when either is missing.</summary>
         public static string ReadIniData(string section, string key, string defaultValue, string iniFilePath)
         {
+            iniFilePath = iniFilePath.Replace('\\', Path.DirectorySeparatorChar);
             if (!File.Exists(iniFilePath))
             {
                 return defaultValue;
