@@ -50,6 +50,8 @@ namespace Stubs.Device
         public string TaxCode;
         public string CompanyName;
         public string CardNumber;
+        /// <summary>The region code the card information block carries (10 digits, e.g. "1101000000").</summary>
+        public string RegionCode;
         public int Machine;
         public string Clock;
         public string Password;
@@ -87,6 +89,8 @@ namespace Stubs.Device
         private readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
 
         private string pendingCipher = "";
+
+        private DateTime? countedMonth;
 
         static TaxDevice()
         {
@@ -248,8 +252,12 @@ namespace Stubs.Device
             r[159] = (byte)LastReport.Minute;
             r[160] = (byte)LastReport.Second;
             r[165] = 1;
+            Encoding.ASCII.GetBytes((Data.RegionCode ?? "").PadRight(10).Substring(0, 10)).CopyTo(r, 167);
             r[177] = 255;
             r[207] = 255;
+            // The segment block: its marker, then no segment (type 0, length 0); the type block follows it.
+            r[237] = 170;
+            WriteTypeBlock(r, 4101);
             r[4338] = (byte)Data.Nsrxz;
             Encoding.ASCII.GetBytes("0000000000").CopyTo(r, 4339);
             r[4349] = (byte)'0';
@@ -295,28 +303,44 @@ namespace Stubs.Device
             return result;
         }
 
+        private byte RepReached
+        {
+            get { return (byte)(Clock >= LockDate.AddDays(-15) ? 1 : 0); }
+        }
+
+        private byte LockReached
+        {
+            get { return (byte)(Clock >= LockDate ? 1 : 0); }
+        }
+
         /// <summary>The state block TaxCard.ReadTaxState reads (cmd 16).</summary>
         private int State(byte[] r)
         {
             r[0] = (byte)(HasStock() ? 0 : 1);
-            r[1] = (byte)(Clock >= LockDate.AddDays(-15) ? 1 : 0);
-            r[2] = (byte)(Clock >= LockDate ? 1 : 0);
+            r[1] = RepReached;
+            r[2] = LockReached;
             r[3] = (byte)(Data.Machine == 0 ? 1 : 0);
             r[4] = (byte)(Data.Machine & 0xFF);
             r[6] = 1;
+            WriteTypeBlock(r, 39);
+            r[1000] = (byte)(Data.Machine >> 8);
+            return Ok;
+        }
+
+        /// <summary>The 26-byte reporting records of the invoice types (state and card information block).</summary>
+        private void WriteTypeBlock(byte[] r, int start)
+        {
             int[] types = { 0, 2, 11, 12, 41, 42, 51 };
             for (int i = 0; i < types.Length; i++)
             {
-                int at = 39 + i * 26;
+                int at = start + i * 26;
                 r[at] = (byte)types[i];
-                r[at + 1] = r[1];
-                r[at + 2] = r[2];
+                r[at + 1] = RepReached;
+                r[at + 2] = LockReached;
                 Bcd(LastReport.ToString("yyyyMMddHHmm")).CopyTo(r, at + 8);
                 Bcd(LockDate.AddMonths(-1).AddDays(1).ToString("yyyyMMdd")).CopyTo(r, at + 14);
                 Bcd(LockDate.ToString("yyyyMMdd")).CopyTo(r, at + 18);
             }
-            r[1000] = (byte)(Data.Machine >> 8);
-            return Ok;
         }
 
         /// <summary>The invoice volume in use for a type: the first with invoices left.</summary>
@@ -444,20 +468,26 @@ namespace Stubs.Device
             return Ok;
         }
 
-        /// <summary>Invoice queries (cmd 4): counts without parameters, details by index or by code and number.</summary>
+        /// <summary>
+        /// Invoice queries (cmd 4): a month's count without parameters (sub 1: this month, 2: the
+        /// one before ...), details by index or by code and number. The card numbers the invoices
+        /// of the month last counted from that count on (TaxCard.GetInvDetail adds the count to
+        /// the month's index).
+        /// </summary>
         private int Query(int sub, List<string> p, byte[] r)
         {
             if (p.Count == 0)
             {
-                DateTime month = Clock.AddMonths(1 - Math.Max(sub, 1));
-                BitConverter.GetBytes((uint)Issued.FindAll(i => i.Date.Year == month.Year && i.Date.Month == month.Month).Count).CopyTo(r, 0);
+                countedMonth = Clock.AddMonths(1 - Math.Max(sub, 1));
+                BitConverter.GetBytes((uint)CountedInvoices().Count).CopyTo(r, 0);
                 return Ok;
             }
             IssuedInvoice invoice = null;
             if (sub == 2 && p.Count == 1)
             {
-                int index = int.Parse(p[0]);
-                invoice = index >= 0 && index < Issued.Count ? Issued[index] : null;
+                List<IssuedInvoice> month = CountedInvoices();
+                int index = int.Parse(p[0]) - (countedMonth == null ? 0 : month.Count);
+                invoice = index >= 0 && index < month.Count ? month[index] : null;
             }
             else if (sub == 3)
             {
@@ -469,6 +499,13 @@ namespace Stubs.Device
             }
             WriteDetail(invoice, r);
             return Ok;
+        }
+
+        /// <summary>The invoices of the month last counted; before any count, of the clock's month.</summary>
+        private List<IssuedInvoice> CountedInvoices()
+        {
+            DateTime month = countedMonth ?? Clock;
+            return Issued.FindAll(i => i.Date.Year == month.Year && i.Date.Month == month.Month);
         }
 
         /// <summary>An invoice in the layout TaxCard.ParseInvDetail reads.</summary>

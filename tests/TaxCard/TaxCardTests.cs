@@ -26,11 +26,13 @@ namespace Tests.TaxCard
             card.TaxCardClose();
         }
 
+        /// <summary>The login reads the card information with its segment block and invoice-type records.</summary>
         [Fact]
         public void OpenReadsTheCardAndCloseEndsTheSession()
         {
             Assert.Equal(DrvState.dsOpen, card.GetDriverState());
             Assert.Equal(0, card.RetCode);
+            Assert.Equal(5, card.StateInfo.InvTypeInfo.Count);
             Assert.True(card.TaxCardClose());
             Assert.Equal(DrvState.dsClose, card.GetDriverState());
         }
@@ -43,6 +45,7 @@ namespace Tests.TaxCard
             Assert.Equal(1, state.IsRepReached);
             Assert.Equal(device.Clock, card.GetCardClock());
             Assert.Equal("110101200012345678", card.TaxCode);
+            Assert.StartsWith("1101000000", card.RegionCode);
             Assert.Equal("Test Trading Co.", card.Corporation);
             Assert.Equal(0, card.Machine);
             Assert.Equal(100000, card.StateInfo.InvLimit);
@@ -57,6 +60,8 @@ namespace Tests.TaxCard
             Assert.Equal("1100241130", code.InvTypeCode);
             Assert.Equal("00001001", code.InvNum);
             Assert.Equal("1050", code.EndNum);
+            card.GetCurrentInvCode(InvoiceType.common, 0, out code);
+            Assert.Equal("1100241160", code.InvTypeCode);
         }
 
         [Fact]
@@ -97,6 +102,7 @@ namespace Tests.TaxCard
             Assert.Equal(100.0, detail.Amount);
             Assert.Equal(13.0, detail.Tax);
             Assert.Equal(result.InvVerify, Encoding.ASCII.GetString(detail.SignBuffer));
+            Assert.Equal(1, card.GetInvCount(result.InvDate.Year, result.InvDate.Month));
             Assert.Equal(1001u, card.GetInvDetail(0).InvNo);
             Assert.True(TaxCardManager.GetInstance(card).VerifyDeviceRecord(code.InvTypeCode, code.InvNum, 0, 1));
         }
