@@ -96,7 +96,7 @@ namespace Alritec.FTaxBase
     {
         public System.Collections.Generic.List<string> Maintain(string password, string newPassword, bool reset)
         {
-            TaxCard card = TaxCard.CreateInstance(CTaxCardType.tctAddedTax);
+            TaxCard card = TaxCard.CreateInstance(CTaxCardType.TaxDisk);
             SetPWResult result = card.SetCardPassword(reset ? "" : password, newPassword);
             return new System.Collections.Generic.List<string> { result.ToString(), card.ErrCode };
         }

@@ -9,7 +9,7 @@ namespace Alritec.FTaxBase
     /// Values follow declaration order from 0 to 7. Inserting or reordering members changes the
     /// numbers that stored or exchanged values map to. The kinds after Other are the later
     /// devices TaxCard compares with >= (tctPlain/tctGeneral, tctiTaxSK, ctCIIC, Backup); the
-    /// names at the end are the ones CreateInstance's callers use.
+    /// names at the end are the ones CreateInstance's callers use, each naming the program's one card, a tax disk.
     /// </summary>
     public enum CTaxCardType
     {
@@ -27,13 +27,13 @@ namespace Alritec.FTaxBase
         Backup,
 
         tctGeneral = tctPlain,
-        CT_Invoice = tctAddedTax,
-        TAXCARD = tctAddedTax,
-        EnumTaxCardVATOut = tctAddedTax,
-        STExport = tctAddedTax,
-        CTAXCARDTYPE_CORP = tctAddedTax,
-        tctAddedInvoice = tctAddedTax,
-        InvoiceM = tctAddedTax,
+        CT_Invoice = TaxDisk,
+        TAXCARD = TaxDisk,
+        EnumTaxCardVATOut = TaxDisk,
+        STExport = TaxDisk,
+        CTAXCARDTYPE_CORP = TaxDisk,
+        tctAddedInvoice = TaxDisk,
+        InvoiceM = TaxDisk,
         TaxDisk = tctiTaxSK
     }
 
@@ -166,7 +166,7 @@ namespace Alritec.FTaxBase
         {
             get
             {
-                return this.cipherVersion;
+                return this.lastCipherVersion;
             }
         }
         public string CompressCode
