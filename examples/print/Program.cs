@@ -56,11 +56,14 @@ namespace PrintExample
                 nprint.CheckUpdate();
                 WaitFor(() => nprint.IsDisposed);
                 Console.WriteLine("NPrint update downloaded: " + File.Exists(Path.Combine(Application.StartupPath, "update", "NPrintSetup.msi")));
-                new Print.FileDownloadForm().CheckUpdate();
+                foreach (string stale in Directory.GetFiles(Application.StartupPath, "update.rar", SearchOption.AllDirectories)) File.Delete(stale);
+                Print.FileDownloadForm print = new Print.FileDownloadForm();
+                handle = print.Handle;
+                print.CheckUpdate();
+                WaitFor(() => print.IsDisposed);
                 // Update\update.rar; on a case-sensitive file system it may share the folder "update" with NPrint's.
-                Func<bool> downloaded = () => Directory.GetFiles(Application.StartupPath, "update.rar", SearchOption.AllDirectories).Length > 0;
-                WaitFor(downloaded);
-                Console.WriteLine("Print update downloaded: " + downloaded());
+                string[] rar = Directory.GetFiles(Application.StartupPath, "update.rar", SearchOption.AllDirectories);
+                Console.WriteLine("Print update downloaded: " + (rar.Length > 0 && File.ReadAllBytes(rar[0]).SequenceEqual(server.Package)));
             }
 
             using (ReportServer server = new ReportServer(8071, "0123456789abcdef"))

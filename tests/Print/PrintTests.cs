@@ -207,6 +207,41 @@ namespace Tests.Print
         }
 
         [Fact]
+        public void PrintCheckUpdate_DownloadsTheUpdateAndClosesItsWindow()
+        {
+            string settings = Path.Combine(Application.StartupPath, "HttpServer.exe.config");
+            string saved = File.ReadAllText(settings);
+            string folder = Path.Combine(Application.StartupPath, "Update");
+            using (UpdateServer server = new UpdateServer(FreePort(), "9.9.9.9", Encoding.UTF8.GetBytes("package")))
+            using (System.Windows.Forms.Timer clickOk = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                try
+                {
+                    File.WriteAllText(settings, saved.Replace("http://127.0.0.1:8070", server.Url));
+                    global::Print.FileDownloadForm form = new global::Print.FileDownloadForm();
+                    IntPtr handle = form.Handle;
+                    clickOk.Tick += (s, e) => { foreach (Form f in Application.OpenForms.OfType<global::Print.MsgForm>().ToList()) f.DialogResult = DialogResult.OK; };
+                    clickOk.Start();
+
+                    form.CheckUpdate();
+                    for (int i = 0; i < 1000 && !form.IsDisposed; i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(10);
+                    }
+
+                    Assert.True(form.IsDisposed);
+                    Assert.Equal("package", File.ReadAllText(Path.Combine(folder, "update.rar")));
+                }
+                finally
+                {
+                    File.WriteAllText(settings, saved);
+                    if (Directory.Exists(folder)) Directory.Delete(folder, true);
+                }
+            }
+        }
+
+        [Fact]
         public void CloudReport_GetsAKeyAndReportsStatus()
         {
             using (ReportServer server = new ReportServer(FreePort(), "0123456789abcdef"))

@@ -74,7 +74,7 @@ namespace Print
                                     else if (res.Mandatory == 0 || res.Mandatory == 1)
                                     {
                                         LogHelper.LogManage.Info("静默更新 mandatory=" + res.Mandatory);
-                                        StartDownloadUpdate(res.FileUrl);
+                                        this.Invoke((MethodInvoker)(() => StartDownloadUpdate(res.FileUrl)));
                                     }
                                 }
                                 else
