@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Alritec.Framework.Plugin.Core;
 using Alritec.Framework.Plugin.Core.Plugin;
 using Alritec.Fwkp.Fpkj.Form.FPCX;
 using Alritec.Fwkp.BusinessObject;
 using Alritec.Fwkp.Fpkj.DKFPPLXZ;
 using Alritec.Fwkp.Fpkj.Form.FPFZ;
 using Alritec.Fwkp.Fpkj.Form.FPZF;
+using Stubs.Device;
 using Xunit;
 
 namespace Tests.Business
@@ -36,12 +38,16 @@ namespace Tests.Business
             Assert.Equal("停止自动导入", com.ExitAutoImport());
         }
 
-        /// <summary>The invoice-management page's functions (plug-in XML) open the screens, which list the stored invoices.</summary>
+        /// <summary>
+        /// The invoice-management page's functions (plug-in XML) open the screens, which list the stored invoices;
+        /// the query screen opens on the card clock's month (here not the computer's), with the special invoice's headers.
+        /// </summary>
         [Fact]
         public void ScreensShowIssuedInvoices()
         {
             using (TempStore store = new TempStore())
             {
+                TaxDevice.Load(null).Clock = DateTime.Now.AddMonths(6);
                 store.Issued("1001");
                 InvoiceRecord voided = store.Issued("1002");
                 voided.zfbz = true;
@@ -50,6 +56,7 @@ namespace Tests.Business
                 using (FaPiaoChaXun query = Assert.IsType<FaPiaoChaXun>(PlugIn.FindFunction("S7724").CreateObject()))
                 {
                     Assert.Equal(2, query.Grid.Rows.Count);
+                    Assert.Equal("购方名称", query.Grid.Columns["GFMC"].HeaderText);
                 }
                 using (FaPiaoChaXun_FPFZ list = Assert.IsType<FaPiaoChaXun_FPFZ>(PlugIn.FindFunction("S6628").CreateObject()))
                 {
@@ -61,6 +68,8 @@ namespace Tests.Business
                     Assert.Single(rows);
                     Assert.Equal(1001, rows[0][LocalizationHelper.LocalizedStrings.GetString(142)]);
                 }
+                TaxDevice.Load(null);
+                TaxCardFactory.CreateTaxCard().GetCardClock();
             }
         }
 

@@ -17,10 +17,10 @@ namespace Tests.Business
             InvoiceStore.Folder = Folder;
         }
 
-        /// <summary>Stores an issued special invoice of code 1100241130.</summary>
+        /// <summary>Stores an issued special invoice of code 1100241130, dated by the card's clock.</summary>
         public InvoiceRecord Issued(string fphm)
         {
-            InvoiceRecord fpxx = new InvoiceRecord { fplx = InvoiceType2.ZYFP, fpdm = "1100241130", fphm = fphm, kprq = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), gfmc = "Buyer Co", je = "100", se = "13", sLv = "0.13" };
+            InvoiceRecord fpxx = new InvoiceRecord { fplx = InvoiceType2.ZYFP, fpdm = "1100241130", fphm = fphm, kprq = Alritec.Framework.Plugin.Core.TaxCardFactory.CreateTaxCard().GetCardClock().ToString("yyyy-MM-dd HH:mm:ss"), gfmc = "Buyer Co", je = "100", se = "13", sLv = "0.13" };
             InvoiceStore.Save(fpxx);
             return fpxx;
         }

@@ -56,7 +56,7 @@ namespace Alritec.Fwkp.Fpkj.Form.FPCX
             {
                 this.monthBox.Items.Add(month);
             }
-            this.monthBox.SelectedIndex = DateTime.Now.Month - 1;
+            this.monthBox.SelectedIndex = this.TaxCardInstance.TaxClock.Month - 1;
             this.monthBox.SelectedIndexChanged += (s, e) =>
             {
                 this.MonthChanged?.Invoke(this, new MonthChangeEventArgs { Month = this.Month });
@@ -107,7 +107,7 @@ namespace Alritec.Fwkp.Fpkj.Form.FPCX
                 this.dataGridView.Rows.Add(fpxx.fpdm, fpxx.fphm, fpxx.kprq, fpxx.gfmc, fpxx.gfsh, fpxx.gfdzdh, fpxx.gfyhzh,
                     fpxx.xfmc, fpxx.xfsh, fpxx.xfdzdh, fpxx.xfyhzh, je, se, je + se, "", fpxx.zfbz ? 1 : 0, "", "", "");
             }
-            this.ConvertColumnName(this.dataGridView.Columns, ((int)this.Kind).ToString());
+            this.ConvertColumnName(this.dataGridView.Columns, ((int)(this.Kind == InvoiceType2.ZYFP ? InvoiceType2.ZZSFP : this.Kind)).ToString());
         }
     }
 }
