@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -132,7 +133,10 @@ namespace Tests.MainForm
             {
                 Field<ToolStripButton>(form, page.Item1).PerformClick();
                 Application.DoEvents();
-                Assert.IsType(page.Item2, Assert.Single(form.MdiChildren));
+                Form shown = Assert.Single(form.MdiChildren);
+                Assert.IsType(page.Item2, shown);
+                // Each page fills the MDI area: it is not moved down and right on each switch.
+                Assert.Equal(new Rectangle(Point.Empty, shown.Parent.ClientSize), shown.Bounds);
                 Assert.False(Field<ToolStripButton>(form, page.Item1).Enabled);
             }
             Assert.Equal("SystemSetting", PropertyUtil.GetValue("FirstNavFormFunctionID"));

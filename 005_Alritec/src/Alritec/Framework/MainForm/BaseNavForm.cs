@@ -4,8 +4,8 @@ using System.Windows.Forms;
 namespace Alritec.Framework.MainForm
 {
     /// <summary>
-    /// Base of the main window's navigation pages: a white page holding the navigation panel
-    /// (NavPanle, 800 x 530, its background the page's picture) kept centred.
+    /// Base of the main window's navigation pages: a white page filling the MDI area and holding
+    /// the navigation panel (NavPanle, 800 x 530, its background the page's picture) kept centred.
     /// </summary>
     public class BaseNavForm : Form
     {
@@ -18,6 +18,7 @@ namespace Alritec.Framework.MainForm
             NavPanle.BackgroundImageLayout = ImageLayout.Stretch;
             BackColor = Color.White;
             Controls.Add(NavPanle);
+            Dock = DockStyle.Fill;
         }
 
         protected override void OnResize(System.EventArgs e)
