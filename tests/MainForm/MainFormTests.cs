@@ -180,6 +180,27 @@ namespace Tests.MainForm
         }
 
         [Fact]
+        public void OneTextWindowsDrawTheirText()
+        {
+            foreach (Form window in new Form[] { new ServiceEvaluationMain(), new QDLinesTips(), new TaxReportTips(), new AboutUSForm() })
+            {
+                using (window)
+                {
+                    window.Show();
+                    Application.DoEvents();
+                    Label label = window.Controls.OfType<Label>().Single();
+                    using (Bitmap bmp = new Bitmap(label.Width, label.Height))
+                    {
+                        label.DrawToBitmap(bmp, new Rectangle(Point.Empty, label.Size));
+                        int ink = Enumerable.Range(0, bmp.Width * bmp.Height).Count(i => bmp.GetPixel(i % bmp.Width, i / bmp.Width).ToArgb() != label.BackColor.ToArgb());
+                        // More than a focus rectangle: the text itself.
+                        Assert.True(ink > 100, window.GetType().Name + ": " + ink);
+                    }
+                }
+            }
+        }
+
+        [Fact]
         public void ClosingSavesTheWindowBoundsAndClosesTheCard()
         {
             Open();

@@ -15,7 +15,9 @@ namespace Alritec.Framework.MainForm
         internal static void Fill(Form form, string text, string urlSetting)
         {
             Label label = urlSetting == null ? new Label() : new LinkLabel();
-            label.Dock = DockStyle.Fill;
+            // Sized to its text and kept centred (Anchor None): under Mono a link label stretched
+            // over the form with its text centred in it draws no text.
+            label.AutoSize = true;
             label.TextAlign = ContentAlignment.MiddleCenter;
             label.Text = text;
             if (urlSetting != null)
@@ -23,6 +25,8 @@ namespace Alritec.Framework.MainForm
                 ((LinkLabel)label).LinkClicked += delegate { Process.Start(PropertyUtil.GetValue(urlSetting, "http://127.0.0.1/")); };
             }
             form.Controls.Add(label);
+            label.Location = new Point((form.ClientSize.Width - label.Width) / 2, (form.ClientSize.Height - label.Height) / 2);
+            label.Anchor = AnchorStyles.None;
         }
 
         /// <summary>The small tip window: on top, out of the taskbar, placed by its caller.</summary>
