@@ -201,6 +201,20 @@ namespace Tests.MainForm
         }
 
         [Fact]
+        public void InvoiceListTipPlacedAsFormMainDoesShowsOnTheScreen()
+        {
+            Rectangle area = Screen.PrimaryScreen.WorkingArea;
+            using (QDLinesTips tip = new QDLinesTips())
+            {
+                // FormMain.ShowQDLinesTips gives it the working area's size as its location.
+                tip.Location = new Point(area.Width, area.Height);
+                tip.Show();
+                Application.DoEvents();
+                Assert.True(area.Contains(tip.Bounds), tip.Bounds.ToString());
+            }
+        }
+
+        [Fact]
         public void ClosingSavesTheWindowBoundsAndClosesTheCard()
         {
             Open();

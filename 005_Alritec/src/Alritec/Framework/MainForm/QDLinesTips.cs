@@ -1,3 +1,5 @@
+using System;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace Alritec.Framework.MainForm
@@ -9,6 +11,16 @@ namespace Alritec.Framework.MainForm
         {
             TextWindow.Fill(this, "清单新功能", "QDLinesTipsUrl");
             TextWindow.Tip(this);
+        }
+
+        /// <summary>
+        /// Its caller sets the working area's width and height as the location: the tip puts its
+        /// lower right corner there, as TaxReportTips.setPostion does, so it shows on the screen.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            Location = new Point(Location.X - Width, Location.Y - Height);
+            base.OnLoad(e);
         }
     }
 }
