@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -132,7 +133,10 @@ namespace Tests.MainForm
             {
                 Field<ToolStripButton>(form, page.Item1).PerformClick();
                 Application.DoEvents();
-                Assert.IsType(page.Item2, Assert.Single(form.MdiChildren));
+                Form shown = Assert.Single(form.MdiChildren);
+                Assert.IsType(page.Item2, shown);
+                // Each page fills the MDI area: it is not moved down and right on each switch.
+                Assert.Equal(new Rectangle(Point.Empty, shown.Parent.ClientSize), shown.Bounds);
                 Assert.False(Field<ToolStripButton>(form, page.Item1).Enabled);
             }
             Assert.Equal("SystemSetting", PropertyUtil.GetValue("FirstNavFormFunctionID"));
@@ -173,6 +177,41 @@ namespace Tests.MainForm
             Assert.StartsWith("webGSErrorForm", CloseDialogOf(Field<ToolStripButton>(form, "onlineServiceButton").PerformClick, f => f is webGSErrorForm));
             Assert.NotNull(CloseDialogOf(Field<ToolStripButton>(form, "remoteServiceButton").PerformClick, f => f != form && !f.IsMdiChild && f.Modal));
             Assert.StartsWith("ServiceEvaluationMain", CloseDialogOf(Field<ToolStripButton>(form, "serviceEvaluationButton").PerformClick, f => f is ServiceEvaluationMain));
+        }
+
+        [Fact]
+        public void OneTextWindowsDrawTheirText()
+        {
+            foreach (Form window in new Form[] { new ServiceEvaluationMain(), new QDLinesTips(), new TaxReportTips(), new AboutUSForm() })
+            {
+                using (window)
+                {
+                    window.Show();
+                    Application.DoEvents();
+                    Label label = window.Controls.OfType<Label>().Single();
+                    using (Bitmap bmp = new Bitmap(label.Width, label.Height))
+                    {
+                        label.DrawToBitmap(bmp, new Rectangle(Point.Empty, label.Size));
+                        int ink = Enumerable.Range(0, bmp.Width * bmp.Height).Count(i => bmp.GetPixel(i % bmp.Width, i / bmp.Width).ToArgb() != label.BackColor.ToArgb());
+                        // More than a focus rectangle: the text itself.
+                        Assert.True(ink > 100, window.GetType().Name + ": " + ink);
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void InvoiceListTipPlacedAsFormMainDoesShowsOnTheScreen()
+        {
+            Rectangle area = Screen.PrimaryScreen.WorkingArea;
+            using (QDLinesTips tip = new QDLinesTips())
+            {
+                // FormMain.ShowQDLinesTips gives it the working area's size as its location.
+                tip.Location = new Point(area.Width, area.Height);
+                tip.Show();
+                Application.DoEvents();
+                Assert.True(area.Contains(tip.Bounds), tip.Bounds.ToString());
+            }
         }
 
         [Fact]
