@@ -75,8 +75,14 @@ namespace Tests.MainForm
         private void Open()
         {
             form = new MDIMainForm();
+            bool shown = false;
+            form.Shown += delegate { shown = true; };
             form.Show();
-            Application.DoEvents();
+            // FormMain starts its workers on Shown, and its close waits for them to stop.
+            while (!shown)
+            {
+                Application.DoEvents();
+            }
         }
 
         /// <summary>Closes the window as the user does; the process is kept (FormClosed exits it otherwise).</summary>
