@@ -448,10 +448,10 @@ namespace Alritec.Fwkp.BusinessObject
                 spxxIndex--;
             }
             // The tax rate text is cleared as soon as any line's rate differs from the first
-            // line's, and the method returns at that first mismatch.
-            for (int l = 1; l < redInvoice.Items.Count; l++)
+            // line's, and the method returns at that first mismatch or after the last line.
+            for (int l = 1; l <= redInvoice.Items.Count; l++)
             {
-                if (!string.Equals(redInvoice.Items[0].SLv, redInvoice.Items[l].SLv))
+                if (l == redInvoice.Items.Count || !string.Equals(redInvoice.Items[0].SLv, redInvoice.Items[l].SLv))
                 {
                     redInvoice.taxRateText = string.Empty;
                     if (l == redInvoice.Items.Count)
