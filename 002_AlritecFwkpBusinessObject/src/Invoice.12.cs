@@ -311,16 +311,19 @@ namespace Alritec.Fwkp.BusinessObject
                 {
                     IsQuotaExempt = false;
                     AppConfiguration.ConfigConstants.ExcludedItems.Clear();
-                    // No null check is made here, so a card without this entry will throw at the
-                    // next line.
+                    // A missing entry leaves the rate list empty and FieldLabel as it was, but the
+                    // limits below are still set.
                     Alritec.FTaxBase.PZSQType pzsq = tc.SQInfo[Alritec.FTaxBase.InvoiceType.HYFP];
-                    FieldLabel = pzsq.InvAmountLimit.ToString(StringResources.MessageTable.GetString(9470));
-                    List<Alritec.FTaxBase.TaxRateType> rates = pzsq.TaxRate;
-                    for (int i = 0; i < rates.Count; i++)
+                    if (pzsq != null)
                     {
-                        // The rounding is the same as in the other loaders.
-                        string value = decimal.Round(decimal.Parse(rates[i].Rate.ToString()), AppConfiguration.ConfigConstants.DefaultPrintCopies, MidpointRounding.AwayFromZero).ToString();
-                        AppConfiguration.ConfigConstants.ExcludedItems.Add(value);
+                        FieldLabel = pzsq.InvAmountLimit.ToString(StringResources.MessageTable.GetString(9470));
+                        List<Alritec.FTaxBase.TaxRateType> rates = pzsq.TaxRate;
+                        for (int i = 0; i < rates.Count; i++)
+                        {
+                            // The rounding is the same as in the other loaders.
+                            string value = decimal.Round(decimal.Parse(rates[i].Rate.ToString()), AppConfiguration.ConfigConstants.DefaultPrintCopies, MidpointRounding.AwayFromZero).ToString();
+                            AppConfiguration.ConfigConstants.ExcludedItems.Add(value);
+                        }
                     }
                 }
 
