@@ -31,6 +31,11 @@ namespace Alritec.Fwkp.BusinessObject
 
                 //金额是否被修改
                 spxx = Items[index];
+                strOldJe = spxx.Je;
+                strOldSe = spxx.Se;
+                strOldDj = spxx.Dj;
+                blnOldHsbz = spxx.GetTaxIncluded();
+                strOldSL = spxx.SL;
 
                 // An unchanged value is accepted without touching the line, unless CheckAmountFlag
                 // forces the value to be split again.
