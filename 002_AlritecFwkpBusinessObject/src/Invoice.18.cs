@@ -268,9 +268,6 @@ namespace Alritec.Fwkp.BusinessObject
             else if (Invoice.fpCxFlag || Invoice.SkipSetup || this.softwareCardMode || invoiceRecord.IsLocked)
             {
             }
-            else if (this.operationType == OpType.DJ)
-            {
-            }
             else
             {
                 if (this.operationType == OpType.KP)
