@@ -68,7 +68,7 @@ namespace Alritec.Fwkp.BusinessObject
                         {
                             blnCheckOk = false;
                         }
-                        else if (DiscountFlag == "0.00" && blnHasSlNullorZero && !blnAllSlNullorZero)
+                        else if (ChargeMode == "0.00" && blnHasSlNullorZero && !blnAllSlNullorZero)
                         {
                             blnCheckOk = false;
                         }
@@ -304,7 +304,7 @@ namespace Alritec.Fwkp.BusinessObject
             // copy's length before comparing. Otherwise the two are compared as they stand.
             if (string.IsNullOrWhiteSpace(invoice.gfsh))
             {
-                if (!IsEncodingRoundTripValid(invoice.gfsh.PadRight(nFPXX.gfsh.Length, '0'), nFPXX.gfsh, "购方识别号信息错误"))
+                if (!IsEncodingRoundTripValid((invoice.gfsh ?? string.Empty).PadRight(nFPXX.gfsh.Length, '0'), nFPXX.gfsh, "购方识别号信息错误"))
                 {
                     return -1;
                 }
