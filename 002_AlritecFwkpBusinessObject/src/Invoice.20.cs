@@ -50,15 +50,17 @@ namespace Alritec.Fwkp.BusinessObject
         {
             get
             {
+                byte[] key = null;
                 try
                 {
-                    // This fills the existing static SecretKey array in place, so every caller of
-                    // TypeByte gets the same shared array, and each read overwrites the bytes that
-                    // earlier callers hold. If SecretKey is null, GetBytes throws
-                    // ArgumentNullException, which is caught below.
+                    // Each read fills a new array of the same length as SecretKey and stores it
+                    // there, so arrays returned to earlier callers are not overwritten. If
+                    // SecretKey is null, reading its length throws, which is caught below.
                     using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
                     {
-                        rng.GetBytes(Invoice.SecretKey);
+                        key = new byte[Invoice.SecretKey.Length];
+                        rng.GetBytes(key);
+                        Invoice.SecretKey = key;
                         int attempts = 10;
                         while (Invoice.SecretKey == null && --attempts > 0)
                         {
@@ -69,18 +71,19 @@ namespace Alritec.Fwkp.BusinessObject
                 }
                 catch (Exception ex)
                 {
+                    key = null;
                     Invoice.SecretKey = null;
                     Invoice.Logger.Warn("ByteArray_Initialize_Typ_Exception" + ex.Message);
                 }
                 // After a failure, a new 48-byte array is stored in the static field, so later
-                // reads fill that array instead of hitting the exception again.
+                // reads use its length instead of hitting the exception again.
                 if (Invoice.SecretKey == null)
                 {
                     // placeholder fallback key bytes
                     Invoice.SecretKey = new byte[48];
                     Invoice.Logger.Warn("ByteArray_Initialize_Type_Error");
                 }
-                return Invoice.SecretKey;
+                return key ?? Invoice.SecretKey;
             }
         }
 
