@@ -369,14 +369,14 @@ namespace Alritec.Fwkp.BusinessObject
                 {
                     return strText;
                 }
-                // Builds a mask with one character per source character: "中" for two-byte
+                // Builds a mask with one character per source byte: "中中" for two-byte
                 // characters and "a" for one-byte ones, used to test the window's edge characters.
                 StringBuilder stb = new StringBuilder();
                 for (int i = 0; i < str.Length; i++)
                 {
                     if (ToolUtil.GetByteCount(str[i].ToString()) == 2)
                     {
-                        stb.Append("中");
+                        stb.Append("中中");
                     }
                     else
                     {
@@ -407,19 +407,18 @@ namespace Alritec.Fwkp.BusinessObject
                     end = by.Length;
                 }
 
-                // The mask is indexed with byte offsets, so the offsets match character positions
-                // only while the text before the window is all single-byte.
+                // The mask holds one character per byte, so it is indexed with the byte offsets
+                // directly.
                 string checkStr = newStr.Substring(begin, end - begin);
                 // A window starting or ending on a single-byte character is widened by one byte on
-                // that side. When begin is already 0 it becomes -1, which throws and leaves the
-                // result empty.
-                if (checkStr.StartsWith("a"))
+                // that side. A side already at the edge of the text is not widened.
+                if (checkStr.StartsWith("a") && begin > 0)
                 {
                     begin -= 1;
                 }
 
                 checkStr = newStr.Substring(begin, end - begin);
-                if (checkStr.EndsWith("a"))
+                if (checkStr.EndsWith("a") && end < by.Length)
                 {
                     end += 1;
                 }
