@@ -101,7 +101,7 @@ namespace Alritec.Fwkp.BusinessObject
                             logger.Error(ResourceStrings.StringLookup.GetString(18328)+ex.ToString());
                         }
                     }
-                    if (deType != 0)
+                    if (deType != 0 && fpxx.data != null && fpxx.data.Length > 1)
                     {
                         String[] Invocie = (string[]) fpxx.data[1];
                         int[] fieldIndex = Invoice.FieldLengths;
