@@ -60,7 +60,7 @@ namespace Alritec.Fwkp.BusinessObject {
             }
             else {
                 if (iRealLength > iLength) {
-                    return str.Substring(0, iLength);
+                    return str.Substring(0, Math.Min(iLength, str.Length));
                 }
                 else {
                     return str;
