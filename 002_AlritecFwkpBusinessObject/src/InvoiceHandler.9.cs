@@ -177,9 +177,10 @@ namespace Alritec.Fwkp.BusinessObject
 
                         }
                     }
-                    // The byte just after the packed flags is cleared. The array must be long
-                    // enough to have this index.
-                    abyData[nCount] = 0;
+                    // The byte just after the packed flags is cleared when the array has this
+                    // index.
+                    if (nCount < abyData.Length)
+                    { abyData[nCount] = 0; }
                 }
             }
         }
