@@ -71,6 +71,7 @@ namespace Alritec.Framework.MainForm
             // Clearing first lets the parent window call this again without duplicating nodes.
             this.btnTree.Nodes.Clear();
             TreeLoader.Load(this.btnTree, this, "toolbar", false);
+            this.loadToolBarConfig();
         }
 
         #endregion
@@ -149,9 +150,9 @@ namespace Alritec.Framework.MainForm
         /// <param name="dict"> 配置文件中保存的工具栏设置 </param>
         private void loadToolBarConfigImp(TreeNode node, Dictionary<string, string> dict)
         {
-            // A leaf is checked when its Name appears in the stored values. Parents are never
+            // A leaf is checked when its Name or Text appears in the stored values. Parents are never
             // checked here; only their subtrees are searched.
-            if (dict.ContainsKey(node.Name) && node.Nodes.Count == 0)
+            if ((dict.ContainsKey(node.Name) || dict.ContainsKey(node.Text)) && node.Nodes.Count == 0)
             {
                 node.Checked = true;
             }
