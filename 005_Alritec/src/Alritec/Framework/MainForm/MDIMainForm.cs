@@ -892,9 +892,9 @@ namespace Alritec.Framework.MainForm
 
         private void exitButton_Click(object sender, EventArgs e)
         {
-            // The button text is set by SetTSBStates: "系统管理" closes the DockForm pages, any other
+            // The button text is set by SetTSBStates: "税务处理" closes the DockForm pages, any other
             // text asks before closing the main window.
-            if (exitButton.Text.Trim() == "系统管理")
+            if (exitButton.Text.Trim() == "税务处理")
             {
                 if (MdiChildren != null)
                 {
