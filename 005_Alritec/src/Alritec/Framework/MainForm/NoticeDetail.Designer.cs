@@ -24,7 +24,15 @@ namespace Alritec.Framework.MainForm
         {
             this.strTitle = strTitle;
             this.strContent = strContent;
-            this.strDataTime = DateTime.ParseExact(strDataTime, "yyyyMMddHHmmss", null).ToString("yyyy-MM-dd HH:mm:ss");
+            DateTime parsedTime;
+            if (DateTime.TryParseExact(strDataTime, "yyyyMMddHHmmss", null, System.Globalization.DateTimeStyles.None, out parsedTime))
+            {
+                this.strDataTime = parsedTime.ToString("yyyy-MM-dd HH:mm:ss");
+            }
+            else
+            {
+                this.strDataTime = strDataTime;
+            }
         }
 
         private void NoticeDetail_setData()
