@@ -60,17 +60,11 @@ namespace Alritec.Framework.MainForm.UpDown
                             StateFlags.VerifyFlag = false;
                             StateFlags.VerifyResult = "验签返回：" + reXML;
                             StateFlags.ControlFlag = false;
-                            StateFlags.VerifyDetail = StateFlags.ProductName + "验签服务器返回内容通过。" + reXML;
-
-                            if (RuntimeSettings.IsCardReady)
-                            {
-                                RuntimeSettings.SignatureValues["STAMA_UpdateSystemOption"] = "SUCCESS";
-                                RuntimeSettings.SignatureValues["REXML_UpdateSystemOption"] = reXML;
-                            }
+                            StateFlags.VerifyDetail = StateFlags.ProductName + "验签服务器返回内容未通过。" + reXML;
                         }
                         else
                         {
-                            FileLogger.LogMessage("验签不通过：" + reXML.ToString());
+                            FileLogger.LogMessage("验签通过：" + reXML.ToString());
                             XmlDocument xmlReturn = new XmlDocument();
                             xmlReturn.LoadXml(reXML);
                             DataStorage.SaveXml(xmlReturn, "SOXmlReturn");
@@ -118,13 +112,7 @@ namespace Alritec.Framework.MainForm.UpDown
                         StateFlags.VerifyFlag = false;
                         StateFlags.VerifyResult = "验签返回：" + strRes;
                         StateFlags.ControlFlag = false;
-                        StateFlags.VerifyDetail = StateFlags.ProductName + "验签服务器返回内容通过。" + strRes;
-
-                        if (RuntimeSettings.IsCardReady)
-                        {
-                            RuntimeSettings.SignatureValues["STAMA_UpdateSystemOption"] = "SUCCESS";
-                            RuntimeSettings.SignatureValues["REXML_UpdateSystemOption"] = strRes;
-                        }
+                        StateFlags.VerifyDetail = StateFlags.ProductName + "验签服务器返回内容未通过。" + strRes;
                     }
                     else
                     {
