@@ -13,7 +13,7 @@ namespace Alritec.FrameWork.MainForm.Wsbg
         public static String MotorVehicleInvoice = "机动车销售统一发票";
         public static String ElectronicInvoice = "增值税电子普通发票";
         public static String RollInvoice = "机动车销售统一发票～税控车辆通行费发票";
-        public static String FreightInvoice = "二手车销售统一发票";
-        public static String UsedCarInvoice = "增值税电子专用发票";
+        public static String FreightInvoice = "货物运输业增值税专用发票";
+        public static String UsedCarInvoice = "二手车销售统一发票";
     }
 }
