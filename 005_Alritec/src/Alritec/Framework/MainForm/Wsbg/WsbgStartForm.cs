@@ -278,6 +278,7 @@ namespace Alritec.Framework.MainForm.Wsbg
             
             // The number of passes comes from bgxx_nmuber_qycstb and not from the model. A pass in
             // which every field is empty and the industry list is empty adds no row.
+            bool hysqShown = false;
             for (int i = 0; i < WsbgClientAndServer.bgxx_nmuber_qycstb; i++)
             {
                 int[] arrRow = new int[21];
@@ -384,8 +385,9 @@ namespace Alritec.Framework.MainForm.Wsbg
                     this.dataGridViewQYXX.Rows[i].Cells[2].Value = bgxxmodel.TaxScaleFlagDisplay;
                     bgxxmodel.TaxScaleFlagReason = "";
                 }
-                else if ((WsbgClientAndServer.hysqxxList_QYCSTB != null) && (WsbgClientAndServer.hysqxxList_QYCSTB.Count > 0))
+                else if (!hysqShown && (WsbgClientAndServer.hysqxxList_QYCSTB != null) && (WsbgClientAndServer.hysqxxList_QYCSTB.Count > 0))
                 {
+                    hysqShown = true;
                     arrRow[i] = this.dataGridViewQYXX.Rows.Add();
                     this.dataGridViewQYXX.Rows[i].Cells[0].Value = BGXX_NAME.hysqdm_name;
                     if (WsbgClientAndServer.hysqxxList_old_QYCSTB != null)
