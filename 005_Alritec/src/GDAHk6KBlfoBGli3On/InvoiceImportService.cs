@@ -134,11 +134,9 @@ namespace GDAHk6KBlfoBGli3On
             {
                 for (int i = 0; i < jsondata.Count; i++)
                 {
-                    // Each row is checked against the full list that contains it, so a non-empty
-                    // bzdm always finds itself and gets "Y". Only rows with an empty bzdm fall
-                    // through to the SQLite table. One failing row stops the loop, and the rows
-                    // after it keep no Flag.
-                    jsondata[i]["Flag"] = ResolveInvoiceName(jsondata[i]["bzdm"].ToString(), jsondata, dts);
+                    // Each row's bzdm is looked up in the SQLite table. One failing row stops the
+                    // loop, and the rows after it keep no Flag.
+                    jsondata[i]["Flag"] = ResolveInvoiceName(jsondata[i]["bzdm"].ToString(), null, dts);
                 }
             }
             catch (Exception e)
