@@ -361,9 +361,8 @@ namespace GDAHk6KBlfoBGli3On
 
                         //иҘҝдј еёҗеҸ·
                         XmlElement ph = mXmlDoc.CreateElement("PH");
-                    // IndexOf is called on skr directly, so skr must be non-null whenever this
-                    // block runs.
-                    string KHPH = fpxx.skr;
+                    // A null skr is treated as empty text before IndexOf is called.
+                    string KHPH = fpxx.skr ?? "";
                     int Phindex = KHPH.IndexOf("西传帐号");
                     if (Phindex > -1)
                     {
