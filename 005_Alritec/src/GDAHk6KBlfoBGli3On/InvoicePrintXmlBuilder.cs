@@ -62,6 +62,7 @@ namespace GDAHk6KBlfoBGli3On
 
                 for ( int j = 0; j < e.Count; j++ )
                 {
+                    sb.Length = 0;
                     XmlNode FPXX = doc.CreateNode(XmlNodeType.Element, "FPXX", "");
                     FPXXS.AppendChild(FPXX);
 
