@@ -210,15 +210,19 @@ namespace GDAHk6KBlfoBGli3On
                             }
                             // The shared batch is flushed when its size is a multiple of
                             // RetryLimit, or when it nears the total, or on the last index. If
-                            // RetryLimit is 0, the modulo throws and the run ends with false. If
-                            // the last invoice has no local copy, this point is never reached for
-                            // it, and anything still buffered stays unsent.
+                            // RetryLimit is 0, the modulo throws and the run ends with false.
+                            // Anything still buffered after the loop is flushed there.
                             if (YJList_SHFP_BBC.Count > 0 && (YJList_SHFP_BBC.Count % RuntimeSettings.RetryLimit == 0 || YJList_SHFP_BBC.Count >= YJList_SHFP.Count - 1 || i >= YJList_SHFP.Count - 1))
                             {
                                 fds.Add(BuildInvoiceXml(YJList_SHFP_BBC));
                                 YJList_SHFP_BBC.Clear();
                             }
                         }
+                    }
+                    if (YJList_SHFP_BBC.Count > 0)
+                    {
+                        fds.Add(BuildInvoiceXml(YJList_SHFP_BBC));
+                        YJList_SHFP_BBC.Clear();
                     }
                 }
                 if (YJList_ZYFP != null && YJList_ZYFP.Count > 0)
@@ -277,6 +281,11 @@ namespace GDAHk6KBlfoBGli3On
                             }
                         }
                     }
+                    if (YJList_ZYFP_BBC.Count > 0)
+                    {
+                        fdss.Add(BuildDeclarationXml(YJList_ZYFP_BBC, FPLX.Hysy));
+                        YJList_ZYFP_BBC.Clear();
+                    }
                 }
                 if (YJList_DZFP != null && YJList_DZFP.Count > 0)
                 {
@@ -327,14 +336,19 @@ namespace GDAHk6KBlfoBGli3On
                                 }
                             }
                             YJList_DZFP_BBC.Add(YJList_DZFP[i]);
-                            // The same ConnectTimeoutSeconds batching applies. If the last invoice
-                            // has no local copy, the trailing partial batch is never emitted.
+                            // The same ConnectTimeoutSeconds batching applies; a trailing partial
+                            // batch is flushed after the loop.
                             if ((i != 0 && (i + 1) % RuntimeSettings.ConnectTimeoutSeconds == 0) || i >= YJList_DZFP.Count - 1)
                             {
                                 fdzs.Add(BuildDeclarationXml(YJList_DZFP_BBC, FPLX.Jdcfp));
                                 YJList_DZFP_BBC.Clear();
                             }
                         }
+                    }
+                    if (YJList_DZFP_BBC.Count > 0)
+                    {
+                        fdzs.Add(BuildDeclarationXml(YJList_DZFP_BBC, FPLX.Jdcfp));
+                        YJList_DZFP_BBC.Clear();
                     }
                 }
                 if (YJList_SHFP_NEW != null && YJList_SHFP_NEW.Count > 0)
@@ -393,6 +407,11 @@ namespace GDAHk6KBlfoBGli3On
                                 YJList_SHFP_NEW_BBC.Clear();
                             }
                         }
+                    }
+                    if (YJList_SHFP_NEW_BBC.Count > 0)
+                    {
+                        blfzs.Add(BuildDetailXml(YJList_SHFP_NEW_BBC, FPLX.Jszp));
+                        YJList_SHFP_NEW_BBC.Clear();
                     }
                 }
                 if (YJList_JSFP_NEW != null && YJList_JSFP_NEW.Count > 0)
@@ -500,6 +519,11 @@ namespace GDAHk6KBlfoBGli3On
                             }
                         }
                     }
+                    if (YJList_JSFP_NEW_BBC.Count > 0)
+                    {
+                        blfs.Add(BuildInvoiceXml(YJList_JSFP_NEW_BBC));
+                        YJList_JSFP_NEW_BBC.Clear();
+                    }
                 }
                 if (YJList_DZFP_NEW != null && YJList_DZFP_NEW.Count > 0)
                 {
@@ -602,6 +626,11 @@ namespace GDAHk6KBlfoBGli3On
                                 YJList_DZFP_NEW_BBC.Clear();
                             }
                         }
+                    }
+                    if (YJList_DZFP_NEW_BBC.Count > 0)
+                    {
+                        hmfs.Add(BuildSummaryXml(YJList_DZFP_NEW_BBC));
+                        YJList_DZFP_NEW_BBC.Clear();
                     }
                 }
                 return true;
