@@ -277,11 +277,11 @@ namespace GDAHk6KBlfoBGli3On
                                                     // the manual-retry and auto-retry wording.
                                                     int retryCount = codeCalculator.GetStoredInt(record.FPNO, record.FPDM, record.Fplx);
                                                     FileLogger.LogMessage("开始根据返回标识写入mx信息");
-                                                    // Codes "0000", "0001", "0009" and "0007" take the
+                                                    // Codes "0000", "0001" and "0009" take the
                                                     // duplicate path in the else branch. Every other
-                                                    // code, including "0008" and "timeout", takes the
-                                                    // error paths here.
-                                                    if (!(resultCode == "0000" || resultCode == "0001" || resultCode == "0009" || resultCode == "0007"))
+                                                    // code, including "0007", "0008" and "timeout",
+                                                    // takes the paths here.
+                                                    if (!(resultCode == "0000" || resultCode == "0001" || resultCode == "0009"))
                                                     {
                                                         if (resultCode.Equals("0007"))
                                                         {
