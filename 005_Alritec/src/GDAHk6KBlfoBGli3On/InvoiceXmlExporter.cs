@@ -176,7 +176,7 @@ namespace GDAHk6KBlfoBGli3On
 						// does not parse, both elements are still appended, but empty.
 						if (DateTime.TryParse(fpxx.kprq, out dateTime))
 						{
-							kpsjElement.InnerText = dateTime.ToString("yyyy-MM-dd hh:mm:ss fff");
+							kpsjElement.InnerText = dateTime.ToString("yyyy-MM-dd HH:mm:ss fff");
 						}
 						invoiceNode.AppendChild(kpsjElement);
 						XmlElement kpsj2Element = xmlDocument.CreateElement("kpsj2");
@@ -191,7 +191,7 @@ namespace GDAHk6KBlfoBGli3On
 						// date, using zfsj.
 						if (DateTime.TryParse(fpxx.zfsj, out dateTime2))
 						{
-							sysjElement.InnerText = dateTime2.ToString("yyyy-MM-dd hh:mm:ss fff");
+							sysjElement.InnerText = dateTime2.ToString("yyyy-MM-dd HH:mm:ss fff");
 						}
 						invoiceNode.AppendChild(sysjElement);
 						XmlElement szjeElement = xmlDocument.CreateElement("export_szje");
