@@ -195,9 +195,9 @@ namespace GDAHk6KBlfoBGli3On
                                 source = ResolveAllNames(source);
                             }
                             XmlNodeList entryNodes = contentDocument.GetElementsByTagName(StringTable.uQBNJOeZxZ(50484));
-                            // This needs more than one entry node. A single entry is ignored, and
-                            // so is the clearing statement.
-                            if ((entryNodes != null) && (entryNodes.Count > 1))
+                            // This needs at least one entry node. Without one, the clearing
+                            // statement is not queued either.
+                            if ((entryNodes != null) && (entryNodes.Count >= 1))
                             {
                                 Dictionary<string, object> clearParameters = new Dictionary<string, object>();
                                 // The clearing statement, with empty parameters, is queued ahead
