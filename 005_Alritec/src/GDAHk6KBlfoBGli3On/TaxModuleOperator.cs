@@ -51,8 +51,7 @@ namespace GDAHk6KBlfoBGli3On
             if (fpList != null && fpList.Count >= 1)
             {
                 XmlDocument doc = new XmlDocument();
-                // Any exception is logged and swallowed, and the document built so far is still
-                // returned, so a caller can receive a header with only some invoice entries.
+                // Any exception is logged and then rethrown to the caller.
                 try
                 {
                     // The declaration names GBK, so whoever serializes the document must write it
@@ -93,6 +92,7 @@ namespace GDAHk6KBlfoBGli3On
                 catch (Exception ex)
                 {
                     FileLogger.LogSafe("表头归集金额：" + ex.ToString());
+                    throw;
                 }
                 return doc;
             }
@@ -141,8 +141,8 @@ namespace GDAHk6KBlfoBGli3On
                     string gdslxBs;
                     // The header attribute is "1" only when the tax code is exactly 15 characters
                     // and characters 9-10 (index 8, length 2) are "37"; any other length,
-                    // including 18, yields "0". A null TaxCode throws here and the partly built
-                    // document is still returned.
+                    // including 18, yields "0". A null TaxCode throws here and the exception is
+                    // passed on to the caller.
                     if ((taxCard.TaxCode.Length == 15) && ("37".Equals(taxCard.TaxCode.Substring(8, 2))))
                     {
                         gdslxBs = "1";
@@ -173,8 +173,8 @@ namespace GDAHk6KBlfoBGli3On
                    
 
                     string hiddenXmlElement = "";
-                    // If BuildInvoiceXml returns null, reading InnerXml throws, and the catch
-                    // leaves the document without the detail element.
+                    // If BuildInvoiceXml returns null, reading InnerXml throws, and the catch logs
+                    // and rethrows the exception.
                     de = BuildInvoiceXml(fpList);
                     byte[] bytes = ToolUtil.GetBytes(de.InnerXml.ToString());
                     // An empty or null byte result leaves the detail element present but with
@@ -190,6 +190,7 @@ namespace GDAHk6KBlfoBGli3On
                 catch (Exception ex)
                 {
                     FileLogger.LogSafe("表头归集金额：" + ex.ToString());
+                    throw;
                 }
                 return doc;
             }
@@ -301,6 +302,7 @@ namespace GDAHk6KBlfoBGli3On
                 catch (Exception ex)
                 {
                     FileLogger.LogSafe("表头归集金额：" + ex.ToString());
+                    throw;
                 }
                 return doc;
             }
@@ -351,6 +353,7 @@ namespace GDAHk6KBlfoBGli3On
                 catch (Exception ex)
                 {
                     FileLogger.LogSafe("表头归集金额：" + ex.ToString());
+                    throw;
                 }
                 return doc;
             }
