@@ -128,7 +128,7 @@ namespace TaxChange
              if (inum == 1)
              {
                  paramdata = "client_id=" + cert.ClientID + "&" + "client_ecert_sn=" + cert.SN + "&" + "nsrsbh=" +
-                               iPIN + "&" + "user_name=" + cert.UserName + "&" + "end_date=" + cert.EndDate + "&" +
+                               cert.Nsrsbh + "&" + "user_name=" + cert.UserName + "&" + "end_date=" + cert.EndDate + "&" +
                                "sw_jgdm=" + cert.SwCode + "&" + "sw_jgmc=" + cert.SwName + "&" + "user_id=" + cert.UserID + "&" +
                                "deviceid=" + cert.Nsrsbh +"&"+"pk="+ cert.PK + "&" + "algid=" + cert.FullSymmAlgID + "&" + "access_token=" + iAccessToken +
                                "&" + "url=" + iUrl;
