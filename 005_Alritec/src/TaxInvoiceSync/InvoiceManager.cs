@@ -262,18 +262,18 @@ namespace TaxInvoiceSync
                             v.FpUploadTime = taxCardRepository.GetStoredDateTime(v.FPNO, v.FPDM, v.Fplx).ToString();
                             v.FPSQHRecieveTime = DateTime.Now.ToString();
                             v.FPSLH = C.GetStoredStringOrEmpty(v.FPNO, v.FPDM, v.Fplx);
-                            // A null stored string makes the Equals call below throw. The catch
-                            // then logs it and the method returns false for the whole batch.
+                            // A null stored string matches neither value below, so the server's
+                            // flag is kept.
                             string spzFlag = taxCardRepository.GetStoredString(v.FPNO, v.FPDM, v.Fplx);
                             v.DZSYH = lstFpxxFromSever[i].dzsyh;
                             App.Logging.FileLogger.LogMessage("发票是否作废标志:FPDM:" + lstFpxxFromSever[i].fpdm + "===FPHM:" + lstFpxxFromSever[i].fphm + "===dzsyh:" + lstFpxxFromSever[i].dzsyh + "===spzFlag:" + spzFlag + "===SlFPHM:" + v.FPSLH);
                             // A stored "02" or "01" overrides the void flag sent by the server.
                             // Any other value keeps the server's flag.
-                            if (spzFlag.Equals("02"))
+                            if ("02".Equals(spzFlag))
                             {
                                 v.ZFBZ = true;
                             }
-                            else if (spzFlag.Equals("01"))
+                            else if ("01".Equals(spzFlag))
                             {
                                 v.ZFBZ = false;
                             }
