@@ -83,12 +83,13 @@ namespace FunctionOrdering
         private void Visit(int index)
         {
             
-            // A function is marked visited only after its dependencies return, so a cycle in the
-            // container lists would recurse without end.
+            // A function is marked visited before its dependencies are visited, so a cycle in the
+            // container lists ends the recursion instead of repeating it.
             if (visited[index] == true)
             {
                 return;
             }
+            visited[index] = true;
 
             // Assumes the container is non-null; empty entries from leading or doubled commas are
             // skipped.
