@@ -157,6 +157,10 @@ namespace TextSearch
                SFList.Add(rti);
             }
             DataTable newDt = new DataTable();
+            if (this.dt == null)
+            {
+               return newDt;
+            }
             newDt = this.dt.Copy();
             newDt.Clear();
             foreach (RowMatch sf in SFList)
