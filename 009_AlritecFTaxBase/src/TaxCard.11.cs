@@ -83,9 +83,8 @@ namespace Alritec.FTaxBase
 				else
 				{
 					// Any non-empty prefix other than "Wk" maps to the new bulky type; "Wk" keeps
-					// the default. A 3-character prefix can never equal "Wk", so this branch
-					// always applies.
-					flag = !string.IsNullOrEmpty(text2) && text2 != "Wk";
+					// the default. The first two characters are compared with "Wk".
+					flag = !string.IsNullOrEmpty(text2) && text.Substring(0, 2) != "Wk";
 					if (!flag)
 					{
 						return result;
