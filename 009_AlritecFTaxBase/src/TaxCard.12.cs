@@ -124,10 +124,10 @@ namespace Alritec.FTaxBase
                             flag = (current.GetKey() == oilInventoryItem.GetKey());
                             if (flag)
                             {
-                                // The check compares the signed request value, but the deduction
-                                // below uses its absolute value. One short item stops the whole
+                                // The check and the deduction below both use the absolute request
+                                // value. One short item stops the whole
                                 // call before anything is written back.
-                                flag = (oilInventoryItem.Value < current.Value);
+                                flag = (oilInventoryItem.Value < Math.Abs(current.Value));
                                 if (flag)
                                 {
                                     AppLogger.Logger.Info("扣减库存->库存不足");
