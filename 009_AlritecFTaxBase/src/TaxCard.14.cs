@@ -522,11 +522,11 @@ namespace Alritec.FTaxBase
                     Clear.InvKind = array2[2];
                     Clear.InvPeriod = array2[3];
                     // Byte 4 and the high nibble of byte 5 form one number, and the low nibble of
-                    // byte 5 is appended as two hex digits. Bytes 0x7E and 0x93 give 2025 and
+                    // byte 5 is appended as two decimal digits. Bytes 0x7E and 0x93 give 2025 and
                     // "03", so "202503".
                     int value = (int)(array2[4] * 16 + (array2[5] >> 4));
                     int value2 = (int)(array2[5] & 15);
-                    Clear.CSTime = value.ToString() + value2.ToString("X2");
+                    Clear.CSTime = value.ToString() + value2.ToString("D2");
                     list.Add(Clear);
                     AppLogger.Logger.Debug("第" + i.ToString() + "张√ 发票类型:" + Clear.InvKind + ";发票票种:" + Clear.InvPeriod + ";发票票种:" + value + value2 + Clear.CSTime);
                 }
