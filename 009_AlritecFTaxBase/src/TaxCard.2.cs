@@ -74,6 +74,7 @@ namespace Alritec.FTaxBase
                         this.LastErrorCode = 12005;
                         return default(InvoiceResult);
                     }
+                    this.LastErrorCode = 0;
                     bool canRedInput = this.InventoryOptions.ISCPYJX;
                     if (canRedInput)
                     {
@@ -361,6 +362,10 @@ namespace Alritec.FTaxBase
             bytes2.CopyTo(packet, 1004 + buyerByteCount);
 
             //明细信息
+            if (detailBytes == null)
+            {
+                detailBytes = new byte[0];
+            }
             byte[] bytes3 = BitConverter.GetBytes((ushort)detailBytes.Length);
             // Detail, goods name and remark each carry a 16-bit length prefix followed by their
             // bytes, packed back to back. Each offset therefore depends on the sizes of every
