@@ -397,7 +397,7 @@ namespace Alritec.FTaxBase
 			{
 				byte[] buffer2 = BuildCommandPacket(4, 2, null);
 				LastErrorCode = ExecuteCardCommand(buffer2, responseBuffer);
-				if (RetCode > 0)
+				if (RetCode == 0)
 				{
 					result = BitConverter.ToUInt16(responseBuffer, 0);
 					if (result == 65535)
