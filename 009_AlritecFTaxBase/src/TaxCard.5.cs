@@ -133,7 +133,7 @@ namespace Alritec.FTaxBase
 										// Records whose leading bytes decode to this marker carry
 										// a 32-byte header, so decoding starts at byte 32; all
 										// other records are decoded whole as gb2312 text.
-										if (Encoding.GetEncoding("gb2312").GetString(lInvDetail.OldTypeCode, 0, 10) == "$NSDZFPJ$")
+										if (Encoding.GetEncoding("gb2312").GetString(lInvDetail.OldTypeCode, 0, 9) == "$NSDZFPJ$")
 										{
 											lInvTypeCode = Encoding.GetEncoding("gb2312").GetString(lInvDetail.OldTypeCode, 32, lInvDetail.OldTypeCode.Length - 32);
 										}
@@ -381,8 +381,9 @@ namespace Alritec.FTaxBase
 						AppLogger.TraceLog.Debug("开始统计该票种信息:" + lInvDetail.InvType.ToString());
 						InvAmountTaxStati lInvAmountTaxStati = lTaxStatisData.InvTypeStatData(lInvDetail.InvType);
 
-						// This logs the first 100 characters of the raw record.
-						AppLogger.TraceLog.Info("原始发票数据:" + Encoding.GetEncoding("gb2312").GetString(lInvDetail.OldTypeCode).Substring(0, 100));
+						// This logs at most the first 100 characters of the raw record.
+						string lRawInv = Encoding.GetEncoding("gb2312").GetString(lInvDetail.OldTypeCode);
+						AppLogger.TraceLog.Info("原始发票数据:" + lRawInv.Substring(0, Math.Min(100, lRawInv.Length)));
 
 						if (lInvAmountTaxStati == null)
 						{
@@ -409,7 +410,7 @@ namespace Alritec.FTaxBase
 						string lInvTypeCode = string.Empty;
 						// The marker and header handling are the same as in the stock-row path:
 						// data starts at byte 32 when the marker is present.
-						if (Encoding.GetEncoding("gb2312").GetString(lInvDetail.OldTypeCode, 0, 10) == "$NSDZFPJ$")
+						if (Encoding.GetEncoding("gb2312").GetString(lInvDetail.OldTypeCode, 0, 9) == "$NSDZFPJ$")
 						{
 							lInvTypeCode = Encoding.GetEncoding("gb2312").GetString(lInvDetail.OldTypeCode, 32, lInvDetail.OldTypeCode.Length - 32);
 						}
