@@ -413,9 +413,9 @@ namespace Alritec.FTaxBase
             byte[] request2 = BuildCommandPacket(19, 0, list);
             this.LastErrorCode = ExecuteCardCommand(request2, this.responseBuffer);
             MessageShow.MsgWait();
-            // The stock-empty flag is only updated when the parameter list had exactly three
+            // The stock-empty flag is only updated when the parameter list had exactly four
             // entries.
-            flag = (this.RetCode != 0 || list.Count != 3);
+            flag = (this.RetCode != 0 || list.Count != 4);
             if (!flag)
             {
                 this.stateInfo.IsInvEmpty = BitConverter.ToUInt16(this.responseBuffer, 0);
