@@ -217,8 +217,12 @@ namespace Alritec.FTaxBase
                 Strings.tPlKJsqhDr(5030)
             });
             this.LastErrorCode = this.ExecuteCardCommand(array, this.responseBuffer);
+            if (this.LastErrorCode != 0)
+            {
+                return false;
+            }
             // Reply bytes 2 to 5 are checked; any byte other than 255 means offline invoicing is
-            // available. The command's error code is not checked before reading them.
+            // available. They are read only after the command succeeds.
             for (int i = 0; i < 4; i++)
             {
                 if (this.responseBuffer[i + 2] != 255)
