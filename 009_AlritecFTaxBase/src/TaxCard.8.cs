@@ -250,8 +250,8 @@ namespace Alritec.FTaxBase
                                     int pos = 0;
                                     for (int l = 0; l < (int)itemCount; l++)
                                     {
-                                        uint industryCode = (uint)BitConverter.ToUInt16(result, 241 + offset + pos);
-                                        hysqText = hysqText + (industryCode % 16777216u);
+                                        uint industryCode = BitConverter.ToUInt32(result, 241 + offset + pos);
+                                        industryCode = industryCode % 16777216u;
                                         hysqText = hysqText + PadLeftWithChar(industryCode.ToString(), 6, '0') + AppResources.ResourceStrings.Get(8114);
                                         byte nameLength = result[244 + offset + pos];
                                         hysqText = hysqText + Encoding.Default.GetString(result, 245 + offset + pos, (int)nameLength) + AppResources.ResourceStrings.Get(8114);
@@ -338,7 +338,7 @@ namespace Alritec.FTaxBase
                                 for (int n = 0; n < 6; n++)
                                 {
                                     int pos = 9 * n;
-                                    if (pos > (int)codeLength)
+                                    if (pos >= (int)codeLength)
                                     {
                                         break;
                                     }
