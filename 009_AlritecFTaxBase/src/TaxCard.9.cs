@@ -489,9 +489,9 @@ namespace Alritec.FTaxBase
 		private int GetPreviousPeriodYear()
 		{
 			int year = 0;
-			int month = 0;
+			int month = CardClock.Month;
 			
-			// On day 16 or later the month stays 0, so the result is always the previous year. On
+			// On day 16 or later the month stays the current month, so the result is 0. On
 			// day 15 or earlier, only January yields the previous year.
 			if (CardClock.Day <= 15)
 			{
