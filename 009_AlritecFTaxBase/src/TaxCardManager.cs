@@ -85,7 +85,7 @@ internal class TaxCardManager
     /// </summary>
     internal bool InitializeCard()
     {
-        bool bResult = true;
+        bool bResult = false;
         try
         {
             bool bReady = bResult = CheckCardState();
@@ -868,11 +868,11 @@ internal class TaxCardManager
         {
             aHeader = BuildFileHeader(nErrorCount);
         }
-        WriteFile(sErrorFile, aHeader, false, 0);
+        OverwriteFileHeader(sErrorFile, aHeader);
         if (nRead != nExpected)
         {
             aHeader = BuildFileHeader(nRead);
-            WriteFile(sDataFile, aHeader, true, 0);
+            OverwriteFileHeader(sDataFile, aHeader);
         }
         int nUpload = CardApi.CSW_UploadFiles(sDataFile, sErrorFile);
         string sPrefix = Strings.Get(5764) + m_CswdTaxCard.GetCardClock() + Strings.Get(33680);
