@@ -58,7 +58,7 @@ namespace NPrint
                         }
                         else
                         {
-                            if (mPrintTest == "NO")
+                            if (Print == "NO")
                             {
                                 isLocalServer = "true";
                             }else{
