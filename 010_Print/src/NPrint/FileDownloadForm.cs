@@ -79,7 +79,14 @@ namespace NPrint
                         {                            
                             if (!string.IsNullOrEmpty(versionResult))
                             {
-                                res = JsonConvert.DeserializeObject<VersionResult>(versionResult);
+                                try
+                                {
+                                    res = JsonConvert.DeserializeObject<VersionResult>(versionResult);
+                                }
+                                catch (JsonException ex)
+                                {
+                                    LogManage.Error("检查版本更新异常", ex);
+                                }
                                 if (res != null)
                                 {
                                     if (res.result == true)
