@@ -36,7 +36,7 @@ namespace NPrint
         #endregion
  
         #region 属性及构造函数
-        private ILog m_Log; //客户端Log
+        private ILog m_Log = log4net.LogManager.GetLogger(typeof(LogHelper)); //客户端Log
 
         #endregion
 
