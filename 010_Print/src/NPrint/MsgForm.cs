@@ -60,6 +60,13 @@ namespace NPrint
         {
             base.OnClosing(e);
             Dispose();
+            lock (syncHelper)
+            {
+                if (_Instance == this)
+                {
+                    _Instance = null;
+                }
+            }
         }
         #endregion
 
