@@ -52,6 +52,7 @@ namespace Print
         {
             base.OnClosing(e);
             Dispose();
+            if (m_uniqueInstance == this) m_uniqueInstance = null;
         }
         //确认按钮
         private void OnBtnOKClick(object sender, EventArgs e)
