@@ -165,7 +165,7 @@ namespace PrintBusiness
                         _isLocalServer = configuration.AppSettings.Settings["IsLocalServer"].Value;
                        else
                        {
-                           if (_strPrint == "http://localhost:10000/data/")
+                           if (Print == "http://localhost:10000/data/")
                            {
                                _isLocalServer = "true";
                            }
