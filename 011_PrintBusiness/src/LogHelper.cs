@@ -9,7 +9,7 @@ namespace PrintBusiness
 {
     public class LogHelper
     {
-        private static LogHelper _LogManage = null;
+        private static volatile LogHelper _LogManage = null;
 
         public static LogHelper LogManage
         {
@@ -27,8 +27,9 @@ namespace PrintBusiness
                 {
                     if (_LogManage == null)
                     {
-                        _LogManage = new LogHelper();
-                        _LogManage.Init();
+                        LogHelper instance = new LogHelper();
+                        instance.Init();
+                        _LogManage = instance;
                     }
                 }
             }
@@ -60,6 +61,10 @@ namespace PrintBusiness
             }
             catch (Exception ex)
             {
+                if (_log == null)
+                {
+                    _log = LogManager.GetLogger(typeof(LogHelper));
+                }
                 MessageBox.Show("日志系统初始化失败：" + ex.ToString());
             }
         }
