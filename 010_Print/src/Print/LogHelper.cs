@@ -12,7 +12,7 @@ namespace Print
     public class LogHelper
     {
         #region field
-        ILog Log;
+        ILog Log = LogManager.GetLogger(typeof(LogHelper));
         #endregion
 
         #region property
