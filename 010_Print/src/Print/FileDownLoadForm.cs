@@ -62,7 +62,14 @@ namespace Print
                     {
                         if (!string.IsNullOrEmpty(versionResult))
                         {
-                            res = Newtonsoft.Json.JsonConvert.DeserializeObject<VersionResult>(versionResult);
+                            try
+                            {
+                                res = Newtonsoft.Json.JsonConvert.DeserializeObject<VersionResult>(versionResult);
+                            }
+                            catch (Newtonsoft.Json.JsonException ex)
+                            {
+                                LogHelper.LogManage.Error("检查更新失败 :", ex);
+                            }
                             if (res != null)
                             {
                                 if (res.result)
