@@ -207,6 +207,47 @@ namespace Tests.Print
         }
 
         [Fact]
+        public void CheckUpdate_SurvivesAVersionReplyThatIsNotJson()
+        {
+            string settings = Path.Combine(Application.StartupPath, "NPrintLocal.config");
+            string saved = File.ReadAllText(settings);
+            string url = "http://127.0.0.1:" + FreePort();
+            MemoryAppender log = new MemoryAppender();
+            using (HttpListener listener = new HttpListener())
+            using (NPrint.FileDownloadForm form = new NPrint.FileDownloadForm())
+            {
+                listener.Prefixes.Add(url + "/");
+                listener.Start();
+                listener.BeginGetContext(ar =>
+                {
+                    HttpListenerContext c = listener.EndGetContext(ar);
+                    byte[] reply = Encoding.UTF8.GetBytes("<html>busy</html>");
+                    c.Response.OutputStream.Write(reply, 0, reply.Length);
+                    c.Response.Close();
+                }, null);
+                try
+                {
+                    File.WriteAllText(settings, saved.Replace("http://127.0.0.1:8070", url));
+                    NPrint.LogHelper.LogManage.Info("update test");
+                    ((Hierarchy)LogManager.GetRepository()).Root.AddAppender(log);
+
+                    form.CheckUpdate();
+                    for (int i = 0; i < 1000 && !log.GetEvents().Any(e => e.RenderedMessage == "获取版本为null"); i++)
+                    {
+                        Thread.Sleep(10);
+                    }
+
+                    Assert.Contains(log.GetEvents(), e => e.RenderedMessage == "获取版本为null");
+                }
+                finally
+                {
+                    ((Hierarchy)LogManager.GetRepository()).Root.RemoveAppender(log);
+                    File.WriteAllText(settings, saved);
+                }
+            }
+        }
+
+        [Fact]
         public void PrintCheckUpdate_DownloadsTheUpdateAndClosesItsWindow()
         {
             string settings = Path.Combine(Application.StartupPath, "HttpServer.exe.config");
