@@ -258,6 +258,22 @@ namespace Tests.MainForm
         }
 
         [Fact]
+        public void BulletinWithADashedTimeOpensItsDetail()
+        {
+            BaseDAOFactory.GetBaseDAOSQLite().updateSQL("INSERT INTO tb_Bulletin (bulletintitle, bulletincontent, bulletintime, begintime, endtime)"
+                + " VALUES ('B1', 'C', '2019-03-05 14:20:00', '20000101', '29991231')", new Dictionary<string, object>());
+            PubNotice list = new PubNotice();
+            list.setData(null);
+            list.Show();
+            DataGridView grid = Field<DataGridView>(list, "ugd_1");
+            grid.CurrentCell = grid.Rows[0].Cells["公告标题"];
+            MethodInfo click = typeof(PubNotice).GetMethod("ugd_1_CellClick", BindingFlags.NonPublic | BindingFlags.Instance);
+            string shown = CloseDialogOf(() => click.Invoke(list, new object[] { grid, new DataGridViewCellEventArgs(1, 0) }), f => f is NoticeDetail);
+            list.Close();
+            Assert.Contains("2019-03-05 14:20:00", shown);
+        }
+
+        [Fact]
         public void SaveEncryptAppendsTheCipherTextOfTheDay()
         {
             string folder = Path.Combine(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)), "WXQFile");
