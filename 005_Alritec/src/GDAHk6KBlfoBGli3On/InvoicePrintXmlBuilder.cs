@@ -419,7 +419,7 @@ namespace GDAHk6KBlfoBGli3On
                         sb.Append(spsmbqh.InnerText);
 
 
-                        string Name = e[ j ].skr;
+                        string Name = e[ j ].skr ?? "";
                         int sIndex = Name.IndexOf( "*" );
 
                         XmlElement gyr = doc.CreateElement("FPJM");
