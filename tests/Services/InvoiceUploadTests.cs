@@ -1,3 +1,5 @@
+using System.Reflection;
+using System.Xml;
 using Alritec.Framework.Plugin.Core.Util;
 using Xunit;
 
@@ -20,6 +22,16 @@ namespace Tests.Services
             online.UploadIfOnline(true, false);
             Assert.True(online.HasFailed());
             Assert.Empty(Server.Received);
+        }
+
+        [Fact]
+        public void AnInvoiceWithoutPayeeStillGetsItsDetailNode()
+        {
+            // The detail batches (BuildDetailXml) take one node per invoice from BuildInvoiceNode.
+            var builder = new GDAHk6KBlfoBGli3On.gk8s3Dclop6mikxuyM();
+            object[] args = { new Alritec.Fwkp.BusinessObject.InvoiceRecord { skr = null }, new XmlDocument() };
+            var node = (XmlNode)builder.GetType().GetMethod("BuildInvoiceNode", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(builder, args);
+            Assert.Equal("", node["PH"].InnerText);
         }
     }
 }
