@@ -88,6 +88,20 @@ namespace Tests.TaxCard
             }
         }
 
+        [Fact]
+        public void IssuesAnInvoiceWithoutDetail()
+        {
+            using (Form window = new Form { Text = AppResources.ResourceStrings.GetString(6710) })
+            {
+                window.Show();
+                Application.DoEvents();
+                card.GetCurrentInvCode(InvoiceType.special, 0, out InvCodeNum code);
+                card.CreateInvoice(code.InvNum, 100.0, 0.13, 13.0, "110108000000001", code.InvTypeCode, null,
+                    InvoiceType.special, null, "pen", "", null, null);
+                Assert.Equal(0, card.RetCode);
+            }
+        }
+
         private void IssueAndReadBack()
         {
             card.GetCurrentInvCode(InvoiceType.special, 0, out InvCodeNum code);
@@ -135,6 +149,14 @@ namespace Tests.TaxCard
             Assert.Equal(0, card.RetCode);
             Assert.Equal(100m, card.SearchOilInventory()["1001"].Value);
             Assert.Equal(20.5m, card.SearchOilFromBSP()["1001"].Value);
+        }
+
+        [Fact]
+        public void RefusesANegativeReturnLargerThanTheStock()
+        {
+            card.ReturnOilInventoryToBSP(new List<OilInventoryItem> { new OilInventoryItem("1001", "-200") });
+            Assert.Equal(12014, card.RetCode);
+            Assert.Equal(120.5m, card.SearchOilInventory()["1001"].Value);
         }
     }
 }
