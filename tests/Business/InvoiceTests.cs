@@ -129,5 +129,15 @@ namespace Tests.Business
                 Assert.Empty(InvoiceStore.All());
             }
         }
+
+        /// <summary>A refused amount leaves the line as it was.</summary>
+        [Fact]
+        public void RefusedAmountKeepsTheLine()
+        {
+            Invoice inv = Filled();
+            Assert.False(inv.SetJe(0, null));
+            Assert.Equal("100", inv.GetHjJeNotHs());
+            Assert.Equal("13", inv.GetHjSe());
+        }
     }
 }
