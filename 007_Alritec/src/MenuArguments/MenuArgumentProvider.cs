@@ -1,6 +1,6 @@
 using System.Collections;
 using Alritec.Framework.Plugin.Core.Plugin;
-using LUonB32QZbjqHqHRhDS;
+using ItemFactories;
 
 namespace MenuArguments
 {

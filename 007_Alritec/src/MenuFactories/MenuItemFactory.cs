@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Alritec.Framework.Plugin.Core.Menu;
 using Alritec.Framework.Plugin.Core.Plugin;
-using LUonB32QZbjqHqHRhDS;
+using ItemFactories;
 
 namespace MenuFactories
 {

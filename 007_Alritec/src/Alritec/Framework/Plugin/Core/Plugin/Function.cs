@@ -104,9 +104,9 @@ namespace Alritec.Framework.Plugin.Core.Plugin
             {
                 return ((Commands.ICommandFactory)factory).CreateCommand(owner, this, items);
             }
-            if (factory is LUonB32QZbjqHqHRhDS.ICommandFactory)
+            if (factory is ItemFactories.ICommandFactory)
             {
-                return ((LUonB32QZbjqHqHRhDS.ICommandFactory)factory).Create(owner, this, items);
+                return ((ItemFactories.ICommandFactory)factory).Create(owner, this, items);
             }
             return null;
         }

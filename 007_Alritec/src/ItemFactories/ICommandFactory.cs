@@ -1,7 +1,7 @@
 using System.Collections;
 using Alritec.Framework.Plugin.Core.Plugin;
 
-namespace LUonB32QZbjqHqHRhDS
+namespace ItemFactories
 {
     /// <summary>
     /// Builds the item of a function; the form the menu factory and the argument provider
