@@ -26,7 +26,7 @@ namespace MenuFactories
             }
             else if (type == NNPrinterPluginManagement.Properties.Resources.Manage)
             {
-                menu = new IrruUgqs9AWwxAq63n.MenuDropDown(function, state);
+                menu = new ManagedMenus.MenuDropDown(function, state);
             }
             else if (type == NNPrinterPluginManagement.Properties.Resources.CheckBox)
             {

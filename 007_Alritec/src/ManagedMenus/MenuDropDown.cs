@@ -1,7 +1,7 @@
 using Alritec.Framework.Plugin.Core.Menu;
 using Alritec.Framework.Plugin.Core.Plugin;
 
-namespace IrruUgqs9AWwxAq63n
+namespace ManagedMenus
 {
     /// <summary>
     /// The menu item of a managed function (Value="Manage"): shown in menus only, run when clicked.
