@@ -9,7 +9,7 @@ using Alritec.Framework.Plugin.Core.Crypto;
 using Alritec.Framework.Plugin.Core.Util;
 using CurrencyText;
 using Exceptions;
-using FTvN91JenrXyljaNdfx;
+using SQLiteData;
 using TextSearch;
 using Xunit;
 

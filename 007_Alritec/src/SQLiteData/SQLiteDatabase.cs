@@ -7,7 +7,7 @@ using System.Data;
 using System.Data.SQLite;
 using System.IO;
 
-namespace FTvN91JenrXyljaNdfx
+namespace SQLiteData
 {
 	/// <summary>
 	/// Static helpers that open a new connection for every call and close it before returning.
