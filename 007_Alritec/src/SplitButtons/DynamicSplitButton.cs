@@ -32,7 +32,7 @@ namespace SplitButtons
 		/// </summary>
 		private void OnFunctionStatusChanged(Function sender, StatusEventArgs args)
 		{
-			this.Enabled = sender.WK8e0acQHE();
+			this.Enabled = sender.CanRun();
 		}
 
 		/// <summary>

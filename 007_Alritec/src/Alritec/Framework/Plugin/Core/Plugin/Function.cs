@@ -112,7 +112,7 @@ namespace Alritec.Framework.Plugin.Core.Plugin
         }
 
         /// <summary>Whether the function's command may run now.</summary>
-        internal bool WK8e0acQHE()
+        internal bool CanRun()
         {
             AbstractCommand command = this.CreateObject() as AbstractCommand;
             return command == null || command.IsValid();
