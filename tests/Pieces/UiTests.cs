@@ -5,7 +5,7 @@ using System.Xml;
 using Alritec.Framework.Plugin.Core.Controls;
 using BarcodePrint;
 using ConfirmDialogs;
-using NavigateMenu2;
+using NavigateMenu;
 using NoticeDialogs;
 using Xunit;
 

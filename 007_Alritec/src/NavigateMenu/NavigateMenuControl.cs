@@ -6,7 +6,7 @@ using ImageResources;
 using Navigation.Events;
 using FlagStorage;
 
-namespace NavigateMenu2
+namespace NavigateMenu
 {
     internal class NavigateMenuControl : Control
     {
