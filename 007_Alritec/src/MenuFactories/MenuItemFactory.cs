@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Alritec.Framework.Plugin.Core.Menu;
 using Alritec.Framework.Plugin.Core.Plugin;
-using LUonB32QZbjqHqHRhDS;
+using ItemFactories;
 
 namespace MenuFactories
 {
@@ -26,7 +26,7 @@ namespace MenuFactories
             }
             else if (type == NNPrinterPluginManagement.Properties.Resources.Manage)
             {
-                menu = new IrruUgqs9AWwxAq63n.MenuDropDown(function, state);
+                menu = new ManagedMenus.MenuDropDown(function, state);
             }
             else if (type == NNPrinterPluginManagement.Properties.Resources.CheckBox)
             {

@@ -104,15 +104,15 @@ namespace Alritec.Framework.Plugin.Core.Plugin
             {
                 return ((Commands.ICommandFactory)factory).CreateCommand(owner, this, items);
             }
-            if (factory is LUonB32QZbjqHqHRhDS.ICommandFactory)
+            if (factory is ItemFactories.ICommandFactory)
             {
-                return ((LUonB32QZbjqHqHRhDS.ICommandFactory)factory).Create(owner, this, items);
+                return ((ItemFactories.ICommandFactory)factory).Create(owner, this, items);
             }
             return null;
         }
 
         /// <summary>Whether the function's command may run now.</summary>
-        internal bool WK8e0acQHE()
+        internal bool CanRun()
         {
             AbstractCommand command = this.CreateObject() as AbstractCommand;
             return command == null || command.IsValid();
