@@ -74,7 +74,7 @@ namespace DataSyncJobs
 						}
 						if (taxCard.SubSoftVersion == StringLookup.StringTable.GetString(58186))
 						{
-							var builder = new gk8s3Dclop6mikxuyM();
+							var builder = new InvoiceXmlHandler();
 							var xml = builder.BuildXml(xmlRows);
 							FileLogger.LogMessage(StringLookup.StringTable.GetString(58208) + xml);
 							var result = taxCard.GeneralCmdHandle(StringLookup.StringTable.GetString(58242), xml);
@@ -194,7 +194,7 @@ namespace DataSyncJobs
 						}
 						if (taxCard.SubSoftVersion == StringLookup.StringTable.GetString(58186))
 						{
-							var builder = new gk8s3Dclop6mikxuyM();
+							var builder = new InvoiceXmlHandler();
 							var xml = builder.BuildXml(xmlRows);
 							FileLogger.LogMessage(StringLookup.StringTable.GetString(58208) + xml);
 							
@@ -285,7 +285,7 @@ namespace DataSyncJobs
 						}
 						if (taxCard.SubSoftVersion == StringLookup.StringTable.GetString(58186))
 						{
-							var builder = new gk8s3Dclop6mikxuyM();
+							var builder = new InvoiceXmlHandler();
 							var xml = builder.BuildXml(xmlRows);
 							FileLogger.LogMessage(StringLookup.StringTable.GetString(58208) + xml);
 							

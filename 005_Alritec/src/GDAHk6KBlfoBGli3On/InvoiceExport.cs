@@ -9,7 +9,7 @@ using InvoiceType = Alritec.FTaxBase.InvoiceType;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    partial class gk8s3Dclop6mikxuyM
+    partial class InvoiceXmlHandler
     {
         #region 解析网银接口资料
         /// <remarks>

@@ -16,7 +16,7 @@ using Alritec.Framework.Dao;
 namespace GDAHk6KBlfoBGli3On
 {
 
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         /// <summary>
         /// 从XML中取出Base64编码的内容并解码

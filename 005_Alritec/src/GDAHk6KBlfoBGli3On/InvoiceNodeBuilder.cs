@@ -6,7 +6,7 @@ using TaxDeviceConfig;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         /// <summary>
         /// еҲӣе»әеҸ‘зҘЁStatisticNodeж–Үжң¬

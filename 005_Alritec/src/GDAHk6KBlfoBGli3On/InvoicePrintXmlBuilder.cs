@@ -9,7 +9,7 @@ using App.Logging;
 using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         //密钥占位，需替换为实际密钥
         private static readonly byte[] ExportKeyPlaceholder = new byte[32];

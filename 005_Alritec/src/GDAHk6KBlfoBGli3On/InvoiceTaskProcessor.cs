@@ -20,7 +20,7 @@ using j0Hb9OSXjFV7e2G74Z;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         #region 添加发票任务
         /// <summary>

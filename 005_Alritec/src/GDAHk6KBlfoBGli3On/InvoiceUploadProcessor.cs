@@ -15,7 +15,7 @@ using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
 using SPXX = Alritec.Fwkp.BusinessObject.InvoiceItemField;
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         /// <summary>
         /// Reconciles every pending invoice category against the local store and appends XML

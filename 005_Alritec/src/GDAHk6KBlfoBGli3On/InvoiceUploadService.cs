@@ -14,7 +14,7 @@ using j0Hb9OSXjFV7e2G74Z;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         // 将响应数据进行归类
         public bool ProcessInvoiceResult(XmlDocument xml, XmlDocument reqXml)

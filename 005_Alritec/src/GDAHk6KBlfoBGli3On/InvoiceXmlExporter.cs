@@ -14,7 +14,7 @@ using SPXX = Alritec.Fwkp.BusinessObject.InvoiceItemField;
 using ZYFP_LX = Alritec.Fwkp.BusinessObject.InvoiceCategory;
 namespace GDAHk6KBlfoBGli3On
 {
-	internal partial class gk8s3Dclop6mikxuyM
+	internal partial class InvoiceXmlHandler
 	{
 		/// <summary>
 		/// Builds one XML document for all given invoices: a Head element with the header codes,

@@ -12,7 +12,7 @@ using TaxInvoiceSync;
 
 namespace GDAHk6KBlfoBGli3On
 {
-	internal partial class gk8s3Dclop6mikxuyM
+	internal partial class InvoiceXmlHandler
 	{
 		public void ImportEncodedRecords(XmlDocument document, string sourceName, int sourceIndex)
 		{

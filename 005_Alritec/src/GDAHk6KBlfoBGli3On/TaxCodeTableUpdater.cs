@@ -18,7 +18,7 @@ namespace GDAHk6KBlfoBGli3On
     using System.Windows.Forms;
     using System.Xml;
 
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         /// <summary>
         /// Built once on first use and then shared by every call. Keys are row child-element names

@@ -5,7 +5,7 @@ using TaxDeviceConfig;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         /// <summary>
         /// 生成下载报文模板

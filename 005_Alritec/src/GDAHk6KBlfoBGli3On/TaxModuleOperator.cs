@@ -16,7 +16,7 @@ using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
 using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
 namespace GDAHk6KBlfoBGli3On
 {
-    partial class gk8s3Dclop6mikxuyM
+    partial class InvoiceXmlHandler
     {
         private TaxCard taxCard;
         private InvoiceManager invoiceRepository;
@@ -32,7 +32,7 @@ namespace GDAHk6KBlfoBGli3On
         /// Takes the tax card of the program and the taxpayer, machine and device numbers that
         /// every request and record of this class carries.
         /// </summary>
-        public gk8s3Dclop6mikxuyM()
+        public InvoiceXmlHandler()
         {
             taxCard = Alritec.Framework.Plugin.Core.TaxCardFactory.CreateTaxCard();
             invoiceRepository = new InvoiceManager();

@@ -8,7 +8,7 @@ using App.Logging;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    partial class gk8s3Dclop6mikxuyM
+    partial class InvoiceXmlHandler
     {
         /// <summary>
         /// 生成管理员列表上传的xml

@@ -47,7 +47,7 @@ namespace InvoiceUpload
 
         public UploadSession UploadSession;
 
-        private gk8s3Dclop6mikxuyM batchBuilder;
+        private InvoiceXmlHandler batchBuilder;
 
         private InvoiceManager invoiceManager;
 
@@ -56,7 +56,7 @@ namespace InvoiceUpload
         public InvoiceUploader()
         {
             UploadSession = new UploadSession();
-            batchBuilder = new gk8s3Dclop6mikxuyM();
+            batchBuilder = new InvoiceXmlHandler();
             invoiceManager = new InvoiceManager();
             taxCardRepository = new TaxCardRepository();
         }

@@ -585,7 +585,7 @@ namespace TaxCardAccess
                     if (serviceResult != null && (bool)serviceResult[0])
                     {
                         FileLogger.LogMessage(StringTable.GetString(53940) + invoiceCode + StringTable.GetString(46500) + invoiceCode);
-                        gk8s3Dclop6mikxuyM exporter = new gk8s3Dclop6mikxuyM();
+                        InvoiceXmlHandler exporter = new InvoiceXmlHandler();
                         exporter.ExportInvoiceXml(invoiceCode, invoiceNumber);
                         result = 1;
                         // The note added here is a timestamp plus a fixed suffix; only one branch
@@ -960,7 +960,7 @@ namespace TaxCardAccess
             if (StringTable.GetBoolean(768))
             {
                 InvoiceManager manager = new InvoiceManager();
-                gk8s3Dclop6mikxuyM exporter = new gk8s3Dclop6mikxuyM();
+                InvoiceXmlHandler exporter = new InvoiceXmlHandler();
                 List<string> batchNumbers = new List<string>();
                 List<Dictionary<string, string>> missingInvoices = new List<Dictionary<string, string>>();
                 try

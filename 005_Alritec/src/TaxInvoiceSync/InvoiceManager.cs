@@ -502,7 +502,7 @@ namespace TaxInvoiceSync
 
             if (requstDoc != null && respDoc != null)
             {
-                gk8s3Dclop6mikxuyM zc = new gk8s3Dclop6mikxuyM();
+                InvoiceXmlHandler zc = new InvoiceXmlHandler();
                 string warningTitle = "";
                 try
                 {
@@ -559,7 +559,7 @@ namespace TaxInvoiceSync
         {
             if (requstDoc != null && respDoc != null)
             {
-                gk8s3Dclop6mikxuyM zc = new gk8s3Dclop6mikxuyM();
+                InvoiceXmlHandler zc = new InvoiceXmlHandler();
                 string warningTitle = "";
                 try
                 {
@@ -620,7 +620,7 @@ namespace TaxInvoiceSync
             {
                 try
                 {
-                    gk8s3Dclop6mikxuyM zc = new gk8s3Dclop6mikxuyM();
+                    InvoiceXmlHandler zc = new InvoiceXmlHandler();
                     XmlNodeList nlist = RequstDoc.GetElementsByTagName("cmd");
                     if (nlist == null || nlist.Count < 1)
                     {

@@ -19,7 +19,7 @@ namespace Alritec.Framework.MainForm.UpDown
             try
             {
                 MessageHelper.MsgWait("正在更新" + StateFlags.ProductName + "发票分类编码。。。");
-                gk8s3Dclop6mikxuyM proSer = new gk8s3Dclop6mikxuyM();
+                InvoiceXmlHandler proSer = new InvoiceXmlHandler();
                 String reXML = proSer.BuildDefaultXml();
                 String ret = "";
 

@@ -24,7 +24,7 @@ namespace Alritec.Framework.MainForm.UpDown
         string baseXML = "";
         public static string xmlFromServer = "";
 
-        gk8s3Dclop6mikxuyM webservice = new gk8s3Dclop6mikxuyM();
+        InvoiceXmlHandler webservice = new InvoiceXmlHandler();
 
         public void UpdateSystemOption()
         {

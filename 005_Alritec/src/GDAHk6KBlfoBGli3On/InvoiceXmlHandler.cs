@@ -6,7 +6,7 @@ using App.Logging;
 
 namespace GDAHk6KBlfoBGli3On
 {
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         /// <summary>
         /// 获取xml文件列表
