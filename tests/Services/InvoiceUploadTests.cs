@@ -28,7 +28,7 @@ namespace Tests.Services
         public void AnInvoiceWithoutPayeeStillGetsItsDetailNode()
         {
             // The detail batches (BuildDetailXml) take one node per invoice from BuildInvoiceNode.
-            var builder = new GDAHk6KBlfoBGli3On.InvoiceXmlHandler();
+            var builder = new InvoiceXml.InvoiceXmlHandler();
             object[] args = { new Alritec.Fwkp.BusinessObject.InvoiceRecord { skr = null }, new XmlDocument() };
             var node = (XmlNode)builder.GetType().GetMethod("BuildInvoiceNode", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(builder, args);
             Assert.Equal("", node["PH"].InnerText);

@@ -14,7 +14,7 @@ namespace Tests.Services
         /// </summary>
         private void DownloadAndCheckOptions()
         {
-            var service = new GDAHk6KBlfoBGli3On.InvoiceXmlHandler();
+            var service = new InvoiceXml.InvoiceXmlHandler();
             XmlDocument call = service.BuildRequestXml();
             string reply;
             Assert.Equal(0, HttpsSender.SendMsg("SystemOption", call.InnerXml, out reply));

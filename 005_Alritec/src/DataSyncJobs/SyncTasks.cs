@@ -4,7 +4,7 @@ using System.Data;
 
 using TaxCardAccess;
 
-using GDAHk6KBlfoBGli3On;
+using InvoiceXml;
 using Alritec.Framework.Dao;
 using Alritec.Framework.Plugin.Core.Util;
 using Alritec.FTaxBase;

@@ -5,7 +5,7 @@ using Alritec.Framework.Plugin.Core.Https;
 using App.Logging;
 using App.Storage;
 using DataSyncJobs;
-using GDAHk6KBlfoBGli3On;
+using InvoiceXml;
 using StringLookup;
 using TaxCardAccess;
 using TaxDeviceConfig;

@@ -11,7 +11,7 @@ using Alritec.Fwkp.BusinessObject;
 using App.Dialogs;
 using App.Logging;
 using CXgsh3ThJHaMI0p5yh;
-using GDAHk6KBlfoBGli3On;
+using InvoiceXml;
 using j0Hb9OSXjFV7e2G74Z;
 using StaticInitHelpers;
 using StringLookup;

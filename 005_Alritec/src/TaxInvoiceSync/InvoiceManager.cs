@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Xml;
-using GDAHk6KBlfoBGli3On;
+using InvoiceXml;
 using log4net;
 using Alritec.FTaxBase;
 using Alritec.Fwkp.BusinessObject;

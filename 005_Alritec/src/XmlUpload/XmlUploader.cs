@@ -18,7 +18,7 @@ namespace XmlUpload
 
         private DataTable allInvoices = new DataTable(); // 全部票 
         private List<XmlDocument> invoiceDocuments = new List<XmlDocument>();
-        private GDAHk6KBlfoBGli3On.InvoiceXmlHandler invoiceExport = new GDAHk6KBlfoBGli3On.InvoiceXmlHandler();
+        private InvoiceXml.InvoiceXmlHandler invoiceExport = new InvoiceXml.InvoiceXmlHandler();
         private TaxInvoiceSync.InvoiceManager invoiceManager = new TaxInvoiceSync.InvoiceManager();
         private DataTable pendingInvoices = new DataTable();     // 分块发送 待发送发票票面
         private bool isFirstUpload = true;
@@ -48,7 +48,7 @@ namespace XmlUpload
         {
             try
             {
-                GDAHk6KBlfoBGli3On.InvoiceXmlHandler clacSendxmlXX = new GDAHk6KBlfoBGli3On.InvoiceXmlHandler();
+                InvoiceXml.InvoiceXmlHandler clacSendxmlXX = new InvoiceXml.InvoiceXmlHandler();
                 clacSendxmlXX.ImportInvoiceRecords(name);
                 // Cleared before building documents so only this upload's records are tracked.
                 TaxDeviceConfig.RuntimeSettings.ProcessedRecords.Clear();

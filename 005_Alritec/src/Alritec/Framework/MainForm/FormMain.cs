@@ -1128,7 +1128,7 @@ namespace Alritec.Framework.MainForm
                 // nothing touches the labels while the form is being torn down.
                 isClosing = true;
                 PropertyUtil.Save();
-                GDAHk6KBlfoBGli3On.InvoiceXmlHandler xmlHandler = new GDAHk6KBlfoBGli3On.InvoiceXmlHandler();
+                InvoiceXml.InvoiceXmlHandler xmlHandler = new InvoiceXml.InvoiceXmlHandler();
                 XmlDocument xmldoc = new XmlDocument();
                 // The server XML is applied only when some was received and
                 // WsbgInfo.WsbgSucessFlag is still false; otherwise the only action is a log line.

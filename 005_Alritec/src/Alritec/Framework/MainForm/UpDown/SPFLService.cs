@@ -4,7 +4,7 @@ using Alritec.Framework.Plugin.Core.Https;
 using App.Logging;
 using App.Dialogs;
 using AppState;
-using GDAHk6KBlfoBGli3On;
+using InvoiceXml;
 using SqliteDataAccess;
 
 

@@ -15,7 +15,7 @@ using App.Logging;
 using App.Storage;
 using AppState;
 using TaxDeviceConfig;
-using GDAHk6KBlfoBGli3On;
+using InvoiceXml;
 namespace Alritec.Framework.MainForm.UpDown
 {
     public class SystemOption

@@ -14,7 +14,7 @@ using TaxInvoiceSync;
 
 using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
 using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
     partial class InvoiceXmlHandler
     {

@@ -13,7 +13,7 @@ using Alritec.FTaxBase;
 using Alritec.Framework.Dao;
 
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
 
     internal partial class InvoiceXmlHandler

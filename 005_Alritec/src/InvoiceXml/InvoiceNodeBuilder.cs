@@ -4,7 +4,7 @@ using Alritec.FTaxBase;
 using StringLookup;
 using TaxDeviceConfig;
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
     internal partial class InvoiceXmlHandler
     {

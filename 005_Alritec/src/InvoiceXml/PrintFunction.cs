@@ -11,7 +11,7 @@ using AppState;
 using TaxCardAccess;
 using TaxDeviceConfig;
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
     internal partial class InvoiceXmlHandler
     {

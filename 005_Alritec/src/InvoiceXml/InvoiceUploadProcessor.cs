@@ -13,7 +13,7 @@ using TaxDeviceConfig;
 using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
 using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
 using SPXX = Alritec.Fwkp.BusinessObject.InvoiceItemField;
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
     internal partial class InvoiceXmlHandler
     {

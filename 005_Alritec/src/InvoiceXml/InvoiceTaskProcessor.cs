@@ -18,7 +18,7 @@ using a3c30rFBZbPVuyCXuX;
 using j0Hb9OSXjFV7e2G74Z;
 
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
     internal partial class InvoiceXmlHandler
     {

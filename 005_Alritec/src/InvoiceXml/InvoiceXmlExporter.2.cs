@@ -13,7 +13,7 @@ using TaxDeviceConfig;
 using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
 using SPXX = Alritec.Fwkp.BusinessObject.InvoiceItemField;
 using ZYFP_LX = Alritec.Fwkp.BusinessObject.InvoiceCategory;
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
     internal partial class InvoiceXmlHandler
     {

@@ -6,7 +6,7 @@ using SqliteDataAccess;
 using System.Windows.Forms;
 using App.Logging;
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
     partial class InvoiceXmlHandler
     {

@@ -12,7 +12,7 @@ using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
 using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
 using SPXX = Alritec.Fwkp.BusinessObject.InvoiceItemField;
 using ZYFP_LX = Alritec.Fwkp.BusinessObject.InvoiceCategory;
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
 	internal partial class InvoiceXmlHandler
 	{

@@ -3,7 +3,7 @@ using System.Xml;
 using App.Logging;
 using TaxDeviceConfig;
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
     internal partial class InvoiceXmlHandler
     {

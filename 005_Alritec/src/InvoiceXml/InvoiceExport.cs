@@ -7,7 +7,7 @@ using TaxInvoiceSync;
 using App.Logging;
 using InvoiceType = Alritec.FTaxBase.InvoiceType;
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
     partial class InvoiceXmlHandler
     {

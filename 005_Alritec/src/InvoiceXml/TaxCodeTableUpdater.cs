@@ -1,4 +1,4 @@
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
     using Alritec.Framework.MainForm;
     using Alritec.Framework.MainForm.UpDown;

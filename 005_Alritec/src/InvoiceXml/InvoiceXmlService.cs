@@ -10,7 +10,7 @@ using TaxCardAccess;
 using TaxDeviceConfig;
 using TaxInvoiceSync;
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
 	internal partial class InvoiceXmlHandler
 	{

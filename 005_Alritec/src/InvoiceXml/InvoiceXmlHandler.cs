@@ -4,7 +4,7 @@ using System.Xml;
 using System.Data;
 using App.Logging;
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
     internal partial class InvoiceXmlHandler
     {

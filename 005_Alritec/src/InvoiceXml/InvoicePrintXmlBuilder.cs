@@ -7,7 +7,7 @@ using Alritec.Framework.Plugin.Core.Crypto;
 using App.Logging;
 
 using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
     internal partial class InvoiceXmlHandler
     {
