@@ -25,7 +25,7 @@ namespace Tests.Services
             Directory.CreateDirectory(Dir);
             PropertyUtil.SetValue("DB_FILE", Path.Combine(Dir, "Alritec.db"));
             new TaxInvoiceSync.InvoiceManager().EnsureColumns();
-            j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.Rows.Clear();
+            InvoiceStatusStore.DataStore.InvoiceTable.Rows.Clear();
             RuntimeSettings.ProcessedRecords = new List<Dictionary<string, object>>();
             RuntimeSettings.PendingRecords = new List<Dictionary<string, object>>();
         }

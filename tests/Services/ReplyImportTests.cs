@@ -2,7 +2,7 @@ using System.Linq;
 using System.Xml;
 using Alritec.Framework.Plugin.Core;
 using Alritec.Framework.Plugin.Core.Https;
-using j0Hb9OSXjFV7e2G74Z;
+using InvoiceStatusStore;
 using TaxDeviceConfig;
 using Xunit;
 

@@ -10,7 +10,7 @@ using Alritec.Framework.Plugin.Core.Util;
 using Alritec.FTaxBase;
 using App.Logging;
 using TaxDeviceConfig;
-using j0Hb9OSXjFV7e2G74Z;
+using InvoiceStatusStore;
 using zZSIqRhcOf8ppyYD4p;
 
 

@@ -11,7 +11,7 @@ using TaxCardAccess;
 using TaxDeviceConfig;
 using TaxInvoiceSync;
 using CXgsh3ThJHaMI0p5yh;
-using j0Hb9OSXjFV7e2G74Z;
+using InvoiceStatusStore;
 
 namespace InvoiceUpload
 {

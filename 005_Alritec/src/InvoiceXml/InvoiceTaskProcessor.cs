@@ -15,7 +15,7 @@ using App.Logging;
 using TaxDeviceConfig;
 using CXgsh3ThJHaMI0p5yh;
 using a3c30rFBZbPVuyCXuX;
-using j0Hb9OSXjFV7e2G74Z;
+using InvoiceStatusStore;
 
 
 namespace InvoiceXml

@@ -10,7 +10,7 @@ using DataSyncJobs;
 using TaxCardAccess;
 using TaxDeviceConfig;
 using a3c30rFBZbPVuyCXuX;
-using j0Hb9OSXjFV7e2G74Z;
+using InvoiceStatusStore;
 
 namespace InvoiceXml
 {

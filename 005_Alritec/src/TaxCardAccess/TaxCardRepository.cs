@@ -12,7 +12,7 @@ using App.Dialogs;
 using App.Logging;
 using CXgsh3ThJHaMI0p5yh;
 using InvoiceXml;
-using j0Hb9OSXjFV7e2G74Z;
+using InvoiceStatusStore;
 using StaticInitHelpers;
 using StringLookup;
 using TaxDeviceConfig;

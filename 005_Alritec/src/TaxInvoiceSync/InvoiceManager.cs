@@ -35,9 +35,9 @@ namespace TaxInvoiceSync
         /// </summary>
         private static void AddColumnIfMissing(string columnName, Type columnType)
         {
-            if (!j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.Columns.Contains(columnName))
+            if (!InvoiceStatusStore.DataStore.InvoiceTable.Columns.Contains(columnName))
             {
-                j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.Columns.Add(columnName, columnType);
+                InvoiceStatusStore.DataStore.InvoiceTable.Columns.Add(columnName, columnType);
             }
         }
 
@@ -103,7 +103,7 @@ namespace TaxInvoiceSync
             App.Logging.FileLogger.LogMessage("更新发票数据状态管理中交易类型:FPDM:" + sInfo.FPDM + "===FPHM:" + sInfo.FPNO + "===TerminalCode:" + sInfo.Fplx + "===selectType:" + m);
             try
             {
-                lock (j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable)
+                lock (InvoiceStatusStore.DataStore.InvoiceTable)
                 {
                     if (m == RecordAction.Insert)
                     {
@@ -112,7 +112,7 @@ namespace TaxInvoiceSync
                         // The existence check matches only invoice number and code. A duplicate
                         // insert therefore becomes an update. The recursive call re-enters the
                         // same lock, which works because Monitor locks are reentrant.
-                        InvoiceRecord existing = FindInvoiceRecord(j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable, sInfo.FPNO, sInfo.FPDM);
+                        InvoiceRecord existing = FindInvoiceRecord(InvoiceStatusStore.DataStore.InvoiceTable, sInfo.FPNO, sInfo.FPDM);
                         if (existing != null)
                         {
                             // The update looks the row up by type as well. If the stored row has a
@@ -121,7 +121,7 @@ namespace TaxInvoiceSync
                         }
                         else
                         {
-                            DataRow row = j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.NewRow();
+                            DataRow row = InvoiceStatusStore.DataStore.InvoiceTable.NewRow();
                             row[TaxInvoiceSync.ExtendMethod.GetSJtest()] = sInfo.FPNO;
                             row[TaxInvoiceSync.ExtendMethod.GetfpdmDJ()] = sInfo.FPDM;
                             row[TaxInvoiceSync.ExtendMethod.GetSvrFPSLH()] = sInfo.FPSLH;
@@ -138,9 +138,9 @@ namespace TaxInvoiceSync
                             row[TaxInvoiceSync.ExtendMethod.GetIsFpzfFlag()] = sInfo.ZFBZ;
                             
                             row[TaxInvoiceSync.ExtendMethod.GetFpdzsyh()] = sInfo.DZSYH;
-                            j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.Rows.Add(row);
+                            InvoiceStatusStore.DataStore.InvoiceTable.Rows.Add(row);
 
-                            j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.AcceptChanges();
+                            InvoiceStatusStore.DataStore.InvoiceTable.AcceptChanges();
 
 
                             App.Logging.FileLogger.LogMessage(" 发票数据状态管理中交易类型:Successd:Insert===FPHM:" + sInfo.FPNO + "===FPHM:" + sInfo.FPSLH + "===FPZT:" + sInfo.FPStatus + "===SFZF:" + sInfo.ZFBZ + "===SPZ:" + sInfo.GetSpzFlag());
@@ -156,7 +156,7 @@ namespace TaxInvoiceSync
                         // The filter names SJH, FPDM and FPLX directly, so the names returned by
                         // the ExtendMethod getters for number, code and type must stay equal to
                         // these. Only the first match is changed.
-                        DataRow[] r = j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.Select(@"SJH = '" + EscapeFilterValue(sInfo.FPNO) + @"' and FPDM = '" + EscapeFilterValue(sInfo.FPDM) + @"' and FPLX = '" + EscapeFilterValue(sInfo.Fplx) + @"'");
+                        DataRow[] r = InvoiceStatusStore.DataStore.InvoiceTable.Select(@"SJH = '" + EscapeFilterValue(sInfo.FPNO) + @"' and FPDM = '" + EscapeFilterValue(sInfo.FPDM) + @"' and FPLX = '" + EscapeFilterValue(sInfo.Fplx) + @"'");
                         if (r != null && r.Length >= 1)
                         {
                             r[0][TaxInvoiceSync.ExtendMethod.GetSvrFPSLH()] = sInfo.FPSLH;
@@ -175,7 +175,7 @@ namespace TaxInvoiceSync
                             r[0][TaxInvoiceSync.ExtendMethod.GetIsSpzdataTableFlag()] = sInfo.GetSpzFlag();
                             r[0][TaxInvoiceSync.ExtendMethod.GetIsFpzfFlag()] = sInfo.ZFBZ;
                             r[0][TaxInvoiceSync.ExtendMethod.GetFpdzsyh()] = sInfo.DZSYH;
-                            j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.AcceptChanges();
+                            InvoiceStatusStore.DataStore.InvoiceTable.AcceptChanges();
                             App.Logging.FileLogger.LogMessage("发票数据状态管理中交易类型:Successd:Update===FPHM:" + sInfo.FPNO + "===FPHM:" + sInfo.FPSLH + "===FPZT:" + sInfo.FPStatus + "===SFZF:" + sInfo.ZFBZ + "===SPZ:" + sInfo.GetSpzFlag());
                             return true;
                         }
@@ -190,11 +190,11 @@ namespace TaxInvoiceSync
 
                         // Only the first matching row is removed, even if several share the same
                         // number, code and type.
-                        DataRow[] r = j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.Select(@"SJH = '" + EscapeFilterValue(sInfo.FPNO) + @"' and FPDM = '" + EscapeFilterValue(sInfo.FPDM) + @"' and FPLX = '" + EscapeFilterValue(sInfo.Fplx) + @"'");
+                        DataRow[] r = InvoiceStatusStore.DataStore.InvoiceTable.Select(@"SJH = '" + EscapeFilterValue(sInfo.FPNO) + @"' and FPDM = '" + EscapeFilterValue(sInfo.FPDM) + @"' and FPLX = '" + EscapeFilterValue(sInfo.Fplx) + @"'");
                         if (r != null && r.Length >= 1)
                         {
-                            j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.Rows.Remove(r[0]);
-                            j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.AcceptChanges();
+                            InvoiceStatusStore.DataStore.InvoiceTable.Rows.Remove(r[0]);
+                            InvoiceStatusStore.DataStore.InvoiceTable.AcceptChanges();
                             return true;
                         }
                         else
@@ -370,7 +370,7 @@ namespace TaxInvoiceSync
                 try
                 {
                     DataRow[] rows;
-                    lock (j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable)
+                    lock (InvoiceStatusStore.DataStore.InvoiceTable)
                     {
                         rows = dtbl.Select(@"SJH = '" + EscapeFilterValue(sNo) + @"' and FPDM = '" + EscapeFilterValue(sCode) + @"'");
                     }
@@ -460,16 +460,16 @@ namespace TaxInvoiceSync
 
             try
             {
-                lock (j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable)
+                lock (InvoiceStatusStore.DataStore.InvoiceTable)
                 {
                     // DefaultView is shared with every other user of the table. The filter is set
                     // and cleared inside the same lock so that no other reader sees it filtered.
                     // An exception before the reset leaves the filter in place.
-                    j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.DefaultView.RowFilter = @"SvrFPStatus = '00' or SvrFPStatus = '02' or SvrFPStatus = '10' or SvrFPStatus = '06'";
+                    InvoiceStatusStore.DataStore.InvoiceTable.DefaultView.RowFilter = @"SvrFPStatus = '00' or SvrFPStatus = '02' or SvrFPStatus = '10' or SvrFPStatus = '06'";
 
                     // Passing true to ToTable removes duplicates, so each SLH appears once.
-                    dt = j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.DefaultView.ToTable(true, new string[] { TaxInvoiceSync.ExtendMethod.GetSvrFPSLH() });
-                    j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.DefaultView.RowFilter = "";
+                    dt = InvoiceStatusStore.DataStore.InvoiceTable.DefaultView.ToTable(true, new string[] { TaxInvoiceSync.ExtendMethod.GetSvrFPSLH() });
+                    InvoiceStatusStore.DataStore.InvoiceTable.DefaultView.RowFilter = "";
                 }
             }
             catch (Exception ex)
@@ -737,7 +737,7 @@ namespace TaxInvoiceSync
                             App.Logging.FileLogger.LogMessage("加载夯数据库发票代码：" + genFpdm + "发票号码" + arrFpTypeInfo[0] + ",发票种类" + arrFpTypeInfo[1]);
                             // The record is replaced by the stored one, so its type and other
                             // fields come from the table.
-                            sInfo = FindInvoiceRecord(j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable, sInfo.FPNO, sInfo.FPDM);
+                            sInfo = FindInvoiceRecord(InvoiceStatusStore.DataStore.InvoiceTable, sInfo.FPNO, sInfo.FPDM);
                             if (sInfo != null)
                             {
                                 App.Logging.FileLogger.LogMessage("获取的夯数据库发票代码：" + genFpdm + "发票号码" + sInfo.FPDM + ",发票种类" + sInfo.FPNO + "=======fplx=" + sInfo.Fplx);
@@ -873,7 +873,7 @@ namespace TaxInvoiceSync
                 {
                     continue;
                 }
-                InvoiceRecord record = FindInvoiceRecord(j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable, fields[1], fields[0]);
+                InvoiceRecord record = FindInvoiceRecord(InvoiceStatusStore.DataStore.InvoiceTable, fields[1], fields[0]);
                 if (record != null)
                 {
                     record.FPSLH = exchangeId;
@@ -896,9 +896,9 @@ namespace TaxInvoiceSync
             {
                 try
                 {
-                    lock (j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable)
+                    lock (InvoiceStatusStore.DataStore.InvoiceTable)
                     {
-                        return j0Hb9OSXjFV7e2G74Z.DataStore.InvoiceTable.Select(@"FPDM = '" + EscapeFilterValue(fpdm) + @"'");
+                        return InvoiceStatusStore.DataStore.InvoiceTable.Select(@"FPDM = '" + EscapeFilterValue(fpdm) + @"'");
                     }
                 }
                 catch (Exception ex)

@@ -8,7 +8,7 @@ using TaxDeviceConfig;
 using TaxInvoiceSync;
 using a3c30rFBZbPVuyCXuX;
 using CXgsh3ThJHaMI0p5yh;
-using j0Hb9OSXjFV7e2G74Z;
+using InvoiceStatusStore;
 
 namespace zZSIqRhcOf8ppyYD4p
 {

@@ -5,7 +5,7 @@ using Alritec.Framework.Plugin.Core;
 using Alritec.FTaxBase;
 using TaxDeviceConfig;
 using TaxInvoiceSync;
-using j0Hb9OSXjFV7e2G74Z;
+using InvoiceStatusStore;
 
 namespace Alritec.Framework.MainForm.UpDown
 {

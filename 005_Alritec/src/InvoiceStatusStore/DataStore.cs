@@ -1,6 +1,6 @@
 using System.Data;
 
-namespace j0Hb9OSXjFV7e2G74Z
+namespace InvoiceStatusStore
 {
     /// <summary>The program's in-memory invoice status table, shared by all jobs (lock it).</summary>
     internal static class DataStore
