@@ -1,5 +1,5 @@
 using System.Linq;
-using CXgsh3ThJHaMI0p5yh;
+using InvoiceStatusRecords;
 using TaxDeviceConfig;
 using Xunit;
 

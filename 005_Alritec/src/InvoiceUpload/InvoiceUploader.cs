@@ -10,7 +10,7 @@ using StringLookup;
 using TaxCardAccess;
 using TaxDeviceConfig;
 using TaxInvoiceSync;
-using CXgsh3ThJHaMI0p5yh;
+using InvoiceStatusRecords;
 using InvoiceStatusStore;
 
 namespace InvoiceUpload

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Xml;
-using CXgsh3ThJHaMI0p5yh;
+using InvoiceStatusRecords;
 using TaxCardAccess;
 using TaxInvoiceSync;
 using App.Logging;

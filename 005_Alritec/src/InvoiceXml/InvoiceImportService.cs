@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 using TaxCardAccess;
 using App.Logging;
-using CXgsh3ThJHaMI0p5yh;
+using InvoiceStatusRecords;
 using a3c30rFBZbPVuyCXuX;
 
 using Alritec.FTaxBase;

@@ -13,7 +13,7 @@ using TaxInvoiceSync;
 using SqliteDataAccess;
 using App.Logging;
 using TaxDeviceConfig;
-using CXgsh3ThJHaMI0p5yh;
+using InvoiceStatusRecords;
 using a3c30rFBZbPVuyCXuX;
 using InvoiceStatusStore;
 

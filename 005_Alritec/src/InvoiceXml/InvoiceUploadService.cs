@@ -5,7 +5,7 @@ using System.Xml;
 using Alritec.Framework.Plugin.Core.Util;
 using App.Dialogs;
 using App.Logging;
-using CXgsh3ThJHaMI0p5yh;
+using InvoiceStatusRecords;
 using DataSyncJobs;
 using TaxCardAccess;
 using TaxDeviceConfig;

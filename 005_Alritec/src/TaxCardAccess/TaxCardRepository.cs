@@ -10,7 +10,7 @@ using Alritec.Framework.Plugin.Core.Util;
 using Alritec.Fwkp.BusinessObject;
 using App.Dialogs;
 using App.Logging;
-using CXgsh3ThJHaMI0p5yh;
+using InvoiceStatusRecords;
 using InvoiceXml;
 using InvoiceStatusStore;
 using StaticInitHelpers;
@@ -19,7 +19,7 @@ using TaxDeviceConfig;
 using TaxInvoiceSync;
 
 using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
-using InvoiceRecord = CXgsh3ThJHaMI0p5yh.InvoiceRecord;
+using InvoiceRecord = InvoiceStatusRecords.InvoiceRecord;
 namespace TaxCardAccess
 {
     class TaxCardRepository

@@ -7,13 +7,13 @@ using log4net;
 using Alritec.FTaxBase;
 using Alritec.Fwkp.BusinessObject;
 using Alritec.Framework.MainForm.UpDown;
-using CXgsh3ThJHaMI0p5yh;
+using InvoiceStatusRecords;
 using TaxCardAccess;
 using a3c30rFBZbPVuyCXuX;
 
 using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
 using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
-using InvoiceRecord = CXgsh3ThJHaMI0p5yh.InvoiceRecord;
+using InvoiceRecord = InvoiceStatusRecords.InvoiceRecord;
 namespace TaxInvoiceSync
 {
     internal class InvoiceManager

@@ -7,7 +7,7 @@ using App.Logging;
 using TaxDeviceConfig;
 using TaxInvoiceSync;
 using a3c30rFBZbPVuyCXuX;
-using CXgsh3ThJHaMI0p5yh;
+using InvoiceStatusRecords;
 using InvoiceStatusStore;
 
 namespace zZSIqRhcOf8ppyYD4p

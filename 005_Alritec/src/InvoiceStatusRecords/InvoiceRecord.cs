@@ -1,4 +1,4 @@
-namespace CXgsh3ThJHaMI0p5yh
+namespace InvoiceStatusRecords
 {
     /// <summary>
     /// One row of the invoice status table (DataStore.InvoiceTable): the invoice, its place in
