@@ -13,7 +13,7 @@ namespace Tests.Services
             {
                 FPNO = "00001001", FPDM = "1100241130", Fplx = "0", FPSLH = slh, FPStatus = "00",
                 FpUploadTime = "", FPSQHRecieveTime = "", FpKPJH = "0", FpNSRSBH = "", FpSBBH = "", DZSYH = ""
-            }, a3c30rFBZbPVuyCXuX.RecordAction.Insert);
+            }, InvoiceStatusActions.RecordAction.Insert);
         }
 
         [Fact]

@@ -243,7 +243,7 @@ namespace InvoiceXml
                                             // DZSYH is computed from number, code and type
                                             // together, so all three must be set before this call.
                                             invoiceRecord.DZSYH = codeCalculator.GetStringByKey(invoiceRecord.FPNO, invoiceRecord.FPDM, invoiceRecord.Fplx);
-                                            invoiceRepository.SaveInvoiceRecord(invoiceRecord, a3c30rFBZbPVuyCXuX.RecordAction.Insert);
+                                            invoiceRepository.SaveInvoiceRecord(invoiceRecord, InvoiceStatusActions.RecordAction.Insert);
                                             // These are cleared after the insert so the reused
                                             // record does not carry them into another save.
                                             invoiceRecord.FPDM = string.Empty;
@@ -394,7 +394,7 @@ namespace InvoiceXml
                                             FileLogger.LogMessage("请求编号平台：" + invoiceRecord.FPDM +
                                                 ",发票号码：" + invoiceRecord.FPNO +
                                                 ",发票类型：" + invoiceRecord.Fplx);
-                                            invoiceRepository.SaveInvoiceRecord(invoiceRecord, a3c30rFBZbPVuyCXuX.RecordAction.Insert);
+                                            invoiceRepository.SaveInvoiceRecord(invoiceRecord, InvoiceStatusActions.RecordAction.Insert);
                                             invoiceRecord.FPDM = string.Empty;
                                             invoiceRecord.FPNO = string.Empty;
                                             invoiceRecord.DZSYH = string.Empty;

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using TaxCardAccess;
 using App.Logging;
 using InvoiceStatusRecords;
-using a3c30rFBZbPVuyCXuX;
+using InvoiceStatusActions;
 
 using Alritec.FTaxBase;
 using Alritec.Framework.Dao;

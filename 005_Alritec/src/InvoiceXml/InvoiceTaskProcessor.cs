@@ -14,7 +14,7 @@ using SqliteDataAccess;
 using App.Logging;
 using TaxDeviceConfig;
 using InvoiceStatusRecords;
-using a3c30rFBZbPVuyCXuX;
+using InvoiceStatusActions;
 using InvoiceStatusStore;
 
 

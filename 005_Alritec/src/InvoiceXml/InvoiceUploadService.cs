@@ -9,7 +9,7 @@ using InvoiceStatusRecords;
 using DataSyncJobs;
 using TaxCardAccess;
 using TaxDeviceConfig;
-using a3c30rFBZbPVuyCXuX;
+using InvoiceStatusActions;
 using InvoiceStatusStore;
 
 namespace InvoiceXml

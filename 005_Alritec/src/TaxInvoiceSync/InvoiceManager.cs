@@ -9,7 +9,7 @@ using Alritec.Fwkp.BusinessObject;
 using Alritec.Framework.MainForm.UpDown;
 using InvoiceStatusRecords;
 using TaxCardAccess;
-using a3c30rFBZbPVuyCXuX;
+using InvoiceStatusActions;
 
 using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
 using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;

@@ -6,7 +6,7 @@ using System.Data;
 using App.Logging;
 using TaxDeviceConfig;
 using TaxInvoiceSync;
-using a3c30rFBZbPVuyCXuX;
+using InvoiceStatusActions;
 using InvoiceStatusRecords;
 using InvoiceStatusStore;
 

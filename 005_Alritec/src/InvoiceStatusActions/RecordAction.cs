@@ -1,4 +1,4 @@
-namespace a3c30rFBZbPVuyCXuX
+namespace InvoiceStatusActions
 {
     /// <summary>What InvoiceManager.SaveInvoiceRecord does with a record.</summary>
     internal enum RecordAction
