@@ -11,7 +11,7 @@ using Alritec.FTaxBase;
 using App.Logging;
 using TaxDeviceConfig;
 using InvoiceStatusStore;
-using zZSIqRhcOf8ppyYD4p;
+using InvoiceStatusMapping;
 
 
 namespace DataSyncJobs

@@ -10,7 +10,7 @@ using InvoiceStatusActions;
 using InvoiceStatusRecords;
 using InvoiceStatusStore;
 
-namespace zZSIqRhcOf8ppyYD4p
+namespace InvoiceStatusMapping
 {
     class RecordMapper
     {
