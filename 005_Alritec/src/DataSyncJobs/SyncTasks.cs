@@ -4,14 +4,14 @@ using System.Data;
 
 using TaxCardAccess;
 
-using GDAHk6KBlfoBGli3On;
+using InvoiceXml;
 using Alritec.Framework.Dao;
 using Alritec.Framework.Plugin.Core.Util;
 using Alritec.FTaxBase;
 using App.Logging;
 using TaxDeviceConfig;
-using j0Hb9OSXjFV7e2G74Z;
-using zZSIqRhcOf8ppyYD4p;
+using InvoiceStatusStore;
+using InvoiceStatusMapping;
 
 
 namespace DataSyncJobs
@@ -74,7 +74,7 @@ namespace DataSyncJobs
 						}
 						if (taxCard.SubSoftVersion == StringLookup.StringTable.GetString(58186))
 						{
-							var builder = new gk8s3Dclop6mikxuyM();
+							var builder = new InvoiceXmlHandler();
 							var xml = builder.BuildXml(xmlRows);
 							FileLogger.LogMessage(StringLookup.StringTable.GetString(58208) + xml);
 							var result = taxCard.GeneralCmdHandle(StringLookup.StringTable.GetString(58242), xml);
@@ -194,7 +194,7 @@ namespace DataSyncJobs
 						}
 						if (taxCard.SubSoftVersion == StringLookup.StringTable.GetString(58186))
 						{
-							var builder = new gk8s3Dclop6mikxuyM();
+							var builder = new InvoiceXmlHandler();
 							var xml = builder.BuildXml(xmlRows);
 							FileLogger.LogMessage(StringLookup.StringTable.GetString(58208) + xml);
 							
@@ -285,7 +285,7 @@ namespace DataSyncJobs
 						}
 						if (taxCard.SubSoftVersion == StringLookup.StringTable.GetString(58186))
 						{
-							var builder = new gk8s3Dclop6mikxuyM();
+							var builder = new InvoiceXmlHandler();
 							var xml = builder.BuildXml(xmlRows);
 							FileLogger.LogMessage(StringLookup.StringTable.GetString(58208) + xml);
 							

@@ -5,13 +5,13 @@ using Alritec.Framework.Plugin.Core.Https;
 using App.Logging;
 using App.Storage;
 using DataSyncJobs;
-using GDAHk6KBlfoBGli3On;
+using InvoiceXml;
 using StringLookup;
 using TaxCardAccess;
 using TaxDeviceConfig;
 using TaxInvoiceSync;
-using CXgsh3ThJHaMI0p5yh;
-using j0Hb9OSXjFV7e2G74Z;
+using InvoiceStatusRecords;
+using InvoiceStatusStore;
 
 namespace InvoiceUpload
 {
@@ -47,7 +47,7 @@ namespace InvoiceUpload
 
         public UploadSession UploadSession;
 
-        private gk8s3Dclop6mikxuyM batchBuilder;
+        private InvoiceXmlHandler batchBuilder;
 
         private InvoiceManager invoiceManager;
 
@@ -56,7 +56,7 @@ namespace InvoiceUpload
         public InvoiceUploader()
         {
             UploadSession = new UploadSession();
-            batchBuilder = new gk8s3Dclop6mikxuyM();
+            batchBuilder = new InvoiceXmlHandler();
             invoiceManager = new InvoiceManager();
             taxCardRepository = new TaxCardRepository();
         }

@@ -10,16 +10,16 @@ using Alritec.Framework.Plugin.Core.Util;
 using Alritec.Fwkp.BusinessObject;
 using App.Dialogs;
 using App.Logging;
-using CXgsh3ThJHaMI0p5yh;
-using GDAHk6KBlfoBGli3On;
-using j0Hb9OSXjFV7e2G74Z;
+using InvoiceStatusRecords;
+using InvoiceXml;
+using InvoiceStatusStore;
 using StaticInitHelpers;
 using StringLookup;
 using TaxDeviceConfig;
 using TaxInvoiceSync;
 
 using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
-using InvoiceRecord = CXgsh3ThJHaMI0p5yh.InvoiceRecord;
+using InvoiceRecord = InvoiceStatusRecords.InvoiceRecord;
 namespace TaxCardAccess
 {
     class TaxCardRepository
@@ -585,7 +585,7 @@ namespace TaxCardAccess
                     if (serviceResult != null && (bool)serviceResult[0])
                     {
                         FileLogger.LogMessage(StringTable.GetString(53940) + invoiceCode + StringTable.GetString(46500) + invoiceCode);
-                        gk8s3Dclop6mikxuyM exporter = new gk8s3Dclop6mikxuyM();
+                        InvoiceXmlHandler exporter = new InvoiceXmlHandler();
                         exporter.ExportInvoiceXml(invoiceCode, invoiceNumber);
                         result = 1;
                         // The note added here is a timestamp plus a fixed suffix; only one branch
@@ -960,7 +960,7 @@ namespace TaxCardAccess
             if (StringTable.GetBoolean(768))
             {
                 InvoiceManager manager = new InvoiceManager();
-                gk8s3Dclop6mikxuyM exporter = new gk8s3Dclop6mikxuyM();
+                InvoiceXmlHandler exporter = new InvoiceXmlHandler();
                 List<string> batchNumbers = new List<string>();
                 List<Dictionary<string, string>> missingInvoices = new List<Dictionary<string, string>>();
                 try

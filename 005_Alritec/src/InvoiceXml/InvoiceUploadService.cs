@@ -5,16 +5,16 @@ using System.Xml;
 using Alritec.Framework.Plugin.Core.Util;
 using App.Dialogs;
 using App.Logging;
-using CXgsh3ThJHaMI0p5yh;
+using InvoiceStatusRecords;
 using DataSyncJobs;
 using TaxCardAccess;
 using TaxDeviceConfig;
-using a3c30rFBZbPVuyCXuX;
-using j0Hb9OSXjFV7e2G74Z;
+using InvoiceStatusActions;
+using InvoiceStatusStore;
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         // 将响应数据进行归类
         public bool ProcessInvoiceResult(XmlDocument xml, XmlDocument reqXml)

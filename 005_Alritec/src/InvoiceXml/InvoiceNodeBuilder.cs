@@ -4,9 +4,9 @@ using Alritec.FTaxBase;
 using StringLookup;
 using TaxDeviceConfig;
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         /// <summary>
         /// еҲӣе»әеҸ‘зҘЁStatisticNodeж–Үжң¬

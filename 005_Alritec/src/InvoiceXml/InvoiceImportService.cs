@@ -6,17 +6,17 @@ using System.Collections.Generic;
 
 using TaxCardAccess;
 using App.Logging;
-using CXgsh3ThJHaMI0p5yh;
-using a3c30rFBZbPVuyCXuX;
+using InvoiceStatusRecords;
+using InvoiceStatusActions;
 
 using Alritec.FTaxBase;
 using Alritec.Framework.Dao;
 
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
 
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         /// <summary>
         /// 从XML中取出Base64编码的内容并解码

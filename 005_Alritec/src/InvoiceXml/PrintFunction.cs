@@ -11,9 +11,9 @@ using AppState;
 using TaxCardAccess;
 using TaxDeviceConfig;
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         /// <summary>
         /// 解析金税托卡中的终端用户文件中的授权信息

@@ -6,11 +6,11 @@ using System.Data;
 using App.Logging;
 using TaxDeviceConfig;
 using TaxInvoiceSync;
-using a3c30rFBZbPVuyCXuX;
-using CXgsh3ThJHaMI0p5yh;
-using j0Hb9OSXjFV7e2G74Z;
+using InvoiceStatusActions;
+using InvoiceStatusRecords;
+using InvoiceStatusStore;
 
-namespace zZSIqRhcOf8ppyYD4p
+namespace InvoiceStatusMapping
 {
     class RecordMapper
     {

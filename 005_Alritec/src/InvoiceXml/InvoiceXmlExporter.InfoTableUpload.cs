@@ -13,9 +13,9 @@ using TaxDeviceConfig;
 using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
 using SPXX = Alritec.Fwkp.BusinessObject.InvoiceItemField;
 using ZYFP_LX = Alritec.Fwkp.BusinessObject.InvoiceCategory;
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         /// <summary>
         /// 上传发票数据

@@ -6,9 +6,9 @@ using SqliteDataAccess;
 using System.Windows.Forms;
 using App.Logging;
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
-    partial class gk8s3Dclop6mikxuyM
+    partial class InvoiceXmlHandler
     {
         /// <summary>
         /// 生成管理员列表上传的xml

@@ -13,14 +13,14 @@ using TaxInvoiceSync;
 using SqliteDataAccess;
 using App.Logging;
 using TaxDeviceConfig;
-using CXgsh3ThJHaMI0p5yh;
-using a3c30rFBZbPVuyCXuX;
-using j0Hb9OSXjFV7e2G74Z;
+using InvoiceStatusRecords;
+using InvoiceStatusActions;
+using InvoiceStatusStore;
 
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         #region 添加发票任务
         /// <summary>

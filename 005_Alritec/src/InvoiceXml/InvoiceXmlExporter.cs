@@ -12,9 +12,9 @@ using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
 using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
 using SPXX = Alritec.Fwkp.BusinessObject.InvoiceItemField;
 using ZYFP_LX = Alritec.Fwkp.BusinessObject.InvoiceCategory;
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
-	internal partial class gk8s3Dclop6mikxuyM
+	internal partial class InvoiceXmlHandler
 	{
 		/// <summary>
 		/// Builds one XML document for all given invoices: a Head element with the header codes,

@@ -11,9 +11,9 @@ using Fpxx = Alritec.Fwkp.BusinessObject.InvoiceRecord;
 using FPLX = Alritec.Fwkp.BusinessObject.InvoiceType2;
 using SPXX = Alritec.Fwkp.BusinessObject.InvoiceItemField;
 using ZYFP_LX = Alritec.Fwkp.BusinessObject.InvoiceCategory;
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         // 方法
         //将发票对象转换为XML

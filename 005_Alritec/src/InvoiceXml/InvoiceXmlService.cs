@@ -10,9 +10,9 @@ using TaxCardAccess;
 using TaxDeviceConfig;
 using TaxInvoiceSync;
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
-	internal partial class gk8s3Dclop6mikxuyM
+	internal partial class InvoiceXmlHandler
 	{
 		public void ImportEncodedRecords(XmlDocument document, string sourceName, int sourceIndex)
 		{

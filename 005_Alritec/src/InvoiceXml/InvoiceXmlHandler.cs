@@ -4,9 +4,9 @@ using System.Xml;
 using System.Data;
 using App.Logging;
 
-namespace GDAHk6KBlfoBGli3On
+namespace InvoiceXml
 {
-    internal partial class gk8s3Dclop6mikxuyM
+    internal partial class InvoiceXmlHandler
     {
         /// <summary>
         /// 获取xml文件列表
