@@ -163,7 +163,7 @@ namespace Alritec.FTaxBase
             return code;
         }
 
-        /// <summary>Like ExecuteCardCommand, but the caller's first reply bytes are kept (TaxCard.12 presets them).</summary>
+        /// <summary>Like ExecuteCardCommand, but the caller's first reply bytes are kept (TaxCard.MaintenanceAndSigning.cs presets them).</summary>
         internal int ExecuteSecureCommand(byte[] packet, byte[] reply)
         {
             if (cardSession == null)

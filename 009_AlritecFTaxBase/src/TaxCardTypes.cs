@@ -437,7 +437,7 @@ namespace Alritec.FTaxBase
         }
     }
 
-    /// <summary>An assembly seen on the call stack with its hash (TaxCard.13).</summary>
+    /// <summary>An assembly seen on the call stack with its hash (TaxCard.IntegrityAndClose.cs).</summary>
     public class AssemblyRecord
     {
         private readonly string name;

@@ -36,7 +36,7 @@ namespace Stubs
             "StringTable:700",   // InvoiceTaskProcessor: task processed
             "StringTable:768",   // TaxCardRepository: invoices exported
             "LocalizedStrings:680", // FaPiaoChaXun_FPFZ: grid columns built
-            "ResourceStrings:536",  // TaxCard.13 VerifyAssemblyIntegrity: hashes checked
+            "ResourceStrings:536",  // TaxCard.IntegrityAndClose.cs VerifyAssemblyIntegrity: hashes checked
             "MessageTable:292",  // Invoice.19: buyer tax code checked
             "MessageTable:280",  // Invoice.19: seller tax code checked
             "MessageTable:204",  // Invoice.12: standard rates loaded
