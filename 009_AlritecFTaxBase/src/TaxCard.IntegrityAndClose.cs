@@ -466,10 +466,10 @@ namespace Alritec.FTaxBase
             return flag;
         }
 
-        public bool TaxCardOpen(string string_37)
+        public bool TaxCardOpen(string server)
         {
             // Calls the two-argument overload with null as the second argument.
-            bool flag = TaxCardOpen(string_37, (string)null);
+            bool flag = TaxCardOpen(server, (string)null);
             return flag;
         }
     }

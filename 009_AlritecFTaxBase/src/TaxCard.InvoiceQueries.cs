@@ -206,9 +206,9 @@ namespace Alritec.FTaxBase
 			return invCodeNum;
 		}
 
-		public string GetCurrentInvCode(InvoiceType invoiceType_1, int stdFPLX, out InvCodeNum vCodeNum)
+		public string GetCurrentInvCode(InvoiceType invoiceType, int stdFPLX, out InvCodeNum vCodeNum)
 		{
-			vCodeNum = GetCurrentInvCode(invoiceType_1);
+			vCodeNum = GetCurrentInvCode(invoiceType);
 			return ErrCode;
 		}
 

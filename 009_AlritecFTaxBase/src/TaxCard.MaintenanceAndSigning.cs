@@ -7,18 +7,18 @@ namespace Alritec.FTaxBase
 {
     public partial class TaxCard
     {
-        public void RepairOpen(int int_8)
+        public void RepairOpen(int month)
         {
-            AppLogger.Logger.Info($"开始修复文件{int_8}");
+            AppLogger.Logger.Info($"开始修复文件{month}");
             // Nothing happens unless both isBusy and isCardReady are set, and no error code is
             // recorded in that case.
             if (isBusy && isCardReady)
             {
 
-                // Positive int_8 is a month of SysYear; zero or negative counts back from December
+                // Positive month is a month of SysYear; zero or negative counts back from December
                 // of the previous year, so 0 gives December and -2 gives October. A value above 12
                 // or below -11 makes the DateTime constructor throw.
-                var taxClock = int_8 > 0 ? new DateTime(SysYear, int_8, 1) : new DateTime(SysYear - 1, 12 + int_8, 1);
+                var taxClock = month > 0 ? new DateTime(SysYear, month, 1) : new DateTime(SysYear - 1, 12 + month, 1);
 
 
                 ulong maxDate = 0;
@@ -96,7 +96,7 @@ namespace Alritec.FTaxBase
             LastErrorCode = ExecuteCardCommand(sendBuffer, responseBuffer);
         }
 
-        public void ReturnOilInventoryToBSP(List<OilInventoryItem> list_2)
+        public void ReturnOilInventoryToBSP(List<OilInventoryItem> items)
         {
             LastErrorCode = 0;
             OilInventory oilInventory = SearchOilInventory();
@@ -116,7 +116,7 @@ namespace Alritec.FTaxBase
                     // disk. The inner loop breaks after the first match, so a duplicate key on the
                     // disk is deducted only once per request item. An item with no match is
                     // skipped silently.
-                    foreach (OilInventoryItem current in list_2)
+                    foreach (OilInventoryItem current in items)
                     {
                         for (int i = 0; i < oilInventory.OilStock.Count; i++)
                         {
@@ -154,7 +154,7 @@ namespace Alritec.FTaxBase
                     // left LastErrorCode at zero. The short-circuit means a failed write also
                     // enters the rollback branch.
                     WriteInventorySafe(oilInventory.ToBytes(), oilInventory.ToBytes().Length);
-                    flag = LastErrorCode != 0 || AddStockItems(list_2);
+                    flag = LastErrorCode != 0 || AddStockItems(items);
                     if (!flag)
                     {
                         int num = LastErrorCode;
@@ -249,7 +249,7 @@ namespace Alritec.FTaxBase
             return cachedOilInventory;
         }
 
-        public bool SetCardClock(DateTime dateTime_8)
+        public bool SetCardClock(DateTime clock)
         {
             bool result;
             try
@@ -258,14 +258,14 @@ namespace Alritec.FTaxBase
                 List<string> list = new List<string>();
                 // DayOfWeek counts Sunday as 0, so the card receives weekdays as 1 to 7 with
                 // Sunday as 1. The year is sent as two digits, so 2024 goes out as 24.
-                string text = ((int)(dateTime_8.DayOfWeek + 1)).ToString();
-                list.Add((dateTime_8.Year % 100).ToString());
-                list.Add(dateTime_8.Month.ToString());
-                list.Add(dateTime_8.Day.ToString());
+                string text = ((int)(clock.DayOfWeek + 1)).ToString();
+                list.Add((clock.Year % 100).ToString());
+                list.Add(clock.Month.ToString());
+                list.Add(clock.Day.ToString());
                 list.Add(text);
-                list.Add(dateTime_8.Hour.ToString());
-                list.Add(dateTime_8.Minute.ToString());
-                list.Add(dateTime_8.Second.ToString());
+                list.Add(clock.Hour.ToString());
+                list.Add(clock.Minute.ToString());
+                list.Add(clock.Second.ToString());
                 byte[] sendBuffer = BuildCommandPacket(18, 0, list);
                 LastErrorCode = ExecuteCardCommand(sendBuffer, responseBuffer);
                 MessageShow.MsgWait();
@@ -305,17 +305,17 @@ namespace Alritec.FTaxBase
             return result;
         }
 
-        public SetPWResult SetCardPassword(string string_37, string string_38)
+        public SetPWResult SetCardPassword(string oldPassword, string newPassword)
         {
             SetPWResult result;
             try
             {
                 List<string> list = new List<string>();
                 // Each password is sent with its length in front of it.
-                list.Add(string_37.Length.ToString());
-                list.Add(string_37);
-                list.Add(string_38.Length.ToString());
-                list.Add(string_38);
+                list.Add(oldPassword.Length.ToString());
+                list.Add(oldPassword);
+                list.Add(newPassword.Length.ToString());
+                list.Add(newPassword);
                 byte[] sendBuffer = BuildCommandPacket(17, 1, list);
                 LastErrorCode = ExecuteCardCommand(sendBuffer, responseBuffer);
                 bool flag = RetCode == 0;
@@ -336,24 +336,24 @@ namespace Alritec.FTaxBase
             return result;
         }
 
-        public void SetExtandParams(string string_37, string string_38)
+        public void SetExtandParams(string key, string value)
         {
             // When extendedParams is null the lookup is skipped, and the Add below then throws.
-            bool flag = extendedParams != null && extendedParams.ContainsKey(string_37);
+            bool flag = extendedParams != null && extendedParams.ContainsKey(key);
             if (flag)
             {
-                extendedParams[string_37] = string_38;
+                extendedParams[key] = value;
             }
             else
             {
-                extendedParams.Add(string_37, string_38);
+                extendedParams.Add(key, value);
             }
         }
 
-        public string SetInvVols(InvoiceType invoiceType_1, string string_37, string string_38)
+        public string SetInvVols(InvoiceType invoiceType, string string_37, string string_38)
         {
             List<string> list = new List<string>();
-            list.Add(((int)invoiceType_1).ToString());
+            list.Add(((int)invoiceType).ToString());
             list.Add(string_37);
             list.Add(string_38);
             byte[] sendBuffer = BuildCommandPacket(28, 0, list);
@@ -373,7 +373,7 @@ namespace Alritec.FTaxBase
             LastErrorCode = ExecuteCardCommand(sendBuffer, responseBuffer);
         }
 
-        public int SignChangePassword(string string_37, string string_38)
+        public int SignChangePassword(string oldPassword, string newPassword)
         {
             int result;
             // 37 means there is no open signing handle, and this is checked before any certificate
@@ -384,23 +384,23 @@ namespace Alritec.FTaxBase
                 result = this.LastErrorCode;
                 return result;
             }
-            int num = TaxCard.ChangeCertPwd(string_37, string_38);
+            int num = TaxCard.ChangeCertPwd(oldPassword, newPassword);
             bool flag = num == 0;
             if (flag)
             {
                 // On success the new password is stored in CurrentTaxNumber, which SignData later
                 // passes to the signer.
-                this.CurrentTaxNumber = string_38;
+                this.CurrentTaxNumber = newPassword;
             }
             this.LastErrorCode = num;
             result = this.LastErrorCode;
             return result;
         }
 
-        public string SignData(string string_37, out string string_38)
+        public string SignData(string data, out string signedData)
         {
             AppLogger.Logger.Info("请求签名原文：" + this.SignServerType);
-            string_38 = "";
+            signedData = "";
             bool flag = this.SignHandle == IntPtr.Zero;
             string result;
             if (flag)
@@ -447,7 +447,7 @@ namespace Alritec.FTaxBase
                     AppLogger.Logger.Info("调用本地签名库");
                     signAPI = new SignAPI();
                 }
-                this.LastErrorCode = signAPI.SignData(this.SignHandle, string_37, this.CurrentTaxNumber, out string_38, 0u);
+                this.LastErrorCode = signAPI.SignData(this.SignHandle, data, this.CurrentTaxNumber, out signedData, 0u);
                 result = "<Response><RetCode>" + this.LastErrorCode + "</RetCode></Response>" + 4;
             }
             return result;
@@ -457,10 +457,10 @@ namespace Alritec.FTaxBase
         /// This works the same as SignData, except that uint_0 is passed to the signer instead of
         /// 0.
         /// </summary>
-        public string SignData2(string string_37, out string string_38, uint uint_0 = 0u)
+        public string SignData2(string data, out string signedData, uint uint_0 = 0u)
         {
             AppLogger.Logger.Info("请求签名原文：" + this.SignServerType);
-            string_38 = "";
+            signedData = "";
             bool flag = this.SignHandle == IntPtr.Zero;
             string result;
             if (flag)
@@ -500,7 +500,7 @@ namespace Alritec.FTaxBase
                     AppLogger.Logger.Info("调用本地签名库");
                     signAPI = new SignAPI();
                 }
-                this.LastErrorCode = signAPI.SignData(this.SignHandle, string_37, this.CurrentTaxNumber, out string_38, uint_0);
+                this.LastErrorCode = signAPI.SignData(this.SignHandle, data, this.CurrentTaxNumber, out signedData, uint_0);
                 result = "<Response><RetCode>" + this.LastErrorCode + "</RetCode></Response>" + 4;
             }
             return result;

@@ -16,11 +16,11 @@ namespace Alritec.FTaxBase
         /// <summary>
         /// 税控卡初始化
         /// </summary>
-        public bool TaxCardOpen(string string_37, string string_38)
+        public bool TaxCardOpen(string server, string dateText)
         {
             AppLogger.Logger.Debug(MethodBase.GetCurrentMethod().DeclaringType.FullName);
 
-            if (!OpenCard(string_38))
+            if (!OpenCard(dateText))
             {
                 return false;
             }
@@ -32,8 +32,8 @@ namespace Alritec.FTaxBase
                     try
                     {
                         string invControlNum = GetInvControlNum();
-                        AppLogger.Logger.Debug(string.Format("使用证书设备,服务器:{0},端口:{1}", string_37, invControlNum));
-                        OpenDevice(string_37, "<SLAVERTU>" + invControlNum + "</SLAVERTU>");
+                        AppLogger.Logger.Debug(string.Format("使用证书设备,服务器:{0},端口:{1}", server, invControlNum));
+                        OpenDevice(server, "<SLAVERTU>" + invControlNum + "</SLAVERTU>");
                         if (LastErrorCode != 0)
                         {
                             PreviousErrorCode = LastErrorCode;
@@ -47,9 +47,9 @@ namespace Alritec.FTaxBase
                         }
                         else
                         {
-                            CurrentTaxNumber = string_37;
-                            AppLogger.Logger.Debug(string.Format("金税盘连接成功,服务器:{0}", string_37));
-                            if (CommonTool.GetInvSignServer().ToUpper() == "RTU" && string.IsNullOrWhiteSpace(ServerAddress) && "0.0.0.0".Equals(string_37))
+                            CurrentTaxNumber = server;
+                            AppLogger.Logger.Debug(string.Format("金税盘连接成功,服务器:{0}", server));
+                            if (CommonTool.GetInvSignServer().ToUpper() == "RTU" && string.IsNullOrWhiteSpace(ServerAddress) && "0.0.0.0".Equals(server))
                             {
                                 LastErrorCode = (-1111);
                                 CloseCard();
@@ -79,7 +79,7 @@ namespace Alritec.FTaxBase
             {
                 // Without the certificate device, or in training or blocked state, only the server
                 // value is stored and no device connect is made.
-                CurrentTaxNumber = string_37;
+                CurrentTaxNumber = server;
             }
             //读取公司代码
             GetCompressTaxCode();
@@ -238,9 +238,9 @@ namespace Alritec.FTaxBase
         /// <summary>
         /// 抄报
         /// </summary>
-        public RepResult TaxReport(int int_8, int int_9, int int_10, string string_37, out TaxReportResult taxReportResult_0)
+        public RepResult TaxReport(int int_8, int int_9, int invType, string string_37, out TaxReportResult reportResult)
         {
-            taxReportResult_0 = default(TaxReportResult);
+            reportResult = default(TaxReportResult);
             RepResult repResult;
             try
             {
@@ -248,14 +248,14 @@ namespace Alritec.FTaxBase
                 List<string> list = new List<string>();
                 list.Add(int_8.ToString());
                 byte[] array = BuildCommandPacket(11, 0, list);
-                // Byte 1000 is set only for DHYBZ "1" or "3". Byte 1001 always holds int_10, and
+                // Byte 1000 is set only for DHYBZ "1" or "3". Byte 1001 always holds invType, and
                 // the GBK bytes of string_37 follow from 1004, with their length written from
                 // 1002.
                 if ((SQInfo.DHYBZ != "" && SQInfo.DHYBZ == "1")||(SQInfo.DHYBZ == "3"))
                 {
                     array[1000] = Convert.ToByte(int_9);
                 }
-                array[1001] = Convert.ToByte(int_10);
+                array[1001] = Convert.ToByte(invType);
                 byte[] bytes = Encoding.GetEncoding("GBK").GetBytes(string_37);
                 byte[] bytes2 = BitConverter.GetBytes(bytes.Length);
                 Array.Copy(bytes2, 0, array, 1002, bytes2.Length);
@@ -285,11 +285,11 @@ namespace Alritec.FTaxBase
                     // ReportDate is rebuilt from the same six bytes at offset 16 that give
                     // LastCheckDate, so it is filled even for types 11 and 12.
                     DateTime dateTime = CommonTool.AcqTaxDateTime(responseBuffer, 16, 6, 1);
-                    taxReportResult_0.ReportDate = dateTime.ToString("yyyyMMdd");
-                    taxReportResult_0.NewOldFlag = responseBuffer[346].ToString();
-                    taxReportResult_0.CurPeriod = responseBuffer[347].ToString();
-                    taxReportResult_0.Period = responseBuffer[348].ToString();
-                    AppLogger.Logger.Debug(string.Format("抄报返回结果，抄报时间：{0}，抄报新老标志：{1}，当前期：{2} 抄报期：{3}", taxReportResult_0.ReportDate, taxReportResult_0.NewOldFlag, taxReportResult_0.CurPeriod, taxReportResult_0.Period));
+                    reportResult.ReportDate = dateTime.ToString("yyyyMMdd");
+                    reportResult.NewOldFlag = responseBuffer[346].ToString();
+                    reportResult.CurPeriod = responseBuffer[347].ToString();
+                    reportResult.Period = responseBuffer[348].ToString();
+                    AppLogger.Logger.Debug(string.Format("抄报返回结果，抄报时间：{0}，抄报新老标志：{1}，当前期：{2} 抄报期：{3}", reportResult.ReportDate, reportResult.NewOldFlag, reportResult.CurPeriod, reportResult.Period));
                 }
                 // RetCode 38 asks for the next card. Any other non-zero code is a fault.
                 int retCode = RetCode;
@@ -304,7 +304,7 @@ namespace Alritec.FTaxBase
                 // The state is refreshed only after success. The invoice and report caches are set
                 // to -1 so they are read again on next use.
                 ReadTaxState();
-                GetCSDate(int_10);
+                GetCSDate(invType);
                 LastInvCode = -1;
                 LastRepCode = -1;
                 return RepResult.rrSuccess;
@@ -360,48 +360,48 @@ namespace Alritec.FTaxBase
         /// <summary>
         /// 计算税控设备的升职数
         /// </summary>
-        public double TonToRise(string string_37, string string_38)
+        public double TonToRise(string oilName, string tons)
         {
             // A blank amount or an oil code missing from T2RList gives 0. A non-numeric amount
             // makes decimal.Parse throw.
-            if (string.IsNullOrWhiteSpace(string_38))
+            if (string.IsNullOrWhiteSpace(tons))
                 return 0;
-            if (!OilTools.T2RList.Keys.Contains(string_37))
+            if (!OilTools.T2RList.Keys.Contains(oilName))
                 return 0;            
             // The result is rounded to 5 places with midpoints away from zero, so a factor of 1.2
             // and 0.000015 tons gives 0.000018.
-            return (double)Math.Round(decimal.Parse(OilTools.T2RList[string_37].ToString()) * decimal.Parse(string_38), 5, MidpointRounding.AwayFromZero);
+            return (double)Math.Round(decimal.Parse(OilTools.T2RList[oilName].ToString()) * decimal.Parse(tons), 5, MidpointRounding.AwayFromZero);
 
         }
 
         /// <summary>
         /// 计算升数  不需要处理 直接乘
         /// </summary>
-        public decimal TonToRiseNoRound(string string_37, string string_38)
+        public decimal TonToRiseNoRound(string oilName, string tons)
         {
-            if (string.IsNullOrWhiteSpace(string_38))
+            if (string.IsNullOrWhiteSpace(tons))
                 return 0;
-            if (!OilTools.T2RList.Keys.Contains(string_37))
+            if (!OilTools.T2RList.Keys.Contains(oilName))
                 return 0;                 
             // This is the same conversion without rounding, for callers that round the result
             // themselves.
-            return decimal.Parse(OilTools.T2RList[string_37].ToString()) * decimal.Parse(string_38);
+            return decimal.Parse(OilTools.T2RList[oilName].ToString()) * decimal.Parse(tons);
         }
         /// <summary>
         /// 更新企业信息
         /// </summary>
-        /// <param name="byte_3">公司信息起始长度为 540 ,共71680</param>
-        public void UpdateCompanyInfo(byte[] byte_3, uint uint_0)
+        /// <param name="data">公司信息起始长度为 540 ,共71680</param>
+        public void UpdateCompanyInfo(byte[] data, uint dataLength)
         {
             List<string> list = new List<string>();
-            // The payload buffer is fixed at 71680 bytes. A byte_3 longer than that throws in
+            // The payload buffer is fixed at 71680 bytes. A data longer than that throws in
             // CopyTo.
             byte[] array = new byte[71680];
-            // The data is written at offset 540 with length uint_0.
+            // The data is written at offset 540 with length dataLength.
             list.Add("540");
-            list.Add(uint_0.ToString());
+            list.Add(dataLength.ToString());
             byte[] array2 = BuildCommandPacket(21, 0, list);
-            byte_3.CopyTo(array, 0);
+            data.CopyTo(array, 0);
             LastErrorCode = ExecuteSecureCommand(array2, array);
             if (LastErrorCode != 0)
             {
@@ -422,18 +422,18 @@ namespace Alritec.FTaxBase
         /// <summary>
         /// 写入上传标志
         /// </summary>
-        public int UpdateInvUploadFlag(byte[] byte_3, int int_8, string string_37 = "")
+        public int UpdateInvUploadFlag(byte[] data, int int_8, string string_37 = "")
         {
             List<string> list = new List<string>();
             byte[] array = new byte[71680];
-            // The write is placed at offset 1570 with the length of byte_3, and int_8 is stored as
+            // The write is placed at offset 1570 with the length of data, and int_8 is stored as
             // a ushort at byte 1000 of the command. Values above 65535 wrap.
             list.Add("1570");
-            list.Add(byte_3.Length.ToString());
+            list.Add(data.Length.ToString());
             byte[] array2 = BuildCommandPacket(21, 0, list);
             byte[] bytes = BitConverter.GetBytes((ushort)int_8);
             bytes.CopyTo(array2, 1000);
-            byte_3.CopyTo(array, 0);
+            data.CopyTo(array, 0);
             LastErrorCode = ExecuteSecureCommand(array2, array);
             int num = 0;
             if (LastErrorCode == 0)
@@ -449,18 +449,18 @@ namespace Alritec.FTaxBase
             }
             return num;
         }
-        public void UpdateRemoteResetBSP(byte[] byte_3, int int_8)
+        public void UpdateRemoteResetBSP(byte[] data, int length)
         {
             List<string> list = new List<string>();
             byte[] array = new byte[71680];
             list.Add("6000");
-            list.Add((int_8 + 2).ToString());
+            list.Add((length + 2).ToString());
             byte[] array2 = BuildCommandPacket(21, 0, list);
-            // The payload starts with the two bytes 66 and 71, so the declared length is int_8
+            // The payload starts with the two bytes 66 and 71, so the declared length is length
             // plus 2 and the data is copied from offset 2.
             array[0] = 66;
             array[1] = 71;
-            Array.Copy(byte_3, 0, array, 2, int_8);
+            Array.Copy(data, 0, array, 2, length);
             LastErrorCode = ExecuteSecureCommand(array2, array);
             if (LastErrorCode == 0)
             {
@@ -472,16 +472,16 @@ namespace Alritec.FTaxBase
         /// <summary>
         /// 反结算发票成功后更新盘中数据
         /// </summary>
-        public void UpdateRemoteResetTaxCard(byte[] byte_3, int int_8)
+        public void UpdateRemoteResetTaxCard(byte[] data, int length)
         {
             List<string> list = new List<string>();
             byte[] array = new byte[71680];
             list.Add("5500");
-            list.Add((int_8 + 2).ToString());
+            list.Add((length + 2).ToString());
             byte[] array2 = BuildCommandPacket(21, 0, list);
             array[0] = 66;
             array[1] = 71;
-            Array.Copy(byte_3, 0, array, 2, int_8);
+            Array.Copy(data, 0, array, 2, length);
             LastErrorCode = ExecuteSecureCommand(array2, array);
             if (LastErrorCode == 0)
             {
@@ -535,7 +535,7 @@ namespace Alritec.FTaxBase
             return list;
         }
 
-        public string VerifySignedData(string string_37, string string_38)
+        public string VerifySignedData(string data, string signedData)
         {
             // Without an open sign handle, verification returns code 37 and no API call is made.
             if (SignHandle == IntPtr.Zero)
@@ -553,7 +553,7 @@ namespace Alritec.FTaxBase
             {
                 signAPI = new SignAPI();
             }
-            int num = signAPI.VerifySignedData(SignHandle, string_37, string_38, 0u);
+            int num = signAPI.VerifySignedData(SignHandle, data, signedData, 0u);
             LastErrorCode = num;
             string text = "0x" + LastErrorCode + "写(校验)签名数据至文件" + "4";
             return text;

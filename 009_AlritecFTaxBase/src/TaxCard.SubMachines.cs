@@ -100,7 +100,7 @@ namespace Alritec.FTaxBase
 		/// byte and the final integer. When RetCode is non-zero, the returned object has a null
 		/// Buffer and no other fields set.
 		/// </summary>
-		public UnlockInvoice NInvAllotToSubMachine(string string_37, long long_3, long long_4, InvoiceType invoiceType_1, int int_8)
+		public UnlockInvoice NInvAllotToSubMachine(string string_37, long long_3, long long_4, InvoiceType invoiceType, int int_8)
 		{
 			AppLogger.TraceLog.Debug("NInvAllotToSubMachine");
 			UnlockInvoice unlockInvoice = new UnlockInvoice();
@@ -111,7 +111,7 @@ namespace Alritec.FTaxBase
 			list.Add(long_3.ToString());
 			list.Add(long_4.ToString());
 			List<string> list2 = list;
-			byte num = (byte)invoiceType_1;
+			byte num = (byte)invoiceType;
 			list2.Add(num.ToString());
 			list.Add(int_8.ToString());
 			byte[] json = BuildCommandPacket(19, 0, list);
@@ -338,20 +338,20 @@ namespace Alritec.FTaxBase
 			LastErrorCode = ExecuteSecureCommand(json, array);
 		}
 
-		public void NRetInvExtInvConfirm(ExtInvType extInvType_0, byte[] byte_3, int int_8)
+		public void NRetInvExtInvConfirm(ExtInvType extInvType, byte[] data, int length)
 		{
 			List<string> list = new List<string>();
 			byte[] array = new byte[71680];
 			list.Add("15");
-			// Declares one byte more than the int_8 bytes copied, so the trailing byte is sent as
+			// Declares one byte more than the length bytes copied, so the trailing byte is sent as
 			// 0.
-			list.Add((int_8 + 1).ToString());
+			list.Add((length + 1).ToString());
 			byte[] json = BuildCommandPacket(21, 0, list);
-			Array.Copy(byte_3, 0, array, 0, int_8);
+			Array.Copy(data, 0, array, 0, length);
 			LastErrorCode = ExecuteSecureCommand(json, array);
 		}
 
-		public UnlockInvoice NRetInvExtSearchUnlock(ExtInvType extInvType_0, InvoiceType invoiceType_1)
+		public UnlockInvoice NRetInvExtSearchUnlock(ExtInvType extInvType, InvoiceType invoiceType)
 		{
 			UnlockInvoice result;
 			UnlockInvoice unlockInvoice = null;
@@ -362,8 +362,8 @@ namespace Alritec.FTaxBase
 			byte[] json = BuildCommandPacket(21, 0, list);
 			// The two type bytes are the request, and the reply overwrites this same buffer
 			// starting at offset 2.
-			array[0] = (byte)extInvType_0;
-			array[1] = (byte)invoiceType_1;
+			array[0] = (byte)extInvType;
+			array[1] = (byte)invoiceType;
 			LastErrorCode = ExecuteSecureCommand(json, array);
 			bool flag3 = LastErrorCode != 0;
 			if (!flag3)
