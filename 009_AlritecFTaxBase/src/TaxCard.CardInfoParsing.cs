@@ -34,8 +34,8 @@ namespace Alritec.FTaxBase
             this.stateInfo.IsLockReached = result[42];
             this.stateInfo.IsMainMachine = result[43];
             this.stateInfo.IsWithChild = result[44];
-            ushort highByte = Convert.ToUInt16((int)(result[1] * 256));
-            this.stateInfo.MachineNumber = Convert.ToUInt16((int)(result[45] + highByte));
+            ushort highByte = Convert.ToUInt16(result[1] * 256);
+            this.stateInfo.MachineNumber = Convert.ToUInt16(result[45] + highByte);
             if (this.stateInfo.IsMainMachine > 0)
             {
                 this.SlotIndex = 0;
@@ -45,7 +45,7 @@ namespace Alritec.FTaxBase
                 this.SlotIndex = this.stateInfo.MachineNumber;
             }
             AppLogger.Logger.Debug(string.Format(AppResources.ResourceStrings.Get(13092), this.stateInfo.IsMainMachine, this.SlotIndex, this.stateInfo.MachineNumber));
-            int deviceCodeLength = (int)result[46];
+            int deviceCodeLength = result[46];
             if (deviceCodeLength > 0)
             {
                 this.DeviceCode = Encoding.GetEncoding(AppResources.ResourceStrings.Get(1336)).GetString(result, 47, deviceCodeLength).Trim();
@@ -53,7 +53,7 @@ namespace Alritec.FTaxBase
             AppLogger.Logger.Info(string.Format(AppResources.ResourceStrings.Get(13158), deviceCodeLength.ToString(), this.DeviceCode));
             this.LastCheckDate = CommonTool.AcqTaxDateTime(result[155], result[156], result[157], result[158], result[159], result[160], 0);
             this.stateInfo.TutorialFlag = result[162];
-            this.stateInfo.BigAmountInvCount = (int)result[163];
+            this.stateInfo.BigAmountInvCount = result[163];
             this.stateInfo.ICCapacity = result[164];
             this.stateInfo.MajorVersion = result[165];
             this.stateInfo.MinorVersion = result[166];
@@ -184,11 +184,11 @@ namespace Alritec.FTaxBase
                             if (segmentLength > 0)
                             {
                                 byte checksum = 0;
-                                for (int i = 0; i < (int)(segmentLength - 1); i++)
+                                for (int i = 0; i < segmentLength - 1; i++)
                                 {
                                     checksum += result[237 + offset + i];
                                 }
-                                if (checksum == result[237 + offset + (int)segmentLength - 1])
+                                if (checksum == result[237 + offset + segmentLength - 1])
                                 {
                                     int pos = 0;
                                     do
@@ -217,19 +217,19 @@ namespace Alritec.FTaxBase
                                         pzsqText = pzsqText + amountText.Substring(0, amountText.Length - 2) + AppResources.ResourceStrings.Get(8576) + amountText.Substring(amountText.Length - 2, 2) + AppResources.ResourceStrings.Get(8038);
                                         byte rateCount = result[256 + offset + pos];
                                         pzsqText = pzsqText + Convert.ToString(result[256 + offset + pos]) + AppResources.ResourceStrings.Get(8038);
-                                        for (int j = 0; j < (int)rateCount; j++)
+                                        for (int j = 0; j < rateCount; j++)
                                         {
                                             uint rateCode = BitConverter.ToUInt32(result, 257 + offset + pos + j * 6) % 16777216u;
                                             pzsqText = pzsqText + PadLeftWithChar(rateCode.ToString(), 6, '0') + AppResources.ResourceStrings.Get(8038);
-                                            double rateValue = (double)(BitConverter.ToUInt32(result, 257 + offset + pos + j * 6 + 3) % 16777216u);
+                                            double rateValue = BitConverter.ToUInt32(result, 257 + offset + pos + j * 6 + 3) % 16777216u;
                                             pzsqText = pzsqText + (rateValue / 1000.0).ToString(AppResources.ResourceStrings.Get(5740)) + AppResources.ResourceStrings.Get(8038);
                                         }
                                         pzsqText += AppResources.ResourceStrings.Get(8114);
-                                        pos = pos + 20 + 6 * (int)rateCount;
+                                        pos = pos + 20 + 6 * rateCount;
                                     }
-                                    while (pos < (int)(segmentLength - 1));
+                                    while (pos < segmentLength - 1);
                                 }
-                                offset += (int)segmentLength;
+                                offset += segmentLength;
                             }
                             break;
                         }
@@ -240,26 +240,26 @@ namespace Alritec.FTaxBase
                             if (segmentLength > 0)
                             {
                                 byte checksum = 0;
-                                for (int k = 0; k < (int)(segmentLength - 1); k++)
+                                for (int k = 0; k < segmentLength - 1; k++)
                                 {
                                     checksum += result[240 + offset + k];
                                 }
-                                if (checksum == result[240 + offset + (int)segmentLength - 1])
+                                if (checksum == result[240 + offset + segmentLength - 1])
                                 {
                                     byte itemCount = result[240 + offset];
                                     int pos = 0;
-                                    for (int l = 0; l < (int)itemCount; l++)
+                                    for (int l = 0; l < itemCount; l++)
                                     {
                                         uint industryCode = BitConverter.ToUInt32(result, 241 + offset + pos);
                                         industryCode = industryCode % 16777216u;
                                         hysqText = hysqText + PadLeftWithChar(industryCode.ToString(), 6, '0') + AppResources.ResourceStrings.Get(8114);
                                         byte nameLength = result[244 + offset + pos];
-                                        hysqText = hysqText + Encoding.Default.GetString(result, 245 + offset + pos, (int)nameLength) + AppResources.ResourceStrings.Get(8114);
-                                        pos = pos + 4 + (int)nameLength;
+                                        hysqText = hysqText + Encoding.Default.GetString(result, 245 + offset + pos, nameLength) + AppResources.ResourceStrings.Get(8114);
+                                        pos = pos + 4 + nameLength;
                                     }
                                 }
                             }
-                            offset += (int)segmentLength + 3;
+                            offset += segmentLength + 3;
                             break;
                         }
                         case 28:
@@ -268,17 +268,17 @@ namespace Alritec.FTaxBase
                             segmentLength = BitConverter.ToUInt16(result, 238 + offset);
                             ulong officeCode = BitConverter.ToUInt64(result, 240 + offset) % 1099511627776UL;
                             zgjgText = zgjgText + officeCode.ToString() + AppResources.ResourceStrings.Get(8114);
-                            segmentText = Encoding.Default.GetString(result, 245 + offset, (int)segmentLength - 5).Trim();
+                            segmentText = Encoding.Default.GetString(result, 245 + offset, segmentLength - 5).Trim();
                             zgjgText += segmentText;
-                            offset += (int)segmentLength + 3;
+                            offset += segmentLength + 3;
                             break;
                         }
                         case 29:
                             AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(13612));
                             segmentLength = BitConverter.ToUInt16(result, 238 + offset);
-                            segmentText = Encoding.Default.GetString(result, 240 + offset, (int)segmentLength).Trim();
+                            segmentText = Encoding.Default.GetString(result, 240 + offset, segmentLength).Trim();
                             djkhzcText += segmentText;
-                            offset += (int)segmentLength + 3;
+                            offset += segmentLength + 3;
                             break;
                         case 30:
                         {
@@ -287,11 +287,11 @@ namespace Alritec.FTaxBase
                             if (segmentLength > 0)
                             {
                                 byte checksum = 0;
-                                for (int i = 0; i < (int)(segmentLength - 1); i++)
+                                for (int i = 0; i < segmentLength - 1; i++)
                                 {
                                     checksum += result[240 + offset + i];
                                 }
-                                if (checksum == result[240 + offset + (int)segmentLength - 1])
+                                if (checksum == result[240 + offset + segmentLength - 1])
                                 {
                                     int pos = 0;
                                     do
@@ -301,31 +301,31 @@ namespace Alritec.FTaxBase
                                         byte pairCount = result[240 + offset + pos];
                                         specialAuthText = specialAuthText + pairCount.ToString() + AppResources.ResourceStrings.Get(8038);
                                         pos++;
-                                        for (int p = 0; p < (int)pairCount; p++)
+                                        for (int p = 0; p < pairCount; p++)
                                         {
                                             byte keyLength = result[240 + offset + pos];
                                             pos++;
-                                            specialAuthText = specialAuthText + Encoding.Default.GetString(result, 240 + offset + pos, (int)keyLength) + AppResources.ResourceStrings.Get(8038);
-                                            pos += (int)keyLength;
+                                            specialAuthText = specialAuthText + Encoding.Default.GetString(result, 240 + offset + pos, keyLength) + AppResources.ResourceStrings.Get(8038);
+                                            pos += keyLength;
                                             byte valueLength = result[240 + offset + pos];
                                             pos++;
-                                            specialAuthText = specialAuthText + Encoding.Default.GetString(result, 240 + offset + pos, (int)valueLength) + AppResources.ResourceStrings.Get(8038);
-                                            pos += (int)valueLength;
+                                            specialAuthText = specialAuthText + Encoding.Default.GetString(result, 240 + offset + pos, valueLength) + AppResources.ResourceStrings.Get(8038);
+                                            pos += valueLength;
                                         }
                                         specialAuthText += AppResources.ResourceStrings.Get(8114);
                                     }
-                                    while (pos < (int)(segmentLength - 1));
+                                    while (pos < segmentLength - 1);
                                 }
                             }
-                            offset += (int)segmentLength + 3;
+                            offset += segmentLength + 3;
                             break;
                         }
                         case 31:
                             AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(13724));
                             segmentLength = BitConverter.ToUInt16(result, 238 + offset);
                             segmentText = Encoding.Default.GetString(result, 240 + offset, result.Length - 240 - offset).Trim();
-                            extensionText = segmentText.Substring(0, (int)segmentLength);
-                            offset += (int)segmentLength + 3;
+                            extensionText = segmentText.Substring(0, segmentLength);
+                            offset += segmentLength + 3;
                             break;
                         case 33:
                         {
@@ -338,7 +338,7 @@ namespace Alritec.FTaxBase
                                 for (int n = 0; n < 6; n++)
                                 {
                                     int pos = 9 * n;
-                                    if (pos >= (int)codeLength)
+                                    if (pos >= codeLength)
                                     {
                                         break;
                                     }
@@ -364,7 +364,7 @@ namespace Alritec.FTaxBase
                                         this.buyerName = Encoding.GetEncoding(AppResources.ResourceStrings.Get(1336)).GetString(result, 237 + offset + pos + 1, 8);
                                     }
                                 }
-                                offset += (int)codeLength;
+                                offset += codeLength;
                                 AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(13854) + invoiceCodeText + AppResources.ResourceStrings.Get(13924) + this.buyerName.ToString());
                             }
                             break;
@@ -372,15 +372,15 @@ namespace Alritec.FTaxBase
                         case 34:
                             AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(13936));
                             segmentLength = BitConverter.ToUInt16(result, 238 + offset);
-                            segmentText = Encoding.Default.GetString(result, 240 + offset, (int)segmentLength).Trim();
+                            segmentText = Encoding.Default.GetString(result, 240 + offset, segmentLength).Trim();
                             this.RegisteredTaxCode = segmentText;
-                            offset += (int)segmentLength + 3;
+                            offset += segmentLength + 3;
                             AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(13970) + this.RegisteredTaxCode);
                             break;
                         case 36:
                         {
                             segmentLength = BitConverter.ToUInt16(result, 238 + offset);
-                            segmentText = Encoding.Default.GetString(result, 240 + offset, (int)segmentLength).Trim();
+                            segmentText = Encoding.Default.GetString(result, 240 + offset, segmentLength).Trim();
                             AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(14004) + segmentText);
                             string countLabel = AppResources.ResourceStrings.Get(14044);
                             int matchCount = Regex.Matches(segmentText, AppResources.ResourceStrings.Get(14066)).Count;
@@ -396,7 +396,7 @@ namespace Alritec.FTaxBase
                                 this.QuotaInfo.CPYBMDQYSJ = periods[2];
                                 this.QuotaInfo.CPYBMDJZSJ = periods[3];
                             }
-                            offset += (int)segmentLength + 3;
+                            offset += segmentLength + 3;
                             break;
                         }
                         case 38:
@@ -404,9 +404,9 @@ namespace Alritec.FTaxBase
                             segmentLength = BitConverter.ToUInt16(result, 238 + offset);
                             if (segmentLength > 4)
                             {
-                                for (int m = 0; m < (int)(segmentLength - 4); m++)
+                                for (int m = 0; m < segmentLength - 4; m++)
                                 {
-                                    int code = (int)result[240 + offset + m];
+                                    int code = result[240 + offset + m];
                                     string oilName = OilTools.F2CList[code];
                                     if (!string.IsNullOrEmpty(oilName))
                                     {
@@ -414,7 +414,7 @@ namespace Alritec.FTaxBase
                                     }
                                 }
                             }
-                            offset += (int)segmentLength + 3;
+                            offset += segmentLength + 3;
                             break;
                         default:
                             segmentLength = BitConverter.ToUInt16(result, 238 + offset);
@@ -423,7 +423,7 @@ namespace Alritec.FTaxBase
                                 AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(14072));
                                 parsing = false;
                             }
-                            else if (offset + (int)segmentLength + 3 > 4096)
+                            else if (offset + segmentLength + 3 > 4096)
                             {
                                 AppLogger.Logger.Debug(AppResources.ResourceStrings.Get(14072));
                                 parsing = false;
@@ -431,9 +431,9 @@ namespace Alritec.FTaxBase
                             else
                             {
                                 string skipLabel = AppResources.ResourceStrings.Get(14130);
-                                int skipLength = (int)segmentLength + 3;
+                                int skipLength = segmentLength + 3;
                                 AppLogger.Logger.Debug(skipLabel + skipLength.ToString());
-                                offset += (int)segmentLength + 3;
+                                offset += segmentLength + 3;
                             }
                             break;
                     }
@@ -469,7 +469,7 @@ namespace Alritec.FTaxBase
                 for (int m = 0; m < 8; m++)
                 {
                     int start = m * 26;
-                    int invType = (int)invTypeBlock[start];
+                    int invType = invTypeBlock[start];
                     if (invType != 11 && invType != 12 && invType != 51 && invType != 41 && invType != 42)
                     {
                         continue;
@@ -774,15 +774,15 @@ namespace Alritec.FTaxBase
                             this.QuotaInfo.PZSQType.Add(quota);
                         }
                     }
-                    quotaPos = quotaPos + 20 + (int)rateBytes;
+                    quotaPos = quotaPos + 20 + rateBytes;
                 }
-                while (quotaPos < (int)(quotaLength - 1));
+                while (quotaPos < quotaLength - 1);
             }
-            if (this.SqDetailList.ISPTFP && result[4357 + (int)quotaLength] != 255)
+            if (this.SqDetailList.ISPTFP && result[4357 + quotaLength] != 255)
             {
-                ushort backupMarker = Convert.ToUInt16(result[4357 + (int)quotaLength]);
-                AppLogger.Logger.Debug(string.Format(AppResources.ResourceStrings.Get(15526), backupMarker, 4357 + (int)quotaLength));
-                byte[] backupBytes = CommonTool.GetSubArray(result, 4357 + (int)quotaLength, result.Length - 4096 - 229 - 32 - (int)quotaLength);
+                ushort backupMarker = Convert.ToUInt16(result[4357 + quotaLength]);
+                AppLogger.Logger.Debug(string.Format(AppResources.ResourceStrings.Get(15526), backupMarker, 4357 + quotaLength));
+                byte[] backupBytes = CommonTool.GetSubArray(result, 4357 + quotaLength, result.Length - 4096 - 229 - 32 - quotaLength);
                 string backupRates = SortAndFormatDigits(backupBytes);
                 AppLogger.Logger.Info(AppResources.ResourceStrings.Get(15572) + backupRates);
                 string[] backupParts = backupRates.Split(new char[]
@@ -811,23 +811,23 @@ namespace Alritec.FTaxBase
                     }
                 }
             }
-            this.lastCipherVersion = Convert.ToString(result[4357 + (int)quotaLength + 30]);
-            AppLogger.Logger.Debug(string.Format(AppResources.ResourceStrings.Get(15596), this.lastCipherVersion, 4357 + (int)quotaLength + 30));
-            int endYear = BitConverter.ToUInt16(result, 4357 + (int)quotaLength + 30 + 1);
-            int endMonth = Convert.ToUInt16(result[4357 + (int)quotaLength + 30 + 3]);
+            this.lastCipherVersion = Convert.ToString(result[4357 + quotaLength + 30]);
+            AppLogger.Logger.Debug(string.Format(AppResources.ResourceStrings.Get(15596), this.lastCipherVersion, 4357 + quotaLength + 30));
+            int endYear = BitConverter.ToUInt16(result, 4357 + quotaLength + 30 + 1);
+            int endMonth = Convert.ToUInt16(result[4357 + quotaLength + 30 + 3]);
             this.endNo = endYear.ToString() + endMonth.ToString().PadLeft(2, '0');
-            AppLogger.Logger.Debug(string.Format(AppResources.ResourceStrings.Get(15636), this.endNo, 4357 + (int)quotaLength + 30 + 1));
+            AppLogger.Logger.Debug(string.Format(AppResources.ResourceStrings.Get(15636), this.endNo, 4357 + quotaLength + 30 + 1));
             string[] dateParts = new string[10];
-            dateParts[0] = ((char)result[4357 + (int)quotaLength + 30 + 3 + 1]).ToString();
-            dateParts[1] = ((char)result[4357 + (int)quotaLength + 30 + 3 + 2]).ToString();
-            dateParts[2] = ((char)result[4357 + (int)quotaLength + 30 + 3 + 3]).ToString();
-            dateParts[3] = ((char)result[4357 + (int)quotaLength + 30 + 3 + 4]).ToString();
+            dateParts[0] = ((char)result[4357 + quotaLength + 30 + 3 + 1]).ToString();
+            dateParts[1] = ((char)result[4357 + quotaLength + 30 + 3 + 2]).ToString();
+            dateParts[2] = ((char)result[4357 + quotaLength + 30 + 3 + 3]).ToString();
+            dateParts[3] = ((char)result[4357 + quotaLength + 30 + 3 + 4]).ToString();
             dateParts[4] = AppResources.ResourceStrings.Get(8038);
-            dateParts[5] = ((char)result[4357 + (int)quotaLength + 30 + 3 + 5]).ToString();
-            dateParts[6] = ((char)result[4357 + (int)quotaLength + 30 + 3 + 6]).ToString();
+            dateParts[5] = ((char)result[4357 + quotaLength + 30 + 3 + 5]).ToString();
+            dateParts[6] = ((char)result[4357 + quotaLength + 30 + 3 + 6]).ToString();
             dateParts[7] = AppResources.ResourceStrings.Get(8038);
-            dateParts[8] = ((char)result[4357 + (int)quotaLength + 30 + 3 + 7]).ToString();
-            dateParts[9] = ((char)result[4357 + (int)quotaLength + 30 + 3 + 8]).ToString();
+            dateParts[8] = ((char)result[4357 + quotaLength + 30 + 3 + 7]).ToString();
+            dateParts[9] = ((char)result[4357 + quotaLength + 30 + 3 + 8]).ToString();
             string dateText = string.Concat(dateParts);
             try
             {

@@ -469,7 +469,7 @@ namespace Alritec.FTaxBase
         public bool TaxCardOpen(string server)
         {
             // Calls the two-argument overload with null as the second argument.
-            bool flag = TaxCardOpen(server, (string)null);
+            bool flag = TaxCardOpen(server, null);
             return flag;
         }
     }

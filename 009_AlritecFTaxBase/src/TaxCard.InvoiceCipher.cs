@@ -83,14 +83,14 @@ namespace Alritec.FTaxBase {
 				// Each character becomes two letters. The high nibble maps to 'a'..'p' and the low
 				// nibble to 'k'..'z'. For example, byte 0x3C gives 'd' then 'w', so the encoded
 				// text is twice the code length.
-				while ((int)b < buyerTaxCode.Length) {
-					byte b2 = (byte)buyerTaxCode[(int)b];
+				while (b < buyerTaxCode.Length) {
+					byte b2 = (byte)buyerTaxCode[b];
 					b2 ^= 193;
-					b2 ^= (byte)((int)b % 16);
+					b2 ^= (byte)(b % 16);
 					// The last three characters skip this third XOR, because their mixing key is
 					// taken from those same three characters.
-					if ((int)b < length5 - 3) {
-						b2 ^= (byte)buyerTaxCode[length5 - 1 - (int)b % 3];
+					if (b < length5 - 3) {
+						b2 ^= (byte)buyerTaxCode[length5 - 1 - b % 3];
 					}
 					text2 += (char)((b2 >> 4) + 97);
 					text2 += (char)((b2 & 15) + 107);
@@ -165,7 +165,7 @@ namespace Alritec.FTaxBase {
 				// The response starts with a 2-byte length, followed by that many bytes of cipher
 				// text.
 				ushort num4 = BitConverter.ToUInt16(this.responseBuffer, 0);
-				text6 = Encoding.GetEncoding(AppResources.ResourceStrings.GetString(1336)).GetString(this.responseBuffer, 2, (int)num4);
+				text6 = Encoding.GetEncoding(AppResources.ResourceStrings.GetString(1336)).GetString(this.responseBuffer, 2, num4);
 				AppLogger.TraceLog.Info(string.Format(AppResources.ResourceStrings.GetString(5996), this.currentInvCode.InvTypeCode.ToString(), this.currentInvCode.InvNum.ToString(), text6));
 			}
 			AppLogger.TraceLog.Info(string.Format(AppResources.ResourceStrings.GetString(6044), this.LastErrorCode));

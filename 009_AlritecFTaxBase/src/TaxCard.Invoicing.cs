@@ -614,7 +614,7 @@ namespace Alritec.FTaxBase
                         item.InvCode = this.FormatCardNumber(array);
                     }
                     item.Type = this.responseBuffer[8 + i * 28 + 19];
-                    item.InvLimit = (uint)this.responseBuffer[8 + i * 28 + 20];
+                    item.InvLimit = this.responseBuffer[8 + i * 28 + 20];
                     // The count is 24 bits, with byte 24 as the high byte and bytes 25 and 26 as
                     // the low 16 bits.
                     item.Count = (uint)(this.responseBuffer[8 + i * 28 + 24] * 256 * 256 + BitConverter.ToUInt16(this.responseBuffer, 8 + i * 28 + 25));

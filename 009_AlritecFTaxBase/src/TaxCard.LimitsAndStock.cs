@@ -220,7 +220,7 @@ namespace Alritec.FTaxBase
             {
                 if (this.InvStock[i].InvType == ((byte) invoiceType))
                 {
-                    num += (uint) this.InvStock[i].Number;
+                    num += this.InvStock[i].Number;
                 }
             }
             return num;

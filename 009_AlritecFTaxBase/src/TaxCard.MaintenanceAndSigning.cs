@@ -218,8 +218,8 @@ namespace Alritec.FTaxBase
                 bool flag2 = num > 0;
                 if (flag2)
                 {
-                    byte[] array2 = new byte[(int)num];
-                    Array.Copy(recvBuffer, 4, array2, 0, (int)num);
+                    byte[] array2 = new byte[num];
+                    Array.Copy(recvBuffer, 4, array2, 0, num);
                     result = new OilInventory(array2);
                 }
             }

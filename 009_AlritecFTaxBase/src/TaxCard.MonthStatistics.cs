@@ -198,7 +198,7 @@ namespace Alritec.FTaxBase
 															// which goes to TaxClass6. Convert.ToInt32 rounds to
 															// the nearest integer, so 0.1299999 still maps to
 															// 130.
-															int num5 = Convert.ToInt32((double)(num4 * 1000.0));
+															int num5 = Convert.ToInt32(num4 * 1000.0);
 															// The buckets are fixed: 0, 30, 40, 50, 60 and 90 go
 															// to TaxClass0/3/4/5/6/9; 100 goes to AmountTax_4,
 															// 110 to AmountTax_3, 130 to AmountTax_2, 160 to
@@ -458,7 +458,7 @@ namespace Alritec.FTaxBase
 												// The same per-mille mapping applies: for example,
 												// 0.09 gives 90, which goes to TaxClass9, and 0.17
 												// gives 170, which goes to AmountTax_0.
-												int num5 = Convert.ToInt32((double)(num4 * 1000.0));
+												int num5 = Convert.ToInt32(num4 * 1000.0);
 												switch (num5)
 												{
 													case 0:

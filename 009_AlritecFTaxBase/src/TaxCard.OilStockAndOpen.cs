@@ -29,7 +29,7 @@ namespace Alritec.FTaxBase
                     // units. Any other type aborts with 12006 before the card is read or written.
                     if (text3 == "1")
                     {
-                        value = (decimal)(double)OilTools.T2RList[key] * decimal.Parse(items[1]);
+                        value = (decimal)OilTools.T2RList[key] * decimal.Parse(items[1]);
                     }
                     else
                     {

@@ -342,7 +342,7 @@ namespace Alritec.FTaxBase
             }
             if (RetCode == 0)
             {
-                num2 = (int)num;
+                num2 = num;
                 if (num2 == 32)
                 {
                     return RepResult.rrNextCard;
@@ -443,7 +443,7 @@ namespace Alritec.FTaxBase
                 ushort num2 = BitConverter.ToUInt16(array, 0);
                 if (num2 == 1)
                 {
-                    num = (int)array[2];
+                    num = array[2];
                     num++;
                 }
             }
@@ -524,8 +524,8 @@ namespace Alritec.FTaxBase
                     // Byte 4 and the high nibble of byte 5 form one number, and the low nibble of
                     // byte 5 is appended as two decimal digits. Bytes 0x7E and 0x93 give 2025 and
                     // "03", so "202503".
-                    int value = (int)(array2[4] * 16 + (array2[5] >> 4));
-                    int value2 = (int)(array2[5] & 15);
+                    int value = array2[4] * 16 + (array2[5] >> 4);
+                    int value2 = array2[5] & 15;
                     Clear.CSTime = value.ToString() + value2.ToString("D2");
                     list.Add(Clear);
                     AppLogger.Logger.Debug("第" + i.ToString() + "张√ 发票类型:" + Clear.InvKind + ";发票票种:" + Clear.InvPeriod + ";发票票种:" + value + value2 + Clear.CSTime);

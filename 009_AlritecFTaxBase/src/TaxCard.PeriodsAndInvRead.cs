@@ -90,7 +90,7 @@ namespace Alritec.FTaxBase
             {
                 return num;
             }
-            num = (long)((ulong)BitConverter.ToUInt32(this.responseBuffer, 0));
+            num = BitConverter.ToUInt32(this.responseBuffer, 0);
             AppLogger.TraceLog.Info(string.Format(AppResources.ResourceStrings.GetString(12122), BitConverter.ToUInt16(this.responseBuffer, 0), BitConverter.ToUInt32(this.responseBuffer, 0)));
             // 0xFFFFFFFF from the device is passed back as -1 so callers can tell it apart from a
             // real count.
@@ -151,7 +151,7 @@ namespace Alritec.FTaxBase
                 // The first two bytes of the response hold an offset into the same buffer; the two
                 // period bytes are read from that offset, so it must point inside the 71680-byte
                 // buffer.
-                int num = (int)BitConverter.ToUInt16(rsp, 0);
+                int num = BitConverter.ToUInt16(rsp, 0);
                 int num2 = Convert.ToInt32(rsp[num]);
                 int num3 = Convert.ToInt32(rsp[num + 1]);
                 list.Add(num2);
@@ -240,7 +240,7 @@ namespace Alritec.FTaxBase
             if (!flag)
             {
                 num = BitConverter.ToUInt32(rsp, 0);
-                this.invCountBase = (long)((ulong)num);
+                this.invCountBase = num;
                 AppLogger.TraceLog.Info(AppResources.ResourceStrings.GetString(12202) + BitConverter.ToString(rsp, 0, 4));
             }
             // The count is an unsigned 32-bit value cast to int, so values above int.MaxValue come
@@ -544,7 +544,7 @@ namespace Alritec.FTaxBase
                         // 2-byte error, 16-byte code, 4-byte number, 4-byte count and 6 reserved
                         // bytes. With 33-byte steps the reserved bytes of one record overlap the
                         // next record.
-                        for (int i = 0; i < (int)readNewInfoTotal.InvFailed; i++)
+                        for (int i = 0; i < readNewInfoTotal.InvFailed; i++)
                         {
                             int num2 = i * 33;
                             ErrInvFace errInvFace = new ErrInvFace();

@@ -73,7 +73,7 @@ namespace Print
             }
             finally
             {
-                if ((object)request != null)
+                if (request != null)
                 {
                     // Abort runs on both success and failure so the connection is released either
                     // way.
