@@ -213,9 +213,9 @@ namespace Alritec.FTaxBase
 			return array2;
 		}
 
-		public UnlockInvoice NInvGetUnlockInvoice(int int_8)
+		public UnlockInvoice NInvGetUnlockInvoice(int index)
 		{
-			byte b = (byte)int_8;
+			byte b = (byte)index;
 			List<string> list = new List<string>();
 			byte[] array = new byte[71680];
 			list.Add("13");
@@ -304,18 +304,18 @@ namespace Alritec.FTaxBase
 			return unlockInvoice;
 		}
 
-		public void NInvWirteConfirmResult(int int_8, byte[] byte_3, int int_9)
+		public void NInvWirteConfirmResult(int result, byte[] data, int length)
 		{
 			List<string> list = new List<string>();
 			byte[] array = new byte[71680];
 			list.Add("14");
 			// The declared length is one byte more than the data, to make room for the result byte
-			// stored at offset int_9 right after it.
-			list.Add((int_9 + 1).ToString());
+			// stored at offset length right after it.
+			list.Add((length + 1).ToString());
 			byte[] json = BuildCommandPacket(21, 0, list);
-			// Throws if byte_3 is longer than the 71680-byte buffer.
-			byte_3.CopyTo(array, 0);
-			array[int_9] = (byte)int_8;
+			// Throws if data is longer than the 71680-byte buffer.
+			data.CopyTo(array, 0);
+			array[length] = (byte)result;
 			LastErrorCode = ExecuteSecureCommand(json, array);
 			bool flag = LastErrorCode != 0;
 			if (!flag)
@@ -325,16 +325,16 @@ namespace Alritec.FTaxBase
 			}
 		}
 
-		public void NInvWriteConfirmFromMain(byte[] byte_3, int int_8)
+		public void NInvWriteConfirmFromMain(byte[] data, int length)
 		{
 			List<string> list = new List<string>();
 			byte[] array = new byte[71680];
 			list.Add("14");
 			// Unlike the sub-machine confirm, the length is passed unchanged and no result byte is
 			// appended.
-			list.Add(int_8.ToString());
+			list.Add(length.ToString());
 			byte[] json = BuildCommandPacket(21, 0, list);
-			byte_3.CopyTo(array, 0);
+			data.CopyTo(array, 0);
 			LastErrorCode = ExecuteSecureCommand(json, array);
 		}
 
@@ -399,20 +399,20 @@ namespace Alritec.FTaxBase
 			return result;
 		}
 
-		public UnlockInvoice NRetInvGetFromSubMachine(int int_8, byte[] byte_3)
+		public UnlockInvoice NRetInvGetFromSubMachine(int index, byte[] data)
 		{
 			List<string> list = new List<string>();
 			byte[] array = new byte[71680];
 			byte[] json = BuildCommandPacket(10, 0, list);
 			byte[] bytes = Encoding.GetEncoding(936).GetBytes("dzcp,0,0");
 			// Raw packet offsets: the tag at 1000, the data length as a 2-byte value at 1016, the
-			// data at 1018, and the index byte at 1058. This layout assumes byte_3 is at most 40
+			// data at 1018, and the index byte at 1058. This layout assumes data is at most 40
 			// bytes so it does not run into the index byte.
 			bytes.CopyTo(json, 1000);
-			byte[] bytes2 = BitConverter.GetBytes((ushort)byte_3.Length);
+			byte[] bytes2 = BitConverter.GetBytes((ushort)data.Length);
 			bytes2.CopyTo(json, 1016);
-			byte_3.CopyTo(json, 1018);
-			json[1058] = (byte)int_8;
+			data.CopyTo(json, 1018);
+			json[1058] = (byte)index;
 			AppLogger.TraceLog.Debug("NRetInvGetFromSubMachine.SendToMemory");
 			LastErrorCode = ExecuteCardCommand(json, array);
 			AppLogger.TraceLog.Debug("NRetInvGetFromSubMachine.End");
