@@ -44,7 +44,7 @@ namespace Alritec.FTaxBase
 		public void GetCompressTaxCode()
 		{
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Clear();
 			list.Add(AppResources.ResourceStrings.GetString(7756));
 			list.Add(AppResources.ResourceStrings.GetString(5036));

@@ -644,7 +644,7 @@ namespace Alritec.FTaxBase
                     byte[] packet = this.BuildCommandPacket(15, 0, null);
                     // This uses its own 70 KB buffer, so the clock read leaves the shared response
                     // buffer untouched.
-                    byte[] buffer = new byte[71680];
+                    byte[] buffer = new byte[PacketSize];
                     this.LastErrorCode = ExecuteCardCommand(packet, buffer);
                     bool isSuccess = this.RetCode == 0;
                     if (isSuccess)

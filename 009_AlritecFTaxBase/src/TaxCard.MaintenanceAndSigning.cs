@@ -35,7 +35,7 @@ namespace Alritec.FTaxBase
             InventoryOptions = null;
             List<string> list = new List<string>();
             byte[] sendBuffer = BuildCommandPacket(30, 0, list);
-            byte[] recvBuffer = new byte[71680];
+            byte[] recvBuffer = new byte[PacketSize];
             int num = ExecuteCardCommand(sendBuffer, recvBuffer);
             if (num == 0)
             {
@@ -66,7 +66,7 @@ namespace Alritec.FTaxBase
             InventoryOptions = null;
             List<string> list = new List<string>();
             byte[] sendBuffer = BuildCommandPacket(36, 0, list);
-            byte[] recvBuffer = new byte[71680];
+            byte[] recvBuffer = new byte[PacketSize];
             int num = ExecuteCardCommand(sendBuffer, recvBuffer);
             if (num == 0)
             {
@@ -191,7 +191,7 @@ namespace Alritec.FTaxBase
         {
             OilInventory result = null;
             List<string> list = new List<string>();
-            byte[] recvBuffer = new byte[71680];
+            byte[] recvBuffer = new byte[PacketSize];
             list.Add("00");
             list.Add("0A");
             byte[] array = BuildCommandPacket(21, 0, list);

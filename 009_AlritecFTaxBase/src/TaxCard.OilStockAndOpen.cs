@@ -160,7 +160,7 @@ namespace Alritec.FTaxBase
             List<string> list = new List<string>();
             // The 71680-byte response buffer matches CreateBuffer and the other card commands
             // here.
-            byte[] array = new byte[71680];
+            byte[] array = new byte[PacketSize];
             list.Add("[1797];");
             list.Add(length.ToString());
             byte[] text = BuildCommandPacket(35, 0, list);
@@ -181,7 +181,7 @@ namespace Alritec.FTaxBase
             {
                 AppLogger.Logger.WriteLog("[IR卡同步]: 开始");
                 List<string> list = new List<string>();
-                byte[] array = new byte[71680];
+                byte[] array = new byte[PacketSize];
                 list.Add("[1E04];");
                 list.Add(length.ToString());
                 byte[] text = BuildCommandPacket(35, 0, list);
@@ -198,7 +198,7 @@ namespace Alritec.FTaxBase
             int result;
             AppLogger.Logger.WriteLog("[折扣卡抄报持久化存储数据读取]: 开始");
             List<string> list = new List<string>();
-            byte[] array = new byte[71680];
+            byte[] array = new byte[PacketSize];
             list.Add("[2018](null)");
             list.Add("6");
             byte[] text = BuildCommandPacket(35, 0, list);
@@ -226,7 +226,7 @@ namespace Alritec.FTaxBase
         {
             AppLogger.Logger.WriteLog("[IR卡同步]: 开始");
             List<string> list = new List<string>();
-            byte[] array = new byte[71680];
+            byte[] array = new byte[PacketSize];
             list.Add("[200C];");
             list.Add(length.ToString());
             byte[] text = BuildCommandPacket(35, 0, list);
@@ -389,7 +389,7 @@ namespace Alritec.FTaxBase
             AppLogger.Logger.WriteLog("[查询OIL KEY]: 开始");
             byte[] array = null;
             List<string> list = new List<string>();
-            byte[] array2 = new byte[71680];
+            byte[] array2 = new byte[PacketSize];
             list.Add("[1801];");
             list.Add("6");
             byte[] text = BuildCommandPacket(35, 0, list);
@@ -492,7 +492,7 @@ namespace Alritec.FTaxBase
         }
         private byte[] CreateBuffer()
         {
-            byte[] array = new byte[71680];
+            byte[] array = new byte[PacketSize];
             return array;
         }
         /// <summary>

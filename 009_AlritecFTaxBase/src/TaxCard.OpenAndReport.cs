@@ -396,7 +396,7 @@ namespace Alritec.FTaxBase
             List<string> list = new List<string>();
             // The payload buffer is fixed at 71680 bytes. A data longer than that throws in
             // CopyTo.
-            byte[] array = new byte[71680];
+            byte[] array = new byte[PacketSize];
             // The data is written at offset 540 with length dataLength.
             list.Add("540");
             list.Add(dataLength.ToString());
@@ -425,7 +425,7 @@ namespace Alritec.FTaxBase
         public int UpdateInvUploadFlag(byte[] data, int int_8, string string_37 = "")
         {
             List<string> list = new List<string>();
-            byte[] array = new byte[71680];
+            byte[] array = new byte[PacketSize];
             // The write is placed at offset 1570 with the length of data, and int_8 is stored as
             // a ushort at byte 1000 of the command. Values above 65535 wrap.
             list.Add("1570");
@@ -452,7 +452,7 @@ namespace Alritec.FTaxBase
         public void UpdateRemoteResetBSP(byte[] data, int length)
         {
             List<string> list = new List<string>();
-            byte[] array = new byte[71680];
+            byte[] array = new byte[PacketSize];
             list.Add("6000");
             list.Add((length + 2).ToString());
             byte[] array2 = BuildCommandPacket(21, 0, list);
@@ -475,7 +475,7 @@ namespace Alritec.FTaxBase
         public void UpdateRemoteResetTaxCard(byte[] data, int length)
         {
             List<string> list = new List<string>();
-            byte[] array = new byte[71680];
+            byte[] array = new byte[PacketSize];
             list.Add("5500");
             list.Add((length + 2).ToString());
             byte[] array2 = BuildCommandPacket(21, 0, list);
@@ -502,7 +502,7 @@ namespace Alritec.FTaxBase
             // read succeeds.
             for (int i = 0; i < 3; i++)
             {
-                byte[] array2 = new byte[71680];
+                byte[] array2 = new byte[PacketSize];
                 LastErrorCode = ExecuteCardCommand(array, array2);
                 AppLogger.Logger.Debug("第" + i.ToString() + "张√发票 读取卡清卡标志 RetCode：" + LastErrorCode.ToString());
                 if (LastErrorCode == 0)

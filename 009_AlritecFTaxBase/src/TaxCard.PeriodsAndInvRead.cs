@@ -43,7 +43,7 @@ namespace Alritec.FTaxBase
             list.Add(AppResources.ResourceStrings.GetString(5036));
             byte[] request = BuildCommandPacket(21, 0, list);
             request[1000] = Convert.ToByte((int)invoiceType);
-            byte[] rsp = new byte[71680];
+            byte[] rsp = new byte[PacketSize];
             this.LastErrorCode = ExecuteCardCommand(request, rsp);
             if (this.LastErrorCode == 0)
             {
@@ -142,7 +142,7 @@ namespace Alritec.FTaxBase
             {
                 array3[1000] = Convert.ToByte(cardFlag);
             }
-            byte[] rsp = new byte[71680];
+            byte[] rsp = new byte[PacketSize];
             this.LastErrorCode = ExecuteCardCommand(array3, rsp);
             // Success here is judged by RetCode, not by the LastErrorCode just assigned.
             flag = (this.RetCode != 0);
@@ -175,7 +175,7 @@ namespace Alritec.FTaxBase
         public void GetReportTimes(int cardFlag, out DateTime lastReportTime, out DateTime latestReportTime)
         {
             List<string> list = new List<string>();
-            byte[] rsp = new byte[71680];
+            byte[] rsp = new byte[PacketSize];
             // Both times stay DateTime.MinValue when the command fails.
             lastReportTime = default(DateTime);
             latestReportTime = default(DateTime);
@@ -226,7 +226,7 @@ namespace Alritec.FTaxBase
         public int GetStockInvCount(int invType, int period, int startNo, int invCount)
         {
             List<string> list = new List<string>();
-            byte[] rsp = new byte[71680];
+            byte[] rsp = new byte[PacketSize];
             list.Clear();
             list.Add(invType.ToString());
             list.Add(period.ToString());

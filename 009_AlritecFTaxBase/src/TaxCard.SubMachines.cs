@@ -195,7 +195,7 @@ namespace Alritec.FTaxBase
 		{
 			byte[] array2 = new byte[16];
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Clear();
 			list.Add("069");
 			list.Add("6");
@@ -217,7 +217,7 @@ namespace Alritec.FTaxBase
 		{
 			byte b = (byte)index;
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add("13");
 			list.Add("6");
 			byte[] json = BuildCommandPacket(21, 0, list);
@@ -307,7 +307,7 @@ namespace Alritec.FTaxBase
 		public void NInvWirteConfirmResult(int result, byte[] data, int length)
 		{
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add("14");
 			// The declared length is one byte more than the data, to make room for the result byte
 			// stored at offset length right after it.
@@ -328,7 +328,7 @@ namespace Alritec.FTaxBase
 		public void NInvWriteConfirmFromMain(byte[] data, int length)
 		{
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add("14");
 			// Unlike the sub-machine confirm, the length is passed unchanged and no result byte is
 			// appended.
@@ -341,7 +341,7 @@ namespace Alritec.FTaxBase
 		public void NRetInvExtInvConfirm(ExtInvType extInvType, byte[] data, int length)
 		{
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add("15");
 			// Declares one byte more than the length bytes copied, so the trailing byte is sent as
 			// 0.
@@ -356,7 +356,7 @@ namespace Alritec.FTaxBase
 			UnlockInvoice result;
 			UnlockInvoice unlockInvoice = null;
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add("16");
 			list.Add("8");
 			byte[] json = BuildCommandPacket(21, 0, list);
@@ -402,7 +402,7 @@ namespace Alritec.FTaxBase
 		public UnlockInvoice NRetInvGetFromSubMachine(int index, byte[] data)
 		{
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			byte[] json = BuildCommandPacket(10, 0, list);
 			byte[] bytes = Encoding.GetEncoding(936).GetBytes("dzcp,0,0");
 			// Raw packet offsets: the tag at 1000, the data length as a 2-byte value at 1016, the
@@ -424,7 +424,7 @@ namespace Alritec.FTaxBase
 		{
 			UnlockInvoice result;
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add("26");
 			list.Add("9");
 			byte[] json = BuildCommandPacket(21, 0, list);
@@ -472,7 +472,7 @@ namespace Alritec.FTaxBase
 		{
 			UnlockInvoice result;
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add("27");
 			list.Add("9");
 			byte[] json = BuildCommandPacket(21, 0, list);

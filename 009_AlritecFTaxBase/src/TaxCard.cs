@@ -383,7 +383,7 @@ namespace Alritec.FTaxBase
 		{
 			byte[] result = null;
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add(Strings.Get(4872));
 			list.Add(Strings.Get(4878));
 			// This command differs from ApplyRemoteResetTaxCard only in its first parameter
@@ -406,7 +406,7 @@ namespace Alritec.FTaxBase
 		{
 			byte[] result = null;
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add(Strings.Get(4884));
 			list.Add(Strings.Get(4878));
 			byte[] commandBytes = BuildCommandPacket(21, 0, list);
@@ -548,7 +548,7 @@ namespace Alritec.FTaxBase
 		public void CheckInOutBSP()
 		{
 			List<string> list = new List<string>();
-			byte[] pOutData = new byte[71680];
+			byte[] pOutData = new byte[PacketSize];
 			list.Clear();
 			list.Add(Strings.Get(5244));
 			list.Add(Strings.Get(5030));
@@ -649,7 +649,7 @@ namespace Alritec.FTaxBase
 		public void ClearInvStore()
 		{
 			List<string> list = new List<string>();
-			byte[] pOutData = new byte[71680];
+			byte[] pOutData = new byte[PacketSize];
 			list.Clear();
 			list.Add(Strings.Get(5384));
 			list.Add(Strings.Get(5030));
