@@ -110,9 +110,7 @@ namespace Alritec.FTaxBase
 			list.Add(string_37);
 			list.Add(long_3.ToString());
 			list.Add(long_4.ToString());
-			List<string> list2 = list;
-			byte num = (byte)invoiceType;
-			list2.Add(num.ToString());
+			list.Add(((byte)invoiceType).ToString());
 			list.Add(int_8.ToString());
 			byte[] json = BuildCommandPacket(19, 0, list);
 			LastErrorCode = ExecuteCardCommand(json, responseBuffer);
@@ -353,7 +351,6 @@ namespace Alritec.FTaxBase
 
 		public UnlockInvoice NRetInvExtSearchUnlock(ExtInvType extInvType, InvoiceType invoiceType)
 		{
-			UnlockInvoice result;
 			UnlockInvoice unlockInvoice = null;
 			List<string> list = new List<string>();
 			byte[] array = new byte[PacketSize];
@@ -395,8 +392,7 @@ namespace Alritec.FTaxBase
 					unlockInvoice.Buffer[i - 18] = array[i];
 				}
 			}
-			result = unlockInvoice;
-			return result;
+			return unlockInvoice;
 		}
 
 		public UnlockInvoice NRetInvGetFromSubMachine(int index, byte[] data)
@@ -422,7 +418,6 @@ namespace Alritec.FTaxBase
 
 		public UnlockInvoice NRetInvGetMainUnlocks()
 		{
-			UnlockInvoice result;
 			List<string> list = new List<string>();
 			byte[] array = new byte[PacketSize];
 			list.Add("26");
@@ -460,8 +455,7 @@ namespace Alritec.FTaxBase
 					unlockInvoice.Buffer[i - 16] = array[i];
 				}
 			}
-			result = unlockInvoice;
-			return result;
+			return unlockInvoice;
 		}
 
 		/// <summary>
@@ -470,7 +464,6 @@ namespace Alritec.FTaxBase
 		/// </summary>
 		public UnlockInvoice NRetInvGetSubUnlocks()
 		{
-			UnlockInvoice result;
 			List<string> list = new List<string>();
 			byte[] array = new byte[PacketSize];
 			list.Add("27");
@@ -508,13 +501,11 @@ namespace Alritec.FTaxBase
 					unlockInvoice.Buffer[i - 16] = array[i];
 				}
 			}
-			result = unlockInvoice;
-			return result;
+			return unlockInvoice;
 		}
 
 		public UnlockInvoice NRetInvSubMachineReturnInvVol(int int_8)
 		{
-			UnlockInvoice result;
 			UnlockInvoice unlockInvoice = new UnlockInvoice();
 			List<string> list = new List<string>();
 			string text = "dzcp,0,0";
@@ -593,8 +584,7 @@ namespace Alritec.FTaxBase
 			}
 			// On failure, or when RetCode is non-zero, a non-null object with a null Buffer is
 			// returned.
-			result = unlockInvoice;
-			return result;
+			return unlockInvoice;
 		}
 	}
 }
