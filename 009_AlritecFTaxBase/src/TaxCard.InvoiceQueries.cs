@@ -44,7 +44,7 @@ namespace Alritec.FTaxBase
 		public void GetCompressTaxCode()
 		{
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Clear();
 			list.Add(AppResources.ResourceStrings.GetString(7756));
 			list.Add(AppResources.ResourceStrings.GetString(5036));
@@ -206,9 +206,9 @@ namespace Alritec.FTaxBase
 			return invCodeNum;
 		}
 
-		public string GetCurrentInvCode(InvoiceType invoiceType_1, int stdFPLX, out InvCodeNum vCodeNum)
+		public string GetCurrentInvCode(InvoiceType invoiceType, int stdFPLX, out InvCodeNum vCodeNum)
 		{
-			vCodeNum = GetCurrentInvCode(invoiceType_1);
+			vCodeNum = GetCurrentInvCode(invoiceType);
 			return ErrCode;
 		}
 

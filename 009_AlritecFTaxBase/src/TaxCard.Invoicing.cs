@@ -614,7 +614,7 @@ namespace Alritec.FTaxBase
                         item.InvCode = this.FormatCardNumber(array);
                     }
                     item.Type = this.responseBuffer[8 + i * 28 + 19];
-                    item.InvLimit = (uint)this.responseBuffer[8 + i * 28 + 20];
+                    item.InvLimit = this.responseBuffer[8 + i * 28 + 20];
                     // The count is 24 bits, with byte 24 as the high byte and bytes 25 and 26 as
                     // the low 16 bits.
                     item.Count = (uint)(this.responseBuffer[8 + i * 28 + 24] * 256 * 256 + BitConverter.ToUInt16(this.responseBuffer, 8 + i * 28 + 25));
@@ -644,7 +644,7 @@ namespace Alritec.FTaxBase
                     byte[] packet = this.BuildCommandPacket(15, 0, null);
                     // This uses its own 70 KB buffer, so the clock read leaves the shared response
                     // buffer untouched.
-                    byte[] buffer = new byte[71680];
+                    byte[] buffer = new byte[PacketSize];
                     this.LastErrorCode = ExecuteCardCommand(packet, buffer);
                     bool isSuccess = this.RetCode == 0;
                     if (isSuccess)

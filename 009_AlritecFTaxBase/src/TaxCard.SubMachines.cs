@@ -100,7 +100,7 @@ namespace Alritec.FTaxBase
 		/// byte and the final integer. When RetCode is non-zero, the returned object has a null
 		/// Buffer and no other fields set.
 		/// </summary>
-		public UnlockInvoice NInvAllotToSubMachine(string string_37, long long_3, long long_4, InvoiceType invoiceType_1, int int_8)
+		public UnlockInvoice NInvAllotToSubMachine(string string_37, long long_3, long long_4, InvoiceType invoiceType, int int_8)
 		{
 			AppLogger.TraceLog.Debug("NInvAllotToSubMachine");
 			UnlockInvoice unlockInvoice = new UnlockInvoice();
@@ -110,9 +110,7 @@ namespace Alritec.FTaxBase
 			list.Add(string_37);
 			list.Add(long_3.ToString());
 			list.Add(long_4.ToString());
-			List<string> list2 = list;
-			byte num = (byte)invoiceType_1;
-			list2.Add(num.ToString());
+			list.Add(((byte)invoiceType).ToString());
 			list.Add(int_8.ToString());
 			byte[] json = BuildCommandPacket(19, 0, list);
 			LastErrorCode = ExecuteCardCommand(json, responseBuffer);
@@ -195,7 +193,7 @@ namespace Alritec.FTaxBase
 		{
 			byte[] array2 = new byte[16];
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Clear();
 			list.Add("069");
 			list.Add("6");
@@ -213,11 +211,11 @@ namespace Alritec.FTaxBase
 			return array2;
 		}
 
-		public UnlockInvoice NInvGetUnlockInvoice(int int_8)
+		public UnlockInvoice NInvGetUnlockInvoice(int index)
 		{
-			byte b = (byte)int_8;
+			byte b = (byte)index;
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add("13");
 			list.Add("6");
 			byte[] json = BuildCommandPacket(21, 0, list);
@@ -304,18 +302,18 @@ namespace Alritec.FTaxBase
 			return unlockInvoice;
 		}
 
-		public void NInvWirteConfirmResult(int int_8, byte[] byte_3, int int_9)
+		public void NInvWirteConfirmResult(int result, byte[] data, int length)
 		{
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add("14");
 			// The declared length is one byte more than the data, to make room for the result byte
-			// stored at offset int_9 right after it.
-			list.Add((int_9 + 1).ToString());
+			// stored at offset length right after it.
+			list.Add((length + 1).ToString());
 			byte[] json = BuildCommandPacket(21, 0, list);
-			// Throws if byte_3 is longer than the 71680-byte buffer.
-			byte_3.CopyTo(array, 0);
-			array[int_9] = (byte)int_8;
+			// Throws if data is longer than the 71680-byte buffer.
+			data.CopyTo(array, 0);
+			array[length] = (byte)result;
 			LastErrorCode = ExecuteSecureCommand(json, array);
 			bool flag = LastErrorCode != 0;
 			if (!flag)
@@ -325,45 +323,44 @@ namespace Alritec.FTaxBase
 			}
 		}
 
-		public void NInvWriteConfirmFromMain(byte[] byte_3, int int_8)
+		public void NInvWriteConfirmFromMain(byte[] data, int length)
 		{
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add("14");
 			// Unlike the sub-machine confirm, the length is passed unchanged and no result byte is
 			// appended.
-			list.Add(int_8.ToString());
+			list.Add(length.ToString());
 			byte[] json = BuildCommandPacket(21, 0, list);
-			byte_3.CopyTo(array, 0);
+			data.CopyTo(array, 0);
 			LastErrorCode = ExecuteSecureCommand(json, array);
 		}
 
-		public void NRetInvExtInvConfirm(ExtInvType extInvType_0, byte[] byte_3, int int_8)
+		public void NRetInvExtInvConfirm(ExtInvType extInvType, byte[] data, int length)
 		{
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add("15");
-			// Declares one byte more than the int_8 bytes copied, so the trailing byte is sent as
+			// Declares one byte more than the length bytes copied, so the trailing byte is sent as
 			// 0.
-			list.Add((int_8 + 1).ToString());
+			list.Add((length + 1).ToString());
 			byte[] json = BuildCommandPacket(21, 0, list);
-			Array.Copy(byte_3, 0, array, 0, int_8);
+			Array.Copy(data, 0, array, 0, length);
 			LastErrorCode = ExecuteSecureCommand(json, array);
 		}
 
-		public UnlockInvoice NRetInvExtSearchUnlock(ExtInvType extInvType_0, InvoiceType invoiceType_1)
+		public UnlockInvoice NRetInvExtSearchUnlock(ExtInvType extInvType, InvoiceType invoiceType)
 		{
-			UnlockInvoice result;
 			UnlockInvoice unlockInvoice = null;
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add("16");
 			list.Add("8");
 			byte[] json = BuildCommandPacket(21, 0, list);
 			// The two type bytes are the request, and the reply overwrites this same buffer
 			// starting at offset 2.
-			array[0] = (byte)extInvType_0;
-			array[1] = (byte)invoiceType_1;
+			array[0] = (byte)extInvType;
+			array[1] = (byte)invoiceType;
 			LastErrorCode = ExecuteSecureCommand(json, array);
 			bool flag3 = LastErrorCode != 0;
 			if (!flag3)
@@ -395,24 +392,23 @@ namespace Alritec.FTaxBase
 					unlockInvoice.Buffer[i - 18] = array[i];
 				}
 			}
-			result = unlockInvoice;
-			return result;
+			return unlockInvoice;
 		}
 
-		public UnlockInvoice NRetInvGetFromSubMachine(int int_8, byte[] byte_3)
+		public UnlockInvoice NRetInvGetFromSubMachine(int index, byte[] data)
 		{
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			byte[] json = BuildCommandPacket(10, 0, list);
 			byte[] bytes = Encoding.GetEncoding(936).GetBytes("dzcp,0,0");
 			// Raw packet offsets: the tag at 1000, the data length as a 2-byte value at 1016, the
-			// data at 1018, and the index byte at 1058. This layout assumes byte_3 is at most 40
+			// data at 1018, and the index byte at 1058. This layout assumes data is at most 40
 			// bytes so it does not run into the index byte.
 			bytes.CopyTo(json, 1000);
-			byte[] bytes2 = BitConverter.GetBytes((ushort)byte_3.Length);
+			byte[] bytes2 = BitConverter.GetBytes((ushort)data.Length);
 			bytes2.CopyTo(json, 1016);
-			byte_3.CopyTo(json, 1018);
-			json[1058] = (byte)int_8;
+			data.CopyTo(json, 1018);
+			json[1058] = (byte)index;
 			AppLogger.TraceLog.Debug("NRetInvGetFromSubMachine.SendToMemory");
 			LastErrorCode = ExecuteCardCommand(json, array);
 			AppLogger.TraceLog.Debug("NRetInvGetFromSubMachine.End");
@@ -422,9 +418,8 @@ namespace Alritec.FTaxBase
 
 		public UnlockInvoice NRetInvGetMainUnlocks()
 		{
-			UnlockInvoice result;
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add("26");
 			list.Add("9");
 			byte[] json = BuildCommandPacket(21, 0, list);
@@ -460,8 +455,7 @@ namespace Alritec.FTaxBase
 					unlockInvoice.Buffer[i - 16] = array[i];
 				}
 			}
-			result = unlockInvoice;
-			return result;
+			return unlockInvoice;
 		}
 
 		/// <summary>
@@ -470,9 +464,8 @@ namespace Alritec.FTaxBase
 		/// </summary>
 		public UnlockInvoice NRetInvGetSubUnlocks()
 		{
-			UnlockInvoice result;
 			List<string> list = new List<string>();
-			byte[] array = new byte[71680];
+			byte[] array = new byte[PacketSize];
 			list.Add("27");
 			list.Add("9");
 			byte[] json = BuildCommandPacket(21, 0, list);
@@ -508,13 +501,11 @@ namespace Alritec.FTaxBase
 					unlockInvoice.Buffer[i - 16] = array[i];
 				}
 			}
-			result = unlockInvoice;
-			return result;
+			return unlockInvoice;
 		}
 
 		public UnlockInvoice NRetInvSubMachineReturnInvVol(int int_8)
 		{
-			UnlockInvoice result;
 			UnlockInvoice unlockInvoice = new UnlockInvoice();
 			List<string> list = new List<string>();
 			string text = "dzcp,0,0";
@@ -593,8 +584,7 @@ namespace Alritec.FTaxBase
 			}
 			// On failure, or when RetCode is non-zero, a non-null object with a null Buffer is
 			// returned.
-			result = unlockInvoice;
-			return result;
+			return unlockInvoice;
 		}
 	}
 }
