@@ -69,17 +69,17 @@ namespace Alritec.Fwkp.BusinessObject
                             // This rule fails in both directions: asking for HYSY when an item is
                             // not HYSY, or asking for anything else when an item already is HYSY.
                             // The same holds for JZ_50_15 and CEZS below.
-                            if (((category == InvoiceCategory.HYSY) && (fxx.LhwQyDZnA0() != InvoiceCategory.HYSY)) || ((category != InvoiceCategory.HYSY) && (fxx.LhwQyDZnA0() == InvoiceCategory.HYSY)))
+                            if (((category == InvoiceCategory.HYSY) && (fxx.GetSpecialType() != InvoiceCategory.HYSY)) || ((category != InvoiceCategory.HYSY) && (fxx.GetSpecialType() == InvoiceCategory.HYSY)))
                             {
                                 this.Code = "11150";
                                 return false;
                             }
-                            if (((category == InvoiceCategory.JZ_50_15) && (fxx.LhwQyDZnA0() != InvoiceCategory.JZ_50_15)) || ((category != InvoiceCategory.JZ_50_15) && (fxx.LhwQyDZnA0() == InvoiceCategory.JZ_50_15)))
+                            if (((category == InvoiceCategory.JZ_50_15) && (fxx.GetSpecialType() != InvoiceCategory.JZ_50_15)) || ((category != InvoiceCategory.JZ_50_15) && (fxx.GetSpecialType() == InvoiceCategory.JZ_50_15)))
                             {
                                 this.Code = "11162";
                                 return false;
                             }
-                            if (((category == InvoiceCategory.CEZS) && (fxx.LhwQyDZnA0() != InvoiceCategory.CEZS)) || ((category != InvoiceCategory.CEZS) && (fxx.LhwQyDZnA0() == InvoiceCategory.CEZS)))
+                            if (((category == InvoiceCategory.CEZS) && (fxx.GetSpecialType() != InvoiceCategory.CEZS)) || ((category != InvoiceCategory.CEZS) && (fxx.GetSpecialType() == InvoiceCategory.CEZS)))
                             {
                                 this.Code = "11174";
                                 return false;
@@ -116,7 +116,7 @@ namespace Alritec.Fwkp.BusinessObject
                             InvoiceItem fxx2 = array[index];
                             // Discount rows (ZKXX) are probed here only when SkipDiscountLines is
                             // set, while the second pass never relabels them.
-                            if ((fxx2.lBcQmMteUE() == LineNature.SPXX) || (fxx2.lBcQmMteUE() == LineNature.SPXX_ZK) || (this.SkipDiscountLines && (fxx2.lBcQmMteUE() == LineNature.ZKXX)))
+                            if ((fxx2.GetLineNature() == LineNature.SPXX) || (fxx2.GetLineNature() == LineNature.SPXX_ZK) || (this.SkipDiscountLines && (fxx2.GetLineNature() == LineNature.ZKXX)))
                             {
                                 string str = fxx2.Spmc;
                                 if (flag4)
@@ -148,8 +148,8 @@ namespace Alritec.Fwkp.BusinessObject
                     }
                     foreach (InvoiceItem fxx3 in this.Items)
                     {
-                        fxx3.Ub5QQwd52P(category);
-                        if (flag3 && ((fxx3.lBcQmMteUE() == LineNature.SPXX) || (fxx3.lBcQmMteUE() == LineNature.SPXX_ZK)))
+                        fxx3.SetSpecialType(category);
+                        if (flag3 && ((fxx3.GetLineNature() == LineNature.SPXX) || (fxx3.GetLineNature() == LineNature.SPXX_ZK)))
                         {
                             if (flag4)
                             {

@@ -125,7 +125,7 @@ namespace Alritec.Fwkp.BusinessObject
                 {
                     InvoiceItem spxx = Items[i];
                     // Lines of the XHQDZK or XJXHQD nature are not validated one by one.
-                    if (!(spxx.lBcQmMteUE() == LineNature.XHQDZK || spxx.lBcQmMteUE() == LineNature.XJXHQD))
+                    if (!(spxx.GetLineNature() == LineNature.XHQDZK || spxx.GetLineNature() == LineNature.XJXHQD))
                     {
                         if (!ValidateItem(Items[i].SLv, i, isxgm, true, Items[i].Flbm, Items[i].Lslvbs))
                             return false;
@@ -234,14 +234,14 @@ namespace Alritec.Fwkp.BusinessObject
                 this.Params = null;
                 return true;
             }
-            else if (!Items[index].TPwQiXv5ir(this.CheckAmountFlag))
+            else if (!Items[index].Check(this.CheckAmountFlag))
             {
-                this.Code = Items[index].nuPQOFulQa();
+                this.Code = Items[index].GetErrorCode();
                 // The first parameter is the item's 1-based position, and the item's own
                 // parameters follow it.
-                this.Params = new string[Items[index].pi0QPpFGRh.Length + 1];
+                this.Params = new string[Items[index].ErrorParams.Length + 1];
                 Params[0] = Convert.ToString(index + 1);
-                Array.ConstrainedCopy(Items[index].pi0QPpFGRh, 0, this.Params, 1, Items[index].pi0QPpFGRh.Length);
+                Array.ConstrainedCopy(Items[index].ErrorParams, 0, this.Params, 1, Items[index].ErrorParams.Length);
                 return false;
             }
             this.Code = "20050";

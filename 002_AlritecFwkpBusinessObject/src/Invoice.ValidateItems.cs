@@ -71,7 +71,7 @@ namespace Alritec.Fwkp.BusinessObject
                         Code = "10046";
                         return false;
                     }
-                    if (Items[index].lBcQmMteUE() == LineNature.SPXX || Items[index].lBcQmMteUE() == LineNature.SPXX_ZK)
+                    if (Items[index].GetLineNature() == LineNature.SPXX || Items[index].GetLineNature() == LineNature.SPXX_ZK)
                         iMaxFlag++;
                     // Only goods rows and discounted goods rows count toward the limit. With flag
                     // 0 none are allowed, digital adds one, and flag adds its own value. A row
@@ -142,7 +142,7 @@ namespace Alritec.Fwkp.BusinessObject
                     return false;
                 }
 
-                if (object.Equals(Items[0].lBcQmMteUE(), LineNature.XJDYZSFPQD))
+                if (object.Equals(Items[0].GetLineNature(), LineNature.XJDYZSFPQD))
                 {
                     Code = "10142";
                     return false;
@@ -168,14 +168,14 @@ namespace Alritec.Fwkp.BusinessObject
             for (int i = 0; i < Items.Count; ++i)
             {
                 InvoiceItem sPXX1 = Items[i];
-                if (!sPXX1.TPwQiXv5ir(CheckAmountFlag))
+                if (!sPXX1.Check(CheckAmountFlag))
                 {
-                    Code = sPXX1.nuPQOFulQa();
+                    Code = sPXX1.GetErrorCode();
                     // Params holds the 1-based row number first, followed by the row's own message
                     // arguments.
-                    Params = new string[(sPXX1.pi0QPpFGRh.Length + 1)];
+                    Params = new string[(sPXX1.ErrorParams.Length + 1)];
                     Params[0] = Convert.ToString(i + 1);
-                    Array.ConstrainedCopy(sPXX1.pi0QPpFGRh, 0, Params, 1, sPXX1.pi0QPpFGRh.Length);
+                    Array.ConstrainedCopy(sPXX1.ErrorParams, 0, Params, 1, sPXX1.ErrorParams.Length);
                     return false;
                 }
 
@@ -197,7 +197,7 @@ namespace Alritec.Fwkp.BusinessObject
 
                     if (!string.Equals(sPXX1.JLdw, AppConfiguration.ConfigConstants.BlankText))
                     {
-                        if (sPXX1.lBcQmMteUE() == LineNature.SPXX || sPXX1.lBcQmMteUE() == LineNature.SPXX_ZK)
+                        if (sPXX1.GetLineNature() == LineNature.SPXX || sPXX1.GetLineNature() == LineNature.SPXX_ZK)
                         {
                             this.Params = new String[] { Convert.ToString(i + 1) };
                             Code = "10166";
@@ -207,7 +207,7 @@ namespace Alritec.Fwkp.BusinessObject
 
                     if (sPXX1.SL.Length == 0 || FieldFormatter.Text2.dHMQUIBZOC(sPXX1.SL, AppConfiguration.ConfigConstants.BaseResourcePath))
                     {
-                        if (sPXX1.lBcQmMteUE() == LineNature.SPXX || sPXX1.lBcQmMteUE() == LineNature.SPXX_ZK)
+                        if (sPXX1.GetLineNature() == LineNature.SPXX || sPXX1.GetLineNature() == LineNature.SPXX_ZK)
                         {
                             this.Params = new String[] { Convert.ToString(i + 1) };
                             Code = "10178";
@@ -263,7 +263,7 @@ namespace Alritec.Fwkp.BusinessObject
                 for (int j = 0; j < Items.Count; j++)
                 {
                     // Discount rows are skipped because they carry no unit or quantity.
-                    if (Items[j].lBcQmMteUE() == LineNature.ZKXX)
+                    if (Items[j].GetLineNature() == LineNature.ZKXX)
                         continue;
                     else
                     {
@@ -393,7 +393,7 @@ namespace Alritec.Fwkp.BusinessObject
                     }
                     else
                     {
-                        if (p0.lBcQmMteUE() == LineNature.ZKXX)
+                        if (p0.GetLineNature() == LineNature.ZKXX)
                             continue;
 
                         if (firstIsOil != (string)queryResut[0])
@@ -537,7 +537,7 @@ namespace Alritec.Fwkp.BusinessObject
                     // Each non-discount row adds its formatted Kce followed by "产地|". The trailing
                     // separator is removed below.
                     for (int i = 0; i < Items.Count; i++)
-                        if (Items[i].lBcQmMteUE() != LineNature.ZKXX)
+                        if (Items[i].GetLineNature() != LineNature.ZKXX)
                             headStr = headStr + FieldFormatter.Text2.uO9cu0hL2A(Items[i].Kce, AppConfiguration.ConfigConstants.RoundingMode) + "产地|";
                     if (Items.Count > 0)
                         headStr = AppConfiguration.ConfigConstants.DefaultUserAgent + StringResources.MessageTable.AJHOYSOkPT(5640) + headStr.Substring(0, headStr.Length - 1) + "客户名称 ,地址 ,开户银行及账号;%7%;";

@@ -68,16 +68,13 @@ namespace Alritec.Fwkp.BusinessObject
 
         public LineNature GetLineNature() { return nature; }
         public LineNature GetNature() { return nature; }
-        public LineNature lBcQmMteUE() { return nature; }
         public void SetLineNature(LineNature value) { nature = value; }
 
         public InvoiceCategory GetCategory() { return category; }
         public InvoiceCategory GetSpecialType() { return category; }
         public InvoiceCategory GetZyfplx() { return category; }
-        public InvoiceCategory LhwQyDZnA0() { return category; }
         public void SetCategory(InvoiceCategory value) { category = value; }
         public void SetSpecialType(InvoiceCategory value) { category = value; }
-        public void Ub5QQwd52P(InvoiceCategory value) { category = value; }
 
         public bool GetTaxIncluded() { return taxIncluded; }
         public bool GetIncludesTax() { return taxIncluded; }
@@ -174,10 +171,7 @@ namespace Alritec.Fwkp.BusinessObject
             return true;
         }
 
-        public bool TPwQiXv5ir(bool taxIncludedMode) { return Check(taxIncludedMode); }
         public string GetErrorCode() { return errorCode; }
-        public string nuPQOFulQa() { return errorCode; }
-        public string[] pi0QPpFGRh { get { return ErrorParams; } }
 
         public InvoiceItem Clone() { return (InvoiceItem)MemberwiseClone(); }
     }
