@@ -195,7 +195,7 @@ namespace Alritec.Fwkp.BusinessObject
                 }
                 ah = GetHjJeNotHs();
 
-                if (!(AppendBlankRate || KeyCode != "0.0" || FieldFormatter.Text2.he3Q1gaUVS(ah, "0.0", true)))
+                if (!(AppendBlankRate || KeyCode != "0.0" || FieldFormatter.Text2.IsGreater(ah, "0.0", true)))
                 {
                     this.Code = "20043";
                     return false;

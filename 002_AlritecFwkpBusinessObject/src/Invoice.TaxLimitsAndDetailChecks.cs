@@ -336,7 +336,7 @@ namespace Alritec.Fwkp.BusinessObject
                 {
                     num = ConfigConstants.AlternatePortNumber;
                 }
-                if (FieldFormatter.Text2.b73cFid7sC(2019, 7, 1, 0, 0, 0))
+                if (FieldFormatter.Text2.IsDateReached(2019, 7, 1, 0, 0, 0))
                 {
                     num = ConfigConstants.MaxUploadSizeKb;
                 }
@@ -426,21 +426,21 @@ namespace Alritec.Fwkp.BusinessObject
                 // RoundingMode. CEZS combines the amount with KCE.
                 if (this.SpecialType == InvoiceCategory.HYSY)
                 {
-                    text = FieldFormatter.Text2.VBXccgdjUP(text, text2);
+                    text = FieldFormatter.Text2.Add(text, text2);
                 }
                 else if (this.SpecialType == InvoiceCategory.JZ_50_15)
                 {
-                    text = FieldFormatter.Text2.UQVcy8MYUY(FieldFormatter.Text2.VBXccgdjUP(text, text2), StringResources.MessageTable.AJHOYSOkPT(9664), ConfigConstants.RoundingMode);
+                    text = FieldFormatter.Text2.Divide(FieldFormatter.Text2.Add(text, text2), StringResources.MessageTable.AJHOYSOkPT(9664), ConfigConstants.RoundingMode);
                 }
                 else if (this.SpecialType == InvoiceCategory.CEZS)
                 {
-                    text = FieldFormatter.Text2.yb7cnuU5Yl(text, dictionary[InvoiceItemField.KCE], 1);
+                    text = FieldFormatter.Text2.Subtract(text, dictionary[InvoiceItemField.KCE], 1);
                 }
                 string text4 = ConfigConstants.ReportFooter;
                 // The consistency check runs only for non-zero-tax invoices that pass the
                 // ReportFooter test and have a non-empty rate. Rows with an empty rate are never
                 // checked.
-                if (this.ZeroTaxFlag == 0 && FieldFormatter.Text2.he3Q1gaUVS(text4, ConfigConstants.BaseResourcePath, true) && text3.Length > 0 && !FieldFormatter.Text2.Xvic0aaZWK(text, text3, text2, ConfigConstants.RoundingMode, text4))
+                if (this.ZeroTaxFlag == 0 && FieldFormatter.Text2.IsGreater(text4, ConfigConstants.BaseResourcePath, true) && text3.Length > 0 && !FieldFormatter.Text2.Xvic0aaZWK(text, text3, text2, ConfigConstants.RoundingMode, text4))
                 {
                     this.Code = StringResources.MessageTable.AJHOYSOkPT(9676);
                     this.Params = new string[]
@@ -454,8 +454,8 @@ namespace Alritec.Fwkp.BusinessObject
                 }
                 if (this.SpecialType == InvoiceCategory.JZ_50_15)
                 {
-                    text = FieldFormatter.Text2.VBXccgdjUP(dictionary[InvoiceItemField.JE], text2);
-                    text2 = FieldFormatter.Text2.jcocN9QB2X(text2, StringResources.MessageTable.AJHOYSOkPT(9664), ConfigConstants.RoundingMode);
+                    text = FieldFormatter.Text2.Add(dictionary[InvoiceItemField.JE], text2);
+                    text2 = FieldFormatter.Text2.Divide(text2, StringResources.MessageTable.AJHOYSOkPT(9664), ConfigConstants.RoundingMode);
                 }
             }
             // An empty list passes.

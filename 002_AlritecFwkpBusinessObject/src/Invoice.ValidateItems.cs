@@ -41,7 +41,7 @@ namespace Alritec.Fwkp.BusinessObject
                     InvoiceItem sPXX = Items[i];
                     if (!
                         string.Equals(
-                        FieldFormatter.Text2.cZIcmXxmqS(sPXX.Spmc, AppConfiguration.ConfigConstants.TaxCodeDigits, false, true),
+                        FieldFormatter.Text2.Format(sPXX.Spmc, AppConfiguration.ConfigConstants.TaxCodeDigits, false, true),
                         sPXX.Spmc))
                         break;
                 }
@@ -94,7 +94,7 @@ namespace Alritec.Fwkp.BusinessObject
 
                     // The text is cut to the configured limit and compared with the original. Any
                     // difference means the combined text is too long.
-                    if (FieldFormatter.Text2.cZIcmXxmqS(content, AppConfiguration.ConfigConstants.MaxFileSizeKb, false, false) != content)
+                    if (FieldFormatter.Text2.Format(content, AppConfiguration.ConfigConstants.MaxFileSizeKb, false, false) != content)
                     {
                         Code = "10070";
                         return false;
@@ -108,7 +108,7 @@ namespace Alritec.Fwkp.BusinessObject
             if (dbtsFlag && !content.StartsWith(AppConfiguration.ConfigConstants.ClientIdentifier))
             {
                 content = AppConfiguration.ConfigConstants.ClientIdentifier + content;           //重新拼接
-                if (FieldFormatter.Text2.cZIcmXxmqS(content, AppConfiguration.ConfigConstants.MaxFileSizeKb, false, false) != content)
+                if (FieldFormatter.Text2.Format(content, AppConfiguration.ConfigConstants.MaxFileSizeKb, false, false) != content)
                 {
                     Code = "10082";
                     return false;
@@ -205,7 +205,7 @@ namespace Alritec.Fwkp.BusinessObject
                         }
                     }
 
-                    if (sPXX1.SL.Length == 0 || FieldFormatter.Text2.dHMQUIBZOC(sPXX1.SL, AppConfiguration.ConfigConstants.BaseResourcePath))
+                    if (sPXX1.SL.Length == 0 || FieldFormatter.Text2.AreEqual(sPXX1.SL, AppConfiguration.ConfigConstants.BaseResourcePath))
                     {
                         if (sPXX1.GetLineNature() == LineNature.SPXX || sPXX1.GetLineNature() == LineNature.SPXX_ZK)
                         {
@@ -329,14 +329,14 @@ namespace Alritec.Fwkp.BusinessObject
                         Object.Equals(queryResut[0], "-3") ||
                         Object.Equals(queryResut[0], "-4")) &&
                         !((bHasOil || AppendBlankRate ||
-                        FieldFormatter.Text2.dHMQUIBZOC(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(2462)) ||
-                        FieldFormatter.Text2.dHMQUIBZOC(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(6686)) ||
-                        FieldFormatter.Text2.dHMQUIBZOC(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(6730))) &&
+                        FieldFormatter.Text2.AreEqual(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(2462)) ||
+                        FieldFormatter.Text2.AreEqual(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(6686)) ||
+                        FieldFormatter.Text2.AreEqual(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(6730))) &&
                         (!bHasOil || AppendBlankRate ||
-                        FieldFormatter.Text2.dHMQUIBZOC(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(2462)) ||
-                        FieldFormatter.Text2.dHMQUIBZOC(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(6686)) ||
-                        FieldFormatter.Text2.dHMQUIBZOC(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(2474)) ||
-                        FieldFormatter.Text2.dHMQUIBZOC(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(6730)))))
+                        FieldFormatter.Text2.AreEqual(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(2462)) ||
+                        FieldFormatter.Text2.AreEqual(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(6686)) ||
+                        FieldFormatter.Text2.AreEqual(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(2474)) ||
+                        FieldFormatter.Text2.AreEqual(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(6730)))))
                     {
                         Code = "10322";
                         return false;
@@ -423,7 +423,7 @@ namespace Alritec.Fwkp.BusinessObject
                         }
                         else if (AppendBlankRate && p0.SL.Length <= 0) //单位和税率需要同时为空或者有值                        
                             continue;
-                        if (p0.SL.Length == 0 || FieldFormatter.Text2.dHMQUIBZOC(p0.SL, AppConfiguration.ConfigConstants.BaseResourcePath))
+                        if (p0.SL.Length == 0 || FieldFormatter.Text2.AreEqual(p0.SL, AppConfiguration.ConfigConstants.BaseResourcePath))
                         {
                             this.Params = new String[] { Convert.ToString(i + 1) };
                             Code = "10442";
@@ -538,7 +538,7 @@ namespace Alritec.Fwkp.BusinessObject
                     // separator is removed below.
                     for (int i = 0; i < Items.Count; i++)
                         if (Items[i].GetLineNature() != LineNature.ZKXX)
-                            headStr = headStr + FieldFormatter.Text2.uO9cu0hL2A(Items[i].Kce, AppConfiguration.ConfigConstants.RoundingMode) + "产地|";
+                            headStr = headStr + FieldFormatter.Text2.RoundNumber(Items[i].Kce, AppConfiguration.ConfigConstants.RoundingMode) + "产地|";
                     if (Items.Count > 0)
                         headStr = AppConfiguration.ConfigConstants.DefaultUserAgent + StringResources.MessageTable.AJHOYSOkPT(5640) + headStr.Substring(0, headStr.Length - 1) + "客户名称 ,地址 ,开户银行及账号;%7%;";
                 }

@@ -52,9 +52,9 @@ namespace Alritec.Fwkp.BusinessObject
                     builder.Append(invoice.gfsh);
                     builder.Append(invoice.gfdzdh);
                     builder.Append(invoice.gfyhzh);
-                    builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.je, 2));
-                    builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.se, 2));
-                    builder.Append(FieldFormatter.Text2.uO9cu0hL2A(FieldFormatter.Text2.VBXccgdjUP(invoice.je, invoice.se), 2));
+                    builder.Append(FieldFormatter.Text2.RoundNumber(invoice.je, 2));
+                    builder.Append(FieldFormatter.Text2.RoundNumber(invoice.se, 2));
+                    builder.Append(FieldFormatter.Text2.RoundNumber(FieldFormatter.Text2.Add(invoice.je, invoice.se), 2));
                     builder.Append(invoice.xfmc);
                     builder.Append(invoice.xfsh);
                     builder.Append(invoice.xfdzdh);
@@ -125,7 +125,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(item[InvoiceItemField.SL], 8));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(item[InvoiceItemField.SL], 8));
                             }
                             if (string.IsNullOrEmpty(item[InvoiceItemField.DJ]))
                             {
@@ -135,7 +135,7 @@ namespace Alritec.Fwkp.BusinessObject
                             {
                                 // The unit price is taken from Get_Print_Dj rather than straight
                                 // from DJ. DJ is only checked here for being empty.
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.Get_Print_Dj(item, 3, null), 8));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(invoice.Get_Print_Dj(item, 3, null), 8));
                             }
                             if (string.IsNullOrEmpty(item[InvoiceItemField.JE]))
                             {
@@ -143,7 +143,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(item[InvoiceItemField.JE], 2));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(item[InvoiceItemField.JE], 2));
                             }
                             if (string.IsNullOrEmpty(item[InvoiceItemField.SLV]))
                             {
@@ -151,7 +151,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(item[InvoiceItemField.SLV], 2));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(item[InvoiceItemField.SLV], 2));
                             }
                             if (string.IsNullOrEmpty(item[InvoiceItemField.SE]))
                             {
@@ -159,7 +159,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(item[InvoiceItemField.SE], 2));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(item[InvoiceItemField.SE], 2));
                             }
                             index++;
                         }
@@ -182,7 +182,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(listItem[InvoiceItemField.SL], 8));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(listItem[InvoiceItemField.SL], 8));
                             }
                             if (string.IsNullOrEmpty(listItem[InvoiceItemField.DJ]))
                             {
@@ -190,7 +190,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.Get_Print_Dj(listItem, 3, null), 8));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(invoice.Get_Print_Dj(listItem, 3, null), 8));
                             }
                             if (string.IsNullOrEmpty(listItem[InvoiceItemField.JE]))
                             {
@@ -198,7 +198,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(listItem[InvoiceItemField.JE], 2));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(listItem[InvoiceItemField.JE], 2));
                             }
                             if (string.IsNullOrEmpty(listItem[InvoiceItemField.SLV]))
                             {
@@ -206,7 +206,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(listItem[InvoiceItemField.SLV], 2));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(listItem[InvoiceItemField.SLV], 2));
                             }
                             if (string.IsNullOrEmpty(listItem[InvoiceItemField.SE]))
                             {
@@ -214,7 +214,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(listItem[InvoiceItemField.SE], 2));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(listItem[InvoiceItemField.SE], 2));
                             }
                             listIndex++;
                         }
@@ -246,10 +246,10 @@ namespace Alritec.Fwkp.BusinessObject
                         builder.Append(invoice.fhrmc);
                         builder.Append(invoice.fhrnsrsbh);
                         builder.Append(invoice.qyd);
-                        builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.je, 2));
-                        builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.sLv, 2));
-                        builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.se, 2));
-                        builder.Append(FieldFormatter.Text2.uO9cu0hL2A(FieldFormatter.Text2.VBXccgdjUP(invoice.je, invoice.se), 2));
+                        builder.Append(FieldFormatter.Text2.RoundNumber(invoice.je, 2));
+                        builder.Append(FieldFormatter.Text2.RoundNumber(invoice.sLv, 2));
+                        builder.Append(FieldFormatter.Text2.RoundNumber(invoice.se, 2));
+                        builder.Append(FieldFormatter.Text2.RoundNumber(FieldFormatter.Text2.Add(invoice.je, invoice.se), 2));
                         builder.Append(invoice.jqbh);
                         builder.Append(invoice.czch);
                         builder.Append(invoice.ccdw);
@@ -282,7 +282,7 @@ namespace Alritec.Fwkp.BusinessObject
                                 }
                                 else
                                 {
-                                    builder.Append(FieldFormatter.Text2.uO9cu0hL2A(item[InvoiceItemField.JE], 2));
+                                    builder.Append(FieldFormatter.Text2.RoundNumber(item[InvoiceItemField.JE], 2));
                                 }
                                 index++;
                             }
@@ -300,7 +300,7 @@ namespace Alritec.Fwkp.BusinessObject
                                 }
                                 else
                                 {
-                                    builder.Append(FieldFormatter.Text2.uO9cu0hL2A(listItem[InvoiceItemField.JE], 2));
+                                    builder.Append(FieldFormatter.Text2.RoundNumber(listItem[InvoiceItemField.JE], 2));
                                 }
                                 listIndex++;
                             }
@@ -339,18 +339,18 @@ namespace Alritec.Fwkp.BusinessObject
                         // The total is placed ahead of the seller fields here. The amount
                         // excluding tax comes much later, near the end. Keep this order as
                         // written.
-                        builder.Append(FieldFormatter.Text2.uO9cu0hL2A(FieldFormatter.Text2.VBXccgdjUP(invoice.je, invoice.se), 2));
+                        builder.Append(FieldFormatter.Text2.RoundNumber(FieldFormatter.Text2.Add(invoice.je, invoice.se), 2));
                         builder.Append(invoice.xfmc);
                         builder.Append(invoice.xfsh);
                         builder.Append(invoice.xfdh);
                         builder.Append(invoice.xfzh);
                         builder.Append(invoice.xfdz);
                         builder.Append(invoice.xfyh);
-                        builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.sLv, 2));
-                        builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.se, 2));
+                        builder.Append(FieldFormatter.Text2.RoundNumber(invoice.sLv, 2));
+                        builder.Append(FieldFormatter.Text2.RoundNumber(invoice.se, 2));
                         builder.Append(invoice.zgswjgmc);
                         builder.Append(invoice.zgswjgdm);
-                        builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.je, 2));
+                        builder.Append(FieldFormatter.Text2.RoundNumber(invoice.je, 2));
                         builder.Append(invoice.dw);
                         builder.Append(invoice.xcrs);
                         builder.Append(invoice.kpr);
@@ -387,9 +387,9 @@ namespace Alritec.Fwkp.BusinessObject
                         builder.Append(invoice.jqbh);
                         builder.Append(invoice.gfmc);
                         builder.Append(invoice.gfsh);
-                        builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.je, 2));
-                        builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.se, 2));
-                        builder.Append(FieldFormatter.Text2.uO9cu0hL2A(FieldFormatter.Text2.VBXccgdjUP(invoice.je, invoice.se), 2));
+                        builder.Append(FieldFormatter.Text2.RoundNumber(invoice.je, 2));
+                        builder.Append(FieldFormatter.Text2.RoundNumber(invoice.se, 2));
+                        builder.Append(FieldFormatter.Text2.RoundNumber(FieldFormatter.Text2.Add(invoice.je, invoice.se), 2));
                         builder.Append(invoice.xfmc);
                         builder.Append(invoice.xfsh);
                         builder.Append(invoice.skr);
@@ -407,7 +407,7 @@ namespace Alritec.Fwkp.BusinessObject
                         }
                         builder.Append(invoice.zfbz ? "Y" : "N");
                         // Only detail lines are signed; Qdxx is not read. Each line's amount is
-                        // VBXccgdjUP of its JE and SE. Rate and tax are not signed separately.
+                        // the sum (Add) of its JE and SE. Rate and tax are not signed separately.
                         if (invoice.Mxxx != null)
                         {
                             int index = 1;
@@ -421,7 +421,7 @@ namespace Alritec.Fwkp.BusinessObject
                                 }
                                 else
                                 {
-                                    builder.Append(FieldFormatter.Text2.uO9cu0hL2A(item[InvoiceItemField.SL], 8));
+                                    builder.Append(FieldFormatter.Text2.RoundNumber(item[InvoiceItemField.SL], 8));
                                 }
                                 if (string.IsNullOrEmpty(item[InvoiceItemField.DJ]))
                                 {
@@ -429,7 +429,7 @@ namespace Alritec.Fwkp.BusinessObject
                                 }
                                 else
                                 {
-                                    builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.Get_Print_Dj(item, 3, null), 8));
+                                    builder.Append(FieldFormatter.Text2.RoundNumber(invoice.Get_Print_Dj(item, 3, null), 8));
                                 }
                                 if (string.IsNullOrEmpty(item[InvoiceItemField.JE]))
                                 {
@@ -439,7 +439,7 @@ namespace Alritec.Fwkp.BusinessObject
                                 {
                                     // The line's JE decides whether "0.00" is written, but SE is
                                     // used without a check of its own.
-                                    builder.Append(FieldFormatter.Text2.uO9cu0hL2A(FieldFormatter.Text2.VBXccgdjUP(item[InvoiceItemField.JE], item[InvoiceItemField.SE]), 2));
+                                    builder.Append(FieldFormatter.Text2.RoundNumber(FieldFormatter.Text2.Add(item[InvoiceItemField.JE], item[InvoiceItemField.SE]), 2));
                                 }
                                 index++;
                             }
@@ -483,7 +483,7 @@ namespace Alritec.Fwkp.BusinessObject
                         builder.Append(invoice.esc_scdz);
                         builder.Append(invoice.esc_scyhzh);
                         builder.Append(invoice.esc_scdh);
-                        builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.je, 2));
+                        builder.Append(FieldFormatter.Text2.RoundNumber(invoice.je, 2));
                         builder.Append(invoice.esc_kpr);
                         // This kind reads its notes from esc_bz, not bz, so the Base64 rule
                         // applies to esc_bz here.
@@ -523,9 +523,9 @@ namespace Alritec.Fwkp.BusinessObject
                     builder.Append(invoice.gfsh);
                     builder.Append(invoice.gfdzdh);
                     builder.Append(invoice.gfyhzh);
-                    builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.je, 2));
-                    builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.se, 2));
-                    builder.Append(FieldFormatter.Text2.uO9cu0hL2A(FieldFormatter.Text2.VBXccgdjUP(invoice.je, invoice.se), 2));
+                    builder.Append(FieldFormatter.Text2.RoundNumber(invoice.je, 2));
+                    builder.Append(FieldFormatter.Text2.RoundNumber(invoice.se, 2));
+                    builder.Append(FieldFormatter.Text2.RoundNumber(FieldFormatter.Text2.Add(invoice.je, invoice.se), 2));
                     builder.Append(invoice.xfmc);
                     builder.Append(invoice.xfsh);
                     builder.Append(invoice.xfdzdh);
@@ -582,7 +582,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(item[InvoiceItemField.SL], 8));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(item[InvoiceItemField.SL], 8));
                             }
                             if (string.IsNullOrEmpty(item[InvoiceItemField.DJ]))
                             {
@@ -590,7 +590,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.Get_Print_Dj(item, 3, null), 8));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(invoice.Get_Print_Dj(item, 3, null), 8));
                             }
                             if (string.IsNullOrEmpty(item[InvoiceItemField.JE]))
                             {
@@ -598,7 +598,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(item[InvoiceItemField.JE], 2));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(item[InvoiceItemField.JE], 2));
                             }
                             if (string.IsNullOrEmpty(item[InvoiceItemField.SLV]))
                             {
@@ -606,7 +606,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(item[InvoiceItemField.SLV], 2));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(item[InvoiceItemField.SLV], 2));
                             }
                             if (string.IsNullOrEmpty(item[InvoiceItemField.SE]))
                             {
@@ -614,7 +614,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(item[InvoiceItemField.SE], 2));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(item[InvoiceItemField.SE], 2));
                             }
                             index++;
                         }
@@ -634,7 +634,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(listItem[InvoiceItemField.SL], 8));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(listItem[InvoiceItemField.SL], 8));
                             }
                             if (string.IsNullOrEmpty(listItem[InvoiceItemField.DJ]))
                             {
@@ -642,7 +642,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(invoice.Get_Print_Dj(listItem, 3, null), 8));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(invoice.Get_Print_Dj(listItem, 3, null), 8));
                             }
                             if (string.IsNullOrEmpty(listItem[InvoiceItemField.JE]))
                             {
@@ -650,7 +650,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(listItem[InvoiceItemField.JE], 2));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(listItem[InvoiceItemField.JE], 2));
                             }
                             if (string.IsNullOrEmpty(listItem[InvoiceItemField.SLV]))
                             {
@@ -658,7 +658,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(listItem[InvoiceItemField.SLV], 2));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(listItem[InvoiceItemField.SLV], 2));
                             }
                             if (string.IsNullOrEmpty(listItem[InvoiceItemField.SE]))
                             {
@@ -666,7 +666,7 @@ namespace Alritec.Fwkp.BusinessObject
                             }
                             else
                             {
-                                builder.Append(FieldFormatter.Text2.uO9cu0hL2A(listItem[InvoiceItemField.SE], 2));
+                                builder.Append(FieldFormatter.Text2.RoundNumber(listItem[InvoiceItemField.SE], 2));
                             }
                             listIndex++;
                         }

@@ -233,8 +233,6 @@ namespace FieldFormatter
         public static bool ValueEquals(object a, object b, object unused = null) { return Eq(a, b); }
         public static bool RateEquals(object a, object b, object unused = null) { return Eq(a, b); }
         public static bool CompareText(object a, object b, object unused = null) { return Eq(a, b); }
-        public static bool he3Q1gaUVS(object a, object b, object orEqual = null) { return Cmp(a, b, orEqual); }
-        public static bool dHMQUIBZOC(object a, object b, object unused = null) { return Eq(a, b); }
         public static bool ValidateAmount(object a, object b, object unused = null) { return Eq(a, b); }
         public static bool ValidateBigDecimal(object a, object b, object unused = null) { return Eq(a, b); }
         public static bool IsGreater(object a, object b, object orEqual = null) { return Cmp(a, b, orEqual); }
@@ -291,14 +289,12 @@ namespace FieldFormatter
         public static bool ValidateFpdmhm(string s) { return Regex.IsMatch(s ?? "", "^[0-9]+$"); }
 
         public static bool IsDateReached(int y, int m, int d, int h, int mi, int s) { return DateTime.Now >= new DateTime(y, m, d, h, mi, s); }
-        public static bool b73cFid7sC(int y, int m, int d, int h, int mi, int s) { return IsDateReached(y, m, d, h, mi, s); }
         #endregion
 
         #region text
         public static string CheckString(object value, object maxBytes = null, object unused = null, object trim = null) { return Cut(value, maxBytes, trim); }
         public static string ExSubstringEnc(object value, object maxBytes = null, object unused = null, object trim = null) { return Cut(value, maxBytes, trim); }
         public static string Format(object value, object maxBytes = null, object unused = null, object trim = null) { return Cut(value, maxBytes, trim); }
-        public static string cZIcmXxmqS(object value, object maxBytes = null, object unused = null, object trim = null) { return Cut(value, maxBytes, trim); }
         public static string QZ(object value, int width, object unused = null, object unused2 = null) { return Pad(value, width, false); }
         public static string QZLeft(object value, int width, object unused = null, object scale = null, object unused2 = null) { return Pad(value, width, true); }
         public static string PadNumber(object value, int width, object unused = null, object scale = null, object unused2 = null) { return Pad(value, width, true); }
@@ -332,7 +328,6 @@ namespace FieldFormatter
         public static string Normalize(object value, object digits = null) { return Round(value, digits); }
         public static string Get_Rate(object value, object digits = null) { return Round(value, digits); }
         public static string FormatTaxRate(object value, object digits = null) { return Round(value, digits); }
-        public static string uO9cu0hL2A(object value, object digits = null) { return Round(value, digits); }
 
         private static string Round(object value, object digits)
         {
@@ -349,10 +344,6 @@ namespace FieldFormatter
         /// <summary>Two texts joined by a separator (the amount and rate parts of a summary text).</summary>
         public static string JoinAmount(object a, object b, object unused = null) { return (a ?? "") + " " + (b ?? ""); }
         public static string JoinRate(object a, object b, object unused = null) { return (a ?? "") + " " + (b ?? ""); }
-        public static string VBXccgdjUP(object a, object b) { return Sum(a, b, null); }
-        public static string UQVcy8MYUY(object a, object b, object digits = null) { return Quot(a, b, digits); }
-        public static string jcocN9QB2X(object a, object b, object digits = null) { return Quot(a, b, digits); }
-        public static string yb7cnuU5Yl(object a, object b, object digits = null) { return Diff(a, b, digits); }
 
         /// <summary>The deduction amount written in a remark after its label ("扣除额"), or "".</summary>
         public static string GetDeductionFromRemark(string remark)
