@@ -440,7 +440,7 @@ namespace Alritec.Fwkp.BusinessObject
                 // The consistency check runs only for non-zero-tax invoices that pass the
                 // ReportFooter test and have a non-empty rate. Rows with an empty rate are never
                 // checked.
-                if (this.ZeroTaxFlag == 0 && FieldFormatter.Text2.IsGreater(text4, ConfigConstants.BaseResourcePath, true) && text3.Length > 0 && !FieldFormatter.Text2.Xvic0aaZWK(text, text3, text2, ConfigConstants.RoundingMode, text4))
+                if (this.ZeroTaxFlag == 0 && FieldFormatter.Text2.IsGreater(text4, ConfigConstants.BaseResourcePath, true) && text3.Length > 0 && !FieldFormatter.Text2.TaxMatchesRate(text, text3, text2, ConfigConstants.RoundingMode, text4))
                 {
                     this.Code = StringResources.MessageTable.AJHOYSOkPT(9676);
                     this.Params = new string[]

@@ -263,7 +263,7 @@ namespace FieldFormatter
         }
 
         /// <summary>Whether an amount at a rate gives the tax, within a tolerance (none when empty).</summary>
-        public static bool Xvic0aaZWK(object amount, object rate, object tax, object digits = null, object tolerance = null)
+        public static bool TaxMatchesRate(object amount, object rate, object tax, object digits = null, object tolerance = null)
         {
             return Math.Abs(D(R(D(amount) * D(rate), digits)) - D(tax)) <= Math.Max(0m, D(tolerance));
         }
