@@ -182,7 +182,7 @@ namespace Alritec.Fwkp.BusinessObject
                       .Append((this.SellerName.Length == 0 ? "20037" : ""))
                       .Append((this.SellerAddressPhone2.Length == 0 ? "20038" : ""))
                       .Append((this.SellerBankAccount.Length == 0 ? "20039" : ""))
-                      .Append((this.kIyIxtt3SM.Length == 0 ? "20040" : ""))
+                      .Append((this.origin.Length == 0 ? "20040" : ""))
                       .Append((this.Remark3.Length == 0 ? "20041" : ""));
                 if (strMsg.Length > 0)
                 {

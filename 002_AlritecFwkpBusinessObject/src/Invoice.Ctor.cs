@@ -20,14 +20,13 @@ namespace Alritec.Fwkp.BusinessObject
         private string encryptedText = "";
         private string checkCode = "";
         // One field read under four names (Origin, placeOfOrigin, certificateNumber, sellerIdentifier).
-        private string kIyIxtt3SM = "";
-        // One field read under two names (taxAuthorityCode, enCI5S1eCQ).
-        private string enCI5S1eCQ = "";
+        private string origin = "";
+        // Tax authority code (also read through TaxAuthorityCode).
+        private string taxAuthorityCode = "";
 
-        private string placeOfOrigin { get { return kIyIxtt3SM; } set { kIyIxtt3SM = value; } }
-        private string certificateNumber { get { return kIyIxtt3SM; } set { kIyIxtt3SM = value; } }
-        private string sellerIdentifier { get { return kIyIxtt3SM; } set { kIyIxtt3SM = value; } }
-        private string taxAuthorityCode { get { return enCI5S1eCQ; } set { enCI5S1eCQ = value; } }
+        private string placeOfOrigin { get { return origin; } set { origin = value; } }
+        private string certificateNumber { get { return origin; } set { origin = value; } }
+        private string sellerIdentifier { get { return origin; } set { origin = value; } }
 
         /// <summary>
         /// A new, empty invoice of one kind.

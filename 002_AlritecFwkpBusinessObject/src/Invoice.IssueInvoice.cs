@@ -82,11 +82,11 @@ namespace Alritec.Fwkp.BusinessObject
         {
             get
             {
-                return this.kIyIxtt3SM;
+                return this.origin;
             }
             set
             {
-                this.kIyIxtt3SM = FieldFormatter.Text2.Format(value, AppConfiguration.ConfigConstants.HashLength, false, true);
+                this.origin = FieldFormatter.Text2.Format(value, AppConfiguration.ConfigConstants.HashLength, false, true);
             }
         }
 

@@ -232,13 +232,13 @@ namespace Alritec.Fwkp.BusinessObject
         {
             get
             {
-                return this.enCI5S1eCQ;
+                return this.taxAuthorityCode;
             }
             set
             {
                 // This value is stored as given, with no trimming, length check or null
                 // replacement, unlike the checked fields.
-                this.enCI5S1eCQ = value;
+                this.taxAuthorityCode = value;
             }
         }
 
