@@ -17,7 +17,7 @@ namespace Alritec.Fwkp.Fptk
         /// <summary>The card's current invoice code and number of this kind: { fpdm, fphm }.</summary>
         public object[] GetCurrent(InvoiceType2 fplx)
         {
-            InvCodeNum code = TaxCardFactory.CreateTaxCard().GetCurrentInvCode((InvoiceType)(int)fplx);
+            InvCodeNum code = TaxCardFactory.CreateTaxCard().GetCurrentInvCode((InvoiceType)fplx);
             return new object[] { code.InvTypeCode, code.InvNum };
         }
     }
