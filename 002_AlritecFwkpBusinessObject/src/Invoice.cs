@@ -157,35 +157,35 @@ namespace Alritec.Fwkp.BusinessObject
         [DllImport("user32.dll", EntryPoint = "FindWindow")]
         private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
 
-        public int AddSpxx(InvoiceItem spxx_0)
+        public int AddSpxx(InvoiceItem item)
         {
-            int i = InsertSpxx(-1, spxx_0);
+            int i = InsertSpxx(-1, item);
             return i;
         }
-        public int AddSpxx(string string_97, string string_98, InvoiceCategory zyfp_LX_1)
+        public int AddSpxx(string je, string kce, InvoiceCategory category)
         {
-            int i = InsertSpxx(-1, "", string_97, string_98, zyfp_LX_1);
+            int i = InsertSpxx(-1, "", je, kce, category);
             return i;
         }
-        public int AddSpxx(string string_97, string string_98, string string_99, InvoiceCategory zyfp_LX_1)
+        public int AddSpxx(string spmc, string je, string kce, InvoiceCategory category)
         {
-            int i = InsertSpxx(-1, string_97, string_98, string_99, zyfp_LX_1);
+            int i = InsertSpxx(-1, spmc, je, kce, category);
             return i;
         }
-        public int AddSpxx(string string_97, string string_98, string string_99, string string_100, string string_101, string string_102, bool bool_15, InvoiceCategory zyfp_LX_1)
+        public int AddSpxx(string spmc, string je, string kce, string slv, string dj, string sl, bool qd, InvoiceCategory category)
         {
-            int i = InsertSpxx(-1, string_97, string_98, string_99, string_100, string_101, string_102, bool_15, zyfp_LX_1);
+            int i = InsertSpxx(-1, spmc, je, kce, slv, dj, sl, qd, category);
             return i;
         }
         /// <summary>
         /// 添加折扣信息, 把商品和折扣绑在一起
         /// </summary>
-        /// <param name="int_4">spxx[int_4 减去要折扣的个数 + 1]到要折扣的商品</param>
-        /// <param name="int_5">折扣的个数, 有几行商品折扣</param>
-        /// <param name="string_97">要添加的折扣名称</param>
-        /// <param name="string_98">要添加的折扣金额</param>
+        /// <param name="lastIndex">spxx[lastIndex 减去要折扣的个数 + 1]到要折扣的商品</param>
+        /// <param name="count">折扣的个数, 有几行商品折扣</param>
+        /// <param name="discountRate">要添加的折扣名称</param>
+        /// <param name="discountAmount">要添加的折扣金额</param>
         /// <returns>放回发票中折扣条目的下标</returns>
-        public int AddZkxx(int int_4, int int_5, string string_97, string string_98)
+        public int AddZkxx(int lastIndex, int count, string discountRate, string discountAmount)
         {
             if (!ValidateLargeInvoiceDetail(ResourceStrings.StringLookup.GetString(480)))
             {
@@ -201,12 +201,12 @@ namespace Alritec.Fwkp.BusinessObject
                 this.Code = "0031";
                 return -1;
             }
-            if (int_5 < 1 || int_5 > int_4 + 1)
+            if (count < 1 || count > lastIndex + 1)
             {
                 this.Code = "0039"; // 要折扣的项错误
                 return -1;
             }
-            InvoiceItem spxx = Items[int_4];
+            InvoiceItem spxx = Items[lastIndex];
             if (spxx.GetLineNature() == LineNature.ZKXX)
             {
                 this.Code = "0040"; //方向为负的折扣行不能再折扣处理
@@ -217,7 +217,7 @@ namespace Alritec.Fwkp.BusinessObject
                 this.Code = "0041";    //折扣发票行不能折扣
                 return -1;
             }
-            if (SkipDiscountLines && int_5 > 1)
+            if (SkipDiscountLines && count > 1)
             {
                 this.Code = "0046";    //要折扣的商品不能大于1行
                 return -1;
@@ -226,9 +226,9 @@ namespace Alritec.Fwkp.BusinessObject
             {
                 return -1;
             }
-            for (int i = int_5; i > 0; i--)
+            for (int i = count; i > 0; i--)
             {
-                spxx = Items[int_4 - i + 1];
+                spxx = Items[lastIndex - i + 1];
                 if (spxx.GetLineNature() == LineNature.ZKXX || spxx.GetLineNature() == LineNature.SPXX_ZK)
                 {
                     this.Code = "0042"; //要处理的两相中包括反折扣行或者已经折扣行
@@ -236,7 +236,7 @@ namespace Alritec.Fwkp.BusinessObject
                 }
                 else
                 {
-                    if (string.Equals(Items[int_4].SLv, spxx.SLv))
+                    if (string.Equals(Items[lastIndex].SLv, spxx.SLv))
                     {
                         continue;
                     }
@@ -247,185 +247,185 @@ namespace Alritec.Fwkp.BusinessObject
                     }
                 }
             }
-            string_98 = FieldFormatter.Text2.CleanText(string_98, AppConfiguration.ConfigConstants.RoundingMode);
-            if (FieldFormatter.Text2.AmountEquals(string_98, AppConfiguration.ConfigConstants.BaseResourcePath))
+            discountAmount = FieldFormatter.Text2.CleanText(discountAmount, AppConfiguration.ConfigConstants.RoundingMode);
+            if (FieldFormatter.Text2.AmountEquals(discountAmount, AppConfiguration.ConfigConstants.BaseResourcePath))
             {
                 this.Code = "0045";
                 return -1;
             }
-            string_97 = FieldFormatter.Text2.CleanText(string_97, AppConfiguration.ConfigConstants.PrintMarginMm);
-            string string_102 = AppConfiguration.ConfigConstants.BaseResourcePath;
-            string string_103 = AppConfiguration.ConfigConstants.BaseResourcePath;
+            discountRate = FieldFormatter.Text2.CleanText(discountRate, AppConfiguration.ConfigConstants.PrintMarginMm);
+            string goodsTotal = AppConfiguration.ConfigConstants.BaseResourcePath;
+            string taxTotal = AppConfiguration.ConfigConstants.BaseResourcePath;
 
-            for (int i = 0; i < int_5; i++)
+            for (int i = 0; i < count; i++)
             {
                 if (CheckAmountFlag && SpecialType != InvoiceCategory.HYSY)
                 {
-                    string_102 = FieldFormatter.Text2.Add(Items[int_4 - i].GetAmountWithTax(), string_102);
+                    goodsTotal = FieldFormatter.Text2.Add(Items[lastIndex - i].GetAmountWithTax(), goodsTotal);
                 }
                 else
                 {
-                    string_102 = FieldFormatter.Text2.Add(Items[int_4 - i].Je, string_102);
+                    goodsTotal = FieldFormatter.Text2.Add(Items[lastIndex - i].Je, goodsTotal);
                 }
 
-                string_103 = FieldFormatter.Text2.Add(Items[int_4 - i].Se, string_103);
+                taxTotal = FieldFormatter.Text2.Add(Items[lastIndex - i].Se, taxTotal);
             }
-            if (FieldFormatter.Text2.Exceeds(FieldFormatter.Text2.Negate(string_98), string_102, false))
+            if (FieldFormatter.Text2.Exceeds(FieldFormatter.Text2.Negate(discountAmount), goodsTotal, false))
             {
                 this.Code = ResourceStrings.StringLookup.GetString(7466);
                 return -1;
             }
-            if (!FieldFormatter.Text2.NameMatchesRate(string_102, string_97, FieldFormatter.Text2.Negate(string_98), AppConfiguration.ConfigConstants.RoundingMode, AppConfiguration.ConfigConstants.BaseResourcePath) && !FieldFormatter.Text2.NameMatchesRatio(FieldFormatter.Text2.Negate(string_98), string_102, string_97, AppConfiguration.ConfigConstants.PrintMarginMm, AppConfiguration.ConfigConstants.BaseResourcePath))
+            if (!FieldFormatter.Text2.NameMatchesRate(goodsTotal, discountRate, FieldFormatter.Text2.Negate(discountAmount), AppConfiguration.ConfigConstants.RoundingMode, AppConfiguration.ConfigConstants.BaseResourcePath) && !FieldFormatter.Text2.NameMatchesRatio(FieldFormatter.Text2.Negate(discountAmount), goodsTotal, discountRate, AppConfiguration.ConfigConstants.PrintMarginMm, AppConfiguration.ConfigConstants.BaseResourcePath))
             {
-                string_97 = FieldFormatter.Text2.Divide(FieldFormatter.Text2.Negate(string_98), string_102, AppConfiguration.ConfigConstants.PrintMarginMm);
+                discountRate = FieldFormatter.Text2.Divide(FieldFormatter.Text2.Negate(discountAmount), goodsTotal, AppConfiguration.ConfigConstants.PrintMarginMm);
             }
-            string string_105 = Items[int_4].Spmc;
+            string discountName = Items[lastIndex].Spmc;
             if (!SkipDiscountLines)
             {
-                string_105 = FormatLineSuffix(string_97, int_5);
+                discountName = FormatLineSuffix(discountRate, count);
             }
-            InvoiceItem spxx_2 = new InvoiceItem(string_105, "", spxx.SLv);
-            spxx_2.Kce = ResourceStrings.StringLookup.GetString(480);
-            spxx_2.SetLineNature(LineNature.ZKXX);
-            spxx_2.SetAmountMode(CheckAmountFlag);
-            spxx_2.SetCategory(SpecialType);
-            spxx_2.Bmjc = Items[int_4].Bmjc;
+            InvoiceItem discountLine = new InvoiceItem(discountName, "", spxx.SLv);
+            discountLine.Kce = ResourceStrings.StringLookup.GetString(480);
+            discountLine.SetLineNature(LineNature.ZKXX);
+            discountLine.SetAmountMode(CheckAmountFlag);
+            discountLine.SetCategory(SpecialType);
+            discountLine.Bmjc = Items[lastIndex].Bmjc;
 
             if (CheckAmountFlag && SpecialType != InvoiceCategory.HYSY)
             {
-                string string_106 = ResourceStrings.StringLookup.GetString(480);
-                for (int i = 0; i < int_5; i++)
+                string netTotal = ResourceStrings.StringLookup.GetString(480);
+                for (int i = 0; i < count; i++)
                 {
-                    string_106 = FieldFormatter.Text2.Add(Items[int_4 - i].Je, string_106);
+                    netTotal = FieldFormatter.Text2.Add(Items[lastIndex - i].Je, netTotal);
                 }
-                if (FieldFormatter.Text2.AmountEquals(FieldFormatter.Text2.Negate(string_98), string_102))
+                if (FieldFormatter.Text2.AmountEquals(FieldFormatter.Text2.Negate(discountAmount), goodsTotal))
                 {
-                    spxx_2.Je = FieldFormatter.Text2.Negate(string_106);
+                    discountLine.Je = FieldFormatter.Text2.Negate(netTotal);
                 }
                 else
                 {
                     if (SpecialType == InvoiceCategory.JZ_50_15 || SpecialType == InvoiceCategory.CEZS)
                     {
-                        spxx_2.Je = FieldFormatter.Text2.ComputeAmount(SpecialType, string_98, AppConfiguration.ConfigConstants.RoundingMode, null, spxx_2);
+                        discountLine.Je = FieldFormatter.Text2.ComputeAmount(SpecialType, discountAmount, AppConfiguration.ConfigConstants.RoundingMode, null, discountLine);
                     }
                     else
                     {
-                        spxx_2.Je = FieldFormatter.Text2.Divide(string_98, FieldFormatter.Text2.Add(spxx.SLv, ResourceStrings.StringLookup.GetString(7478)), AppConfiguration.ConfigConstants.RoundingMode);
+                        discountLine.Je = FieldFormatter.Text2.Divide(discountAmount, FieldFormatter.Text2.Add(spxx.SLv, ResourceStrings.StringLookup.GetString(7478)), AppConfiguration.ConfigConstants.RoundingMode);
                     }
-                    if (FieldFormatter.Text2.AmountEquals(FieldFormatter.Text2.Negate(spxx_2.Je), string_106))
+                    if (FieldFormatter.Text2.AmountEquals(FieldFormatter.Text2.Negate(discountLine.Je), netTotal))
                     {
-                        spxx_2.Je = FieldFormatter.Text2.Add(spxx_2.Je, ResourceStrings.StringLookup.GetString(5232));
+                        discountLine.Je = FieldFormatter.Text2.Add(discountLine.Je, ResourceStrings.StringLookup.GetString(5232));
                     }
                 }
             }
             else
             {
-                spxx_2.Je = string_98;
+                discountLine.Je = discountAmount;
             }
-            if (!CheckAmountFlag && FieldFormatter.Text2.AmountEquals(FieldFormatter.Text2.Negate(string_98), string_102))
+            if (!CheckAmountFlag && FieldFormatter.Text2.AmountEquals(FieldFormatter.Text2.Negate(discountAmount), goodsTotal))
             {
-                spxx_2.Se = FieldFormatter.Text2.Negate(string_103);
+                discountLine.Se = FieldFormatter.Text2.Negate(taxTotal);
             }
             else
             {
                 if (SpecialType == InvoiceCategory.HYSY)
                 {
-                    spxx_2.Se = FieldFormatter.Text2.Divide(FieldFormatter.Text2.Multiply(spxx_2.Je, spxx.SLv), FieldFormatter.Text2.Subtract(ResourceStrings.StringLookup.GetString(7478), spxx.SLv, 0), AppConfiguration.ConfigConstants.RoundingMode);
+                    discountLine.Se = FieldFormatter.Text2.Divide(FieldFormatter.Text2.Multiply(discountLine.Je, spxx.SLv), FieldFormatter.Text2.Subtract(ResourceStrings.StringLookup.GetString(7478), spxx.SLv, 0), AppConfiguration.ConfigConstants.RoundingMode);
                 }
                 else if (!CheckAmountFlag)
                 {
                     if (SpecialType == InvoiceCategory.JZ_50_15 || InvoiceKindValue == InvoiceCategory.CEZS)
                     {
-                        spxx_2.Se = FieldFormatter.Text2.ComputeSpecialTax(InvoiceKindValue, spxx_2.Je, AppConfiguration.ConfigConstants.RoundingMode, spxx_2);
+                        discountLine.Se = FieldFormatter.Text2.ComputeSpecialTax(InvoiceKindValue, discountLine.Je, AppConfiguration.ConfigConstants.RoundingMode, discountLine);
                     }
                     else
                     {
-                        spxx_2.Se = FieldFormatter.Text2.ComputeTax(spxx_2.Je, spxx.SLv, AppConfiguration.ConfigConstants.RoundingMode);
+                        discountLine.Se = FieldFormatter.Text2.ComputeTax(discountLine.Je, spxx.SLv, AppConfiguration.ConfigConstants.RoundingMode);
                     }
                 }
                 else
                 {
-                    spxx_2.Se = FieldFormatter.Text2.Subtract(string_98, spxx_2.Je, 0);
+                    discountLine.Se = FieldFormatter.Text2.Subtract(discountAmount, discountLine.Je, 0);
                 }
-                if (FieldFormatter.Text2.Exceeds(FieldFormatter.Text2.Negate(spxx_2.Se), string_103, false))
+                if (FieldFormatter.Text2.Exceeds(FieldFormatter.Text2.Negate(discountLine.Se), taxTotal, false))
                 {
-                    spxx_2.Se = FieldFormatter.Text2.Negate(string_103);
+                    discountLine.Se = FieldFormatter.Text2.Negate(taxTotal);
                     if (SpecialType == InvoiceCategory.CEZS)
                     {
-                        spxx_2.SetQuantity(1);
+                        discountLine.SetQuantity(1);
                         ZeroTaxFlag = 1;
                     }
                 }
             }
-            if (spxx_2.Je.Length > AppConfiguration.ConfigConstants.MaxHistoryDays ||
-                spxx_2.Se.Length > AppConfiguration.ConfigConstants.MaxPrintCopies ||
+            if (discountLine.Je.Length > AppConfiguration.ConfigConstants.MaxHistoryDays ||
+                discountLine.Se.Length > AppConfiguration.ConfigConstants.MaxPrintCopies ||
                 (AppConfiguration.ConfigConstants.NoSelectionIndex > 0 &&
-                spxx_2.GetAmountWithTax().Length > AppConfiguration.ConfigConstants.NoSelectionIndex + (spxx_2.GetAmountWithTax().StartsWith(ResourceStrings.StringLookup.GetString(5748)) ? 1 : 0)))
+                discountLine.GetAmountWithTax().Length > AppConfiguration.ConfigConstants.NoSelectionIndex + (discountLine.GetAmountWithTax().StartsWith(ResourceStrings.StringLookup.GetString(5748)) ? 1 : 0)))
             {
                 this.Code = "0038";
-                Params = new string[] { Convert.ToString(int_4 + 1) };
+                Params = new string[] { Convert.ToString(lastIndex + 1) };
                 return -1;
             }
             if (CheckAmountFlag && SpecialType != InvoiceCategory.HYSY)
             {
-                if (!FieldFormatter.Text2.AmountEquals(FieldFormatter.Text2.Add(spxx_2.Je, spxx_2.Se), string_98))
+                if (!FieldFormatter.Text2.AmountEquals(FieldFormatter.Text2.Add(discountLine.Je, discountLine.Se), discountAmount))
                 {
-                    spxx_2.Je = FieldFormatter.Text2.Subtract(string_98, spxx_2.Se, 0);
+                    discountLine.Je = FieldFormatter.Text2.Subtract(discountAmount, discountLine.Se, 0);
                     if (SpecialType == InvoiceCategory.CEZS)
                     {
-                        spxx_2.SetQuantity(1);
+                        discountLine.SetQuantity(1);
                         ZeroTaxFlag = 1;
                     }
                 }
             }
-            Items.Insert(int_4 + 1, spxx_2);
-            for (int i = 0; i < int_5; i = i + 1)
+            Items.Insert(lastIndex + 1, discountLine);
+            for (int i = 0; i < count; i = i + 1)
             {
-                Items[int_4 - i].SetLineNature(LineNature.SPXX_ZK);
+                Items[lastIndex - i].SetLineNature(LineNature.SPXX_ZK);
             }
             pendingTaxCode = null;
             CachedMessage = null;
             this.Code = "0000";
-            return int_4 + 1;
+            return lastIndex + 1;
         }
 
-        public int AddZkxx(int int_4, int int_5, string string_97, string string_98, string string_99)
+        public int AddZkxx(int lastIndex, int count, string discountRate, string discountAmount, string discountTax)
         {
-            int num = AddZkxx(int_4, int_5, string_97, string_98);
+            int num = AddZkxx(lastIndex, count, discountRate, discountAmount);
             if (num < 0)
             {
                 return num;
             }
-            string string_100 = AppConfiguration.ConfigConstants.BaseResourcePath;
-            for (int i = 0; i < int_5; i++)
+            string linesTax = AppConfiguration.ConfigConstants.BaseResourcePath;
+            for (int i = 0; i < count; i++)
             {
-                string_100 = FieldFormatter.Text2.Add(Items[int_4 - i].Se, string_100);
+                linesTax = FieldFormatter.Text2.Add(Items[lastIndex - i].Se, linesTax);
             }
-            if (FieldFormatter.Text2.Exceeds(FieldFormatter.Text2.Negate(string_99), string_100, false))
+            if (FieldFormatter.Text2.Exceeds(FieldFormatter.Text2.Negate(discountTax), linesTax, false))
             {
                 if (!DelSpxx(num))
                 {
-                    string_99 = string_100;
+                    discountTax = linesTax;
                 }
                 else
                 {
                     Params = new string[] { default(string) };
-                    Params[0] = Convert.ToString(int_4 + 1);
+                    Params[0] = Convert.ToString(lastIndex + 1);
                     this.Code = "0044"; //对该条目进行折扣处理的折扣单失败
                     return -1;
                 }
             }
-            Items[num].Se = string_99;
+            Items[num].Se = discountTax;
             if (CheckAmountFlag && SpecialType != InvoiceCategory.HYSY)
             {
-                Items[num].Je = FieldFormatter.Text2.Subtract(string_98, string_99, 0);
+                Items[num].Je = FieldFormatter.Text2.Subtract(discountAmount, discountTax, 0);
             }
             return num;
         }
 
-        public bool CanAddSpxx(int int_4 = 0x01, bool bool_15 = false)
+        public bool CanAddSpxx(int lineShift = 0x01, bool digital = false)
         {
-            bool flag = ValidateItems(0, int_4, bool_15);
+            bool flag = ValidateItems(0, lineShift, digital);
             return flag;
         }
 
