@@ -615,17 +615,17 @@ namespace Alritec.Fwkp.BusinessObject
             return false;
         }
 
-        public static decimal ObjectToDecimal(object object_0)
+        public static decimal ObjectToDecimal(object value)
         {
             decimal num;
             // Null returns zero.
-            if (object_0 == null)
+            if (value == null)
             {
                 return 0.0M;
             }
             // If parsing fails, TryParse leaves num at zero, so text that cannot be parsed also
             // returns zero. Parsing uses the current culture.
-            decimal.TryParse(object_0.ToString().Trim(), out num);
+            decimal.TryParse(value.ToString().Trim(), out num);
 
 
             return num;

@@ -85,21 +85,21 @@ namespace Alritec.Fwkp.BusinessObject
         }
 
 
-        public string CheckDkqysh(string string_7)
+        public string CheckDkqysh(string code)
         {
             string value = "0123456789";
             // The identifier must be 1 to 20 characters, all ASCII digits 0–9.
-            if (string.IsNullOrEmpty(string_7))
+            if (string.IsNullOrEmpty(code))
             {
                 return "抵扣清源唯一性标识不正确";
             }
-            if (string_7.Length > 20)
+            if (code.Length > 20)
             {
                 return "抵扣清源唯一性标识不正确";
             }
-            for (int i = 0; i < string_7.Length; i++)
+            for (int i = 0; i < code.Length; i++)
             {
-                if (value.IndexOf(string_7[i]) < 0)
+                if (value.IndexOf(code[i]) < 0)
                 {
                     return "抵扣清源唯一性标识不正确";
                 }
@@ -107,33 +107,33 @@ namespace Alritec.Fwkp.BusinessObject
             return "";
         }
 
-        public static string CheckFpdm(string string_7)
+        public static string CheckFpdm(string fpdm)
         {
             // Only the first 15 characters are checked, and each must be a digit. An empty string
             // passes, and characters after the 15th are not inspected.
             string strValue = "";
-            for (int i = 0; i < string_7.Length; i++)
+            for (int i = 0; i < fpdm.Length; i++)
             {
-                if ((i < 15) && !char.IsDigit(string_7[i]))
+                if ((i < 15) && !char.IsDigit(fpdm[i]))
                 {
-                    logger.Error("发票代码非法字符：" + string_7[i].ToString());
+                    logger.Error("发票代码非法字符：" + fpdm[i].ToString());
                     return "发票代码不能超过15位";
                 }
             }
             return strValue;
         }
 
-        public bool CheckHzfwFpxx(InvoiceRecord fpxx_1)
+        public bool CheckHzfwFpxx(InvoiceRecord fpxx)
         {
             try
             {
-                if (fpxx_1.Mxxx == null)
+                if (fpxx.Mxxx == null)
                 {
                     logger.Error("fpxx.Mxxx is null...");
                 }
                 // All later changes, such as the training values and the buyer/seller swap, are
                 // made on this clone so the caller's record stays as it was.
-                InvoiceRecord inv = fpxx_1.Clone();
+                InvoiceRecord inv = fpxx.Clone();
                 this.lastError = "";
                 if (inv == null)
                 {
@@ -236,11 +236,11 @@ namespace Alritec.Fwkp.BusinessObject
         /// <summary>
         /// 外部接口检查红字发票信息，不限制明细行数
         /// </summary>
-        public bool CheckHzfwFpxxForWBJK(InvoiceRecord fpxx_1)
+        public bool CheckHzfwFpxxForWBJK(InvoiceRecord fpxx)
         {
             try
             {
-                InvoiceRecord inv = fpxx_1.Clone();
+                InvoiceRecord inv = fpxx.Clone();
                 this.lastError = "";
                 if (inv == null)
                 {
@@ -320,12 +320,12 @@ namespace Alritec.Fwkp.BusinessObject
         }
 
 
-        public bool CheckHzfwInvFace(InvoiceRecord fpxx_1)
+        public bool CheckHzfwInvFace(InvoiceRecord fpxx)
         {
             // The wrapped copy, not the caller's record, is what gets measured below. A null
             // result, or fewer rows than the input had, means the wrapping failed.
-            this.convertedInvoice = this.ConvertInvoiceToZH(fpxx_1);
-            if ((this.convertedInvoice == null) || (this.convertedInvoice.Mxxx.Count < fpxx_1.Mxxx.Count) || (this.convertedInvoice.Mxxx.Count <= 0))
+            this.convertedInvoice = this.ConvertInvoiceToZH(fpxx);
+            if ((this.convertedInvoice == null) || (this.convertedInvoice.Mxxx.Count < fpxx.Mxxx.Count) || (this.convertedInvoice.Mxxx.Count <= 0))
             {
                 this.lastError = "发票明细为空或者转换错误";
                 return false;
@@ -337,7 +337,7 @@ namespace Alritec.Fwkp.BusinessObject
                 this.lastError = "发票明细行数超过 7 行";
                 return false;
             }
-            this.encodedInvoice = BuildTaxBlock(fpxx_1, this.convertedInvoice);
+            this.encodedInvoice = BuildTaxBlock(fpxx, this.convertedInvoice);
             if (this.encodedInvoice == null)
             {
                 this.lastError = "发票明细信息转换为开票信息失败";
@@ -387,30 +387,30 @@ namespace Alritec.Fwkp.BusinessObject
             return true;
         }
 
-        public string CheckTaxCode(string string_7, InvoiceType2 fplx_0)
+        public string CheckTaxCode(string taxCode, InvoiceType2 fplx)
         {
             // Its callers take "" as success, like the other checks here.
-            string result = ValidateTaxNumber(string_7, false, fplx_0);
+            string result = ValidateTaxNumber(taxCode, false, fplx);
             return result == ResourceStrings.StringLookup.GetString(2406) ? "" : result;
         }
 
 
-        public string CheckZzjgdm(string string_7)
+        public string CheckZzjgdm(string code)
         {
             string value = "0123456789";
             // Accepts 1 to 20 ASCII digits. Anything else, including an empty string, gets the
             // same message.
-            if (string.IsNullOrEmpty(string_7))
+            if (string.IsNullOrEmpty(code))
             {
                 return "服务器返回,机构代码不正确";
             }
-            if (string_7.Length > 20)
+            if (code.Length > 20)
             {
                 return "服务器返回,机构代码不正确";
             }
-            for (int i = 0; i < string_7.Length; i++)
+            for (int i = 0; i < code.Length; i++)
             {
-                if (value.IndexOf(string_7[i]) < 0)
+                if (value.IndexOf(code[i]) < 0)
                 {
                     return "服务器返回,机构代码不正确";
                 }
@@ -418,52 +418,52 @@ namespace Alritec.Fwkp.BusinessObject
             return "";
         }
 
-        public string CheckZzjgdm_New(string string_7)
+        public string CheckZzjgdm_New(string code)
         {
             string str = "";
             // This version only checks the length (1 to 0x16, i.e. 22 characters). Letters and
             // other characters are accepted.
-            if (string.IsNullOrEmpty(string_7))
+            if (string.IsNullOrEmpty(code))
             {
                 return "服务器返回,机构代码不正确";
             }
-            if (string_7.Length > 0x16)
+            if (code.Length > 0x16)
             {
                 return "服务器返回,机构代码不正确";
             }
             return str;
         }
 
-        public static string ComputeFloatNumber(string string_7, int int_0)
+        public static string ComputeFloatNumber(string number, int maxLength)
         {
             int num4;
             decimal num2 = 0M;
             bool flag = true;
-            int length = string_7.Length;
-            int index = string_7.IndexOf('.');
+            int length = number.Length;
+            int index = number.IndexOf('.');
             // The sign is removed first so the dot position and length refer to digits only. It is
             // added back on return.
-            if (((length > 0) && (string_7[0] == '-')) && length > 0)
+            if (((length > 0) && (number[0] == '-')) && length > 0)
             {
-                string_7 = string_7.Substring(1, length - 1);
-                length = string_7.Length;
-                index = string_7.IndexOf('.');
+                number = number.Substring(1, length - 1);
+                length = number.Length;
+                index = number.IndexOf('.');
                 flag = false;
             }
             // Without a decimal point the whole string is kept and returned unchanged.
             if (index == -1)
             {
-                int_0 = length;
+                maxLength = length;
             }
-            else if (index > int_0)
+            else if (index > maxLength)
             {
-                int_0 = index + 1;
+                maxLength = index + 1;
             }
-            if (length > int_0)
+            if (length > maxLength)
             {
-                string_7 = string_7.Substring(0, int_0 + 1);
-                length = string_7.Length;
-                num2 = ObjectToDecimal(string_7);
+                number = number.Substring(0, maxLength + 1);
+                length = number.Length;
+                num2 = ObjectToDecimal(number);
                 int exp = length - index;
                 if (exp < 3)
                 {
@@ -481,47 +481,47 @@ namespace Alritec.Fwkp.BusinessObject
             if (index != -1)
             {
                 num4 = index + 1;
-                while ((num4 < length) && (string_7[num4] == '0'))
+                while ((num4 < length) && (number[num4] == '0'))
                 {
                     num4++;
                 }
                 if (num4 == length)
                 {
-                    string_7 = string_7.Substring(0, index);
+                    number = number.Substring(0, index);
                 }
             }
-            return (flag ? string_7 : ("-" + string_7));
+            return (flag ? number : ("-" + number));
         }
 
-        public InvoiceRecord ConvertInvoiceToZH(InvoiceRecord fpxx_1)
+        public InvoiceRecord ConvertInvoiceToZH(InvoiceRecord fpxx)
         {
             try
             {
-                if (fpxx_1 == null) 
+                if (fpxx == null) 
                 {
-                    return fpxx_1;
+                    return fpxx;
                 }
-                if (!fpxx_1.hzfw) 
+                if (!fpxx.hzfw) 
                 {
-                    return fpxx_1;
+                    return fpxx;
                 }
                 // yysbz must be at least 2 characters when it is not empty. A 1-character value
                 // throws here, and the catch then returns the input unwrapped.
-                if ((fpxx_1.yysbz != string.Empty) && (fpxx_1.yysbz[1] == '0'))
+                if ((fpxx.yysbz != string.Empty) && (fpxx.yysbz[1] == '0'))
                 {
-                    return fpxx_1;
+                    return fpxx;
                 }
-                this.convertedInvoice = fpxx_1.Clone();
+                this.convertedInvoice = fpxx.Clone();
                 // The clone starts with no items and is refilled with wrapped rows, so the input's
                 // item list is left untouched.
                 this.convertedInvoice.Mxxx = new List<Dictionary<InvoiceItemField, string>>();
                 int num = 1;
-                if (fpxx_1.Mxxx == null)
+                if (fpxx.Mxxx == null)
                 {
                     logger.Error("fpxxIn.Mxxx is null");
-                    return fpxx_1;
+                    return fpxx;
                 }
-                foreach (Dictionary<InvoiceItemField, string> dictionary in fpxx_1.Mxxx)
+                foreach (Dictionary<InvoiceItemField, string> dictionary in fpxx.Mxxx)
                 {
                     // ZheHang splits the text into printable pieces. A null from either call
                     // aborts the whole conversion with a null result, unlike the other early
@@ -599,7 +599,7 @@ namespace Alritec.Fwkp.BusinessObject
             catch (Exception exception)
             {
                 logger.Error("发票明细错误，无法转换：" + exception.Message);
-                return fpxx_1;
+                return fpxx;
             }
         }
 
