@@ -125,7 +125,7 @@ namespace Alritec.Fwkp.BusinessObject
                 {
                     InvoiceItem spxx = Items[i];
                     // Lines of the XHQDZK or XJXHQD nature are not validated one by one.
-                    if (!(spxx.lBcQmMteUE() == LineNature.XHQDZK || spxx.lBcQmMteUE() == LineNature.XJXHQD))
+                    if (!(spxx.GetLineNature() == LineNature.XHQDZK || spxx.GetLineNature() == LineNature.XJXHQD))
                     {
                         if (!ValidateItem(Items[i].SLv, i, isxgm, true, Items[i].Flbm, Items[i].Lslvbs))
                             return false;
@@ -182,7 +182,7 @@ namespace Alritec.Fwkp.BusinessObject
                       .Append((this.SellerName.Length == 0 ? "20037" : ""))
                       .Append((this.SellerAddressPhone2.Length == 0 ? "20038" : ""))
                       .Append((this.SellerBankAccount.Length == 0 ? "20039" : ""))
-                      .Append((this.kIyIxtt3SM.Length == 0 ? "20040" : ""))
+                      .Append((this.origin.Length == 0 ? "20040" : ""))
                       .Append((this.Remark3.Length == 0 ? "20041" : ""));
                 if (strMsg.Length > 0)
                 {
@@ -195,7 +195,7 @@ namespace Alritec.Fwkp.BusinessObject
                 }
                 ah = GetHjJeNotHs();
 
-                if (!(AppendBlankRate || KeyCode != "0.0" || FieldFormatter.Text2.he3Q1gaUVS(ah, "0.0", true)))
+                if (!(AppendBlankRate || KeyCode != "0.0" || FieldFormatter.Text2.IsGreater(ah, "0.0", true)))
                 {
                     this.Code = "20043";
                     return false;
@@ -234,14 +234,14 @@ namespace Alritec.Fwkp.BusinessObject
                 this.Params = null;
                 return true;
             }
-            else if (!Items[index].TPwQiXv5ir(this.CheckAmountFlag))
+            else if (!Items[index].Check(this.CheckAmountFlag))
             {
-                this.Code = Items[index].nuPQOFulQa();
+                this.Code = Items[index].GetErrorCode();
                 // The first parameter is the item's 1-based position, and the item's own
                 // parameters follow it.
-                this.Params = new string[Items[index].pi0QPpFGRh.Length + 1];
+                this.Params = new string[Items[index].ErrorParams.Length + 1];
                 Params[0] = Convert.ToString(index + 1);
-                Array.ConstrainedCopy(Items[index].pi0QPpFGRh, 0, this.Params, 1, Items[index].pi0QPpFGRh.Length);
+                Array.ConstrainedCopy(Items[index].ErrorParams, 0, this.Params, 1, Items[index].ErrorParams.Length);
                 return false;
             }
             this.Code = "20050";
