@@ -34,7 +34,7 @@ namespace Tests.Services
             Assert.Equal("http://localhost:8083/BSZMainWebService.asmx", StateFlags.StatusMessage);
             // The tax-code package was unpacked and its version compared with the local one,
             // which a hidden SQL statement gives: the import stops there.
-            Assert.Contains("下载新的品目码表过程出现异常", StateFlags.qIN4ZcAOn7);
+            Assert.Contains("下载新的品目码表过程出现异常", StateFlags.UpdateResultText);
         }
 
         [Fact]

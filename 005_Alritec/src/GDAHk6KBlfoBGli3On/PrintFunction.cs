@@ -37,7 +37,7 @@ namespace GDAHk6KBlfoBGli3On
                     StateFlags.HasError = true;
                     StateFlags.ErrorMessage = "终端用户初始化文件读取异常";
                     StateFlags.IsShow = true;
-                    StateFlags.DisplayText = StateFlags.DisplayPrefix + "1";
+                    StateFlags.DisplayText = StateFlags.ProductName + "1";
                     FileLogger.LogSafe("终端用户初始化文件读取异常");
                 }
                 else
@@ -57,7 +57,7 @@ namespace GDAHk6KBlfoBGli3On
                             StateFlags.HasError = true;
                             StateFlags.ErrorMessage = "系统配置错误，请按照本说明书附件《税控系统硬件安装与配置》进行配置" + bbh.InnerText;
                             StateFlags.IsShow = true;
-                            StateFlags.DisplayText = StateFlags.DisplayPrefix + "系统配置错误" + bbh.InnerText;
+                            StateFlags.DisplayText = StateFlags.ProductName + "系统配置错误" + bbh.InnerText;
                             return;
                         }
                         else
@@ -106,7 +106,7 @@ namespace GDAHk6KBlfoBGli3On
                                 if (node.InnerText.Trim() == "")
                                 {
                                     StateFlags.IsShow = false;
-                                    StateFlags.DisplayText = "税盘未签到，" + StateFlags.DisplayPrefix + "请先签到再启动服务！";
+                                    StateFlags.DisplayText = "税盘未签到，" + StateFlags.ProductName + "请先签到再启动服务！";
                                 }
                                 else
                                 {
@@ -211,7 +211,7 @@ namespace GDAHk6KBlfoBGli3On
                             StateFlags.HasError = true;
                             StateFlags.ErrorMessage = "读取税控托卡授权信息失败，请检查设备是否正常连接";
                             StateFlags.IsShow = true;
-                            StateFlags.DisplayText = StateFlags.DisplayPrefix + "读取税控托卡授权信息失败";
+                            StateFlags.DisplayText = StateFlags.ProductName + "读取税控托卡授权信息失败";
                         }
                     }
                 }

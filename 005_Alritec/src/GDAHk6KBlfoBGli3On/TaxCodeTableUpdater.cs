@@ -75,10 +75,10 @@ namespace GDAHk6KBlfoBGli3On
                             if (!silent)
                             {
                                 MessageHelper.MsgWait();
-                                MessageDialogs.ShowInfoAlert("服务器正在维护中，请稍后再试。\n" + StateFlags.fFB4mIfioW + "：平台解码失败，无法获取税收编码表。");
+                                MessageDialogs.ShowInfoAlert("服务器正在维护中，请稍后再试。\n" + StateFlags.ProductName + "：平台解码失败，无法获取税收编码表。");
                             }
-                            StateFlags.QKd40vEgld = false;
-                            StateFlags.qIN4ZcAOn7 = "服务器正在维护中，请稍后再试。\n" + StateFlags.fFB4mIfioW + "：平台解码失败，无法获取税收编码表。";
+                            StateFlags.UpdateResultPending = false;
+                            StateFlags.UpdateResultText = "服务器正在维护中，请稍后再试。\n" + StateFlags.ProductName + "：平台解码失败，无法获取税收编码表。";
                             FileLogger.LogMessage("下载的服务器品目编码表更新包不存在数据内容！");
                             return;
                         }
@@ -104,7 +104,7 @@ namespace GDAHk6KBlfoBGli3On
                         {
                             if (!silent)
                             {
-                                MessageDialogs.ShowInfoAlert(StateFlags.fFB4mIfioW + "：税收分类编码表无需更新。");
+                                MessageDialogs.ShowInfoAlert(StateFlags.ProductName + "：税收分类编码表无需更新。");
                             }
                             return;
                         }
@@ -261,8 +261,8 @@ namespace GDAHk6KBlfoBGli3On
                         {
                             // A package with a version but no rows sets the flag and message. No
                             // version is recorded.
-                            StateFlags.QKd40vEgld = true;
-                            StateFlags.qIN4ZcAOn7 = StateFlags.fFB4mIfioW + StringTable.uQBNJOeZxZ(50776);
+                            StateFlags.UpdateResultPending = true;
+                            StateFlags.UpdateResultText = StateFlags.ProductName + StringTable.uQBNJOeZxZ(50776);
                             FileLogger.LogMessage(StringTable.uQBNJOeZxZ(50854));
                         }
                     }
@@ -271,12 +271,12 @@ namespace GDAHk6KBlfoBGli3On
                         if (!silent)
                         {
                             MessageHelper.MsgWait();
-                            MessageDialogs.ShowErrorMessage(StateFlags.fFB4mIfioW + "：服务器返回结果格式不正确，未获取到服务端税控分类编码信息，更新失败。");
+                            MessageDialogs.ShowErrorMessage(StateFlags.ProductName + "：服务器返回结果格式不正确，未获取到服务端税控分类编码信息，更新失败。");
                         }
                         // No version element means the content cannot be compared, so nothing is
                         // written.
-                        StateFlags.QKd40vEgld = true;
-                        StateFlags.qIN4ZcAOn7 = StateFlags.fFB4mIfioW + "：服务器返回结果格式不正确，未获取到服务端税控分类编码信息，更新失败。";
+                        StateFlags.UpdateResultPending = true;
+                        StateFlags.UpdateResultText = StateFlags.ProductName + "：服务器返回结果格式不正确，未获取到服务端税控分类编码信息，更新失败。";
                         FileLogger.LogMessage("下载的服务器品目编码表数据解析失败，无法在数据中找到PYMlist节点。");
                     }
                 }
@@ -288,10 +288,10 @@ namespace GDAHk6KBlfoBGli3On
                     if (!silent)
                     {
                         MessageHelper.MsgWait();
-                        MessageDialogs.ShowErrorMessage(StateFlags.fFB4mIfioW + "：下载新的品目码表过程出现异常：" + exception.Message);
+                        MessageDialogs.ShowErrorMessage(StateFlags.ProductName + "：下载新的品目码表过程出现异常：" + exception.Message);
                     }
-                    StateFlags.QKd40vEgld = true;
-                    StateFlags.qIN4ZcAOn7 = StateFlags.fFB4mIfioW + "：下载新的品目码表过程出现异常：" + exception.Message;
+                    StateFlags.UpdateResultPending = true;
+                    StateFlags.UpdateResultText = StateFlags.ProductName + "：下载新的品目码表过程出现异常：" + exception.Message;
                 }
             }
             else
@@ -300,10 +300,10 @@ namespace GDAHk6KBlfoBGli3On
                 if (!silent)
                 {
                     MessageHelper.MsgWait();
-                    MessageDialogs.ShowErrorMessage(StateFlags.fFB4mIfioW + "：尝试从服务器获取服务端最新的品目编码失败。");
+                    MessageDialogs.ShowErrorMessage(StateFlags.ProductName + "：尝试从服务器获取服务端最新的品目编码失败。");
                 }
-                StateFlags.QKd40vEgld = true;
-                StateFlags.qIN4ZcAOn7 = StateFlags.fFB4mIfioW + StringTable.uQBNJOeZxZ(51166);
+                StateFlags.UpdateResultPending = true;
+                StateFlags.UpdateResultText = StateFlags.ProductName + StringTable.uQBNJOeZxZ(51166);
                 FileLogger.LogMessage("获取到的品目编码表不存在有效数据，跳过处理！");
             }
         }

@@ -65,28 +65,28 @@ namespace SqliteDataAccess
                     if (!silent && affected > 0)
                     {
                         MessageHelper.MsgWait();
-                        App.Dialogs.MessageDialogs.ShowInfoAlert(AppState.StateFlags.fFB4mIfioW + StringLookup.StringTable.uQBNJOeZxZ(39076) + AppState.StateFlags.fFB4mIfioW + StringLookup.StringTable.uQBNJOeZxZ(39100));
-                        AppState.StateFlags.FMV42UqSMA = true;
-                        AppState.StateFlags.QKd40vEgld = false;
-                        AppState.StateFlags.qIN4ZcAOn7 = AppState.StateFlags.fFB4mIfioW + StringLookup.StringTable.uQBNJOeZxZ(39076) + AppState.StateFlags.fFB4mIfioW + StringLookup.StringTable.uQBNJOeZxZ(39100);
+                        App.Dialogs.MessageDialogs.ShowInfoAlert(AppState.StateFlags.ProductName + StringLookup.StringTable.uQBNJOeZxZ(39076) + AppState.StateFlags.ProductName + StringLookup.StringTable.uQBNJOeZxZ(39100));
+                        AppState.StateFlags.UpdateResultShown = true;
+                        AppState.StateFlags.UpdateResultPending = false;
+                        AppState.StateFlags.UpdateResultText = AppState.StateFlags.ProductName + StringLookup.StringTable.uQBNJOeZxZ(39076) + AppState.StateFlags.ProductName + StringLookup.StringTable.uQBNJOeZxZ(39100);
                     }
                     else if (!silent && affected <= 0)
                     {
                         MessageHelper.MsgWait();
-                        App.Dialogs.MessageDialogs.ShowErrorMessage(AppState.StateFlags.fFB4mIfioW + StringLookup.StringTable.uQBNJOeZxZ(39108));
-                        AppState.StateFlags.FMV42UqSMA = true;
-                        AppState.StateFlags.QKd40vEgld = false;
-                        AppState.StateFlags.qIN4ZcAOn7 = AppState.StateFlags.fFB4mIfioW + StringLookup.StringTable.uQBNJOeZxZ(39108);
+                        App.Dialogs.MessageDialogs.ShowErrorMessage(AppState.StateFlags.ProductName + StringLookup.StringTable.uQBNJOeZxZ(39108));
+                        AppState.StateFlags.UpdateResultShown = true;
+                        AppState.StateFlags.UpdateResultPending = false;
+                        AppState.StateFlags.UpdateResultText = AppState.StateFlags.ProductName + StringLookup.StringTable.uQBNJOeZxZ(39108);
                     }
                     else if (silent && affected <= 0)
                     {
-                        AppState.StateFlags.QKd40vEgld = true;
-                        AppState.StateFlags.qIN4ZcAOn7 = AppState.StateFlags.fFB4mIfioW + StringLookup.StringTable.uQBNJOeZxZ(39108);
+                        AppState.StateFlags.UpdateResultPending = true;
+                        AppState.StateFlags.UpdateResultText = AppState.StateFlags.ProductName + StringLookup.StringTable.uQBNJOeZxZ(39108);
                     }
                     else
                     {
-                        AppState.StateFlags.QKd40vEgld = true;
-                        AppState.StateFlags.qIN4ZcAOn7 = AppState.StateFlags.fFB4mIfioW + StringLookup.StringTable.uQBNJOeZxZ(39076) + AppState.StateFlags.fFB4mIfioW + StringLookup.StringTable.uQBNJOeZxZ(39100);
+                        AppState.StateFlags.UpdateResultPending = true;
+                        AppState.StateFlags.UpdateResultText = AppState.StateFlags.ProductName + StringLookup.StringTable.uQBNJOeZxZ(39076) + AppState.StateFlags.ProductName + StringLookup.StringTable.uQBNJOeZxZ(39100);
                     }
                 }
                 catch (Exception ex)
@@ -95,12 +95,12 @@ namespace SqliteDataAccess
                     if (!silent)
                     {
                         MessageHelper.MsgWait();
-                        App.Dialogs.MessageDialogs.ShowErrorMessage(AppState.StateFlags.fFB4mIfioW + StringLookup.StringTable.uQBNJOeZxZ(28330) + ex.Message);
+                        App.Dialogs.MessageDialogs.ShowErrorMessage(AppState.StateFlags.ProductName + StringLookup.StringTable.uQBNJOeZxZ(28330) + ex.Message);
                     }
                     // These status fields are set whether or not the call is silent, so a silent
                     // failure is still recorded for later readers.
-                    AppState.StateFlags.QKd40vEgld = true;
-                    AppState.StateFlags.qIN4ZcAOn7 = AppState.StateFlags.fFB4mIfioW + StringLookup.StringTable.uQBNJOeZxZ(28330) + ex.Message;
+                    AppState.StateFlags.UpdateResultPending = true;
+                    AppState.StateFlags.UpdateResultText = AppState.StateFlags.ProductName + StringLookup.StringTable.uQBNJOeZxZ(28330) + ex.Message;
                 }
             }
             else

@@ -142,7 +142,7 @@ namespace App.Dialogs
             var DIALOGRESULT = System.Windows.Forms.DialogResult.OK;
             // With neither flag set no box is shown and Cancel is returned, so callers can tell
             // "nothing to show" from a shown box.
-            if (!AppState.StateFlags.Fuf4oI8h2u && !AppState.StateFlags.QKd40vEgld)
+            if (!AppState.StateFlags.ServerUrlResultPending && !AppState.StateFlags.UpdateResultPending)
             {
                 DIALOGRESULT = System.Windows.Forms.DialogResult.Cancel;
                 return DIALOGRESULT;
@@ -151,17 +151,17 @@ namespace App.Dialogs
 
             // Both flags set: both URLs on two lines with labels; a single flag shows the bare
             // value without a label.
-            if (AppState.StateFlags.Fuf4oI8h2u && AppState.StateFlags.QKd40vEgld)
+            if (AppState.StateFlags.ServerUrlResultPending && AppState.StateFlags.UpdateResultPending)
             {
-                str = "防伪服务器URL:\t" + AppState.StateFlags.sRV48lBEEq + Environment.NewLine + "企业版防伪服务器URL:" + AppState.StateFlags.qIN4ZcAOn7;
+                str = "防伪服务器URL:\t" + AppState.StateFlags.ServerUrlResultText + Environment.NewLine + "企业版防伪服务器URL:" + AppState.StateFlags.UpdateResultText;
             }
-            else if (AppState.StateFlags.Fuf4oI8h2u)
+            else if (AppState.StateFlags.ServerUrlResultPending)
             {
-                str = AppState.StateFlags.sRV48lBEEq;
+                str = AppState.StateFlags.ServerUrlResultText;
             }
-            else if (AppState.StateFlags.QKd40vEgld)
+            else if (AppState.StateFlags.UpdateResultPending)
             {
-                str = AppState.StateFlags.qIN4ZcAOn7;
+                str = AppState.StateFlags.UpdateResultText;
             }
 
             // Static switch shared by all callers; when set, the upgrade hint is appended to every
