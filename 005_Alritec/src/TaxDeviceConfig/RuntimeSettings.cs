@@ -67,7 +67,7 @@ namespace TaxDeviceConfig
         internal static bool IsLoggingEnabled;
         internal static bool IsSandboxMode;
         /// <summary>Replies of the incremental upload are XOR-decoded before use.</summary>
-        internal static bool W25CMIF42l;
+        internal static bool DecodeXorReply;
         /// <summary>Duplicate-invoice replies are shown with the duplicate message.</summary>
         internal static bool UseDuplicateMessage;
         /// <summary>The missing-invoice report is rebuilt after an upload.</summary>

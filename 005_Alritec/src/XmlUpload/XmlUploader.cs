@@ -133,7 +133,7 @@ namespace XmlUpload
 
                     rt.LoadXml(serverXML); // 反馈结果放入全局变量
 
-                    if (TaxDeviceConfig.RuntimeSettings.W25CMIF42l)
+                    if (TaxDeviceConfig.RuntimeSettings.DecodeXorReply)
                     {
                         XmlDocument xml = new XmlDocument();
                         xml.LoadXml(rt.InnerXml);
