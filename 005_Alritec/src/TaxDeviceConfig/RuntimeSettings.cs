@@ -76,9 +76,7 @@ namespace TaxDeviceConfig
         internal static bool QuietMode;
         /// <summary>Results left for the host when the card is ready (ErrCode, ErrMsg ...).</summary>
         internal static Dictionary<string, string> ResultValues = new Dictionary<string, string>();
-        /// <summary>The settings left for the host when the card is ready, read under three names.</summary>
+        /// <summary>The settings left for the host when the card is ready.</summary>
         internal static Dictionary<string, string> SignatureValues = new Dictionary<string, string>();
-        internal static Dictionary<string, string> dict = SignatureValues;
-        internal static Dictionary<string, string> hIuCkweDCy = SignatureValues;
     }
 }

@@ -1145,8 +1145,8 @@ namespace Alritec.Framework.MainForm
 
                         if (RuntimeSettings.IsCardReady)
                         {
-                            RuntimeSettings.hIuCkweDCy["bqsfszghfpdlqx"] = "true";
-                            RuntimeSettings.hIuCkweDCy["sfsyfwbbgn"] = "true";
+                            RuntimeSettings.SignatureValues["bqsfszghfpdlqx"] = "true";
+                            RuntimeSettings.SignatureValues["sfsyfwbbgn"] = "true";
                         }
                     }
                     else

@@ -82,8 +82,8 @@ namespace Alritec.Framework.MainForm.UpDown
             {
                 if (RuntimeSettings.IsCardReady)
                 {
-                    RuntimeSettings.dict["urlKey"] = "3";
-                    RuntimeSettings.dict["baseservices"] = "http://localhost:8083/BSZMainWebService.asmx";
+                    RuntimeSettings.SignatureValues["urlKey"] = "3";
+                    RuntimeSettings.SignatureValues["baseservices"] = "http://localhost:8083/BSZMainWebService.asmx";
                 }
                 AppState.StateFlags.HasUpstream = false;
                 AppState.StateFlags.StatusMessage = "http://localhost:8083/BSZMainWebService.asmx";
@@ -116,8 +116,8 @@ namespace Alritec.Framework.MainForm.UpDown
                     FileLogger.LogMessage("写入税控盘成功");
                     if (RuntimeSettings.IsCardReady)
                     {
-                        RuntimeSettings.dict["urlKey"] = "1";
-                        RuntimeSettings.dict["baseservices"] = "http://invoice-service.example/BSZMainWebService.asmx";
+                        RuntimeSettings.SignatureValues["urlKey"] = "1";
+                        RuntimeSettings.SignatureValues["baseservices"] = "http://invoice-service.example/BSZMainWebService.asmx";
                     }
                     AppState.StateFlags.StatusMessage = "http://invoice-service.example/BSZMainWebService.asmx";
                     AppState.StateFlags.HasUpstream = true;
@@ -129,8 +129,8 @@ namespace Alritec.Framework.MainForm.UpDown
                     // failed. The status message carries the card error code.
                     if (RuntimeSettings.IsCardReady)
                     {
-                        RuntimeSettings.dict["urlKey"] = "BSZMainWebService";
-                        RuntimeSettings.dict["baseservices"] = "http://localhost:8083/BSZMainWebService.asmx";
+                        RuntimeSettings.SignatureValues["urlKey"] = "BSZMainWebService";
+                        RuntimeSettings.SignatureValues["baseservices"] = "http://localhost:8083/BSZMainWebService.asmx";
                     }
                     AppState.StateFlags.HasUpstream = true;
                     AppState.StateFlags.StatusMessage = "写入折扣失败，错误码:" + instance.RetCode;
