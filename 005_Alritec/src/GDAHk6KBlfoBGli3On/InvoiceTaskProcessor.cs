@@ -249,10 +249,10 @@ namespace GDAHk6KBlfoBGli3On
                         // matching.
                         fp.FPSQHRecieveTime = DateTime.Now.ToString();
                         FileLogger.LogMessage(StringTable.GetString(47094) + fp.FPSQHRecieveTime + StringTable.GetString(47176) + fp.FpUploadTime);
-                        // Elapsed time is measured in whole minutes against ReadTimeoutSeconds.
+                        // Elapsed time is measured in whole minutes against ReadTimeoutMinutes.
                         // For example, an upload at 10:00 checked at 10:05 gives 5, which is
                         // marked failed if the setting is 5 or less.
-                        if ((DateTime.Parse(fp.FPSQHRecieveTime) - DateTime.Parse(fp.FpUploadTime)).TotalMinutes >= RuntimeSettings.ReadTimeoutSeconds)
+                        if ((DateTime.Parse(fp.FPSQHRecieveTime) - DateTime.Parse(fp.FpUploadTime)).TotalMinutes >= RuntimeSettings.ReadTimeoutMinutes)
                         {
                             fp.ISFpDownFailed = true;
                             fp.FPStatus = StringTable.GetString(2132);

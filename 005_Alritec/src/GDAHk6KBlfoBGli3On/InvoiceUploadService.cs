@@ -335,13 +335,13 @@ namespace GDAHk6KBlfoBGli3On
                                                             {
                                                                 FileLogger.LogMessage("修改后下载企业版超时");
                                                                 DateTime uploadTime;
-                                                                // Within ReadTimeoutSeconds minutes after the upload
+                                                                // Within ReadTimeoutMinutes minutes after the upload
                                                                 // time (treated as minutes by AddMinutes) the record
                                                                 // is left unchanged and the user is told to check.
                                                                 // After that window, or if the time cannot be
                                                                 // parsed, the record is set back to status "2" so
                                                                 // the next pass retries.
-                                                                if (DateTime.TryParse(record.FpUploadTime, out uploadTime) && uploadTime.AddMinutes(RuntimeSettings.ReadTimeoutSeconds) > DateTime.Now)
+                                                                if (DateTime.TryParse(record.FpUploadTime, out uploadTime) && uploadTime.AddMinutes(RuntimeSettings.ReadTimeoutMinutes) > DateTime.Now)
                                                                 {
                                                                     showMessage = "发票修改之后重下企业版超时。超时时间为" + resultMessage + "分钟，请检查设置界面或查询列表，发票要素是否发票号码、发票代码，同银行日志记录信息，不一致则点击重发！谢谢！";
                                                                 }

@@ -14,7 +14,7 @@ namespace TaxDeviceConfig
             MaxBatchSize = 50;
             RetryLimit = 10;
             ConnectTimeoutSeconds = 10;
-            ReadTimeoutSeconds = 30;
+            ReadTimeoutMinutes = 30;
             // int.MaxValue, so the entry count is effectively unbounded.
             MaxCacheEntries = 2147483647;
             PollIntervalSeconds = 30;
@@ -41,7 +41,7 @@ namespace TaxDeviceConfig
         internal static int MaxBatchSize;
         internal static int RetryLimit;
         internal static int ConnectTimeoutSeconds;
-        internal static int ReadTimeoutSeconds;
+        internal static int ReadTimeoutMinutes;
         internal static int MaxCacheEntries;
         internal static int PollIntervalSeconds;
         /// <summary>

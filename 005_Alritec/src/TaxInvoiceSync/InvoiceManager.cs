@@ -490,7 +490,7 @@ namespace TaxInvoiceSync
             DateTime dtStart;
             DateTime dtEnd;
             if (DateTime.TryParse(start, out dtStart) && DateTime.TryParse(end, out dtEnd) && !(dtEnd < dtStart) &&
-                !((dtEnd - dtStart).TotalMinutes < TaxDeviceConfig.RuntimeSettings.ReadTimeoutSeconds))
+                !((dtEnd - dtStart).TotalMinutes < TaxDeviceConfig.RuntimeSettings.ReadTimeoutMinutes))
             {
                 return true;
             }
