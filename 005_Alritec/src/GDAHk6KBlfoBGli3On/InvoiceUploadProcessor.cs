@@ -209,10 +209,10 @@ namespace GDAHk6KBlfoBGli3On
                                 YJList_SHFP_ERO.Clear();
                             }
                             // The shared batch is flushed when its size is a multiple of
-                            // RetryLimit, or when it nears the total, or on the last index. If
-                            // RetryLimit is 0, the modulo throws and the run ends with false.
+                            // SecondUploadBatchSize, or when it nears the total, or on the last index. If
+                            // SecondUploadBatchSize is 0, the modulo throws and the run ends with false.
                             // Anything still buffered after the loop is flushed there.
-                            if (YJList_SHFP_BBC.Count > 0 && (YJList_SHFP_BBC.Count % RuntimeSettings.RetryLimit == 0 || YJList_SHFP_BBC.Count >= YJList_SHFP.Count - 1 || i >= YJList_SHFP.Count - 1))
+                            if (YJList_SHFP_BBC.Count > 0 && (YJList_SHFP_BBC.Count % RuntimeSettings.SecondUploadBatchSize == 0 || YJList_SHFP_BBC.Count >= YJList_SHFP.Count - 1 || i >= YJList_SHFP.Count - 1))
                             {
                                 fds.Add(BuildInvoiceXml(YJList_SHFP_BBC));
                                 YJList_SHFP_BBC.Clear();
@@ -269,10 +269,10 @@ namespace GDAHk6KBlfoBGli3On
                                 }
                             }
                             YJList_ZYFP_BBC.Add(YJList_ZYFP[i]);
-                            // Batches close every ConnectTimeoutSeconds invoices or on the last
+                            // Batches close every UploadBatchSize invoices or on the last
                             // index. For example, with a setting of 50 and 120 invoices, batches
                             // close at i = 49, 99 and 119. A setting of 0 throws.
-                            if ((i != 0 && (i + 1) % RuntimeSettings.ConnectTimeoutSeconds == 0) || i >= YJList_ZYFP.Count - 1)
+                            if ((i != 0 && (i + 1) % RuntimeSettings.UploadBatchSize == 0) || i >= YJList_ZYFP.Count - 1)
                             {
                                 // BuildDeclarationXml gets the live list, and the list is cleared
                                 // right after the call. The document must not hold on to the list.
@@ -336,9 +336,9 @@ namespace GDAHk6KBlfoBGli3On
                                 }
                             }
                             YJList_DZFP_BBC.Add(YJList_DZFP[i]);
-                            // The same ConnectTimeoutSeconds batching applies; a trailing partial
+                            // The same UploadBatchSize batching applies; a trailing partial
                             // batch is flushed after the loop.
-                            if ((i != 0 && (i + 1) % RuntimeSettings.ConnectTimeoutSeconds == 0) || i >= YJList_DZFP.Count - 1)
+                            if ((i != 0 && (i + 1) % RuntimeSettings.UploadBatchSize == 0) || i >= YJList_DZFP.Count - 1)
                             {
                                 fdzs.Add(BuildDeclarationXml(YJList_DZFP_BBC, FPLX.Jdcfp));
                                 YJList_DZFP_BBC.Clear();
@@ -399,9 +399,9 @@ namespace GDAHk6KBlfoBGli3On
                                 }
                             }
                             YJList_SHFP_NEW_BBC.Add(YJList_SHFP_NEW[i]);
-                            // Batches here are cut by ConnectTimeoutSeconds and built as detail
+                            // Batches here are cut by UploadBatchSize and built as detail
                             // XML tagged Jszp.
-                            if ((i != 0 && (i + 1) % RuntimeSettings.ConnectTimeoutSeconds == 0) || i >= YJList_SHFP_NEW.Count - 1)
+                            if ((i != 0 && (i + 1) % RuntimeSettings.UploadBatchSize == 0) || i >= YJList_SHFP_NEW.Count - 1)
                             {
                                 blfzs.Add(BuildDetailXml(YJList_SHFP_NEW_BBC, FPLX.Jszp));
                                 YJList_SHFP_NEW_BBC.Clear();
@@ -509,10 +509,10 @@ namespace GDAHk6KBlfoBGli3On
                                 }
                             }
                             YJList_JSFP_NEW_BBC.Add(YJList_JSFP_NEW[i]);
-                            // This category is cut by RetryLimit rather than
-                            // ConnectTimeoutSeconds. For example, with a limit of 20 and 45
+                            // This category is cut by SecondUploadBatchSize rather than
+                            // UploadBatchSize. For example, with a limit of 20 and 45
                             // invoices, batches close at i = 19, 39 and 44.
-                            if ((i != 0 && (i + 1) % RuntimeSettings.RetryLimit == 0) || i >= YJList_JSFP_NEW.Count - 1)
+                            if ((i != 0 && (i + 1) % RuntimeSettings.SecondUploadBatchSize == 0) || i >= YJList_JSFP_NEW.Count - 1)
                             {
                                 blfs.Add(BuildInvoiceXml(YJList_JSFP_NEW_BBC));
                                 YJList_JSFP_NEW_BBC.Clear();
@@ -618,9 +618,9 @@ namespace GDAHk6KBlfoBGli3On
                                 }
                             }
                             YJList_DZFP_NEW_BBC.Add(YJList_DZFP_NEW[i]);
-                            // Batches here also close every RetryLimit invoices, and each goes
+                            // Batches here also close every SecondUploadBatchSize invoices, and each goes
                             // through BuildSummaryXml into hmfs.
-                            if ((i != 0 && (i + 1) % RuntimeSettings.RetryLimit == 0) || i >= YJList_DZFP_NEW.Count - 1)
+                            if ((i != 0 && (i + 1) % RuntimeSettings.SecondUploadBatchSize == 0) || i >= YJList_DZFP_NEW.Count - 1)
                             {
                                 hmfs.Add(BuildSummaryXml(YJList_DZFP_NEW_BBC));
                                 YJList_DZFP_NEW_BBC.Clear();

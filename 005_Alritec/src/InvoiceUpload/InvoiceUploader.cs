@@ -176,7 +176,7 @@ namespace InvoiceUpload
                                 // batch. Hitting it clears the current list and zeroes the window,
                                 // so the next limited call restarts from batch 1. The forced path
                                 // (ignoreLimit) skips this check.
-                                if (!ignoreLimit && DataStore.InvoiceTable.Rows.Count >= RuntimeSettings.MaxResponseLength)
+                                if (!ignoreLimit && DataStore.InvoiceTable.Rows.Count >= RuntimeSettings.MaxInvoiceTableRows)
                                 {
                                     startBatch = 0;
                                     endBatch = 0;
@@ -248,7 +248,7 @@ namespace InvoiceUpload
                             // passed through to the import and failure records.
                             for (int k = 0; k < typedDocsA.Count; k++)
                             {
-                                if (!ignoreLimit && DataStore.InvoiceTable.Rows.Count >= RuntimeSettings.MaxResponseLength)
+                                if (!ignoreLimit && DataStore.InvoiceTable.Rows.Count >= RuntimeSettings.MaxInvoiceTableRows)
                                 {
                                     startBatch = 0;
                                     endBatch = 0;
@@ -303,7 +303,7 @@ namespace InvoiceUpload
                             // leave its message in front of this document.
                             for (int l = 0; l < typedDocsB.Count; l++)
                             {
-                                if (!ignoreLimit && DataStore.InvoiceTable.Rows.Count >= RuntimeSettings.MaxResponseLength)
+                                if (!ignoreLimit && DataStore.InvoiceTable.Rows.Count >= RuntimeSettings.MaxInvoiceTableRows)
                                 {
                                     startBatch = 0;
                                     endBatch = 0;
@@ -357,7 +357,7 @@ namespace InvoiceUpload
                         {
                             for (int m2 = 0; m2 < extraInvoiceDocs.Count; m2++)
                             {
-                                if (!ignoreLimit && DataStore.InvoiceTable.Rows.Count >= RuntimeSettings.MaxResponseLength)
+                                if (!ignoreLimit && DataStore.InvoiceTable.Rows.Count >= RuntimeSettings.MaxInvoiceTableRows)
                                 {
                                     startBatch = 0;
                                     endBatch = 0;
@@ -412,7 +412,7 @@ namespace InvoiceUpload
                             text = string.Empty;
                             for (int n = 0; n < archiveInvoiceDocs.Count; n++)
                             {
-                                if (!ignoreLimit && DataStore.InvoiceTable.Rows.Count >= RuntimeSettings.MaxResponseLength)
+                                if (!ignoreLimit && DataStore.InvoiceTable.Rows.Count >= RuntimeSettings.MaxInvoiceTableRows)
                                 {
                                     startBatch = 0;
                                     endBatch = 0;
@@ -469,7 +469,7 @@ namespace InvoiceUpload
                             text = string.Empty;
                             for (int num11 = 0; num11 < encodedDocs.Count; num11++)
                             {
-                                if (!ignoreLimit && DataStore.InvoiceTable.Rows.Count >= RuntimeSettings.MaxResponseLength)
+                                if (!ignoreLimit && DataStore.InvoiceTable.Rows.Count >= RuntimeSettings.MaxInvoiceTableRows)
                                 {
                                     startBatch = 0;
                                     endBatch = 0;
@@ -588,9 +588,9 @@ namespace InvoiceUpload
                 lastRunTime = DateTime.Now;
                 string o = string.Empty;
                 // Unless forced, nothing is sent once the invoice table has reached
-                // MaxResponseLength. The connectivity test runs only on forced uploads. A failed
+                // MaxInvoiceTableRows. The connectivity test runs only on forced uploads. A failed
                 // test logs the message and skips the upload.
-                if (ignoreLimit || DataStore.InvoiceTable.Rows.Count < RuntimeSettings.MaxResponseLength)
+                if (ignoreLimit || DataStore.InvoiceTable.Rows.Count < RuntimeSettings.MaxInvoiceTableRows)
                 {
                     if (UploadConfig.ServiceUrl != null && ignoreLimit && HttpsSender.TestConnect(UploadConfig.ServiceUrl, out o) != 0)
                     {
@@ -635,7 +635,7 @@ namespace InvoiceUpload
                 UploadSession.Reset();
                 lastRunTime = DateTime.Now;
                 UploadSession.Prepare();
-                FileLogger.LogMessage(StringTable.Get(37990) + RuntimeSettings.ConnectTimeoutSeconds.ToString());
+                FileLogger.LogMessage(StringTable.Get(37990) + RuntimeSettings.UploadBatchSize.ToString());
                 UploadBatches(false, false, string.Empty, string.Empty, string.Empty, reverseKey);
             }
             catch (Exception ex)

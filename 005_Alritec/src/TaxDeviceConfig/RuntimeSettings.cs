@@ -10,10 +10,10 @@ namespace TaxDeviceConfig
     {
         static RuntimeSettings()
         {
-            MaxResponseLength = 10000;
+            MaxInvoiceTableRows = 10000;
             MaxBatchSize = 50;
-            RetryLimit = 10;
-            ConnectTimeoutSeconds = 10;
+            SecondUploadBatchSize = 10;
+            UploadBatchSize = 10;
             ReadTimeoutMinutes = 30;
             // int.MaxValue, so the entry count is effectively unbounded.
             MaxCacheEntries = 2147483647;
@@ -37,10 +37,10 @@ namespace TaxDeviceConfig
             IsSandboxMode = false;
         }
 
-        internal static int MaxResponseLength;
+        internal static int MaxInvoiceTableRows;
         internal static int MaxBatchSize;
-        internal static int RetryLimit;
-        internal static int ConnectTimeoutSeconds;
+        internal static int SecondUploadBatchSize;
+        internal static int UploadBatchSize;
         internal static int ReadTimeoutMinutes;
         internal static int MaxCacheEntries;
         internal static int PollIntervalSeconds;
