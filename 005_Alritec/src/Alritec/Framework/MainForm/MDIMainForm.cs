@@ -714,7 +714,7 @@ namespace Alritec.Framework.MainForm
             }
 
             // The toolbar background is reassigned after the start page opens.
-            mainToolStrip.BackgroundImage = Resources.DMVspTQVTY();
+            mainToolStrip.BackgroundImage = Resources.MainToolStripBackground();
         }
 
         private void systemSettingButton_Click(object sender, EventArgs e)
@@ -1251,7 +1251,7 @@ namespace Alritec.Framework.MainForm
             // mainToolStrip
             // 
             this.mainToolStrip.BackColor = System.Drawing.SystemColors.Control;
-            this.mainToolStrip.BackgroundImage = Resources.DMVspTQVTY();
+            this.mainToolStrip.BackgroundImage = Resources.MainToolStripBackground();
             this.mainToolStrip.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.mainToolStrip.Font = new System.Drawing.Font("宋体", 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
             this.mainToolStrip.ImageScalingSize = new System.Drawing.Size(32, 32);
@@ -1281,7 +1281,7 @@ namespace Alritec.Framework.MainForm
             // 
             // systemSettingButton
             // 
-            this.systemSettingButton.Image = Resources.tCrVANcJRf();
+            this.systemSettingButton.Image = Resources.SystemSettingButtonImage();
             this.systemSettingButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.systemSettingButton.Name = "systemSettingButton";
             this.systemSettingButton.Size = new System.Drawing.Size(68, 53);
@@ -1291,7 +1291,7 @@ namespace Alritec.Framework.MainForm
             // 
             // invManagButton
             // 
-            this.invManagButton.Image = Resources.CtVV8I6N9j();
+            this.invManagButton.Image = Resources.InvManagButtonImage();
             this.invManagButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.invManagButton.Name = "invManagButton";
             this.invManagButton.Size = new System.Drawing.Size(68, 53);
@@ -1301,7 +1301,7 @@ namespace Alritec.Framework.MainForm
             // 
             // iSignButton
             // 
-            this.iSignButton.Image = Resources.mtHVmpygGp();
+            this.iSignButton.Image = Resources.ISignButtonImage();
             this.iSignButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.iSignButton.Name = "iSignButton";
             this.iSignButton.Size = new System.Drawing.Size(82, 53);
@@ -1311,7 +1311,7 @@ namespace Alritec.Framework.MainForm
             // 
             // taxReportButton
             // 
-            this.taxReportButton.Image = Resources.UMAV24n0GG();
+            this.taxReportButton.Image = Resources.TaxReportButtonImage();
             this.taxReportButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.taxReportButton.Name = "taxReportButton";
             this.taxReportButton.Size = new System.Drawing.Size(68, 53);
@@ -1321,7 +1321,7 @@ namespace Alritec.Framework.MainForm
             // 
             // systemModifyButton
             // 
-            this.systemModifyButton.Image = Resources.u5wVlQkxKu();
+            this.systemModifyButton.Image = Resources.SystemModifyButtonImage();
             this.systemModifyButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.systemModifyButton.Name = "systemModifyButton";
             this.systemModifyButton.Size = new System.Drawing.Size(68, 53);
@@ -1331,7 +1331,7 @@ namespace Alritec.Framework.MainForm
             // 
             // textIFaceButton
             // 
-            this.textIFaceButton.Image = Resources.dC4Vrbj3NF();
+            this.textIFaceButton.Image = Resources.TextIFaceButtonImage();
             this.textIFaceButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.textIFaceButton.Name = "textIFaceButton";
             this.textIFaceButton.Size = new System.Drawing.Size(68, 53);
@@ -1354,7 +1354,7 @@ namespace Alritec.Framework.MainForm
             // 
             // onlineServiceButton
             // 
-            this.onlineServiceButton.Image = Resources.E15VTx1eTq();
+            this.onlineServiceButton.Image = Resources.OnlineServiceButtonImage();
             this.onlineServiceButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.onlineServiceButton.Name = "onlineServiceButton";
             this.onlineServiceButton.Size = new System.Drawing.Size(68, 53);
@@ -1378,7 +1378,7 @@ namespace Alritec.Framework.MainForm
             // 
             // transCallButton
             // 
-            this.transCallButton.Image = Resources.tLDsnKnybR();
+            this.transCallButton.Image = Resources.TransCallButtonImage();
             this.transCallButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.transCallButton.Name = "transCallButton";
             this.transCallButton.Size = new System.Drawing.Size(56, 53);
@@ -1388,7 +1388,7 @@ namespace Alritec.Framework.MainForm
             // 
             // remoteServiceButton
             // 
-            this.remoteServiceButton.Image = Resources.HTZVZ6SuXU();
+            this.remoteServiceButton.Image = Resources.RemoteServiceButtonImage();
             this.remoteServiceButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.remoteServiceButton.Name = "remoteServiceButton";
             this.remoteServiceButton.Size = new System.Drawing.Size(68, 53);
@@ -1399,7 +1399,7 @@ namespace Alritec.Framework.MainForm
             // 
             // serviceEvaluationButton
             // 
-            this.serviceEvaluationButton.Image = Resources.TpZsa6DD7W();
+            this.serviceEvaluationButton.Image = Resources.ServiceEvaluationButtonImage();
             this.serviceEvaluationButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.serviceEvaluationButton.Name = "serviceEvaluationButton";
             this.serviceEvaluationButton.Size = new System.Drawing.Size(68, 53);
@@ -1409,7 +1409,7 @@ namespace Alritec.Framework.MainForm
             // 
             // helpButton
             // 
-            this.helpButton.Image = Resources.oSEV06YP86();
+            this.helpButton.Image = Resources.HelpButtonImage();
             this.helpButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.helpButton.Name = "helpButton";
             this.helpButton.Size = new System.Drawing.Size(56, 53);
@@ -1419,7 +1419,7 @@ namespace Alritec.Framework.MainForm
             // 
             // securityExitButton
             // 
-            this.securityExitButton.Image = Resources.euMVUuuBx5();
+            this.securityExitButton.Image = Resources.SecurityExitButtonImage();
             this.securityExitButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.securityExitButton.Name = "securityExitButton";
             this.securityExitButton.Size = new System.Drawing.Size(56, 53);
@@ -1429,7 +1429,7 @@ namespace Alritec.Framework.MainForm
             // 
             // exitButton
             // 
-            this.exitButton.Image = Resources.TmFViOKnXM();
+            this.exitButton.Image = Resources.ExitButtonImage();
             this.exitButton.ImageTransparentColor = System.Drawing.Color.Magenta;
             this.exitButton.Name = "exitButton";
             this.exitButton.Size = new System.Drawing.Size(56, 53);
@@ -1447,7 +1447,7 @@ namespace Alritec.Framework.MainForm
             // cancelTrayMenuItem
             // 
             this.cancelTrayMenuItem.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(202)))), ((int)(((byte)(226)))), ((int)(((byte)(237)))));
-            this.cancelTrayMenuItem.Image = Resources.ynqVIxsww6();
+            this.cancelTrayMenuItem.Image = Resources.CancelTrayMenuItemImage();
             this.cancelTrayMenuItem.Name = "cancelTrayMenuItem";
             this.cancelTrayMenuItem.Size = new System.Drawing.Size(180, 22);
             this.cancelTrayMenuItem.Text = "系统管理";

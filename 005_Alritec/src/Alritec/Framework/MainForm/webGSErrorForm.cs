@@ -95,7 +95,7 @@ namespace Alritec.Framework.MainForm
 			this.fourth.MouseLeave += this.SecondColumnEvent_MouseLeave;
 			base.AutoScaleDimensions = new SizeF(6f, 12f);
 			base.AutoScaleMode = AutoScaleMode.Font;
-			this.BackgroundImage = Properties.Resources.wMYsPyi6sg();
+			this.BackgroundImage = Properties.Resources.ErrorFormBackground();
 			this.BackgroundImageLayout = ImageLayout.Center;
 			this.ClientSize = new Size(602, 648);
 			base.Controls.Add(this.fourth);

@@ -19,12 +19,12 @@ namespace Alritec.Framework.MainForm.Properties
         internal static Bitmap BottomRightImage() { return Blank(32, 32); }
         internal static Bitmap CStateImage() { return Blank(32, 32); }
         internal static Bitmap CenterImage() { return Blank(32, 32); }
-        internal static Bitmap CtVV8I6N9j() { return Blank(32, 32); }
-        internal static Bitmap DMVspTQVTY() { return Blank(32, 32); }
-        internal static Bitmap E15VTx1eTq() { return Blank(32, 32); }
+        internal static Bitmap InvManagButtonImage() { return Blank(32, 32); }
+        internal static Bitmap MainToolStripBackground() { return Blank(32, 32); }
+        internal static Bitmap OnlineServiceButtonImage() { return Blank(32, 32); }
         internal static Bitmap FPGuanLiImage() { return Blank(32, 32); }
         internal static Bitmap FPkjImage() { return Blank(32, 32); }
-        internal static Bitmap HTZVZ6SuXU() { return Blank(32, 32); }
+        internal static Bitmap RemoteServiceButtonImage() { return Blank(32, 32); }
         internal static Bitmap InvoiceCodeButtonImage() { return Blank(32, 32); }
         internal static Bitmap MiddleRightImage() { return Blank(32, 32); }
         internal static Bitmap MsszImage() { return Blank(32, 32); }
@@ -43,23 +43,23 @@ namespace Alritec.Framework.MainForm.Properties
         internal static Bitmap SystemSettingButton7Image() { return Blank(32, 32); }
         internal static Bitmap SystemSettingNavBackground() { return Blank(32, 32); }
         internal static Bitmap SzwhImage() { return Blank(32, 32); }
-        internal static Bitmap TmFViOKnXM() { return Blank(32, 32); }
+        internal static Bitmap ExitButtonImage() { return Blank(32, 32); }
         internal static Bitmap TopLeftImage() { return Blank(32, 32); }
         internal static Bitmap TopMiddleImage() { return Blank(32, 32); }
         internal static Bitmap TopRightImage() { return Blank(32, 32); }
-        internal static Bitmap TpZsa6DD7W() { return Blank(32, 32); }
-        internal static Bitmap UMAV24n0GG() { return Blank(32, 32); }
+        internal static Bitmap ServiceEvaluationButtonImage() { return Blank(32, 32); }
+        internal static Bitmap TaxReportButtonImage() { return Blank(32, 32); }
         internal static Bitmap VerifyCodeButtonImage() { return Blank(32, 32); }
         internal static Bitmap XxyhaImage() { return Blank(32, 32); }
-        internal static Bitmap dC4Vrbj3NF() { return Blank(32, 32); }
-        internal static Bitmap euMVUuuBx5() { return Blank(32, 32); }
-        internal static Bitmap mtHVmpygGp() { return Blank(32, 32); }
-        internal static Bitmap oSEV06YP86() { return Blank(32, 32); }
-        internal static Bitmap tCrVANcJRf() { return Blank(32, 32); }
-        internal static Bitmap tLDsnKnybR() { return Blank(32, 32); }
-        internal static Bitmap u5wVlQkxKu() { return Blank(32, 32); }
-        internal static Bitmap wMYsPyi6sg() { return Blank(32, 32); }
-        internal static Bitmap ynqVIxsww6() { return Blank(32, 32); }
+        internal static Bitmap TextIFaceButtonImage() { return Blank(32, 32); }
+        internal static Bitmap SecurityExitButtonImage() { return Blank(32, 32); }
+        internal static Bitmap ISignButtonImage() { return Blank(32, 32); }
+        internal static Bitmap HelpButtonImage() { return Blank(32, 32); }
+        internal static Bitmap SystemSettingButtonImage() { return Blank(32, 32); }
+        internal static Bitmap TransCallButtonImage() { return Blank(32, 32); }
+        internal static Bitmap SystemModifyButtonImage() { return Blank(32, 32); }
+        internal static Bitmap ErrorFormBackground() { return Blank(32, 32); }
+        internal static Bitmap CancelTrayMenuItemImage() { return Blank(32, 32); }
 
         internal static Bitmap BSZDQ2 { get { return Blank(32, 32); } }
         internal static Bitmap CloseImage { get { return Blank(32, 32); } }
