@@ -395,37 +395,37 @@ namespace GDAHk6KBlfoBGli3On
             string strFplx;
             // Matching uses the enum's name text, ignoring case. ZP and PTFP both map to "2".
             // Unlisted values are stored under their own names.
-            if (((object)fplx).ToString().Equals("ZP", StringComparison.CurrentCultureIgnoreCase))
+            if (fplx.ToString().Equals("ZP", StringComparison.CurrentCultureIgnoreCase))
             {
                 strFplx = "2";
             }
-            else if (((object)fplx).ToString().Equals("ZZS", StringComparison.CurrentCultureIgnoreCase))
+            else if (fplx.ToString().Equals("ZZS", StringComparison.CurrentCultureIgnoreCase))
             {
                 strFplx = "0";
             }
-            else if (((object)fplx).ToString().Equals("HY", StringComparison.CurrentCultureIgnoreCase))
+            else if (fplx.ToString().Equals("HY", StringComparison.CurrentCultureIgnoreCase))
             {
                 strFplx = "11";
             }
-            else if (((object)fplx).ToString().Equals("HYZYFP", StringComparison.CurrentCultureIgnoreCase))
+            else if (fplx.ToString().Equals("HYZYFP", StringComparison.CurrentCultureIgnoreCase))
             {
                 strFplx = "12";
             }
-            else if (((object)fplx).ToString().Equals("PTFP", StringComparison.CurrentCultureIgnoreCase))
+            else if (fplx.ToString().Equals("PTFP", StringComparison.CurrentCultureIgnoreCase))
             {
                 strFplx = "2";
             }
-            else if (((object)fplx).ToString().Equals("JSP", StringComparison.CurrentCultureIgnoreCase))
+            else if (fplx.ToString().Equals("JSP", StringComparison.CurrentCultureIgnoreCase))
             {
                 strFplx = "51";
             }
-            else if (((object)fplx).ToString().Equals("DJPFP", StringComparison.CurrentCultureIgnoreCase))
+            else if (fplx.ToString().Equals("DJPFP", StringComparison.CurrentCultureIgnoreCase))
             {
                 strFplx = "41";
             }
             else
             {
-                strFplx = ((object)fplx).ToString();
+                strFplx = fplx.ToString();
             }
             return strFplx;
         }

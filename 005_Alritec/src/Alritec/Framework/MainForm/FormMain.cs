@@ -613,7 +613,7 @@ namespace Alritec.Framework.MainForm
                     // assistant is simply not shown.
                     httpWebRequest.Timeout = 5000;
                     httpWebRequest.ContentType = "text/plain; charset=UTF-8";
-                    httpWebRequest.ContentLength = (long)array.Length;
+                    httpWebRequest.ContentLength = array.Length;
 
                     Stream stream = httpWebRequest.GetRequestStream();
                     stream.Write(array, 0, array.Length);
@@ -956,7 +956,7 @@ namespace Alritec.Framework.MainForm
                     {
                         System.Threading.Thread.Sleep(1000);
                     }
-                    else if (!bContinuUpload && !uploadFailed && !UpLoadCheckState.ShouGongShangChuan && (startTime_new.AddMinutes((double)(RuntimeSettings.PollIntervalSeconds / 3)) > DateTime.Now))
+                    else if (!bContinuUpload && !uploadFailed && !UpLoadCheckState.ShouGongShangChuan && (startTime_new.AddMinutes(RuntimeSettings.PollIntervalSeconds / 3) > DateTime.Now))
                     {
                         System.Threading.Thread.Sleep(1000);
                     }
@@ -1070,7 +1070,7 @@ namespace Alritec.Framework.MainForm
                     // A manual sync request (ShouGongXiaZai) bypasses the queryIntervalSeconds
                     // wait. Otherwise a sync runs at most once per interval and never while
                     // CheckState is true.
-                    if (!UpLoadCheckState.ShouGongXiaZai && startTime_query.AddSeconds((double)queryIntervalSeconds) > DateTime.Now)
+                    if (!UpLoadCheckState.ShouGongXiaZai && startTime_query.AddSeconds(queryIntervalSeconds) > DateTime.Now)
                     {
                         System.Threading.Thread.Sleep(1000);
                     }
