@@ -16,7 +16,7 @@ namespace TaxDeviceConfig
             UploadBatchSize = 10;
             ReadTimeoutMinutes = 30;
             // int.MaxValue, so the entry count is effectively unbounded.
-            MaxCacheEntries = 2147483647;
+            MaxCacheEntries = int.MaxValue;
             PollIntervalSeconds = 30;
             IsDebugMode = false;
             ServerAddress = string.Empty;
