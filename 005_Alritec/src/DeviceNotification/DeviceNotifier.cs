@@ -68,20 +68,17 @@ namespace DeviceNotification
             string a = System.Text.Encoding.Default.GetString(System.Text.Encoding.Default.GetBytes(chars));
             // Takes 17 characters from index 8 and upper-cases them; names shorter than 25
             // characters throw here.
-            string b = a.Substring(8, 17).ToUpper();
-            return b;
+            return a.Substring(8, 17).ToUpper();
         }
 
           private static bool IsListedDevice(string vid)
         {
-            bool rt = string.Compare(vid, "VID_0771&PID_2000", true) == 0 || string.Compare(vid, "VID_0771&PID_5620", true) == 0 || string.Compare(vid, "VID_0AB9&PID_4000", true) == 0  || string.Compare(vid, "VID_0BBA&PID_4020", true) == 0;
-            return rt;
+            return string.Compare(vid, "VID_0771&PID_2000", true) == 0 || string.Compare(vid, "VID_0771&PID_5620", true) == 0 || string.Compare(vid, "VID_0AB9&PID_4000", true) == 0  || string.Compare(vid, "VID_0BBA&PID_4020", true) == 0;
         }
          private static bool IsSpecialDevice(string devicename)
          {
              // The comparison ignores case and must match the whole extracted string exactly.
-             bool rt = string.Compare(devicename, "VID_0771&PID_5621", true) == 0;
-             return rt;
+             return string.Compare(devicename, "VID_0771&PID_5621", true) == 0;
          }
 
         internal struct DeviceBroadcastHeader

@@ -800,8 +800,7 @@ namespace GDAHk6KBlfoBGli3On
             itemNode.AppendChild(YZMbz_node);
 
 
-            XmlNode returnNode = itemNode;
-            return returnNode;
+            return itemNode;
         }
     }
 }

@@ -461,8 +461,7 @@ namespace GDAHk6KBlfoBGli3On
             // surrogates. In practice this compares strfirst with strlast. A null strfirst throws.
             byte[] strsrc = System.Text.Encoding.GetEncoding("UTF-8").GetBytes(strfirst);
             string jmstrfirst = System.Text.Encoding.GetEncoding("UTF-8").GetString(strsrc);
-            bool rtnbol = jmstrfirst == strlast;
-            return rtnbol;
+            return jmstrfirst == strlast;
         }
     }
 }

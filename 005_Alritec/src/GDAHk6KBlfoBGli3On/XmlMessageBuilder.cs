@@ -69,9 +69,7 @@ namespace GDAHk6KBlfoBGli3On
             }
             // InnerXml includes the declaration appended above, so callers get the full document
             // text.
-            String xml = itembxk.InnerXml;
-
-            return xml;
+            return itembxk.InnerXml;
 
 
 
@@ -113,8 +111,7 @@ namespace GDAHk6KBlfoBGli3On
             XmlElement repDetailElement = child0bxk.CreateElement("rep_detail");
             firstChild1bxk.AppendChild(repDetailElement);
 
-            String xml = child0bxk.InnerXml;
-            return xml;
+            return child0bxk.InnerXml;
         }
 
     }

@@ -76,8 +76,7 @@ namespace App.Dialogs
         public static DialogResult ShowNotice()
         {
             // Informational icon, unlike the error boxes sharing caption 2513.
-            DialogResult dr = MessageBoxHelper.Show(Language.LanguageSupport.GetStrByID(2516), Language.LanguageSupport.GetStrByID(2513), MessageBoxButtons.OK, MessageBoxIcon.Information);
-            return dr;
+            return MessageBoxHelper.Show(Language.LanguageSupport.GetStrByID(2516), Language.LanguageSupport.GetStrByID(2513), MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
 
         /// <summary>

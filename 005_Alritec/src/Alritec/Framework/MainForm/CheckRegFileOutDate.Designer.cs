@@ -17,8 +17,7 @@ namespace Alritec.Framework.MainForm
         {
             get
             {
-                var regFileCount = this.listHasMessage.Count + this.listOnlyVer.Count;
-                return regFileCount;
+                return this.listHasMessage.Count + this.listOnlyVer.Count;
             }
         }
         /// <summary>

@@ -198,8 +198,7 @@ namespace Alritec.Framework.MainForm
 
         private bool IsModified()
         {
-            bool flag = this._isModified;
-            return flag;
+            return this._isModified;
         }
 
         /// <summary>

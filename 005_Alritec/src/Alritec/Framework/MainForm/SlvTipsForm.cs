@@ -44,8 +44,7 @@ namespace Alritec.Framework.MainForm
 
             // The +1 followed by truncation rounds up and always leaves at least one spare row; an
             // empty string yields 2.
-            int res = (int)(r + 1);
-            return res;
+            return (int)(r + 1);
         }
 
 

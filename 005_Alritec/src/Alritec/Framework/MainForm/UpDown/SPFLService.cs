@@ -54,8 +54,7 @@ namespace Alritec.Framework.MainForm.UpDown
         public string GetMaxBMBBBH()
         {
             SqliteQueryService pros = new SqliteQueryService();
-            string strRet = pros.GetStringValue();
-            return strRet;
+            return pros.GetStringValue();
         }
 
         public int UpdateBMBBBH(string bmbbbh)
