@@ -800,8 +800,7 @@ namespace InvoiceXml
             itemNode.AppendChild(YZMbz_node);
 
 
-            XmlNode returnNode = itemNode;
-            return returnNode;
+            return itemNode;
         }
     }
 }

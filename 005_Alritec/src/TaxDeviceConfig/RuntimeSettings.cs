@@ -10,13 +10,13 @@ namespace TaxDeviceConfig
     {
         static RuntimeSettings()
         {
-            MaxResponseLength = 10000;
+            MaxInvoiceTableRows = 10000;
             MaxBatchSize = 50;
-            RetryLimit = 10;
-            ConnectTimeoutSeconds = 10;
-            ReadTimeoutSeconds = 30;
+            SecondUploadBatchSize = 10;
+            UploadBatchSize = 10;
+            ReadTimeoutMinutes = 30;
             // int.MaxValue, so the entry count is effectively unbounded.
-            MaxCacheEntries = 2147483647;
+            MaxCacheEntries = int.MaxValue;
             PollIntervalSeconds = 30;
             IsDebugMode = false;
             ServerAddress = string.Empty;
@@ -37,11 +37,11 @@ namespace TaxDeviceConfig
             IsSandboxMode = false;
         }
 
-        internal static int MaxResponseLength;
+        internal static int MaxInvoiceTableRows;
         internal static int MaxBatchSize;
-        internal static int RetryLimit;
-        internal static int ConnectTimeoutSeconds;
-        internal static int ReadTimeoutSeconds;
+        internal static int SecondUploadBatchSize;
+        internal static int UploadBatchSize;
+        internal static int ReadTimeoutMinutes;
         internal static int MaxCacheEntries;
         internal static int PollIntervalSeconds;
         /// <summary>
@@ -67,7 +67,7 @@ namespace TaxDeviceConfig
         internal static bool IsLoggingEnabled;
         internal static bool IsSandboxMode;
         /// <summary>Replies of the incremental upload are XOR-decoded before use.</summary>
-        internal static bool W25CMIF42l;
+        internal static bool DecodeXorReply;
         /// <summary>Duplicate-invoice replies are shown with the duplicate message.</summary>
         internal static bool UseDuplicateMessage;
         /// <summary>The missing-invoice report is rebuilt after an upload.</summary>
@@ -76,9 +76,7 @@ namespace TaxDeviceConfig
         internal static bool QuietMode;
         /// <summary>Results left for the host when the card is ready (ErrCode, ErrMsg ...).</summary>
         internal static Dictionary<string, string> ResultValues = new Dictionary<string, string>();
-        /// <summary>The settings left for the host when the card is ready, read under three names.</summary>
+        /// <summary>The settings left for the host when the card is ready.</summary>
         internal static Dictionary<string, string> SignatureValues = new Dictionary<string, string>();
-        internal static Dictionary<string, string> dict = SignatureValues;
-        internal static Dictionary<string, string> hIuCkweDCy = SignatureValues;
     }
 }
