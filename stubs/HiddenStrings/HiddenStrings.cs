@@ -37,13 +37,13 @@ namespace Stubs
             "StringTable:768",   // TaxCardRepository: invoices exported
             "LocalizedStrings:680", // FaPiaoChaXun_FPFZ: grid columns built
             "ResourceStrings:536",  // TaxCard.IntegrityAndClose.cs VerifyAssemblyIntegrity: hashes checked
-            "MessageTable:292",  // Invoice.19: buyer tax code checked
-            "MessageTable:280",  // Invoice.19: seller tax code checked
-            "MessageTable:204",  // Invoice.12: standard rates loaded
-            "MessageTable:208",  // Invoice.12: other rates loaded
-            "MessageTable:216",  // Invoice.12: rate limits applied
-            "StringLookup:352",  // InvoiceHandler.4: upload run
-            "StringLookup:356",  // InvoiceHandler.4: second upload run
+            "MessageTable:292",  // Invoice.HeaderProperties: buyer tax code checked
+            "MessageTable:280",  // Invoice.HeaderProperties: seller tax code checked
+            "MessageTable:204",  // Invoice.TaxRates: standard rates loaded
+            "MessageTable:208",  // Invoice.TaxRates: other rates loaded
+            "MessageTable:216",  // Invoice.TaxRates: rate limits applied
+            "StringLookup:352",  // InvoiceHandler.UploadThreads: upload run
+            "StringLookup:356",  // InvoiceHandler.UploadThreads: second upload run
             // Clear (work behind !flag or after "if (flag) return"): StringTable 160, 636, 640,
             // 772, 784, 712, 720; LocalizedStrings 692; ResourceStrings 292; MessageTable 184,
             // 248, 252, 256, 260, 284, 288, 200, 212; StringLookup 220, 224, 228, 276.
