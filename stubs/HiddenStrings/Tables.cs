@@ -105,7 +105,7 @@ namespace Language
     }
 }
 
-/// <summary>The tip texts 009 shows by id, through the same placeholders.</summary>
+/// <summary>The tip texts Alritec.FTaxBase shows by id, through the same placeholders.</summary>
 public class MessageBoxTipManager
 {
     public static readonly MessageBoxTipManager instance = new MessageBoxTipManager();

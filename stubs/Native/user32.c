@@ -5,7 +5,7 @@
  * (xdg-screensaver lock), started in the background; it returns 1 when the locker was started.
  * AnimateWindow (the service-evaluation tip's slide-in) has no X11 counterpart: Windows Forms shows
  * the window itself, so it returns 1. Built as libuser32.so beside the program by
- * 009_AlritecFTaxBase/Alritec.FTaxBase.csproj (gcc, libX11). */
+ * Alritec.FTaxBase/Alritec.FTaxBase.csproj (gcc, libX11). */
 #include <X11/Xlib.h>
 #include <stdint.h>
 #include <string.h>

@@ -53,7 +53,7 @@ namespace Tests.Business
                 InvoiceRecord voided = store.Issued("1002");
                 voided.zfbz = true;
                 InvoiceStore.Save(voided);
-                PlugIn.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../005_Alritec/Plugins"));
+                PlugIn.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../Alritec/Plugins"));
                 using (FaPiaoChaXun query = Assert.IsType<FaPiaoChaXun>(PlugIn.FindFunction("S7724").CreateObject()))
                 {
                     Assert.Equal(2, query.Grid.Rows.Count);

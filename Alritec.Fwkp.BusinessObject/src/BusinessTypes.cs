@@ -20,7 +20,7 @@ namespace Alritec.Fwkp.BusinessObject
         JSFP = 41,
         ESC = 42,
         DZFP = 51,
-        // Kinds only 005 names (values of their own).
+        // Kinds only Alritec names (values of their own).
         PTFP_ZY = 3,
         PTFP_DZ = 52,
         CPZFP = 61,
@@ -55,7 +55,7 @@ namespace Alritec.Fwkp.BusinessObject
         XT_CCP,
         XT_JSJHJ,
         XT_CPJGF,
-        // Categories only 005 names.
+        // Categories only Alritec names.
         GeneralInvoice,
         SpecialInvoice,
         vat_card_normal,
@@ -81,7 +81,7 @@ namespace Alritec.Fwkp.BusinessObject
     public enum InvoiceItemField
     {
         SPMC, GGXH, JLDW, SL, DJ, JE, SLV, SE, HSJBZ, SPSM, FPHXZ, FLBM, SPBH, XSYH, YHSM, LSLVBS, KCE, BZ, BMJC, XTHASH,
-        // Keys only 005 names.
+        // Keys only Alritec names.
         SPBM, XH, SLVMC, JSJE, SP_DJJE, ZK_RQ, ZK_JE, ZK_HJSE, ZKH, LC, FPSM, FLAG,
         SPHXZ = FPHXZ,
     }

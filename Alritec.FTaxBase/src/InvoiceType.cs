@@ -4,7 +4,7 @@ namespace Alritec.FTaxBase
     /// <remarks>
     /// Values are the card's invoice type codes (TaxCard.cs reads statistics for 0, 2, 11, 12,
     /// 41, 42 and 51). bk1 lies below 12 and Serialization between 12 and 41, as the comparisons
-    /// in TaxCard.Invoicing.cs and TaxCard.InvoiceQueries.cs need. The other names are the ones callers in 002 and 005 use for the same kinds.
+    /// in TaxCard.Invoicing.cs and TaxCard.InvoiceQueries.cs need. The other names are the ones callers in Alritec.Fwkp.BusinessObject and Alritec use for the same kinds.
     /// </remarks>
     public enum InvoiceType
     {

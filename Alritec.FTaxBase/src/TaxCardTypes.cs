@@ -12,7 +12,7 @@ namespace Alritec.FTaxBase
     /// <summary>The driver state of the card (GetDrvState).</summary>
     public enum DrvState { dsClose, dsOpen, dsInvAllot, dsInvReturn }
 
-    /// <summary>The card hardware (GetCardType, cmd 23); Hainan and SKYP_BOHC are names 002 uses.</summary>
+    /// <summary>The card hardware (GetCardType, cmd 23); Hainan and SKYP_BOHC are names Alritec.Fwkp.BusinessObject uses.</summary>
     public enum ECardType { ectDefault, ectOldBulky, ectSK, ectNewBulky, Hainan, SKYP_BOHC }
 
     public enum InvResult { irSuccess, irFault, irWaste, Success = irSuccess }

@@ -7,7 +7,7 @@ namespace Alritec.Framework.Plugin.Core
     /// Hands out the program's one TaxCard (TaxCard.CreateInstance keeps a single instance),
     /// opened through TaxCardOpen on the sign server of the settings (SignServerAddress)
     /// whenever its driver is closed: at first use, after TaxCardClose, or after a failed open.
-    /// The card is a tax disk (the type 005's callers name), so TaxCard sends the invoice type
+    /// The card is a tax disk (the type Alritec's callers name), so TaxCard sends the invoice type
     /// with each invoice command.
     /// </summary>
     public static class TaxCardFactory
