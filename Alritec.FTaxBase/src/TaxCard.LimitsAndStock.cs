@@ -23,7 +23,7 @@ namespace Alritec.FTaxBase
             {
                 return Convert.ToDouble(this.NormalLimitText);
             }
-            if ((((int) invoiceType) == 0) && !string.IsNullOrEmpty(this.SpecialLimitText))
+            if ((((int) invoiceType) == 2) && !string.IsNullOrEmpty(this.SpecialLimitText))
             {
                 return Convert.ToDouble(this.SpecialLimitText);
             }

@@ -30,6 +30,11 @@ namespace Alritec.Fwkp.BusinessObject {
                     }
                 }
                 item = this.Items[index];
+                // These values are saved before any change so each failure path, the catch block
+                // included, can put the rate, rate text and nature back.
+                oldTaxRate = item.SLv;
+                oldTaxRateText = this.taxRateText;
+                oldNature = item.GetLineNature();
                 // An unchanged, numeric rate returns true early without touching Code, so Code
                 // keeps whatever the previous call left there.
                 if (decimal.TryParse(value, out num) && decimal.TryParse(item.SLv, out num) && FieldFormatter.Text2.AreEqual(value, item.SLv) && !FieldFormatter.Text2.AreEqual(value, StringResources.MessageTable.Get(2510))) {
@@ -49,10 +54,6 @@ namespace Alritec.Fwkp.BusinessObject {
                 if (!this.ValidateItem(value, index, iSXGM, false, "", "")) {
                     return false;
                 }
-                // These values are saved before any change so each failure path can put the rate,
-                // rate text and nature back.
-                oldTaxRateText = this.taxRateText;
-                oldNature = item.GetLineNature();
                 // An empty rate turns the line into the XJDYZSFPQD nature and clears its price and
                 // quantity, so the recalculation below skips the price-times-quantity step.
                 if (value.Length == 0) {
@@ -90,9 +91,6 @@ namespace Alritec.Fwkp.BusinessObject {
                     // differ.
                     this.taxRateText = flag ? value : string.Empty;
                 }
-                // oldTaxRate is taken here, after the nature change above; a failure before this
-                // line restores SLv to the empty string it was initialised with.
-                oldTaxRate = item.SLv;
                 item.SLv = value;
                 // For tax-inclusive lines Je is rebuilt from price and quantity; HYSY scales by
                 // the factor from message 7478 minus the rate, and CEZS applies the deduction

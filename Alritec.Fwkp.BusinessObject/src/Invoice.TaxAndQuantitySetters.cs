@@ -183,6 +183,7 @@ namespace Alritec.Fwkp.BusinessObject
 						// SetSL apply.
 						if (!AppendBlankRate || !FieldFormatter.Text2.IsGreater(value, AppConfiguration.ConfigConstants.BaseResourcePath, false))
 						{
+							string oldSe = item.Se;
 							item.Se = FieldFormatter.Text2.RoundAmount(value, AppConfiguration.ConfigConstants.RoundingMode);
 							// Setting the tax clears the pending values that SetJshj cached, so
 							// that a whole-invoice total and a per-line edit never stay in effect
@@ -194,6 +195,7 @@ namespace Alritec.Fwkp.BusinessObject
 								CachedMessage = null;
 								return true;
 							}
+							item.Se = oldSe;
 							Code = ResourceStrings.StringLookup.GetString(7490);
 							Params = new string[1]
 							{

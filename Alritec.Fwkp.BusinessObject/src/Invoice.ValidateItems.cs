@@ -324,6 +324,11 @@ namespace Alritec.Fwkp.BusinessObject
                     Object[] queryResut = ServiceFactory.InvokePubService(
                                                                         "InvoiceQueryIsOil", new object[] { p0.Spmc }
                                                                         );
+                    if (queryResut == null)
+                    {
+                        Code = "10334";
+                        return false;
+                    }
                     if ((Object.Equals(queryResut[0], "false") ||
                         Object.Equals(queryResut[0], "FALSE") ||
                         Object.Equals(queryResut[0], "-3") ||
@@ -339,12 +344,6 @@ namespace Alritec.Fwkp.BusinessObject
                         FieldFormatter.Text2.AreEqual(p0.SLv, StringResources.MessageTable.AJHOYSOkPT(6730)))))
                     {
                         Code = "10322";
-                        return false;
-                    }
-
-                    if (queryResut == null)
-                    {
-                        Code = "10334";
                         return false;
                     }
 

@@ -130,13 +130,17 @@ namespace Tests.Business
             }
         }
 
-        /// <summary>A refused amount leaves the line as it was.</summary>
+        /// <summary>A refused amount or tax leaves the line as it was.</summary>
         [Fact]
         public void RefusedAmountKeepsTheLine()
         {
             Invoice inv = Filled();
             Assert.False(inv.SetJe(0, null));
             Assert.Equal("100", inv.GetHjJeNotHs());
+            Assert.Equal("13", inv.GetHjSe());
+            // A tax too long for the line is refused and leaves the line without it.
+            int second = inv.AddSpxx("Ink", "50", "0", "0.13", "5", "10", false, InvoiceCategory.ZYFP);
+            Assert.False(inv.SetSe(second, "1234567890123456789"));
             Assert.Equal("13", inv.GetHjSe());
         }
     }

@@ -65,10 +65,47 @@ namespace Tests.Pieces
             Assert.Equal("776S764662S763525S76472", ChineseCurrencyConverter.ToChineseCurrency(12.34m));
             Assert.Equal("S76358" + "7S76466" + "S11412" + "8S76478", ChineseCurrencyConverter.ToChineseCurrency("-1.5"));
             Assert.Equal("S76336", ChineseCurrencyConverter.ToChineseCurrency(0));
+            // A culture that writes a decimal comma gives the same text.
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("776S764662S763525S76472", ChineseCurrencyConverter.ToChineseCurrency(12.34m));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
 
             Assert.Throws<CurrencyConversionException>(() => ChineseCurrencyConverter.ToChineseCurrency(ChineseCurrencyConverter.GetMaximumAmount() + 0.01m));
             Assert.Throws<CurrencyConversionException>(() => ChineseCurrencyConverter.ToChineseCurrency(ChineseCurrencyConverter.GetMinimumAmount() - 0.01m));
             Assert.Throws<CurrencyConversionException>(() => ChineseCurrencyConverter.ToChineseCurrency("12,3x"));
+        }
+
+        /// <summary>A log past 20 MB is moved aside, and the next lines go to a new log.</summary>
+        [Fact]
+        public void ALogPastItsSizeIsMovedAsideAndWritingGoesOn()
+        {
+            string saved = App.Logging.FileLogger.LogFilePath;
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            App.Logging.FileLogger.LogFilePath = Path.Combine(folder, "Alritec.exe_PbLog.txt");
+            try
+            {
+                using (FileStream log = File.Create(App.Logging.FileLogger.LogFilePath))
+                {
+                    log.SetLength(20 * 1024 * 1024 + 1);
+                }
+                App.Logging.FileLogger.WriteEntry("first");
+                App.Logging.FileLogger.WriteEntry("second");
+                Assert.Equal(2, Directory.GetFiles(folder).Length);
+                Assert.EndsWith("second\r\n", File.ReadAllText(App.Logging.FileLogger.LogFilePath));
+            }
+            finally
+            {
+                App.Logging.FileLogger.LogFilePath = saved;
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]

@@ -247,18 +247,25 @@ namespace Tests.Print
             }
         }
 
-        [Fact]
-        public void PrintCheckUpdate_DownloadsTheUpdateAndClosesItsWindow()
+        /// <summary>The installer is started (here it is missing, which is logged) only after a whole download.</summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void PrintCheckUpdate_DownloadsTheUpdateAndClosesItsWindow(bool served)
         {
             string settings = Path.Combine(Application.StartupPath, "HttpServer.exe.config");
             string saved = File.ReadAllText(settings);
             string folder = Path.Combine(Application.StartupPath, "Update");
+            MemoryAppender log = new MemoryAppender();
             using (UpdateServer server = new UpdateServer(FreePort(), "9.9.9.9", Encoding.UTF8.GetBytes("package")))
             using (System.Windows.Forms.Timer clickOk = new System.Windows.Forms.Timer { Interval = 100 })
             {
                 try
                 {
                     File.WriteAllText(settings, saved.Replace("http://127.0.0.1:8070", server.Url));
+                    if (!served) server.Package = null;
+                    global::Print.LogHelper.LogManage.Info("update test");
+                    ((Hierarchy)LogManager.GetRepository()).Root.AddAppender(log);
                     global::Print.FileDownloadForm form = new global::Print.FileDownloadForm();
                     IntPtr handle = form.Handle;
                     clickOk.Tick += (s, e) => { foreach (Form f in Application.OpenForms.OfType<global::Print.MsgForm>().ToList()) f.DialogResult = DialogResult.OK; };
@@ -272,10 +279,12 @@ namespace Tests.Print
                     }
 
                     Assert.True(form.IsDisposed);
-                    Assert.Equal("package", File.ReadAllText(Path.Combine(folder, "update.rar")));
+                    Assert.Equal(served, log.GetEvents().Any(e => e.RenderedMessage.StartsWith("update exception")));
+                    if (served) Assert.Equal("package", File.ReadAllText(Path.Combine(folder, "update.rar")));
                 }
                 finally
                 {
+                    ((Hierarchy)LogManager.GetRepository()).Root.RemoveAppender(log);
                     File.WriteAllText(settings, saved);
                     if (Directory.Exists(folder)) Directory.Delete(folder, true);
                 }

@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Reflection;
 using System.Xml;
 using Alritec.Framework.Plugin.Core.Util;
+using Alritec.Fwkp.BusinessObject;
 using Xunit;
 
 namespace Tests.Services
@@ -32,6 +34,17 @@ namespace Tests.Services
             object[] args = { new Alritec.Fwkp.BusinessObject.InvoiceRecord { skr = null }, new XmlDocument() };
             var node = (XmlNode)builder.GetType().GetMethod("BuildInvoiceNode", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(builder, args);
             Assert.Equal("", node["PH"].InnerText);
+        }
+
+        [Fact]
+        public void AnInvoiceBatchThatCannotBeBuiltIsNotHandedOnHalfBuilt()
+        {
+            // The invoice batches (BuildInvoiceXml) of ReconcileInvoices: an invoice without
+            // detail lines fails its batch, which ends the run with false.
+            var builder = new InvoiceXml.InvoiceXmlHandler();
+            var invoices = new List<InvoiceRecord> { new InvoiceRecord { fpdm = "1100241130", fphm = "00001001", Mxxx = null } };
+            var build = builder.GetType().GetMethod("BuildInvoiceXml", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(List<InvoiceRecord>) }, null);
+            Assert.Throws<TargetInvocationException>(() => build.Invoke(builder, new object[] { invoices }));
         }
     }
 }

@@ -16,16 +16,21 @@ namespace Tests.Services
             StartServer(true);
             XmlDocument request = new XmlDocument();
             request.LoadXml("<business><Head><nsrsbh>" + TaxCardFactory.CreateTaxCard().TaxCode + "</nsrsbh><Fpsjxx>"
-                + "<fpdm>1100241130</fpdm><fphm>00001001</fphm><fplx>0</fplx></Fpsjxx></Head></business>");
+                + "<fpdm>1100241130</fpdm><fphm>00001001</fphm><fplx>0</fplx></Fpsjxx>"
+                + "<Fpsjxx><fpdm>1100241130</fpdm><fphm>00001002</fphm><fplx>0</fplx></Fpsjxx></Head></business>");
             string text;
             Assert.Equal(0, HttpsSender.SendMsg(StringLookup.StringTable.Get(36096), request.InnerXml, out text));
             XmlDocument reply = new XmlDocument();
             reply.LoadXml(text);
+            // The second invoice's list gives its number first.
+            XmlNode second = reply.GetElementsByTagName("platformFpXXlist")[1];
+            second.PrependChild(second.LastChild);
 
             Assert.True(new TaxInvoiceSync.InvoiceManager().ImportTaxCardXml(reply, request));
             var row = DataStore.InvoiceTable.Select("SJH = '00001001' and FPDM = '1100241130'").Single();
             Assert.Equal(RuntimeSettings.ProxyAddress, row["SvrFPSLH"]);
             Assert.Equal("invoice_back", row["SvrFPStatus"]);
+            Assert.Single(DataStore.InvoiceTable.Select("SJH = '00001002' and FPDM = '1100241130'"));
         }
     }
 }

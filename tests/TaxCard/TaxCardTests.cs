@@ -76,6 +76,16 @@ namespace Tests.TaxCard
             Assert.Equal(25u, stock[1].Number);
         }
 
+        /// <summary>The common invoice's limit, once read, is still known when its stock is gone.</summary>
+        [Fact]
+        public void CommonInvoiceLimitIsTheOneReadForIt()
+        {
+            card.GetCurrentInvCode(InvoiceType.special);
+            card.GetCurrentInvCode(InvoiceType.common);
+            Assert.True(card.InvReturn(1, AppResources.Strings.tPlKJsqhDr(5036)));
+            Assert.Equal(100000, card.GetInvLimit(InvoiceType.common));
+        }
+
         [Fact]
         public void IssuesAnInvoiceAndReadsItBack()
         {

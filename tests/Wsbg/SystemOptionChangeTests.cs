@@ -103,6 +103,21 @@ namespace Tests.Wsbg
             Assert.Equal(new[] { "初始化领用的增值税专用发票", "10000.00", "72", "50000.00", "手工购买的增值税普通发票", "2000.50", "24", "" }, limits);
         }
 
+        /// <summary>The refined-oil flag's change keeps its new value apart from its old one.</summary>
+        [Fact]
+        public void RefinedOilFlagChangeKeepsTheNewValueApartFromTheOld()
+        {
+            XmlDocument reply = new XmlDocument();
+            reply.LoadXml("<BD><CPYQYBZXX>Y</CPYQYBZXX><CPYQYBZXX_OLD>N</CPYQYBZXX_OLD></BD>");
+            BGXXModel change = new BGXXModel();
+            List<FpModel> limits = new List<FpModel>();
+            WsbgClientAndServer.AnalyzeFromServer_BGXX_QYCSTB(reply, ref change, ref limits);
+            Assert.Equal("Y", change.RefinedOilEnterpriseFlag);
+            Assert.Equal("是", change.RefinedOilEnterpriseFlagDisplay);
+            Assert.Equal("否", change.Cpyqybz_show_old);
+            Assert.Equal(1, WsbgClientAndServer.bgxx_nmuber_qycstb);
+        }
+
         [Fact]
         public void OptionsWithoutChangeShowNoStartForm()
         {

@@ -110,5 +110,13 @@ namespace Tests.Wsbg
                 }
             }
         }
+
+        /// <summary>The report disk's member number is empty when the disk's number list is not three comma-separated parts.</summary>
+        [Fact]
+        public void ReportDiskMemberNumberIsEmptyWithoutACommaList()
+        {
+            Stubs.Device.TaxDevice.Load(null);
+            Assert.Equal("", WsbgClientAndServer.getBSPbh());
+        }
     }
 }

@@ -53,7 +53,7 @@ namespace CurrencyText
 					flag3 = false;
 				}
 				string str = "";
-				string text = d.ToString();
+				string text = d.ToString(System.Globalization.CultureInfo.InvariantCulture);
 				string[] array = text.Split(ChineseCurrencyConverter.DecimalSeparators, 2);
 				// Amounts below 1 have no integer text, so 0.50 yields only the fraction part.
 				flag2 = (d >= 1m);

@@ -173,9 +173,9 @@ namespace InvoiceXml
                                     invoiceRecord.FPNO = string.Empty;
                                     invoiceRecord.FPDM = string.Empty;
                                     invoiceRecord.Fplx = string.Empty;
+                                    bool numberFound = false;
                                     foreach (XmlNode invoiceNode in invoiceNodes)
                                     {
-                                        bool numberFound = false;
                                         if (string.Equals(invoiceNode.Name, "platformFphm", StringComparison.CurrentCultureIgnoreCase))
                                         {
                                             invoiceRecord.FPNO = invoiceNode.InnerText;
@@ -232,12 +232,9 @@ namespace InvoiceXml
                                             invoiceRecord.ZFBZ = invoiceNode.InnerText.Equals("0000000002", StringComparison.CurrentCultureIgnoreCase);
                                             numberFound = true;
                                         }
-                                        // A save needs a number element in this same pass, plus a
-                                        // non-empty number, type and code. These may come in any
-                                        // order, as long as the number element comes last.
-                                        // Example: with the elements ordered code, type, number,
-                                        // the save happens on the third element. If the number
-                                        // element comes first, no save happens.
+                                        // A save needs a number element, plus a non-empty number,
+                                        // type and code. These may come in any order: the save
+                                        // happens on the element that completes them.
                                         if (numberFound && !String.IsNullOrEmpty(invoiceRecord.FPNO) && !String.IsNullOrEmpty(invoiceRecord.Fplx) && !String.IsNullOrEmpty(invoiceRecord.FPDM))
                                         {
                                             // DZSYH is computed from number, code and type
@@ -329,10 +326,10 @@ namespace InvoiceXml
                                     invoiceRecord.FPNO = string.Empty;
                                     invoiceRecord.FPDM = string.Empty;
                                     invoiceRecord.Fplx = string.Empty;
+                                    bool code;
+                                    code = false;
                                     foreach (XmlNode node in outparChild)
                                     {
-                                        bool code;
-                                        code = false;
                                         if (string.Equals(node.Name, "platformFphm", StringComparison.CurrentCultureIgnoreCase))
                                         {
                                             invoiceRecord.FPNO = node.InnerText;

@@ -18,8 +18,8 @@ namespace InvoiceXml
 	{
 		/// <summary>
 		/// Builds one XML document for all given invoices: a Head element with the header codes,
-		/// then one Fpsjxx element per invoice, each holding its item lines under fpmxs. The same
-		/// document is returned whether the build succeeds, stops part way or never starts.
+		/// then one Fpsjxx element per invoice, each holding its item lines under fpmxs. A build
+		/// that fails part way is logged and thrown on, so no partial document is returned.
 		/// </summary>
 		private XmlDocument BuildInvoiceXml(List<Fpxx> invoices)
 		{
@@ -412,6 +412,7 @@ namespace InvoiceXml
 				catch (Exception ex)
 				{
 					FileLogger.LogMessage("生成发票查验Xml 异常:" + ex.ToString());
+					throw;
 				}
 				result = xmlDocument;
 			}

@@ -242,7 +242,10 @@ namespace Print
             Dispose();
              
                 
-            InstallNewVersion();
+            if (e.Error == null && !e.Cancelled)
+            {
+                InstallNewVersion();
+            }
             
         }
         #region UI本身

@@ -37,8 +37,7 @@ namespace App.Maintenance
                         {
                             File.Delete(path);
                         }
-                        // File.Create returns an open stream that is not closed here.
-                        File.Create(path);
+                        File.Create(path).Close();
                     }
                 }
             }

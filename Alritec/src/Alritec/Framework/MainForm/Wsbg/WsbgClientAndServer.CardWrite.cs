@@ -403,10 +403,10 @@ namespace Alritec.FrameWork.MainForm.Wsbg
                     // GetInvControlBSNum returns comma-separated values. Index 2 is used only when
                     // there are exactly three parts, and an empty HZHM is sent otherwise.
                     string[] hzhmstr = taxCard.GetInvControlBSNum().Split(new char[] { ',' });
-                    Logger.Debug("sfljh()，自助还原户号：" + hzhmstr[1] + "，自助注销户号：" + hzhmstr[0] + "，户号：" + hzhmstr[2]);
 
                     if (hzhmstr.Length == 3)
                     {
+                        Logger.Debug("sfljh()，自助还原户号：" + hzhmstr[1] + "，自助注销户号：" + hzhmstr[0] + "，户号：" + hzhmstr[2]);
                         hzhmstrtmp2 = hzhmstr[2];
                     }
                 }

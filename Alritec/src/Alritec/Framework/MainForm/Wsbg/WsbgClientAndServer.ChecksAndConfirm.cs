@@ -163,11 +163,11 @@ namespace Alritec.FrameWork.MainForm.Wsbg
                 // Index 0 is logged as the goods number and index 1 as the member number, which is
                 // the one returned.
                 string[] invBSNumArray = tax.GetInvControlBSNum().Split(',');
-                Logger.Debug("会员编号：" + invBSNumArray[1] + "，商品编号：" + invBSNumArray[0]);
                 // Only a value of exactly three comma-separated parts yields a number. Any other
                 // shape returns an empty string.
                 if (invBSNumArray.Length == 3)
                 {
+                    Logger.Debug("会员编号：" + invBSNumArray[1] + "，商品编号：" + invBSNumArray[0]);
                     string_BSPbh = invBSNumArray[1];
                 }
             }

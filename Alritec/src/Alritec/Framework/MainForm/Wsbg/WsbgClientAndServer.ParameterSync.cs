@@ -432,11 +432,8 @@ namespace Alritec.FrameWork.MainForm.Wsbg
                     }
                         }
                     }
-                else if (string.Equals(node.Name, Alritec.Framework.MainForm.Wsbg.BGXX_NAME.CpyqybzXx, StringComparison.CurrentCultureIgnoreCase) && !string.IsNullOrEmpty(node.InnerText))
+                else if (string.Equals(node.Name, OLD_ORG.CpyqybzXx, StringComparison.CurrentCultureIgnoreCase) && !string.IsNullOrEmpty(node.InnerText))
                 {
-                    // In this branch the value is written to the Previous property and the
-                    // old-display text, while the OLD_ORG branch below fills the current ones and
-                    // does the counting.
                     bgxxModel.PreviousRefinedOilEnterpriseFlag = node.InnerText;
                 if ("N".Equals(node.InnerText))
                     {
@@ -451,7 +448,7 @@ namespace Alritec.FrameWork.MainForm.Wsbg
                         bgxxModel.Cpyqybz_show_old = "未知";
                 }
                 }
-                else if (string.Equals(node.Name, OLD_ORG.CpyqybzXx, StringComparison.CurrentCultureIgnoreCase) && !string.IsNullOrEmpty(node.InnerText))
+                else if (string.Equals(node.Name, Alritec.Framework.MainForm.Wsbg.BGXX_NAME.CpyqybzXx, StringComparison.CurrentCultureIgnoreCase) && !string.IsNullOrEmpty(node.InnerText))
                 {
                     bgxxModel.RefinedOilEnterpriseFlag = node.InnerText;
                 if ("N".Equals(node.InnerText))
@@ -466,8 +463,7 @@ namespace Alritec.FrameWork.MainForm.Wsbg
                     {
                         bgxxModel.RefinedOilEnterpriseFlagDisplay = "未知";
                 }
-                    // The count happens after the display mapping, but unlike the other pairs it
-                    // sits in the OLD_ORG branch.
+                    // The count happens after the display mapping.
                     bgxx_nmuber_qycstb++;
                 }
                 else if (string.Equals(node.Name, Alritec.Framework.MainForm.Wsbg.BGXX_NAME.CpyqylfSj, StringComparison.CurrentCultureIgnoreCase) && !string.IsNullOrEmpty(node.InnerText))
