@@ -119,8 +119,7 @@ namespace Alritec.FTaxBase
                 }
                 InvVolumeApp invVolumeApp = this.InvStock[index];
                 List<string> list = new List<string>();
-                // The return command is sent only when the driver is not already in the
-                // dsInvReturn state.
+                // Outside the dsInvReturn state the return command carries the kind and index.
                 if (this.GetDriverState() != DrvState.dsInvReturn)
                 {
                     string s = string.Empty;
@@ -152,12 +151,13 @@ namespace Alritec.FTaxBase
                         this.stateInfo.IsInvEmpty = this.responseBuffer[0];
                     }
                 }
-                // In the dsInvReturn state the parameter list is rebuilt, but no further command
-                // is sent with it here.
+                // In the dsInvReturn state the return command is sent with the rebuilt parameter
+                // list, so the result below is this return's code.
                 if (this.GetDriverState() == DrvState.dsInvReturn)
                 {
                     list.Clear();
                     list.Add(Strings.tPlKJsqhDr(12308));
+                    this.LastErrorCode = this.ExecuteCardCommand(this.BuildCommandPacket(13, 0, list), this.responseBuffer);
                 }
                 if (this.RetCode == 0)
                 {

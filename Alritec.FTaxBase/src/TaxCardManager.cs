@@ -990,7 +990,7 @@ internal class TaxCardManager
         {
             for (int i = 0; i < lInvCount; i++)
             {
-                InvDetail detail = null;
+                InvDetail detail = m_CswdTaxCard.GetInvDetail(i);
                 if (detail.InvRepPeriod == nRepPeriod)
                 {
                     string sMark = Encoding.GetEncoding(Strings.Get(1336)).GetString(detail.OldTypeCode, 0, Strings.Get(18080).Length);

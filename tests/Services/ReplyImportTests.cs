@@ -2,6 +2,7 @@ using System.Linq;
 using System.Xml;
 using Alritec.Framework.Plugin.Core;
 using Alritec.Framework.Plugin.Core.Https;
+using Alritec.Framework.Plugin.Core.Util;
 using InvoiceStatusStore;
 using TaxDeviceConfig;
 using Xunit;
@@ -31,6 +32,19 @@ namespace Tests.Services
             Assert.Equal(RuntimeSettings.ProxyAddress, row["SvrFPSLH"]);
             Assert.Equal("invoice_back", row["SvrFPStatus"]);
             Assert.Single(DataStore.InvoiceTable.Select("SJH = '00001002' and FPDM = '1100241130'"));
+        }
+
+        [Fact]
+        public void AnEncodedReplyKeepsItsTransportInvoiceAsThePlainOneDoes()
+        {
+            // The reply of the second upload path (ImportTaxCardXmlFallback): the list in Base64.
+            string list = "<r><siteTransactionMsg><platformFpXXlist><platformFphm>00001003</platformFphm>"
+                + "<platformFplx>11</platformFplx><platformFpDM>1100241130</platformFpDM></platformFpXXlist></siteTransactionMsg></r>";
+            XmlDocument reply = new XmlDocument();
+            reply.LoadXml("<r><CDATASection>" + ToolUtil.ToBase64String(ToolUtil.GetBytes(list)) + "</CDATASection></r>");
+
+            new InvoiceXml.InvoiceXmlHandler().ImportEncodedInvoices(reply, "A1");
+            Assert.Single(DataStore.InvoiceTable.Select("SJH = '00001003' and FPDM = '1100241130'"));
         }
     }
 }

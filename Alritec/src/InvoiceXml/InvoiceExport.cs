@@ -334,9 +334,8 @@ namespace InvoiceXml
                                         {
                                             invoiceRecord.FPNO = node.InnerText;
                                         }
-                                        // Unlike ImportInvoices, this has no Invoice branch and
-                                        // does not accept "99". Those types leave Fplx empty, so
-                                        // such invoices are not saved from encoded messages.
+                                        // The same types as in ImportInvoices, "99" included. Any
+                                        // other value leaves Fplx empty, and the invoice unsaved.
                                         if (string.Equals(node.Name, "platformFplx", StringComparison.CurrentCultureIgnoreCase))
                                         {
                                             if (string.Equals(node.InnerText, Convert.ToString((int)InvoiceType.Vehicle), StringComparison.CurrentCultureIgnoreCase))
@@ -362,6 +361,10 @@ namespace InvoiceXml
                                             else if (string.Equals(node.InnerText, Convert.ToString((int)InvoiceType.Es), StringComparison.CurrentCultureIgnoreCase) || string.Equals(node.InnerText, "02"))
                                             {
                                                 invoiceRecord.Fplx = ((int)InvoiceType.Es).ToString();
+                                            }
+                                            else if (string.Equals(node.InnerText, Convert.ToString((int)InvoiceType.Invoice), StringComparison.CurrentCultureIgnoreCase) || string.Equals(node.InnerText, "99"))
+                                            {
+                                                invoiceRecord.Fplx = ((int)InvoiceType.Invoice).ToString();
                                             }
                                         }
                                         if (string.Equals(node.Name, "platformFpDM", StringComparison.CurrentCultureIgnoreCase))

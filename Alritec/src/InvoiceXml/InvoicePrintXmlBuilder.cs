@@ -284,11 +284,11 @@ namespace InvoiceXml
                     qmcs.SetAttribute("KEY1", "QMCS");
                     if ( jshj>0 && !e[j].zfbz)
                     {
-                        qmcs.InnerText = "红字3";
+                        qmcs.InnerText = "蓝字3";
                     }
                     else if( jshj <0 && !e[ j ].zfbz)
                     {
-                        qmcs.InnerText = "蓝字3";
+                        qmcs.InnerText = "红字3";
                     }
                     else if ( jshj == 0 && e[ j ].zfbz )
                     {
@@ -296,11 +296,11 @@ namespace InvoiceXml
                     }
                     else if( jshj >0 && e[ j ].zfbz )
                     {
-                        qmcs.InnerText = "红字作废";
+                        qmcs.InnerText = "蓝字作废";
                     }
                     else if( jshj < 0 && e[ j ].zfbz )
                     {
-                        qmcs.InnerText = "蓝字作废";
+                        qmcs.InnerText = "红字作废";
                     }
                     FPXX.AppendChild(qmcs);
                     sb.Append(qmcs.InnerText);
